@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+
+public class AudioLoudnessManager : MonoBehaviour
+{
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(MB3_MeshBakerGrouper))]
+public class BakedMeshSaver : MonoBehaviour
+{
+    public string OutputFolder;
+}

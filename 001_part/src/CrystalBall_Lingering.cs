@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class CrystalBall_Lingering : MonoBehaviour {
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using FullInspector;
+
+public class Loading_Sequence : BaseBehavior
+{
+}

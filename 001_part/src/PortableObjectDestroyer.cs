@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PortableObjectDestroyer : TriggerZone_Base
+{
+}

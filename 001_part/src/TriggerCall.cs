@@ -1,0 +1,6 @@
+/// <summary>
+/// See description on TriggerAbstract.
+/// </summary>
+public class TriggerCall : TriggerAbstract
+{
+}

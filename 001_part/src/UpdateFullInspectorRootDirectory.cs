@@ -1,0 +1,10 @@
+using FullInspector;
+using UnityEngine;
+
+public class UpdateFullInspectorRootDirectory : fiSettingsProcessor
+{
+	public void Process ()
+	{
+        fiSettings.RootDirectory = "Assets/FullInspector2/";
+    }
+}
