@@ -66,7 +66,7 @@ public class DebugChanger : MonoBehaviour
     {
         _debugObservables = new List<IDebugObservable>();
 
-        IDebugObservable[] genericDebugs = StaticHelperClass.FindAllInterfacesOfType<IDebugObservable>();
+        IDebugObservable[] genericDebugs = new List<IDebugObservable>(StaticHelperClass.FindAllInterfacesOfType<IDebugObservable>()).ToArray();
 
         foreach (IDebugObservable obs in genericDebugs)
         {
@@ -342,7 +342,7 @@ public class DebugChanger : MonoBehaviour
 
     public static string ResetAchievements()
     {
-        Player_Manager.Instance.Common.AchievementManager.ManualResetAchievements(forceReset: true);
+        Player_Manager.Instance.Common.AchievementManager.ManualResetAchievements(true);
         return "Reset";
     }
 
@@ -371,7 +371,7 @@ public class DebugChanger : MonoBehaviour
     public static string DLC_UPGRADE_PACKAGE()
     {
         F2TManager.OpenDLCSteamOverlay(SteamManager.LIGHTMATTER_DLC_UPGRADE);
-        return SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID.ToString();
+        return SteamManager.LIGHTMATTER_DLC_UPGRADE.ToString();
     }
 
     public static string GetCurrentPlayerState()

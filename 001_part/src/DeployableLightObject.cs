@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
+using FullInspector;
 
-public class DeployableLightObject : PortableObject
+public class DeployableLightObject : PortableObjectLegs
 {
     [InspectorDivider]
     public List<LightLeg> Legs = new List<LightLeg>();
@@ -60,6 +61,7 @@ public class DeployableLightObject : PortableObject
     }
 
     private bool foundFooting;
+    public override bool AllLegsAreGrounded => foundFooting;
 
     private void FindFooting()
     {

@@ -218,6 +218,10 @@ public class EventCondition : MonoBehaviour
         {
             return A > B;
         }
+        else if (conditionType == LM_Eval_CallTrigger.ConditionType.LowerThan)
+        {
+            return A < B;
+        }
 
         return false;
     }

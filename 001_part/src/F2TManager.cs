@@ -50,7 +50,7 @@ public class F2TManager : MonoBehaviour
         if (!_purchaseHasBeenConfirmed && SteamPurchaseConfirmed())
         {
             CustomDebug.Log("F2T Purchase confirmed!", DebugType.PlatformAPIs);
-            TriggerToCallWhenPurchaseConfirmed.Trigger(setTriggerToInactiveIfItIsTriggered: false);
+            TriggerToCallWhenPurchaseConfirmed.Trigger(false);
             _purchaseHasBeenConfirmed = true;
             enabled = false;
         }

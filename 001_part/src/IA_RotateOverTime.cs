@@ -21,7 +21,7 @@ public class IA_RotateOverTime : InstantiatedActionInterface
     {
         _timeAlive += Time.deltaTime;
 
-        if(_settings.State == TA_RotateOverTime.RotationType.RotateForTime)
+        if(_settings.State == TA_RotateOverTime.RotationType.TimeUntilRotationReached)
         {
             TimeUntilRotationReached();
         }

@@ -36,7 +36,7 @@ public class IA_TranslateObj2Obj : InstantiatedActionInterface
 
     public void SetDestinationAndDuration(Transform destination, float duration, AnimationCurve anim, bool continuePastDest = false )
     {
-        SetDestinationAndDuration(destination, duration, continuePastDest, false);
+        SetDestinationAndDuration(destination, duration, false, continuePastDest);
     }
 
 

@@ -49,7 +49,7 @@ public class Killzone : TriggerZone_Base
 			return;
 		}
 		CustomDebug.Log("Player killed by killzone", DebugType.State, this);
-		GameplayGUIManager.Instance.HideGameGUI(immediately: true);
+		GameplayGUIManager.Instance.HideGameGUI(true);
 		_screenFade.Fade(_screenFadeSettings);
 		_screenFade.DoneFading += SetToRespawnState;
 		Player_Manager.Instance.Common.CharacterAudio.MyAudioClass.PlaySound(Player_Manager.Instance.Common.CharacterAudio.PlayerFallEvent);

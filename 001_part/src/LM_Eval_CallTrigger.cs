@@ -1,7 +1,5 @@
 using UnityEngine;
-using BitStrap;
 using FullInspector;
-using BitStrap.TypeHandlers;
 
 public class LM_Eval_CallTrigger : BaseBehavior
 {

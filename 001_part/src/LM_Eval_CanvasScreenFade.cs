@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using FullInspector;
-using BitStrap;
-using BitStrap.TypeHandlers;
 
 public class LM_Eval_CanvasScreenFade : BaseBehavior
 {

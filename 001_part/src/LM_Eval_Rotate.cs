@@ -1,7 +1,5 @@
 using UnityEngine;
 using FullInspector;
-using BitStrap;
-using BitStrap.TypeHandlers;
 
 /// <summary>
 /// This is an example script designed merely to show possible uses for Variables.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using FullInspector;
-using BitStrap;
-using BitStrap.TypeHandlers;
 
 public class LM_Eval_Scale : BaseBehavior
 {

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using TMPro.Examples;
 using TMPro;
 using UnityEngine.UI;
-using Rewired.Platforms;
 
 #pragma warning disable 660,661
 

@@ -77,6 +77,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 		if (Object.FindObjectOfType<SaveManager>() == null)
 		{
 			CustomDebug.Log("ERROR. No SaveManager baked into scene " + SceneManager.GetActiveScene().name + ". Creating one now.", DebugType.GameSaving, this);
+			CreateSaveManagerForScene();
 		}
 	}
 
@@ -150,7 +151,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 	{
 		if (!_entryDoorHasBeenOpened)
 		{
-			OpenEntryDoorTriggerCall.Trigger(toggle: false);
+			OpenEntryDoorTriggerCall.Trigger(false);
 			_entryDoorHasBeenOpened = true;
 		}
 	}
@@ -159,7 +160,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 	{
 		if (!(ExitDoorAnimator == null) && !(OpenExitDoorTriggerCall == null) && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, ExitDoorAnimator.transform.position) <= 7f && !_exitDoorHasBeenOpened)
 		{
-			OpenExitDoorTriggerCall.Trigger(toggle: false);
+			OpenExitDoorTriggerCall.Trigger(false);
 			if (!ExitDoorAnimator.GetBool("OpenDoor"))
 			{
 				ExitDoorAnimator.SetBool("OpenDoor", value: true);

@@ -416,7 +416,7 @@ public class Loading_RootManager : BaseBehavior
         SceneManager.sceneLoaded += SceneHasBeenManuallyLoadedWithoutAsync;
 
         SavePlayerProgress();
-        Player_Manager.Instance.Common.ResetAllPlayerSettings(fullReset: true, dontReloadSkybox: true);
+        Player_Manager.Instance.Common.ResetAllPlayerSettings(true, true);
 
         SceneManager.LoadScene(sceneToLoad);
     }
@@ -484,7 +484,7 @@ public class Loading_RootManager : BaseBehavior
     private void FirstSceneHasBeenLoadedFromTitleScreen(string scene)
     {
         Player_Manager.Instance.Common.MenuManager.ToggleMainMenu(false);
-        Player_Manager.Instance.Common.ResetAllPlayerSettings(fullReset: true, dontReloadSkybox: true);
+        Player_Manager.Instance.Common.ResetAllPlayerSettings(true, true);
         TeleportAndSnapPlayerToNewScene(scene);
     }
 

@@ -51,7 +51,7 @@ public class Player_Behavior_CameraSink : Player_Behavior_Base
 			DoneSinking();
 		}
 
-		_sinkTime = _playerMovementSettings.SinkMultiplierCurve.Evaluate(_timer / _playerMovementSettings.SinkDuration);
+		_sinkTime = _playerMovementSettings.SinkMultiplierCurve.Evaluate(_timer / sinkDuration);
 		_speedTime = _playerMovementSettings.SpeedMultiplierCurve.Evaluate(_timer / sinkDuration);
 		_lookTime = _playerMovementSettings.LookMultiplierCurve.Evaluate(_timer / sinkDuration);
 

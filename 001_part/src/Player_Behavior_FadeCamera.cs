@@ -76,7 +76,7 @@ public class Player_Behavior_FadeCamera : Player_Behavior_Base {
 			_colorTimer += Time.deltaTime;
 			return;
 		}
-		GameplayGUIManager.Instance.HideGameGUI ();
+		GameplayGUIManager.Instance.HideGameGUI (false);
 	}
 	#endregion
 

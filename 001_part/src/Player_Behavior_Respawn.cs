@@ -46,7 +46,7 @@ public class Player_Behavior_Respawn : Player_Behavior_Base {
 			OnDying.Invoke();
 		}
 		PortableObject.DetachAllPortables ();
-		CameraShakeSettings.StopCameraShake ();
+		CameraShakeSettings.StopCameraShake (null);
 		TogglePlayerCollider (true);
 		SaveManager.ReloadScene ();
 		StaticHelperClass.InvokeGarbageCollector ();
@@ -59,7 +59,7 @@ public class Player_Behavior_Respawn : Player_Behavior_Base {
 		if (screen != null) {
 			screen.Fade (_playerCommon.PlayerAdvancedSettings.RespawnFadeInSettings);
 		}
-		GameplayGUIManager.Instance.HideGameGUI ();
+		GameplayGUIManager.Instance.HideGameGUI (false);
 		if (DoneRespawning != null) {
 			DoneRespawning ();
 		}

@@ -339,7 +339,7 @@ public class Player_Common
             Player_State_ShadowSinking.ShadowSinkDurationMultiplier = 1f;
             SaveCondition_Player.ToggleGroundedConditionForDex(false);
             Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING = false;
-            CameraShakeSettings.StopCameraShake();
+            CameraShakeSettings.StopCameraShake(null);
 
             if (OnResettingPlayerSettingsByReloadingScene != null)
             {

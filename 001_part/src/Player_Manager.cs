@@ -271,6 +271,7 @@ public class Player_Manager : BaseBehavior
         {
             LoadingRootManager = FindObjectOfType<Loading_RootManager>();
         }
+        Common.LoadingRootManager = LoadingRootManager;
         LoadingRootManager.enabled = enable;
         LoadingRootManager.LoadingSetup();
     }

@@ -44,7 +44,7 @@ public class Player_Transition_DropObject : Player_Transition_Base {
         if (_portableObject == null) return;
         OnPortablePutDown?.Invoke();
 
-        _portableObject.LetGo();
+        _portableObject.LetGo(UnityEngine.Vector3.zero);
         _portableObject = null;
     }
     #endregion

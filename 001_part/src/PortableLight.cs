@@ -1,4 +1,5 @@
 using UnityEngine;
+using FullInspector;
 using System.Collections.Generic;
 
 public class PortableLight : PortableObject

@@ -59,7 +59,7 @@ public class SaveManager : MonoBehaviour
     {
         AllSavables.Clear();
         MySaveDataContainers = new List<SaveStateContainer>();
-        List<ISavable> allSavables = StaticHelperClass.FindAllInterfacesOfType<ISavable>();
+        List<ISavable> allSavables = new List<ISavable>(StaticHelperClass.FindAllInterfacesOfType<ISavable>());
         foreach (ISavable savable in allSavables)
         {
             if (AllSavables.Contains(savable))

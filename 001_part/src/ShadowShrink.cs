@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public class ShadowShrink : MonoBehaviour
 {
@@ -230,7 +231,9 @@ public class ShadowShrink : MonoBehaviour
 
     private bool CheckIfInLight()
     {
-        return false;
+        _relevantLights.Clear();
+        _relevantLights.UnionWith(LightCollider.AllLights);
+        return CheckIfInLight(_relevantLights);
     }
 
     private bool CheckIfInLight(HashSet<Light> lights)

@@ -43,7 +43,7 @@ public static class StaticHelperClass
     public static int Wrap(int value, int min, int max)
     {
         int del = min - 1;
-        if (value > max) return ((value - del) % (max - del)) + del;
+        if (value > max) return ((value - min) % (max - min + 1)) + min;
         if (value < min) return (Modulo(value, (max - min + 1))) + min;
         return value;
     }
@@ -160,7 +160,7 @@ public static class StaticHelperClass
         {
             obj.SetActive(!obj.activeInHierarchy);
         }
-        else if (setObjectTo == TA_ToggleGameObject.ActiveState.On)
+        else if (setObjectTo == TA_ToggleGameObject.ActiveState.Activate)
         {
             obj.SetActive(true);
         }

@@ -36,7 +36,7 @@ public class TA_Cond_Index : TriggerAction {
         if (!CheckCondition()) {
             // Didn't meet condition - Cancel this trigger
             if (TriggerToStop != null) {
-                TriggerToStop.CancelTrigger(ResetTriggerOnCancel: true);
+                TriggerToStop.CancelTrigger(true);
             }
             if (CallTriggerIfConditionIsNotMet) {
                 TriggerToCallIfConditionIsNotMet.Trigger();

@@ -29,7 +29,7 @@ public class TA_Fade : TriggerAction {
 
     public override float Trigger() {
         if (HideHudWhenFadingOut && GameplayGUIManager.Instance != null) {
-            GameplayGUIManager.Instance.HideGameGUI(hide: true);
+            GameplayGUIManager.Instance.HideGameGUI(true);
         }
         _screenFade = Player_Manager.Instance.Common.MenuManager.ScreenFade;
 

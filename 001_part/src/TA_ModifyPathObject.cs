@@ -1,5 +1,4 @@
 using FullInspector;
-using PG;
 using UnityEngine;
 
 public class TA_ModifyPathObject : TriggerAction

@@ -46,6 +46,7 @@ public class TA_MovingObject_SetIndex : TriggerAction
         {
             Debug.Log("Index reference not set! Forcing an index on " + MovingObject.gameObject.name, this);
             MovingObject.AutoSetupIndex();
+            Index = MovingObject.Index;
         }
 
         if (AddOrSetIndex == SetIndexType.Add)

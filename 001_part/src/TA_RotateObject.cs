@@ -47,6 +47,7 @@ public class TA_RotateObject : TriggerAction
         {
             Debug.Log("Index reference not set! Forcing an index on " + RotatingObject.gameObject.name, this);
             RotatingObject.AutoSetupIndex();
+            Index = RotatingObject.Index;
         }
 
         if (AddOrSetIndex == SetIndexType.Add)

@@ -159,7 +159,7 @@ public class TA_TranslateObj2Obj : TriggerAction
             else
             {
                 _currentTranslator = trans.gameObject.AddComponent<IA_TranslateObj2Obj>();
-                _currentTranslator.SetDestinationAndDuration(TransformToTranslateTo, Duration);
+                _currentTranslator.SetDestinationAndDuration(TransformToTranslateTo, Duration, false);
             }
         }
         else

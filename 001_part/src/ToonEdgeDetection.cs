@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
 
 [ExecuteInEditMode]
 public class ToonEdgeDetection : MonoBehaviour {

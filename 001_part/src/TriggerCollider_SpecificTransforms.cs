@@ -73,7 +73,7 @@ public class TriggerCollider_SpecificTransforms : TriggerAbstract
 
     protected override void SecondUpdate()
     {
-        if (StaticHelperClass.UpdateInterval(UpdatePriority))
+        if (!StaticHelperClass.UpdateInterval(UpdatePriority))
         {
             return;
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FullInspector;
-using Topdown.Light2D;
 using UnityEngine;
 
 /// <summary>

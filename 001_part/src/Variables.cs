@@ -62,7 +62,7 @@ public class Variables : BaseBehavior, ISavable
         {
             if (WrapInt)
             {
-                Int = Int + MaxInt + 1;
+                Int = Int + (MaxInt - MinInt + 1);
                 Int = ((Int - MinInt) % (MaxInt - MinInt + 1)) + MinInt;
             }
             else
@@ -94,7 +94,7 @@ public class Variables : BaseBehavior, ISavable
         {
             if (WrapFloat)
             {
-                Float = Float + MaxFloat + 1;
+                Float = Float + (MaxFloat - MinFloat + 1);
                 Float = ((Float - MinFloat) % (MaxFloat - MinFloat + 1)) + MinFloat;
             }
             else

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+
+//Writes and reads the game's data files (progress, settings) as binary.
+public static class FileSavingManager
+{
+    public static void SaveBinaryToFile(object data, string folder, string file)
+    {
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, file);
+        using (FileStream stream = new FileStream(path, FileMode.Create))
+        {
+            new BinaryFormatter().Serialize(stream, data);
+        }
+        CustomDebug.Log("Saved " + path, DebugType.GameSaving);
+    }
+
+    public static T LoadBinaryFromFile<T>(string folder, string file) where T : class
+    {
+        string path = Path.Combine(folder, file);
+        if (!File.Exists(path))
+        {
+            return null;
+        }
+        try
+        {
+            using (FileStream stream = new FileStream(path, FileMode.Open))
+            {
+                return new BinaryFormatter().Deserialize(stream) as T;
+            }
+        }
+        catch (Exception e)
+        {
+            CustomDebug.LogError("Could not read " + path + ": " + e.Message, DebugType.GameSaving, null);
+            return null;
+        }
+    }
+}

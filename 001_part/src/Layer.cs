@@ -1,0 +1,7 @@
+/// <summary>
+/// Layer indices the code compares GameObject.layer against.
+/// </summary>
+public enum Layer
+{
+    Default = 0
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a sound trigger action starts or stops its sound.
+/// </summary>
+public enum MySoundType
+{
+    Start,
+    Stop
+}

@@ -1,0 +1,114 @@
+// Stand-in for Rewired.Player (Rewired input library): actions by name answered from what the host or a test feeds; vibration calls recorded.
+using System.Collections.Generic;
+
+namespace Rewired
+{
+    public class Player
+    {
+        public readonly int id;
+        public string name;
+        public bool isPlaying = true;
+
+        private readonly Dictionary<string, FedValue<bool>> _buttons = new Dictionary<string, FedValue<bool>>();
+        private readonly Dictionary<string, FedValue<float>> _axes = new Dictionary<string, FedValue<float>>();
+
+        public readonly ControllerHelper controllers = new ControllerHelper();
+        public readonly List<VibrationCall> VibrationCalls = new List<VibrationCall>();
+
+        public Player(int id, string name)
+        {
+            this.id = id;
+            this.name = name;
+        }
+
+        // Feed: the state of an action from the next frame on (held until fed again).
+        public void SetButton(string actionName, bool pressed) => Button(actionName).Feed(pressed);
+        public void SetAxis(string actionName, float value) => Axis(actionName).Feed(value);
+
+        public bool GetButton(string actionName) => Button(actionName).Current;
+        public bool GetButtonDown(string actionName) => Button(actionName).Current && !Button(actionName).Previous;
+        public bool GetButtonUp(string actionName) => !Button(actionName).Current && Button(actionName).Previous;
+        public float GetAxis(string actionName) => Axis(actionName).Current;
+        public float GetAxisRaw(string actionName) => Axis(actionName).Current;
+
+        public bool GetAnyButton()
+        {
+            foreach (FedValue<bool> button in _buttons.Values)
+                if (button.Current) return true;
+            return false;
+        }
+
+        public void SetVibration(int motorIndex, float motorLevel)
+        {
+            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, -1f, UnityEngine.Time.frameCount));
+        }
+
+        public void SetVibration(int motorIndex, float motorLevel, float duration)
+        {
+            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, duration, UnityEngine.Time.frameCount));
+        }
+
+        public void StopVibration()
+        {
+            VibrationCalls.Add(new VibrationCall(-1, 0f, 0f, UnityEngine.Time.frameCount));
+        }
+
+        private FedValue<bool> Button(string actionName)
+        {
+            FedValue<bool> value;
+            if (!_buttons.TryGetValue(actionName, out value)) _buttons[actionName] = value = new FedValue<bool>();
+            return value;
+        }
+
+        private FedValue<float> Axis(string actionName)
+        {
+            FedValue<float> value;
+            if (!_axes.TryGetValue(actionName, out value)) _axes[actionName] = value = new FedValue<float>();
+            return value;
+        }
+
+        // Motor -1 with level 0 is a StopVibration call; Duration -1 means no duration was given.
+        public struct VibrationCall
+        {
+            public int Motor;
+            public float Level;
+            public float Duration;
+            public int Frame;
+
+            public VibrationCall(int motor, float level, float duration, int frame)
+            {
+                Motor = motor;
+                Level = level;
+                Duration = duration;
+                Frame = frame;
+            }
+
+            public bool IsStop => Motor < 0;
+        }
+
+        public class ControllerHelper
+        {
+            public readonly MapHelper maps = new MapHelper();
+
+            // Set by the host or a test; otherwise the controller last fed a press or movement.
+            public Controller lastActiveController;
+
+            public Controller GetLastActiveController() => lastActiveController ?? ReInput.controllers.GetLastActiveController();
+
+            public class MapHelper
+            {
+                private readonly List<ControllerMap> _maps = new List<ControllerMap>();
+
+                public void AddMap(ControllerMap map) => _maps.Add(map);
+
+                public IList<ControllerMap> GetMaps(ControllerType controllerType, int controllerId)
+                {
+                    List<ControllerMap> found = new List<ControllerMap>();
+                    foreach (ControllerMap map in _maps)
+                        if (map.controllerType == controllerType && map.controllerId == controllerId) found.Add(map);
+                    return found;
+                }
+            }
+        }
+    }
+}

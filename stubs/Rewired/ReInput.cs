@@ -1,0 +1,90 @@
+// Stand-in for Rewired.ReInput (Rewired input library): the players and the connected controllers, fed by the host or a test.
+using System.Collections.Generic;
+
+namespace Rewired
+{
+    public static class ReInput
+    {
+        public static bool isReady = true;
+
+        public static PlayerHelper players { get; private set; } = new PlayerHelper();
+        public static ControllerHelper controllers { get; private set; } = new ControllerHelper();
+
+        private static long s_manualFrames;
+
+        // The frame readers are in: Time.frameCount plus the explicit NextFrame steps.
+        internal static long CurrentFrame => ((long)UnityEngine.Time.frameCount << 20) + s_manualFrames;
+
+        // Moves the fed values on one frame for callers that do not advance Time.frameCount.
+        // Values roll lazily, once per change of frame, so calling it as well as running frames is harmless.
+        public static void NextFrame()
+        {
+            s_manualFrames++;
+        }
+
+        public static void Reset()
+        {
+            isReady = true;
+            players = new PlayerHelper();
+            controllers = new ControllerHelper();
+        }
+
+        public class PlayerHelper
+        {
+            private readonly List<Player> _players = new List<Player>();
+
+            public IList<Player> AllPlayers => _players;
+
+            // Player ids start at 0; a player is made the first time its id is asked for.
+            public Player GetPlayer(int playerId)
+            {
+                if (playerId < 0) return null;
+                while (_players.Count <= playerId)
+                    _players.Add(new Player(_players.Count, "Player" + _players.Count));
+                return _players[playerId];
+            }
+
+            public Player GetPlayer(string name)
+            {
+                foreach (Player player in _players)
+                    if (player.name == name) return player;
+                return null;
+            }
+        }
+
+        public class ControllerHelper
+        {
+            public readonly Controller Keyboard = new Controller(ControllerType.Keyboard, 0, "Keyboard", 512, 0);
+            public readonly Mouse Mouse = new Mouse();
+            private readonly List<Joystick> _joysticks = new List<Joystick>();
+
+            internal Controller lastActiveController;
+
+            public IList<Joystick> Joysticks => _joysticks;
+
+            public void AddJoystick(Joystick joystick) => _joysticks.Add(joystick);
+
+            public void RemoveJoystick(Joystick joystick)
+            {
+                _joysticks.Remove(joystick);
+                if (lastActiveController == joystick) lastActiveController = null;
+            }
+
+            public Controller GetLastActiveController() => lastActiveController;
+
+            public bool GetAnyButtonDown(ControllerType type)
+            {
+                switch (type)
+                {
+                    case ControllerType.Keyboard: return Keyboard.GetAnyButtonDown();
+                    case ControllerType.Mouse: return Mouse.GetAnyButtonDown();
+                    case ControllerType.Joystick:
+                        foreach (Joystick joystick in _joysticks)
+                            if (joystick.GetAnyButtonDown()) return true;
+                        return false;
+                }
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,105 @@
+// Stand-in for UnityEngine.EventSystems input modules and raycasters (Unity UI): StandaloneInputModule turns the legacy Input's axes/buttons into move/submit/cancel events.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    [RequireComponent(typeof(EventSystem))]
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        protected EventSystem eventSystem => GetComponent<EventSystem>();
+
+        public abstract void Process();
+        public virtual bool IsModuleSupported() { return true; }
+        public virtual bool ShouldActivateModule() { return enabled && gameObject.activeInHierarchy; }
+        public virtual void ActivateModule() { }
+        public virtual void DeactivateModule() { }
+        public virtual void UpdateModule() { }
+        public virtual bool IsPointerOverGameObject(int pointerId) { return false; }
+    }
+
+    public abstract class PointerInputModule : BaseInputModule
+    {
+        public const int kMouseLeftId = -1;
+    }
+
+    public class StandaloneInputModule : PointerInputModule
+    {
+        private string m_HorizontalAxis = "Horizontal";
+        private string m_VerticalAxis = "Vertical";
+        private string m_SubmitButton = "Submit";
+        private string m_CancelButton = "Cancel";
+        private float m_InputActionsPerSecond = 10f;
+        private float m_RepeatDelay = 0.5f;
+        private bool m_ForceModuleActive;
+
+        public string horizontalAxis { get => m_HorizontalAxis; set => m_HorizontalAxis = value; }
+        public string verticalAxis { get => m_VerticalAxis; set => m_VerticalAxis = value; }
+        public string submitButton { get => m_SubmitButton; set => m_SubmitButton = value; }
+        public string cancelButton { get => m_CancelButton; set => m_CancelButton = value; }
+        public float inputActionsPerSecond { get => m_InputActionsPerSecond; set => m_InputActionsPerSecond = value; }
+        public float repeatDelay { get => m_RepeatDelay; set => m_RepeatDelay = value; }
+        public bool forceModuleActive { get => m_ForceModuleActive; set => m_ForceModuleActive = value; }
+
+        private MoveDirection m_LastDir = MoveDirection.None;
+        private float m_NextMoveTime;
+
+        // Unknown axes/buttons count as idle.
+        private static float Axis(string name) { try { return string.IsNullOrEmpty(name) ? 0f : Input.GetAxisRaw(name); } catch (Exception) { return 0f; } }
+        private static bool Down(string name) { try { return !string.IsNullOrEmpty(name) && Input.GetButtonDown(name); } catch (Exception) { return false; } }
+
+        public override void Process()
+        {
+            EventSystem es = eventSystem;
+            if (es == null || es.currentSelectedGameObject == null) return;
+            var data = new BaseEventData(es);
+            ExecuteEvents.Execute(es.currentSelectedGameObject, data, ExecuteEvents.updateSelectedHandler);
+            if (data.used || !es.sendNavigationEvents) return;
+            if (SendMove(es)) return;
+            GameObject sel = es.currentSelectedGameObject;
+            if (sel == null) return;
+            if (Down(m_SubmitButton)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.submitHandler);
+            if (Down(m_CancelButton)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.cancelHandler);
+        }
+
+        // First move at once, the next after repeatDelay, then inputActionsPerSecond while held.
+        private bool SendMove(EventSystem es)
+        {
+            var v = new Vector2(Axis(m_HorizontalAxis), Axis(m_VerticalAxis));
+            MoveDirection dir = MoveDirection.None;
+            if (Mathf.Abs(v.x) >= 0.6f || Mathf.Abs(v.y) >= 0.6f)
+            {
+                if (Mathf.Abs(v.x) > Mathf.Abs(v.y)) dir = v.x > 0 ? MoveDirection.Right : MoveDirection.Left;
+                else dir = v.y > 0 ? MoveDirection.Up : MoveDirection.Down;
+            }
+            if (dir == MoveDirection.None) { m_LastDir = MoveDirection.None; return false; }
+            float now = Time.unscaledTime;
+            if (dir == m_LastDir)
+            {
+                if (now < m_NextMoveTime) return false;
+                m_NextMoveTime = now + 1f / Mathf.Max(0.01f, m_InputActionsPerSecond);
+            }
+            else
+            {
+                m_LastDir = dir;
+                m_NextMoveTime = now + m_RepeatDelay;
+            }
+            var axis = new AxisEventData(es) { moveVector = v, moveDir = dir };
+            ExecuteEvents.Execute(es.currentSelectedGameObject, axis, ExecuteEvents.moveHandler);
+            return axis.used;
+        }
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour
+    {
+        internal static readonly List<BaseRaycaster> all = new List<BaseRaycaster>();
+
+        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+        public abstract Camera eventCamera { get; }
+        public virtual int sortOrderPriority => int.MinValue;
+        public virtual int renderOrderPriority => int.MinValue;
+
+        protected override void OnEnable() { base.OnEnable(); if (!all.Contains(this)) all.Add(this); }
+        protected override void OnDisable() { all.Remove(this); base.OnDisable(); }
+    }
+}

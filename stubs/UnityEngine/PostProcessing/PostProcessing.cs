@@ -1,0 +1,220 @@
+// Stand-in for UnityEngine.Rendering.PostProcessing (Unity Post Processing Stack v2 package): layers, volumes, profiles and effect settings kept as state; no effect is rendered.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Rendering.PostProcessing
+{
+    public abstract class ParameterOverride
+    {
+        public bool overrideState;
+        internal ParameterOverride Clone() => (ParameterOverride)MemberwiseClone();
+    }
+
+    [Serializable]
+    public class ParameterOverride<T> : ParameterOverride
+    {
+        public T value;
+        public ParameterOverride() { }
+        public ParameterOverride(T value) : this(value, false) { }
+        public ParameterOverride(T value, bool overrideState) { this.value = value; this.overrideState = overrideState; }
+        public void Override(T x) { overrideState = true; value = x; }
+        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
+        public override string ToString() => value + (overrideState ? " (override)" : "");
+    }
+
+    [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
+    [Serializable] public sealed class IntParameter : ParameterOverride<int> { }
+    [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
+    [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
+    [Serializable] public sealed class Vector2Parameter : ParameterOverride<Vector2> { }
+    [Serializable] public sealed class Vector4Parameter : ParameterOverride<Vector4> { }
+    [Serializable] public sealed class TextureParameter : ParameterOverride<Texture> { }
+
+    [Serializable]
+    public class PostProcessEffectSettings : ScriptableObject
+    {
+        public bool active = true;
+        public BoolParameter enabled = new BoolParameter { value = false };
+
+        public virtual bool IsEnabledAndSupported(PostProcessRenderContext context) => enabled.value;
+        public void SetAllOverridesTo(bool state, bool excludeEnabled = true)
+        {
+            foreach (var p in Parameters()) if (!(excludeEnabled && ReferenceEquals(p, enabled))) p.overrideState = state;
+        }
+        internal IEnumerable<ParameterOverride> Parameters()
+        {
+            foreach (FieldInfo f in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                if (f.GetValue(this) is ParameterOverride p) yield return p;
+        }
+        // A copy whose parameters are copies too (as a profile instance gets).
+        internal PostProcessEffectSettings Clone()
+        {
+            var copy = (PostProcessEffectSettings)Activator.CreateInstance(GetType());
+            foreach (FieldInfo f in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                object v = f.GetValue(this);
+                f.SetValue(copy, v is ParameterOverride p ? p.Clone() : v);
+            }
+            copy.name = name;
+            return copy;
+        }
+    }
+
+    public sealed class PostProcessRenderContext { public Camera camera; }
+
+    [Serializable]
+    public sealed class Bloom : PostProcessEffectSettings
+    {
+        public FloatParameter intensity = new FloatParameter { value = 0f };
+        public FloatParameter threshold = new FloatParameter { value = 1f };
+        [Range(0f, 1f)] public FloatParameter softKnee = new FloatParameter { value = 0.5f };
+        public FloatParameter clamp = new FloatParameter { value = 65472f };
+        [Range(1f, 10f)] public FloatParameter diffusion = new FloatParameter { value = 7f };
+        [Range(-1f, 1f)] public FloatParameter anamorphicRatio = new FloatParameter { value = 0f };
+        public ColorParameter color = new ColorParameter { value = Color.white };
+        public BoolParameter fastMode = new BoolParameter { value = false };
+        public TextureParameter dirtTexture = new TextureParameter();
+        public FloatParameter dirtIntensity = new FloatParameter { value = 0f };
+    }
+
+    [Serializable]
+    public sealed class ChromaticAberration : PostProcessEffectSettings
+    {
+        public TextureParameter spectralLut = new TextureParameter();
+        [Range(0f, 1f)] public FloatParameter intensity = new FloatParameter { value = 0f };
+        public BoolParameter fastMode = new BoolParameter { value = false };
+    }
+
+    [Serializable]
+    public sealed class Vignette : PostProcessEffectSettings
+    {
+        public ColorParameter color = new ColorParameter { value = new Color(0f, 0f, 0f, 1f) };
+        public Vector2Parameter center = new Vector2Parameter { value = new Vector2(0.5f, 0.5f) };
+        [Range(0f, 1f)] public FloatParameter intensity = new FloatParameter { value = 0f };
+        [Range(0.01f, 1f)] public FloatParameter smoothness = new FloatParameter { value = 0.2f };
+        [Range(0f, 1f)] public FloatParameter roundness = new FloatParameter { value = 1f };
+        public BoolParameter rounded = new BoolParameter { value = false };
+    }
+
+    public sealed class PostProcessProfile : ScriptableObject
+    {
+        public List<PostProcessEffectSettings> settings = new List<PostProcessEffectSettings>();
+        public bool isDirty = true;
+
+        public T AddSettings<T>() where T : PostProcessEffectSettings => (T)AddSettings(typeof(T));
+        public PostProcessEffectSettings AddSettings(Type type)
+        {
+            if (HasSettings(type)) throw new InvalidOperationException("An effect of this type already exists in the profile");
+            var effect = (PostProcessEffectSettings)Activator.CreateInstance(type);
+            effect.name = type.Name;
+            return AddSettings(effect);
+        }
+        public PostProcessEffectSettings AddSettings(PostProcessEffectSettings effect)
+        {
+            if (effect == null) return null;
+            if (HasSettings(effect.GetType())) throw new InvalidOperationException("An effect of this type already exists in the profile");
+            settings.Add(effect);
+            isDirty = true;
+            return effect;
+        }
+        public void RemoveSettings<T>() where T : PostProcessEffectSettings => RemoveSettings(typeof(T));
+        public void RemoveSettings(Type type)
+        {
+            int i = settings.FindIndex(s => s != null && s.GetType() == type);
+            if (i < 0) throw new InvalidOperationException("No effect of this type in the profile");
+            settings.RemoveAt(i);
+            isDirty = true;
+        }
+        public bool HasSettings<T>() where T : PostProcessEffectSettings => HasSettings(typeof(T));
+        public bool HasSettings(Type type) => settings.Exists(s => s != null && s.GetType() == type);
+        public T GetSetting<T>() where T : PostProcessEffectSettings
+        {
+            foreach (var s in settings) if (s is T t && s.GetType() == typeof(T)) return t;
+            return null;
+        }
+        public bool TryGetSettings<T>(out T outSetting) where T : PostProcessEffectSettings
+        {
+            outSetting = GetSetting<T>();
+            return outSetting != null;
+        }
+
+        internal PostProcessProfile Clone()
+        {
+            var copy = (PostProcessProfile)Activator.CreateInstance(typeof(PostProcessProfile));
+            copy.name = name + " (Instance)";
+            foreach (var s in settings) copy.settings.Add(s != null ? s.Clone() : null);
+            return copy;
+        }
+    }
+
+    public sealed class PostProcessVolume : MonoBehaviour
+    {
+        public PostProcessProfile sharedProfile;
+        public bool isGlobal;
+        public float blendDistance;
+        [Range(0f, 1f)] public float weight = 1f;
+        public float priority;
+        PostProcessProfile _instance;
+
+        // Like the package: reading .profile gives this volume its own copy of the shared profile.
+        public PostProcessProfile profile
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    if (sharedProfile == null) sharedProfile = (PostProcessProfile)Activator.CreateInstance(typeof(PostProcessProfile));
+                    _instance = sharedProfile.Clone();
+                }
+                return _instance;
+            }
+            set => _instance = value;
+        }
+        public bool HasInstantiatedProfile() => _instance != null;
+    }
+
+    [Serializable]
+    public sealed class FastApproximateAntialiasing
+    {
+        public bool fastMode;
+        public bool keepAlpha;
+    }
+
+    [Serializable]
+    public sealed class SubpixelMorphologicalAntialiasing
+    {
+        public enum Quality { Low = 0, Medium = 1, High = 2 }
+        public Quality quality = Quality.High;
+    }
+
+    [Serializable]
+    public sealed class TemporalAntialiasing
+    {
+        [Range(0.1f, 1f)] public float jitterSpread = 0.75f;
+        [Range(0f, 3f)] public float sharpness = 0.25f;
+        [Range(0f, 0.99f)] public float stationaryBlending = 0.95f;
+        [Range(0f, 0.99f)] public float motionBlending = 0.85f;
+        public Vector2 jitter { get; private set; }
+        public int sampleIndex { get; private set; }
+        public void ResetHistory() => sampleIndex = 0;
+    }
+
+    public sealed class PostProcessLayer : MonoBehaviour
+    {
+        public enum Antialiasing { None = 0, FastApproximateAntialiasing = 1, SubpixelMorphologicalAntialiasing = 2, TemporalAntialiasing = 3 }
+
+        public Transform volumeTrigger;
+        public LayerMask volumeLayer;
+        public bool stopNaNPropagation = true;
+        public bool finalBlitToCameraTarget;
+        public Antialiasing antialiasingMode = Antialiasing.None;
+        public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
+        public SubpixelMorphologicalAntialiasing subpixelMorphologicalAntialiasing = new SubpixelMorphologicalAntialiasing();
+        public FastApproximateAntialiasing fastApproximateAntialiasing = new FastApproximateAntialiasing();
+        public bool breakBeforeColorGrading;
+
+        public void ResetHistory() => temporalAntialiasing.ResetHistory();
+        public bool HasOpaqueOnlyEffects(PostProcessRenderContext context) => false;
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.QualitySettings, Screen, Display and Cursor (Unity engine): settings kept as state of a 1920x1080 desktop.
+using System;
+
+namespace UnityEngine
+{
+    public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
+    public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
+    public enum ShadowmaskMode { Shadowmask = 0, DistanceShadowmask = 1 }
+    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+
+    public static class QualitySettings
+    {
+        static readonly string[] s_names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        static int s_level = 5;
+        public static string[] names => (string[])s_names.Clone();
+        public static int GetQualityLevel() => s_level;
+        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_level = Math.Clamp(index, 0, s_names.Length - 1);
+
+        internal static void ResetState()
+        {
+            s_level = 5; vSyncCount = 1; antiAliasing = 0; shadows = ShadowQuality.All; shadowResolution = ShadowResolution.High;
+        }
+
+        public static int vSyncCount = 1;
+        public static int antiAliasing;
+        public static ShadowQuality shadows = ShadowQuality.All;
+        public static ShadowResolution shadowResolution = ShadowResolution.High;
+        public static ShadowmaskMode shadowmaskMode = ShadowmaskMode.DistanceShadowmask;
+        public static float shadowDistance = 150f;
+        public static int shadowCascades = 4;
+        public static int pixelLightCount = 4;
+        public static int maxQueuedFrames = 2;
+        public static float lodBias = 2f;
+    }
+
+    public struct Resolution
+    {
+        public int width;
+        public int height;
+        public int refreshRate;
+        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
+    }
+
+    public static class Screen
+    {
+        static int s_width = 1920, s_height = 1080;
+        static FullScreenMode s_mode = FullScreenMode.FullScreenWindow;
+        static Resolution s_current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        static readonly Resolution[] s_resolutions =
+        {
+            new Resolution { width = 800, height = 600, refreshRate = 60 },
+            new Resolution { width = 1024, height = 768, refreshRate = 60 },
+            new Resolution { width = 1280, height = 720, refreshRate = 60 },
+            new Resolution { width = 1366, height = 768, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+        };
+
+        internal static void ResetState()
+        {
+            s_width = 1920; s_height = 1080; s_mode = FullScreenMode.FullScreenWindow;
+            s_current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        }
+
+        public static int width => s_width;
+        public static int height => s_height;
+        public static float dpi = 96f;
+        public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
+        // The display's mode: the chosen size in full screen, the desktop's otherwise.
+        public static Resolution currentResolution => s_current;
+        public static FullScreenMode fullScreenMode { get => s_mode; set => SetResolution(s_width, s_height, value); }
+        public static bool fullScreen { get => s_mode != FullScreenMode.Windowed; set => SetResolution(s_width, s_height, value); }
+
+        public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, preferredRefreshRate);
+        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode) => SetResolution(width, height, fullscreenMode, 0);
+        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
+        {
+            s_width = Math.Max(1, width);
+            s_height = Math.Max(1, height);
+            s_mode = fullscreenMode;
+            int rate = preferredRefreshRate > 0 ? preferredRefreshRate : 60;
+            s_current = fullscreenMode == FullScreenMode.Windowed
+                ? new Resolution { width = Display.main.systemWidth, height = Display.main.systemHeight, refreshRate = rate }
+                : new Resolution { width = s_width, height = s_height, refreshRate = rate };
+        }
+    }
+
+    public class Display
+    {
+        public static Display[] displays = { new Display() };
+        public static Display main => displays[0];
+        public int systemWidth => 1920;
+        public int systemHeight => 1080;
+        public int renderingWidth => Screen.width;
+        public int renderingHeight => Screen.height;
+    }
+
+    public static class Cursor
+    {
+        internal static void ResetState() { visible = true; lockState = CursorLockMode.None; }
+        public static bool visible = true;
+        public static CursorLockMode lockState = CursorLockMode.None;
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    // For the host and tests: puts the render, screen and settings stand-ins back to a fresh start.
+    public static class RenderingStandIn
+    {
+        public static void Reset()
+        {
+            QualitySettings.ResetState(); Screen.ResetState(); Cursor.ResetState();
+            RenderTexture.ResetState(); Graphics.ResetState(); GL.ResetState(); Shader.ResetState();
+            AudioListener.volume = 1f; AudioListener.pause = false;
+            UnityEngine.Analytics.AnalyticsEvent.Sent.Clear();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine): a marker for renamed fields.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
+    public sealed class FormerlySerializedAsAttribute : Attribute
+    {
+        public string oldName { get; }
+        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+    }
+}

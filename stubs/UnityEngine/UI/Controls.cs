@@ -1,0 +1,252 @@
+// Stand-in for UnityEngine.UI Toggle, ToggleGroup, Slider, Dropdown (Unity UI): values with their change events, as the settings menus use them.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        public enum ToggleTransition { None, Fade }
+
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        private bool m_IsOn;
+        private ToggleGroup m_Group;
+
+        public ToggleTransition toggleTransition = ToggleTransition.Fade;
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set
+            {
+                if (m_Group != null) m_Group.UnregisterToggle(this);
+                m_Group = value;
+                if (m_Group != null && IsActive()) { m_Group.RegisterToggle(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
+            }
+        }
+
+        public bool isOn { get => m_IsOn; set => Set(value, true); }
+        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
+
+        private void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+            {
+                m_IsOn = true;
+                m_Group.NotifyToggleOn(this, sendCallback);
+            }
+            if (graphic != null) graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_Group != null) m_Group.RegisterToggle(this);
+        }
+
+        protected override void OnDisable()
+        {
+            if (m_Group != null) m_Group.UnregisterToggle(this);
+            base.OnDisable();
+        }
+
+        private void InternalToggle()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left) InternalToggle();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        private bool m_AllowSwitchOff;
+        [NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+
+        public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
+        public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
+
+        // Every other toggle of the group goes off.
+        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        {
+            foreach (Toggle t in m_Toggles.ToArray())
+            {
+                if (t == null || t == toggle) continue;
+                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+            }
+        }
+
+        public bool AnyTogglesOn() { return m_Toggles.Exists(t => t != null && t.isOn); }
+        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.FindAll(t => t != null && t.isOn); }
+
+        public void SetAllTogglesOff(bool sendCallback = true)
+        {
+            bool old = m_AllowSwitchOff;
+            m_AllowSwitchOff = true;
+            foreach (Toggle t in m_Toggles.ToArray())
+            {
+                if (t == null) continue;
+                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+            }
+            m_AllowSwitchOff = old;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private bool m_WholeNumbers;
+        private float m_Value;
+        private Direction m_Direction = Direction.LeftToRight;
+
+        public RectTransform fillRect;
+        public RectTransform handleRect;
+        public SliderEvent onValueChanged = new SliderEvent();
+
+        public Direction direction { get => m_Direction; set => m_Direction = value; }
+        public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
+        public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
+        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
+
+        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+
+        public float normalizedValue
+        {
+            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+        }
+
+        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
+
+        private float ClampValue(float input)
+        {
+            // min wins over max while min > max (as Mathf.Clamp in Unity).
+            float v = input < m_MinValue ? m_MinValue : (input > m_MaxValue ? m_MaxValue : input);
+            return m_WholeNumbers ? Mathf.Round(v) : v;
+        }
+
+        // onValueChanged fires only when the clamped value really changes.
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float newValue = ClampValue(input);
+            if (m_Value == newValue) return;
+            m_Value = newValue;
+            if (sendCallback) onValueChanged.Invoke(newValue);
+        }
+
+        private bool Horizontal => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft;
+        private bool Reversed => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
+        private float Step => m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
+
+        // Moving along the slider's axis changes its value by one step; other directions navigate.
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) { base.OnMove(eventData); return; }
+            float sign = 0f;
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left: if (Horizontal && FindSelectableOnLeft() == null) sign = Reversed ? 1f : -1f; break;
+                case MoveDirection.Right: if (Horizontal && FindSelectableOnRight() == null) sign = Reversed ? -1f : 1f; break;
+                case MoveDirection.Up: if (!Horizontal && FindSelectableOnUp() == null) sign = Reversed ? -1f : 1f; break;
+                case MoveDirection.Down: if (!Horizontal && FindSelectableOnDown() == null) sign = Reversed ? 1f : -1f; break;
+            }
+            if (sign == 0f) base.OnMove(eventData);
+            else Set(value + sign * Step, true);
+        }
+
+        private bool Along(Navigation.Mode axis) { return navigation.mode == Navigation.Mode.Automatic && (axis == Navigation.Mode.Horizontal) == Horizontal; }
+        public override Selectable FindSelectableOnLeft() { return Along(Navigation.Mode.Horizontal) ? null : base.FindSelectableOnLeft(); }
+        public override Selectable FindSelectableOnRight() { return Along(Navigation.Mode.Horizontal) ? null : base.FindSelectableOnRight(); }
+        public override Selectable FindSelectableOnUp() { return Along(Navigation.Mode.Vertical) ? null : base.FindSelectableOnUp(); }
+        public override Selectable FindSelectableOnDown() { return Along(Navigation.Mode.Vertical) ? null : base.FindSelectableOnDown(); }
+    }
+
+    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public string text { get; set; }
+            public Sprite image { get; set; }
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        private int m_Value;
+        private List<OptionData> m_Options = new List<OptionData>();
+
+        public RectTransform template;
+        public Text captionText;
+        public Image captionImage;
+        public Text itemText;
+        public Image itemImage;
+        public DropdownEvent onValueChanged = new DropdownEvent();
+
+        public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
+        public bool IsExpanded { get; private set; }
+
+        public int value { get => m_Value; set => Set(value, true); }
+        public void SetValueWithoutNotify(int input) { Set(input, false); }
+
+        // Ignored while there are no options; otherwise clamped to the options and shown in the caption.
+        private void Set(int input, bool sendCallback)
+        {
+            if (input == m_Value || m_Options.Count == 0) return;
+            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
+            RefreshShownValue();
+            if (sendCallback) onValueChanged.Invoke(m_Value);
+        }
+
+        public void RefreshShownValue()
+        {
+            OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
+            if (captionText != null) captionText.text = data != null && data.text != null ? data.text : "";
+            if (captionImage != null)
+            {
+                captionImage.sprite = data != null ? data.image : null;
+                captionImage.enabled = captionImage.sprite != null;
+            }
+        }
+
+        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
+        public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> options) { foreach (Sprite s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
+        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
+
+        // No pop-up list is built; the expanded flag is kept.
+        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
+        public void Hide() { IsExpanded = false; }
+
+        public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
+        public virtual void OnSubmit(BaseEventData eventData) { Show(); }
+        public virtual void OnCancel(BaseEventData eventData) { Hide(); }
+    }
+}
