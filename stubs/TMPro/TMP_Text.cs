@@ -71,9 +71,3 @@ namespace TMPro
     {
     }
 }
-
-namespace TMPro.Examples
-{
-    // TMP's example scripts are not used; the namespace is named by a using line.
-    public static class ExamplesNamespace { }
-}

@@ -1,10 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-public class G16_DesignerVariablesTests
+public class G16_DesignerVariablesTests : GameTest
 {
-    public G16_DesignerVariablesTests() { EngineHost.Reset(); }
-
     [Fact]
     public void G16_SetIndexActionAddsAndWrapsTheIndex()
     {

@@ -72,7 +72,9 @@ namespace UnityEngine
         }
         public static ScriptableObject CreateInstance(string className)
         {
-            var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(x => x.Name == className)).FirstOrDefault(x => x != null);
+            Type t = null;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+                try { t ??= a.GetTypes().FirstOrDefault(x => x.Name == className && typeof(ScriptableObject).IsAssignableFrom(x)); } catch (System.Reflection.ReflectionTypeLoadException) { }
             return t == null ? null : CreateInstance(t);
         }
     }

@@ -248,7 +248,8 @@ namespace UnityEngine
         // Sends a message by name to one object; returns whether it had a receiver.
         internal static bool Send(object target, string message, object arg = null, bool hasArg = false)
         {
-            var m = FindMethod(target.GetType(), message);
+            var type = target.GetType();
+            var m = hasArg ? FindMethod(type, message, 1) ?? FindMethod(type, message, 0) : FindMethod(type, message, 0);
             if (m == null) return false;
             var ps = m.GetParameters();
             object[] args = null;

@@ -66,7 +66,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static event Action onBeforeRender;
         public static event Action quitting;
         public static event LogCallback logMessageReceived;
@@ -87,7 +86,6 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
 
     public static class Debug
     {
@@ -96,6 +94,7 @@ namespace UnityEngine
         static void Write(LogType type, string msg)
         {
             string line = type == LogType.Log ? msg : type + ": " + msg;
+            if (EngineHost.Log.Count >= 20000) EngineHost.Log.RemoveRange(0, 10000);
             EngineHost.Log.Add(line);
             Console.Out.WriteLine(line);
             Application.RaiseLog(msg, "", type);

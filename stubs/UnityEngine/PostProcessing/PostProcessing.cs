@@ -24,11 +24,8 @@ namespace UnityEngine.Rendering.PostProcessing
     }
 
     [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
-    [Serializable] public sealed class IntParameter : ParameterOverride<int> { }
     [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
     [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
-    [Serializable] public sealed class Vector2Parameter : ParameterOverride<Vector2> { }
-    [Serializable] public sealed class Vector4Parameter : ParameterOverride<Vector4> { }
     [Serializable] public sealed class TextureParameter : ParameterOverride<Texture> { }
 
     [Serializable]
@@ -37,16 +34,6 @@ namespace UnityEngine.Rendering.PostProcessing
         public bool active = true;
         public BoolParameter enabled = new BoolParameter { value = false };
 
-        public virtual bool IsEnabledAndSupported(PostProcessRenderContext context) => enabled.value;
-        public void SetAllOverridesTo(bool state, bool excludeEnabled = true)
-        {
-            foreach (var p in Parameters()) if (!(excludeEnabled && ReferenceEquals(p, enabled))) p.overrideState = state;
-        }
-        internal IEnumerable<ParameterOverride> Parameters()
-        {
-            foreach (FieldInfo f in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                if (f.GetValue(this) is ParameterOverride p) yield return p;
-        }
         // A copy whose parameters are copies too (as a profile instance gets).
         internal PostProcessEffectSettings Clone()
         {
@@ -60,8 +47,6 @@ namespace UnityEngine.Rendering.PostProcessing
             return copy;
         }
     }
-
-    public sealed class PostProcessRenderContext { public Camera camera; }
 
     [Serializable]
     public sealed class Bloom : PostProcessEffectSettings
@@ -86,21 +71,9 @@ namespace UnityEngine.Rendering.PostProcessing
         public BoolParameter fastMode = new BoolParameter { value = false };
     }
 
-    [Serializable]
-    public sealed class Vignette : PostProcessEffectSettings
-    {
-        public ColorParameter color = new ColorParameter { value = new Color(0f, 0f, 0f, 1f) };
-        public Vector2Parameter center = new Vector2Parameter { value = new Vector2(0.5f, 0.5f) };
-        [Range(0f, 1f)] public FloatParameter intensity = new FloatParameter { value = 0f };
-        [Range(0.01f, 1f)] public FloatParameter smoothness = new FloatParameter { value = 0.2f };
-        [Range(0f, 1f)] public FloatParameter roundness = new FloatParameter { value = 1f };
-        public BoolParameter rounded = new BoolParameter { value = false };
-    }
-
     public sealed class PostProcessProfile : ScriptableObject
     {
         public List<PostProcessEffectSettings> settings = new List<PostProcessEffectSettings>();
-        public bool isDirty = true;
 
         public T AddSettings<T>() where T : PostProcessEffectSettings => (T)AddSettings(typeof(T));
         public PostProcessEffectSettings AddSettings(Type type)
@@ -115,16 +88,7 @@ namespace UnityEngine.Rendering.PostProcessing
             if (effect == null) return null;
             if (HasSettings(effect.GetType())) throw new InvalidOperationException("An effect of this type already exists in the profile");
             settings.Add(effect);
-            isDirty = true;
             return effect;
-        }
-        public void RemoveSettings<T>() where T : PostProcessEffectSettings => RemoveSettings(typeof(T));
-        public void RemoveSettings(Type type)
-        {
-            int i = settings.FindIndex(s => s != null && s.GetType() == type);
-            if (i < 0) throw new InvalidOperationException("No effect of this type in the profile");
-            settings.RemoveAt(i);
-            isDirty = true;
         }
         public bool HasSettings<T>() where T : PostProcessEffectSettings => HasSettings(typeof(T));
         public bool HasSettings(Type type) => settings.Exists(s => s != null && s.GetType() == type);
@@ -171,7 +135,6 @@ namespace UnityEngine.Rendering.PostProcessing
             }
             set => _instance = value;
         }
-        public bool HasInstantiatedProfile() => _instance != null;
     }
 
     [Serializable]
@@ -195,9 +158,6 @@ namespace UnityEngine.Rendering.PostProcessing
         [Range(0f, 3f)] public float sharpness = 0.25f;
         [Range(0f, 0.99f)] public float stationaryBlending = 0.95f;
         [Range(0f, 0.99f)] public float motionBlending = 0.85f;
-        public Vector2 jitter { get; private set; }
-        public int sampleIndex { get; private set; }
-        public void ResetHistory() => sampleIndex = 0;
     }
 
     public sealed class PostProcessLayer : MonoBehaviour
@@ -207,14 +167,11 @@ namespace UnityEngine.Rendering.PostProcessing
         public Transform volumeTrigger;
         public LayerMask volumeLayer;
         public bool stopNaNPropagation = true;
-        public bool finalBlitToCameraTarget;
         public Antialiasing antialiasingMode = Antialiasing.None;
         public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
         public SubpixelMorphologicalAntialiasing subpixelMorphologicalAntialiasing = new SubpixelMorphologicalAntialiasing();
         public FastApproximateAntialiasing fastApproximateAntialiasing = new FastApproximateAntialiasing();
-        public bool breakBeforeColorGrading;
 
-        public void ResetHistory() => temporalAntialiasing.ResetHistory();
-        public bool HasOpaqueOnlyEffects(PostProcessRenderContext context) => false;
+        public void ResetHistory() { }
     }
 }

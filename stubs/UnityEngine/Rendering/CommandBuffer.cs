@@ -11,7 +11,6 @@ namespace UnityEngine.Rendering
         BeforeSkybox = 14, AfterSkybox = 15, BeforeForwardAlpha = 16, AfterForwardAlpha = 17, BeforeImageEffects = 18,
         AfterImageEffects = 19, AfterEverything = 20, BeforeReflections = 21, AfterReflections = 22, BeforeHaloAndLensFlares = 23, AfterHaloAndLensFlares = 24
     }
-    public enum LightEvent { BeforeShadowMap = 0, AfterShadowMap = 1, BeforeScreenspaceMask = 2, AfterScreenspaceMask = 3, BeforeShadowMapPass = 4, AfterShadowMapPass = 5 }
 
     public enum BuiltinRenderTextureType
     {
@@ -27,16 +26,14 @@ namespace UnityEngine.Rendering
         public readonly Texture texture;
         public RenderTargetIdentifier(BuiltinRenderTextureType type) { this.type = type; nameID = -1; texture = null; }
         public RenderTargetIdentifier(int nameID) { type = BuiltinRenderTextureType.PropertyName; this.nameID = nameID; texture = null; }
-        public RenderTargetIdentifier(string name) : this(Shader.PropertyToID(name)) { }
         public RenderTargetIdentifier(Texture tex) { type = BuiltinRenderTextureType.RenderTexture; nameID = -1; texture = tex; }
         public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) => new RenderTargetIdentifier(type);
         public static implicit operator RenderTargetIdentifier(int nameID) => new RenderTargetIdentifier(nameID);
-        public static implicit operator RenderTargetIdentifier(string name) => new RenderTargetIdentifier(name);
         public static implicit operator RenderTargetIdentifier(Texture tex) => new RenderTargetIdentifier(tex);
         public override string ToString() => texture != null ? "texture " + texture.name : nameID >= 0 ? "id " + nameID : type.ToString();
     }
 
-    public class CommandBuffer : System.IDisposable
+    public class CommandBuffer
     {
         public string name = "";
         // What was recorded, one line per command, in order.
@@ -45,17 +42,10 @@ namespace UnityEngine.Rendering
 
         public int sizeInBytes => Commands.Count * 16;
         public void Clear() { Commands.Clear(); _temporaries.Clear(); }
-        public void Release() => Clear();
-        public void Dispose() => Clear();
-        public IEnumerable<int> TemporaryIDs => _temporaries;
 
         void Add(string command) => Commands.Add(command);
 
-        public void GetTemporaryRT(int nameID, int width, int height) => GetTemporaryRT(nameID, width, height, 0, FilterMode.Point, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-        public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer) => GetTemporaryRT(nameID, width, height, depthBuffer, FilterMode.Point, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
         public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer, FilterMode filter) => GetTemporaryRT(nameID, width, height, depthBuffer, filter, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-        public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer, FilterMode filter, RenderTextureFormat format) => GetTemporaryRT(nameID, width, height, depthBuffer, filter, format, RenderTextureReadWrite.Default, 1);
-        public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer, FilterMode filter, RenderTextureFormat format, RenderTextureReadWrite readWrite) => GetTemporaryRT(nameID, width, height, depthBuffer, filter, format, readWrite, 1);
         public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer, FilterMode filter, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
             _temporaries.Add(nameID);
@@ -64,42 +54,19 @@ namespace UnityEngine.Rendering
         public void ReleaseTemporaryRT(int nameID) { _temporaries.Remove(nameID); Add("ReleaseTemporaryRT " + nameID); }
 
         public void SetRenderTarget(RenderTargetIdentifier rt) => Add("SetRenderTarget " + rt);
-        public void SetRenderTarget(RenderTargetIdentifier color, RenderTargetIdentifier depth) => Add("SetRenderTarget " + color + " depth " + depth);
         public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor) => Add("ClearRenderTarget " + clearDepth + " " + clearColor + " " + backgroundColor);
-        public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor, float depth) => Add("ClearRenderTarget " + clearDepth + " " + clearColor + " " + backgroundColor);
 
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) => Add("Blit " + source + " -> " + dest);
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) => Add("Blit " + source + " -> " + dest + " " + (mat != null ? mat.name : "null"));
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat, int pass) => Add("Blit " + source + " -> " + dest + " " + (mat != null ? mat.name : "null") + " pass " + pass);
-        public void Blit(Texture source, RenderTargetIdentifier dest) => Blit(new RenderTargetIdentifier(source), dest);
-        public void Blit(Texture source, RenderTargetIdentifier dest, Material mat) => Blit(new RenderTargetIdentifier(source), dest, mat);
-        public void Blit(Texture source, RenderTargetIdentifier dest, Material mat, int pass) => Blit(new RenderTargetIdentifier(source), dest, mat, pass);
 
         public void SetGlobalFloat(int nameID, float value) => Add("SetGlobalFloat " + nameID + " " + value);
-        public void SetGlobalFloat(string name, float value) => SetGlobalFloat(Shader.PropertyToID(name), value);
-        public void SetGlobalInt(int nameID, int value) => Add("SetGlobalInt " + nameID + " " + value);
         public void SetGlobalColor(int nameID, Color value) => Add("SetGlobalColor " + nameID + " " + value);
-        public void SetGlobalColor(string name, Color value) => SetGlobalColor(Shader.PropertyToID(name), value);
         public void SetGlobalVector(int nameID, Vector4 value) => Add("SetGlobalVector " + nameID + " " + value);
-        public void SetGlobalVector(string name, Vector4 value) => SetGlobalVector(Shader.PropertyToID(name), value);
-        public void SetGlobalMatrix(int nameID, Matrix4x4 value) => Add("SetGlobalMatrix " + nameID);
-        public void SetGlobalMatrix(string name, Matrix4x4 value) => SetGlobalMatrix(Shader.PropertyToID(name), value);
         public void SetGlobalTexture(int nameID, RenderTargetIdentifier value) => Add("SetGlobalTexture " + nameID + " " + value);
-        public void SetGlobalTexture(string name, RenderTargetIdentifier value) => SetGlobalTexture(Shader.PropertyToID(name), value);
-        public void EnableShaderKeyword(string keyword) => Add("EnableShaderKeyword " + keyword);
-        public void DisableShaderKeyword(string keyword) => Add("DisableShaderKeyword " + keyword);
-        public void SetViewProjectionMatrices(Matrix4x4 view, Matrix4x4 proj) => Add("SetViewProjectionMatrices");
-        public void SetViewMatrix(Matrix4x4 view) => Add("SetViewMatrix");
-        public void SetProjectionMatrix(Matrix4x4 proj) => Add("SetProjectionMatrix");
 
-        public void DrawRenderer(Renderer renderer, Material material) => DrawRenderer(renderer, material, 0, -1);
         public void DrawRenderer(Renderer renderer, Material material, int submeshIndex) => DrawRenderer(renderer, material, submeshIndex, -1);
         public void DrawRenderer(Renderer renderer, Material material, int submeshIndex, int shaderPass)
             => Add("DrawRenderer " + (renderer != null ? renderer.name : "null") + " " + (material != null ? material.name : "null") + " sub " + submeshIndex + " pass " + shaderPass);
-        public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material) => DrawMesh(mesh, matrix, material, 0, -1, null);
-        public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex) => DrawMesh(mesh, matrix, material, submeshIndex, -1, null);
-        public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass) => DrawMesh(mesh, matrix, material, submeshIndex, shaderPass, null);
-        public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass, MaterialPropertyBlock properties)
-            => Add("DrawMesh " + (mesh != null ? mesh.name : "null") + " " + (material != null ? material.name : "null") + " sub " + submeshIndex + " pass " + shaderPass);
     }
 }

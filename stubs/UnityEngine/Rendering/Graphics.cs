@@ -12,7 +12,6 @@ namespace UnityEngine
         public static int LastBlitPass = -1;
 
         internal static void ResetState() { BlitCount = 0; DrawMeshCount = 0; LastBlitMaterial = null; LastBlitPass = -1; }
-        public static RenderTexture activeColorBuffer => RenderTexture.active;
 
         public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null, -1);
         public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest, mat, -1);
@@ -27,8 +26,6 @@ namespace UnityEngine
             RenderTexture.active = dest;
             Copy(source, dest);
         }
-        public static void Blit(Texture source, Material mat) => Blit(source, (RenderTexture)null, mat, -1);
-        public static void Blit(Texture source, Material mat, int pass) => Blit(source, (RenderTexture)null, mat, pass);
 
         internal static void Copy(Texture source, Texture dest)
         {
@@ -44,22 +41,8 @@ namespace UnityEngine
                 }
         }
 
-        public static void CopyTexture(Texture src, Texture dst) => Copy(src, dst);
-
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) => DrawMeshCount++;
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties, ShadowCastingMode castShadows) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties, ShadowCastingMode castShadows, bool receiveShadows) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties, bool castShadows) => DrawMeshCount++;
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties, ShadowCastingMode castShadows) => DrawMeshCount++;
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) => DrawMeshCount++;
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex) => DrawMeshCount++;
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) => DrawMeshCount++;
-        public static void ExecuteCommandBuffer(CommandBuffer buffer) { }
-        public static void SetRenderTarget(RenderTexture rt) => RenderTexture.active = rt;
     }
 
     // Immediate-mode drawing: the matrix stack and the begun/ended state are kept, nothing is drawn.
@@ -72,8 +55,6 @@ namespace UnityEngine
         static Matrix4x4 s_projection = Matrix4x4.identity;
         public static int Mode = -1;
         public static int VertexCount;
-        public static bool invertCulling;
-        public static bool sRGBWrite;
 
         internal static void ResetState() { s_stack.Clear(); s_projectionStack.Clear(); modelview = Matrix4x4.identity; s_projection = Matrix4x4.identity; Mode = -1; VertexCount = 0; }
         public static void PushMatrix() { s_stack.Push(modelview); s_projectionStack.Push(s_projection); }
@@ -90,26 +71,11 @@ namespace UnityEngine
             modelview = Matrix4x4.identity;
         }
         public static void LoadIdentity() => modelview = Matrix4x4.identity;
-        public static void LoadProjectionMatrix(Matrix4x4 mat) => s_projection = mat;
-        public static void LoadPixelMatrix() => s_projection = Matrix4x4.identity;
-        public static void MultMatrix(Matrix4x4 m) => modelview = modelview * m;
-        public static Matrix4x4 GetGPUProjectionMatrix(Matrix4x4 proj, bool renderIntoTexture) => proj;
         public static void Begin(int mode) { Mode = mode; VertexCount = 0; }
         public static void End() => Mode = -1;
         public static void Vertex3(float x, float y, float z) => VertexCount++;
-        public static void Vertex(Vector3 v) => VertexCount++;
-        public static void TexCoord2(float x, float y) { }
-        public static void TexCoord(Vector3 v) { }
         public static void MultiTexCoord2(int unit, float x, float y) { }
         public static void MultiTexCoord(int unit, Vector3 v) { }
-        public static void Color(Color c) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
-        {
-            RenderTexture rt = RenderTexture.active;
-            if (clearColor && rt != null) { var p = rt.EnsurePixels(); for (int i = 0; i < p.Length; i++) p[i] = backgroundColor; }
-        }
-        public static void Flush() { }
-        public static void IssuePluginEvent(System.IntPtr callback, int eventID) { }
     }
 
     // Editor drawing only: nothing is drawn in a player build.
@@ -118,15 +84,7 @@ namespace UnityEngine
         public static Color color = UnityEngine.Color.white;
         public static Matrix4x4 matrix = Matrix4x4.identity;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
-        public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-        public static void DrawWireMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale) { }
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
     }
 }

@@ -8,9 +8,7 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         internal static readonly Dictionary<int, object> Globals = new Dictionary<int, object>();
-        public static int globalMaximumLOD = int.MaxValue;
-        internal static void ResetState() { Globals.Clear(); s_keywords.Clear(); globalMaximumLOD = int.MaxValue; }
-        public int maximumLOD = int.MaxValue;
+        internal static void ResetState() { Globals.Clear(); s_keywords.Clear(); }
 
         Shader(string shaderName) { name = shaderName; }
 
@@ -32,7 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isSupported => true;
         public int renderQueue => 2000;
 
         public static void SetGlobalFloat(string name, float value) => Globals[PropertyToID(name)] = value;
@@ -48,10 +45,6 @@ namespace UnityEngine
         public static void SetGlobalTexture(string name, Texture value) => Globals[PropertyToID(name)] = value;
         public static void SetGlobalTexture(int id, Texture value) => Globals[id] = value;
         public static float GetGlobalFloat(string name) => Globals.TryGetValue(PropertyToID(name), out var v) && v is float f ? f : 0f;
-        public static float GetGlobalFloat(int id) => Globals.TryGetValue(id, out var v) && v is float f ? f : 0f;
-        public static Vector4 GetGlobalVector(string name) => PropertyValues.ToVector(Globals.TryGetValue(PropertyToID(name), out var v) ? v : null);
-        public static Color GetGlobalColor(string name) => PropertyValues.ToColor(Globals.TryGetValue(PropertyToID(name), out var v) ? v : null);
-        public static Texture GetGlobalTexture(string name) => Globals.TryGetValue(PropertyToID(name), out var v) ? v as Texture : null;
         static readonly HashSet<string> s_keywords = new HashSet<string>();
         public static void EnableKeyword(string keyword) => s_keywords.Add(keyword);
         public static void DisableKeyword(string keyword) => s_keywords.Remove(keyword);
@@ -73,8 +66,6 @@ namespace UnityEngine
         Shader _shader;
         [System.NonSerialized] internal Object InstanceOwner;
         int _renderQueue = -1;
-        public int passCount = 1;
-        public bool enableInstancing;
         public int lastSetPass = -1;
 
         public Material(Shader shader) { _shader = shader; name = shader != null ? shader.name : string.Empty; }
@@ -86,18 +77,13 @@ namespace UnityEngine
             foreach (var kv in source._values) _values[kv.Key] = kv.Value;
             _keywords.AddRange(source._keywords);
             _renderQueue = source._renderQueue;
-            passCount = source.passCount;
-            enableInstancing = source.enableInstancing;
         }
 
         public Shader shader { get => _shader; set => _shader = value; }
         public int renderQueue { get => _renderQueue >= 0 ? _renderQueue : (_shader != null ? _shader.renderQueue : 2000); set => _renderQueue = value; }
-        public string[] shaderKeywords { get { var a = new string[_keywords.Count]; _keywords.CopyTo(a); return a; } set { _keywords.Clear(); if (value != null) foreach (var k in value) EnableKeyword(k); } }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureScale { get { var v = GetVector("_MainTex_ST"); return _values.ContainsKey(Shader.PropertyToID("_MainTex_ST")) ? new Vector2(v.x, v.y) : Vector2.one; } set { var o = mainTextureOffset; SetVector("_MainTex_ST", new Vector4(value.x, value.y, o.x, o.y)); } }
-        public Vector2 mainTextureOffset { get { var v = GetVector("_MainTex_ST"); return new Vector2(v.z, v.w); } set { var s = mainTextureScale; SetVector("_MainTex_ST", new Vector4(s.x, s.y, value.x, value.y)); } }
 
         public bool HasProperty(string name) => _values.ContainsKey(Shader.PropertyToID(name));
         public bool HasProperty(int id) => _values.ContainsKey(id);
@@ -114,9 +100,6 @@ namespace UnityEngine
         public void SetMatrix(int id, Matrix4x4 value) => _values[id] = value;
         public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
         public void SetTexture(int id, Texture value) => _values[id] = value;
-        public void SetFloatArray(string name, float[] values) => _values[Shader.PropertyToID(name)] = values;
-        public void SetVectorArray(string name, Vector4[] values) => _values[Shader.PropertyToID(name)] = values;
-        public void SetMatrixArray(string name, Matrix4x4[] values) => _values[Shader.PropertyToID(name)] = values;
 
         object Get(int id) => _values.TryGetValue(id, out var v) ? v : null;
         public float GetFloat(string name) => PropertyValues.ToFloat(Get(Shader.PropertyToID(name)));
@@ -135,13 +118,6 @@ namespace UnityEngine
         public void EnableKeyword(string keyword) { if (!_keywords.Contains(keyword)) _keywords.Add(keyword); }
         public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
-
-        public void CopyPropertiesFromMaterial(Material other)
-        {
-            if (other == null) return;
-            foreach (var kv in other._values) _values[kv.Key] = kv.Value;
-            foreach (var k in other._keywords) EnableKeyword(k);
-        }
 
         // Nothing is drawn; the pass last selected is remembered.
         public bool SetPass(int pass) { lastSetPass = pass; return true; }

@@ -8,7 +8,6 @@ namespace UnityEngine
         Vector3[] _vertices = new Vector3[0];
         List<int[]> _subMeshes = new List<int[]> { new int[0] };
         public Vector3[] normals = new Vector3[0];
-        public Vector4[] tangents = new Vector4[0];
         public Vector2[] uv = new Vector2[0];
         public Vector2[] uv2 = new Vector2[0];
         public Color[] colors = new Color[0];
@@ -38,9 +37,6 @@ namespace UnityEngine
             _subMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0];
             RecalculateBounds();
         }
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices?.ToArray();
-        public void GetVertices(List<Vector3> outVertices) { outVertices.Clear(); outVertices.AddRange(_vertices); }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else if (channel == 1) uv2 = uvs.ToArray(); }
 
         public void RecalculateBounds()
         {
@@ -50,31 +46,15 @@ namespace UnityEngine
             bounds = b;
         }
 
-        // Flat normals summed per vertex from the triangles.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[_vertices.Length];
-            int[] t = triangles;
-            for (int i = 0; i + 2 < t.Length; i += 3)
-            {
-                Vector3 face = Vector3.Cross(_vertices[t[i + 1]] - _vertices[t[i]], _vertices[t[i + 2]] - _vertices[t[i]]);
-                n[t[i]] += face; n[t[i + 1]] += face; n[t[i + 2]] += face;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
-        public void RecalculateTangents() { }
-        public void MarkDynamic() { }
         public void UploadMeshData(bool markNoLongerReadable) { if (markNoLongerReadable) isReadable = false; }
         public void Clear()
         {
             _vertices = new Vector3[0]; _subMeshes = new List<int[]> { new int[0] };
-            normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0];
         }
 
         internal Mesh Copy()
         {
-            var m = new Mesh { name = name + " Instance", normals = (Vector3[])normals.Clone(), tangents = (Vector4[])tangents.Clone(), uv = (Vector2[])uv.Clone(), uv2 = (Vector2[])uv2.Clone(), colors = (Color[])colors.Clone(), bounds = bounds };
+            var m = new Mesh { name = name + " Instance", normals = (Vector3[])normals.Clone(), uv = (Vector2[])uv.Clone(), uv2 = (Vector2[])uv2.Clone(), colors = (Color[])colors.Clone(), bounds = bounds };
             m._vertices = (Vector3[])_vertices.Clone();
             m._subMeshes = new List<int[]>();
             foreach (var s in _subMeshes) m._subMeshes.Add((int[])s.Clone());

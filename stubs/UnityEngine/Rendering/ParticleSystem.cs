@@ -6,10 +6,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         bool _playing, _paused, _emissionEnabled = true, _loop = true, _playOnAwake = true;
-        float _rate = 10f, _duration = 5f, _simulationSpeed = 1f, _startLifetime = 5f, _startSpeed = 5f, _startSize = 1f;
-        Color _startColor = Color.white;
-        int _maxParticles = 1000;
-        public float time;
+        float _rate = 10f, _duration = 5f, _simulationSpeed = 1f;
         public int particleCount { get; private set; }
 
         public bool isPlaying => _playing && !_paused;
@@ -17,7 +14,6 @@ namespace UnityEngine
         public bool isStopped => !_playing && !_paused;
         public bool isEmitting => _playing && !_paused && _emissionEnabled;
         public bool IsAlive() => _playing;
-        public bool IsAlive(bool withChildren) => _playing;
 
         private void Awake() { if (_playOnAwake) _playing = true; }
 
@@ -31,15 +27,13 @@ namespace UnityEngine
             foreach (var p in Targets(withChildren))
             {
                 p._playing = false; p._paused = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) { p.particleCount = 0; p.time = 0f; }
+                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) p.particleCount = 0;
             }
         }
         public void Pause() => Pause(true);
         public void Pause(bool withChildren) { foreach (var p in Targets(withChildren)) if (p._playing) p._paused = true; }
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) { foreach (var p in Targets(withChildren)) p.particleCount = 0; }
-        public void Emit(int count) => particleCount = System.Math.Min(_maxParticles, particleCount + count);
-        public void Simulate(float t) => time += t;
 
         public EmissionModule emission => new EmissionModule(this);
         public MainModule main => new MainModule(this);
@@ -61,11 +55,6 @@ namespace UnityEngine
             public bool loop { get => _ps._loop; set => _ps._loop = value; }
             public bool playOnAwake { get => _ps._playOnAwake; set => _ps._playOnAwake = value; }
             public float simulationSpeed { get => _ps._simulationSpeed; set => _ps._simulationSpeed = value; }
-            public MinMaxCurve startLifetime { get => new MinMaxCurve(_ps._startLifetime); set => _ps._startLifetime = value.constant; }
-            public MinMaxCurve startSpeed { get => new MinMaxCurve(_ps._startSpeed); set => _ps._startSpeed = value.constant; }
-            public MinMaxCurve startSize { get => new MinMaxCurve(_ps._startSize); set => _ps._startSize = value.constant; }
-            public MinMaxGradient startColor { get => new MinMaxGradient(_ps._startColor); set => _ps._startColor = value.color; }
-            public int maxParticles { get => _ps._maxParticles; set => _ps._maxParticles = value; }
         }
 
         public struct MinMaxCurve
@@ -75,11 +64,5 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
-        }
     }
 }

@@ -20,11 +20,6 @@ namespace UnityEngine
         public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode = MotionVectorGenerationMode.Object;
         public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
-        public int lightmapIndex = -1;
-        public uint renderingLayerMask = 1;
-        public bool allowOcclusionWhenDynamic = true;
 
         // Visible while enabled on an active object (no culling is done).
         public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
@@ -96,17 +91,11 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer
-    {
-        public Mesh additionalVertexStreams;
-    }
+    public class MeshRenderer : Renderer { }
 
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh;
-        public Transform rootBone;
-        public Transform[] bones = new Transform[0];
-        public bool updateWhenOffscreen;
         public override Bounds bounds => WorldBounds(sharedMesh);
     }
 
@@ -114,22 +103,18 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Sprite sprite;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class LineRenderer : Renderer
     {
         Vector3[] _positions = new Vector3[2];
         public bool useWorldSpace = true;
-        public bool loop;
         public float startWidth = 1f;
         public float endWidth = 1f;
         public float widthMultiplier = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
         public int numCapVertices;
-        public int numCornerVertices;
         public LineAlignment alignment = LineAlignment.View;
         public LineTextureMode textureMode = LineTextureMode.Stretch;
 
@@ -144,12 +129,6 @@ namespace UnityEngine
         {
             if (positions == null) return;
             System.Array.Copy(positions, _positions, Mathf.Min(positions.Length, _positions.Length));
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Mathf.Min(positions.Length, _positions.Length);
-            System.Array.Copy(_positions, positions, n);
-            return n;
         }
         public override Bounds bounds
         {
@@ -172,9 +151,6 @@ namespace UnityEngine
         public float widthMultiplier = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public bool emitting = true;
-        public float minVertexDistance = 0.1f;
-        public void Clear() { }
     }
 }
 
@@ -185,5 +161,4 @@ namespace UnityEngine.Rendering
     public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
     public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
     public enum CullMode { Off = 0, Front = 1, Back = 2 }
-    public enum CompareFunction { Disabled = 0, Never = 1, Less = 2, Equal = 3, LessEqual = 4, Greater = 5, NotEqual = 6, GreaterEqual = 7, Always = 8 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.QualitySettings, Screen, Display and Cursor (Unity engine): settings kept as state of a 1920x1080 desktop.
+// Stand-in for UnityEngine.QualitySettings, Screen, Display, Cursor and SystemInfo (Unity engine): settings kept as state of a 1920x1080 desktop.
 using System;
 
 namespace UnityEngine
@@ -104,6 +104,17 @@ namespace UnityEngine
         public static bool visible = true;
         public static CursorLockMode lockState = CursorLockMode.None;
     }
+
+    // The machine the stand-in runs on; the graphics device is the stand-in's own.
+    public static class SystemInfo
+    {
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int processorCount => Environment.ProcessorCount;
+        public static string processorType => System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static string graphicsDeviceName => "Null Device";
+        public static int graphicsMemorySize => 0;
+    }
 }
 
 namespace UnityEngine.Rendering
@@ -115,7 +126,6 @@ namespace UnityEngine.Rendering
         {
             QualitySettings.ResetState(); Screen.ResetState(); Cursor.ResetState();
             RenderTexture.ResetState(); Graphics.ResetState(); GL.ResetState(); Shader.ResetState();
-            AudioListener.volume = 1f; AudioListener.pause = false;
             UnityEngine.Analytics.AnalyticsEvent.Sent.Clear();
         }
     }
