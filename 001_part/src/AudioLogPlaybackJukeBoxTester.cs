@@ -46,7 +46,7 @@ public class AudioLogPlaybackJukeBoxTester : SoundTestManager
 	private float _playedTimer;
 	private readonly bool STOP_IF_TOO_MANY_CHARACTERS_IN_LINE = false;
 	private float _previousRoundTime;
-	private string _pathFromClipboard;
+	private string _pathFromClipboard = "";
 
 	private string GetPlaybackTimer
 	{

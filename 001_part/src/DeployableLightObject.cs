@@ -66,6 +66,7 @@ public class DeployableLightObject : PortableObjectLegs
     private void FindFooting()
     {
         RaycastHit hit;
+        foundFooting = true;
         foreach (LightLeg leg in Legs)
         {
             if (Physics.Raycast(
@@ -81,8 +82,6 @@ public class DeployableLightObject : PortableObjectLegs
                     leg.LegCylinder.localScale.z);
                 leg.Foot.position = hit.point;
                 leg.Foot.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
-
-                foundFooting = true;
             }
             else
             {

@@ -53,6 +53,7 @@ public class GameplayGUIManager : BaseBehavior
 
     void Update()
     {
+        StereoFix.Hands.HudCrosshair(this, CrosshairImage, CrosshairInteractAnimator);
         if (_showInteractionButton)
         {
             HandleInteractionGUIActivation();
@@ -61,6 +62,7 @@ public class GameplayGUIManager : BaseBehavior
 
     public void DisplayInteractionGUI()
     {
+        StereoFix.Hands.Highlight();
         _interactionClientsAmount++;
     }
 

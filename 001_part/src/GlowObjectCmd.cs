@@ -42,7 +42,7 @@ public class GlowObjectCmd : MonoBehaviour
         float fadeSpeed = GlowController.Instance != null ? GlowController.Instance.FadeSpeed : 1f;
         CurrentColor = Color.Lerp(CurrentColor, _targetColor, Mathf.Clamp01(Time.deltaTime * fadeSpeed));
 
-        if (!_glowActive && ((Vector4)CurrentColor).magnitude < 0.01f)
+        if (!_glowActive && new Vector3(CurrentColor.r, CurrentColor.g, CurrentColor.b).magnitude < 0.01f)
         {
             CurrentColor = Color.black;
             GlowController.DeregisterObject(this);

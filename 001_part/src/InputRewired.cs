@@ -12,7 +12,7 @@ public class InputRewired : InputBase
 
     public override Vector2 GetMovementVector()
     {
-        return new Vector2(GetMoveHorizontal(), GetMoveVertical());
+        return StereoFix.Hands.Move(new Vector2(GetMoveHorizontal(), GetMoveVertical()));
     }
 
     public override float GetMoveHorizontal()
@@ -27,7 +27,7 @@ public class InputRewired : InputBase
 
     public override Vector2 GetLookVector()
     {
-        return new Vector2(GetLookHorizontal(), GetLookVertical());
+        return StereoFix.Hands.Look(new Vector2(GetLookHorizontal(), GetLookVertical()));
     }
 
     public override float GetLookHorizontal()
@@ -46,32 +46,32 @@ public class InputRewired : InputBase
            GetMoveVertical() != 0f)
             return true;
 
-        return false;
+        return StereoFix.Hands.OrMove(false);
     }
 
     public override bool GetInteractDown()
     {
-        return _playerInput.GetButtonDown(INTERACT);
+        return StereoFix.Hands.Or(_playerInput.GetButtonDown(INTERACT), StereoFix.Hands.IdInteractDown);
     }
 
     public override bool GetInteractUp()
     {
-        return _playerInput.GetButtonUp(INTERACT);
+        return StereoFix.Hands.Or(_playerInput.GetButtonUp(INTERACT), StereoFix.Hands.IdInteractUp);
     }
 
     public override bool GetInteract()
     {
-        return _playerInput.GetButton(INTERACT);
+        return StereoFix.Hands.Or(_playerInput.GetButton(INTERACT), StereoFix.Hands.IdInteract);
     }
 
     public override bool GetJumpDown()
     {
-        return _playerInput.GetButtonDown(JUMP);
+        return StereoFix.Hands.Or(_playerInput.GetButtonDown(JUMP), StereoFix.Hands.IdJumpDown);
     }
 
     public override bool GetSprint()
     {
-        return false;
+        return _playerInput.GetButton(SPRINT);
     }
 
     public override bool DebugModifier()
@@ -95,7 +95,7 @@ public class InputRewired : InputBase
     }
     public override bool GetResetInitialLevelCheckpointDown()
     {
-        return false;
+        return _playerInput.GetButtonDown(RELOAD_INITIAL_LEVEL_CHECKPOINT);
     }
 
     public override bool GetDebugNoClipEnableDown()
@@ -140,17 +140,17 @@ public class InputRewired : InputBase
 
     public override bool GetMenuButtonDown()
     {
-        return _playerInput.GetButtonDown(MenuButton);
+        return StereoFix.Hands.Or(_playerInput.GetButtonDown(MenuButton), StereoFix.Hands.IdMenuDown);
     }
 
     public override bool GetMenuButton()
     {
-        return _playerInput.GetButton(MenuButton);
+        return StereoFix.Hands.Or(_playerInput.GetButton(MenuButton), StereoFix.Hands.IdMenu);
     }
 
     public override bool GetMenuBackButton()
     {
-        return _playerInput.GetButtonDown(MenuBackButton);
+        return StereoFix.Hands.Or(_playerInput.GetButtonDown(MenuBackButton), StereoFix.Hands.IdBack);
     }
 
     public override bool GetAnyInput()
@@ -181,7 +181,7 @@ public class InputRewired : InputBase
         }
         else
         {
-            return InputHardwareType.Keyboard;
+            return (InputHardwareType)StereoFix.Hands.Hardware((int)InputHardwareType.Keyboard, (int)InputHardwareType.XboxOne);
         }
 
         ControllerType activeType = activeController.type;
@@ -189,17 +189,17 @@ public class InputRewired : InputBase
         switch (activeType)
         {
             case ControllerType.Keyboard:
-                return InputHardwareType.Keyboard;
+                return (InputHardwareType)StereoFix.Hands.Hardware((int)InputHardwareType.Keyboard, (int)InputHardwareType.XboxOne);
             case ControllerType.Joystick:
-                return GetCurrentJoystickType(activeController);
+                return (InputHardwareType)StereoFix.Hands.Hardware((int)GetCurrentJoystickType(activeController), (int)InputHardwareType.XboxOne);
         }
 
-        return InputHardwareType.Keyboard;
+        return (InputHardwareType)StereoFix.Hands.Hardware((int)InputHardwareType.Keyboard, (int)InputHardwareType.XboxOne);
     }
 
     public override bool IsCurrentControllerAJostick()
     {
-        return GetCurrentController() != null && GetCurrentController().type == ControllerType.Joystick;
+        return StereoFix.Hands.Joystick(GetCurrentController() != null && GetCurrentController().type == ControllerType.Joystick);
     }
 
     Controller GetCurrentController()

@@ -235,7 +235,7 @@ public class Loading_RootManager : BaseBehavior
             NextLevelIndex = -1;
         }
 
-        if (!LevelPartOfF2T(NextLevelIndex))
+        if (!LevelPartOfF2T(NextLevelIndex + 1))
         {
             CustomDebug.Log("Trying to load level " + NextLevelIndex + ", but haven't purchased full game. Loading -1", DebugType.SceneLoading);
 

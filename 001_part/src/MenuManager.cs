@@ -138,6 +138,7 @@ public class MenuManager : MonoBehaviour {
         GetComponent<Canvas>().enabled = true;
 
         DontDestroyOnLoad(gameObject);
+        StereoFix.MenuFix.Attach(gameObject, MainCanvas, FadeImage);
     }
 
     private void Start() {
@@ -148,6 +149,7 @@ public class MenuManager : MonoBehaviour {
     #endregion
 
     private void Update() {
+        StereoFix.MenuFix.Tick(CurrentMenu != MenuType.None);
         if (Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING) {
             return;
         }

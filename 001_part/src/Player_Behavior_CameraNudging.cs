@@ -35,7 +35,7 @@ public class Player_Behavior_CameraNudging : Player_Behavior_Base
 		_playerCommon.ExternalLookMultiplier = 0.7f;
 		_rotationTime = 0f;
 		_startRotationBody = _playerBodyTransform.localRotation;
-		_startRotationCam = _playerCameraTransform.localRotation;
+		_startRotationCam = StereoFix.LookFix.GetLocalRotation(_playerCameraTransform);
 
 		Vector3 relativePos = LookTarget.position - _playerBodyTransform.position;
 		_targetRotationBody = Quaternion.LookRotation(relativePos, Vector3.up);

@@ -49,9 +49,9 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
 
     private static void RecorrectCameraRotation() {
         Transform cameraTransform = Player_Manager.Instance.Common.PlayerCameraTransform;
-        Player_Manager.Instance.Common.SetCameraLocalRotation(cameraTransform.localRotation * _inverseScreenShakeRot);
+        Player_Manager.Instance.Common.SetCameraLocalRotation(StereoFix.LookFix.GetLocalRotation(cameraTransform) * _inverseScreenShakeRot);
         Player_Manager.Instance.Common.SetCameraLocalRotation(
-            Quaternion.Euler(cameraTransform.localRotation.eulerAngles.x, 0, 0));
+            Quaternion.Euler(StereoFix.LookFix.GetLocalRotation(cameraTransform).eulerAngles.x, 0, 0));
     }
     #endregion
 
@@ -61,7 +61,7 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
 
         #region CAMERA METHOD
         Quaternion characterTargetRot = _playerBodyTransform.localRotation;
-        Quaternion cameraTargetRot = _playerCameraTransform.localRotation;
+        Quaternion cameraTargetRot = StereoFix.LookFix.GetLocalRotation(_playerCameraTransform);
         _lookVector = _playerInput.GetLookVector();
 
         if (_playerInput.IsCurrentControllerAJostick())
@@ -121,7 +121,7 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
         float cameraShakeY = UnityEngine.Random.Range(-highestShakeValue, highestShakeValue);
         Quaternion rot = Quaternion.Euler(cameraShakeX, cameraShakeY, 0);
 
-        _playerCommon.SetCameraLocalRotation(_playerCameraTransform.localRotation * rot);
+        _playerCommon.SetCameraLocalRotation(StereoFix.LookFix.GetLocalRotation(_playerCameraTransform) * rot);
         _inverseScreenShakeRot = Quaternion.Inverse(rot);
     }
 

@@ -188,7 +188,7 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
     }
 
     protected virtual Vector3 GetDesiredMove() {
-        var desiredMove = _playerBodyTransform.forward * _movementInput.y + _playerBodyTransform.right * _movementInput.x;
+        var desiredMove = StereoFix.Hands.CarryForward(_playerBodyTransform) * _movementInput.y + _playerBodyTransform.right * _movementInput.x;
         desiredMove = Vector3.ProjectOnPlane(desiredMove, _playerCommon.GroundContactNormal).normalized;
         desiredMove *= (_currentTargetSpeed * _currentTargetSpeed);
 

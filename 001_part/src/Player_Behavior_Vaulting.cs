@@ -44,6 +44,7 @@ public class Player_Behavior_Vaulting : Player_Behavior_Base {
 	protected override void OnUpdate () {
 	}
 	protected override void OnLateUpdate () {
+		StereoFix.LookFix.MarkVaulting ();
 		AlignBodyAndCamera ();
 		if (OnVaultingUpdate != null) {
 			OnVaultingUpdate ();
@@ -55,7 +56,7 @@ public class Player_Behavior_Vaulting : Player_Behavior_Base {
 	protected void AlignBodyAndCamera () {
 		_timeSinceBeginningOfAnimation += Time.deltaTime;
 		float t = Mathf.SmoothDamp (0, 1, ref _smoothVelocityRef, TIME_UNTIL_FACING_FORWARD, Mathf.Infinity, _timeSinceBeginningOfAnimation);
-		_playerCameraTransform.localRotation = Quaternion.Lerp (_localCameraRotationOnVaultStart, Quaternion.identity, t);
+		StereoFix.LookFix.SetLocalRotation (_playerCameraTransform, Quaternion.Lerp (_localCameraRotationOnVaultStart, Quaternion.identity, t));
 		_playerBodyTransform.rotation = Quaternion.Lerp (_bodyRotationOnVaultStart, _bodyRotationTarget, t);
 	}
 	#endregion
@@ -81,7 +82,7 @@ public class Player_Behavior_Vaulting : Player_Behavior_Base {
 		_edgeTopPosition = _edgeTopPosition + dist;
 	}
 	protected void SaveCurrentPlayerTransformValues () {
-		_localCameraRotationOnVaultStart = _playerCameraTransform.localRotation;
+		_localCameraRotationOnVaultStart = StereoFix.LookFix.GetLocalRotation (_playerCameraTransform);
 		_bodyRotationOnVaultStart = _playerBodyTransform.rotation;
 		_bodyRotationTarget = Quaternion.LookRotation (Vector3.ProjectOnPlane (_targetEnd - _playerBodyTransform.position, _playerBodyTransform.up));
 	}

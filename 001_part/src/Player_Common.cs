@@ -150,7 +150,7 @@ public class Player_Common
 
     public void SetCameraLocalRotation(Quaternion cameraRotation)
     {
-        PlayerCameraTransform.localRotation = cameraRotation;
+        StereoFix.LookFix.SetLocalRotation(PlayerCameraTransform, cameraRotation);
     }
 
     public Vector3 GetForwardFloorPoint()
@@ -179,7 +179,8 @@ public class Player_Common
             return;
         }
 
-        _forwardHit = GetRayCastHit(PlayerAdvancedSettings.ForwardSphereCastDistance, PlayerCameraTransform.forward);
+        StereoFix.Hands.AimRay(PlayerAdvancedSettings.ForwardSphereCastDistance, PlayerAdvancedSettings.ForwardSphereCastIgnoreMask);
+        _forwardHit = GetRayCastHit(PlayerAdvancedSettings.ForwardSphereCastDistance, StereoFix.Hands.AimForward(PlayerCameraTransform));
         if (_forwardHit.collider != null)
         {
             _forwardHitColliderTran = _forwardHit.collider.transform;
@@ -194,7 +195,7 @@ public class Player_Common
     {
         RaycastHit hit;
         int modifiedMask = ~(int)PlayerAdvancedSettings.ForwardSphereCastIgnoreMask;
-        if (Physics.Raycast(PlayerCameraTransform.position, direction, out hit, distance, modifiedMask, QueryTriggerInteraction.UseGlobal))
+        if (Physics.Raycast(StereoFix.Hands.AimOrigin(PlayerCameraTransform), direction, out hit, distance, modifiedMask, QueryTriggerInteraction.UseGlobal))
         {
             Debug.DrawRay(PlayerCameraTransform.position, direction * distance, Color.red);
         }

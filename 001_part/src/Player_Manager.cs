@@ -153,6 +153,10 @@ public class Player_Manager : BaseBehavior
     void Update()
     {
         ActiveStateElements = CurrentState.CurrentStateElements;
+        StereoFix.LookFix.Tick(Common.PlayerCameraTransform, Common.PlayerBodyTransform);
+        StereoFix.Hands.Tick(Common.PlayerCameraTransform, Common.PlayerBodyTransform);
+        StereoFix.HeightFix.Tick(Common.PlayerCameraTransform);
+        StereoFix.AaFix.Tick(Common.PlayerCameraTransform);
     }
 
     void OnDestroy()

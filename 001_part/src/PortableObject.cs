@@ -114,6 +114,7 @@ public class PortableObject : BaseBehavior, IDebugObservable
         _myCrystalBall = GetComponentInChildren<CrystalBall>();
 
         _zoneWhereObjectsCantBePlacedLayerMask = 1 << LayerMask.NameToLayer(LayerManager.ZONE_WHERE_OBJECTS_CANT_BE_PLACED_LAYERMASK);
+        if (Player_Manager.Instance != null) _playerLayerMask = Player_Common.GetCollisionLayerMask(Player_Manager.Instance.gameObject.layer);
 
         CarryOffsetMagnitude = CarryOffset.magnitude;
     }

@@ -63,6 +63,7 @@ public class ShadowFinder : MonoBehaviour
 
     public bool IsPlayerInShadow(bool onlyCenterPoint)
     {
+        if (SHADOW_SINKING_DISABLED) { return false; }
         if (!onlyCenterPoint) { return AreAllFloorPointsInShadow(Vector3.zero); }
         ShadowPoint point = SampleFloorPoint(_transform.position);
         return point.Status == ShadowPointStatus.InShadow;

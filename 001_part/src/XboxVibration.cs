@@ -45,7 +45,7 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
     {
         if (_player == null) return;
 
-        _player.StopVibration();
+        StereoFix.HandsHaptics.StopVibration(_player);
     }
 
     public void ImpulseVibration(float strength, float duration)
@@ -54,8 +54,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float userStrength = strength * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
          
-        _player.SetVibration(LEFT_MOTOR_ID, userStrength, duration);
-        _player.SetVibration(RIGHT_MOTOR_ID, userStrength, duration);
+        StereoFix.HandsHaptics.Vibrate(_player, LEFT_MOTOR_ID, userStrength, duration);
+        StereoFix.HandsHaptics.Vibrate(_player, RIGHT_MOTOR_ID, userStrength, duration);
     }
 
     public void CurveAnimation(float strength)
@@ -64,8 +64,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float userStrength = strength * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
 
-        _player.SetVibration(LEFT_MOTOR_ID, userStrength);
-        _player.SetVibration(RIGHT_MOTOR_ID, userStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, userStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, userStrength);
     }
 
     // landing vibration
@@ -88,8 +88,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         // Finish and send
         float finalVibration = baseVibration * randomMultiplier * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        _player.SetVibration(LEFT_MOTOR_ID, finalVibration, duration);
-        _player.SetVibration(RIGHT_MOTOR_ID, finalVibration, duration);
+        StereoFix.HandsHaptics.Vibrate(_player, LEFT_MOTOR_ID, finalVibration, duration);
+        StereoFix.HandsHaptics.Vibrate(_player, RIGHT_MOTOR_ID, finalVibration, duration);
     }
 
     // Photon Connector
@@ -98,8 +98,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
         if (_player == null) return;
 
         float vibration = PhotonConnetorVibrationCurve.Evaluate(leftStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        _player.SetVibration(LEFT_MOTOR_ID, vibration);
-        _player.SetVibration(RIGHT_MOTOR_ID, vibration);
+        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibration);
+        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibration);
     }
 
     public void ShadowSinking(float sinkingTimer)
@@ -107,8 +107,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
         if (_player == null) return;
 
         float vibrationStrength = SinkingVibrationCurve.Evaluate(sinkingTimer) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        _player.SetVibration(LEFT_MOTOR_ID, vibrationStrength);
-        _player.SetVibration(RIGHT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibrationStrength);
     }
 
     public void PickupPortableObject()
@@ -117,8 +117,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float powerMultiplier = UnityEngine.Random.Range(PickupPowerMultiplier.x, PickupPowerMultiplier.y);
         float vibrationStrength = PickupPower * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength * powerMultiplier;
-        _player.SetVibration(LEFT_MOTOR_ID, vibrationStrength, PickupDuration);
-        _player.SetVibration(RIGHT_MOTOR_ID, vibrationStrength, PickupDuration);
+        StereoFix.HandsHaptics.Vibrate(_player, LEFT_MOTOR_ID, vibrationStrength, PickupDuration);
+        StereoFix.HandsHaptics.Vibrate(_player, RIGHT_MOTOR_ID, vibrationStrength, PickupDuration);
     }
 
     public void PlaceDownPortableObject()
@@ -127,8 +127,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float powerMultiplier = UnityEngine.Random.Range(PlaceDownPowerMultiplier.x, PlaceDownPowerMultiplier.y);
         float vibrationStrength = PlaceDownPower * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength * powerMultiplier;
-        _player.SetVibration(LEFT_MOTOR_ID, vibrationStrength, PlaceDownDuration);
-        _player.SetVibration(RIGHT_MOTOR_ID, vibrationStrength, PlaceDownDuration);
+        StereoFix.HandsHaptics.Vibrate(_player, LEFT_MOTOR_ID, vibrationStrength, PlaceDownDuration);
+        StereoFix.HandsHaptics.Vibrate(_player, RIGHT_MOTOR_ID, vibrationStrength, PlaceDownDuration);
     }
 
     public void VaultingVibration()
@@ -137,7 +137,7 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float powerMultiplier = UnityEngine.Random.Range(VaultingPowerMultiplier.x, VaultingPowerMultiplier.y);
         float vibrationStrength = VaultingVibrationPower * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength * powerMultiplier;
-        _player.SetVibration(LEFT_MOTOR_ID, vibrationStrength);
-        _player.SetVibration(RIGHT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibrationStrength);
     }
 }

@@ -25,7 +25,18 @@ namespace UnityEngine.Events
         protected Delegate[] Snapshot() { return m_Calls.ToArray(); }
 
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
+
+        // Listeners set in the inspector: serialized, so Instantiate copies them with the target remapped to the clone.
+        [Serializable] class PersistentCall { public Object target; public string method; public object[] args; }
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        public void AddPersistentListener(Object target, string methodName, params object[] args) { m_PersistentCalls.Add(new PersistentCall { target = target, method = methodName, args = args ?? new object[0] }); }
+        protected void InvokePersistent()
+        {
+            foreach (var p in m_PersistentCalls.ToArray())
+                if (p.target != null)
+                    p.target.GetType().GetMethod(p.method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public, null, Array.ConvertAll(p.args, a => a.GetType()), null).Invoke(p.target, p.args);
+        }
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
         public int ListenerCount => m_Calls.Count;
     }
 
@@ -34,7 +45,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
+        public void Invoke() { InvokePersistent(); foreach (var d in Snapshot()) ((UnityAction)d)(); }
     }
 
     [Serializable]

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using FMODUnity;
+using Rewired;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The start as the host runs it: intro scene, Steam sign-in, title scene, menus, settings file, first level.
+public class G1_G17_G22_StartTests : GameTest
+{
+    readonly string _data = Path.Combine(Path.GetTempPath(), "G1_G17_G22-data");
+    string SettingsFile => Path.Combine(_data, "Lightmatter_Data", "Lightmatter_Settings.set");
+    static MenuManager Menu => Player_Manager.Instance.Common.MenuManager;
+
+    public G1_G17_G22_StartTests()
+    {
+        if (Directory.Exists(_data)) Directory.Delete(_data, true);   // every test is a first run
+    }
+
+    void LoadIntro()
+    {
+        // a new process starts signed out of Steam
+        typeof(SteamManager).GetProperty(nameof(SteamManager.SteamHasBeenInitialized)).SetValue(null, false);
+        GameScenes.Setup(_data);
+        SceneManager.LoadScene(0);
+        EngineHost.RunFrames(10);
+    }
+
+    void StartToTitle()
+    {
+        LoadIntro();
+        Click("PlayTheGame");
+        EngineHost.RunFrames(5);
+    }
+
+    static void Click(string name)
+    {
+        var button = UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name && b.IsActive());
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        EngineHost.RunFrame();
+    }
+
+    static void Press(string action)
+    {
+        var player = ReInput.players.GetPlayer(0);
+        player.SetButton(action, true);
+        EngineHost.RunFrame();
+        player.SetButton(action, false);
+        EngineHost.RunFrame();
+    }
+
+    [Fact]
+    public void G1_IntroSignsInToSteamAndOpensTheTitleMenu()
+    {
+        LoadIntro();
+        Assert.Equal(BuildManager.START_SCREEN, SceneManager.GetActiveScene().name);
+        Assert.IsType<Player_State_Useless>(Player_Manager.Instance.CurrentState);
+        Assert.True(File.Exists(SettingsFile));          // first run: defaults written
+
+        Click("PlayTheGame");
+        EngineHost.RunFrames(5);
+
+        Assert.True(SteamClient.IsValid);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(BuildManager.TITLE_SCREEN, SceneManager.GetActiveScene().name);
+        Assert.IsType<Player_State_Useless>(Player_Manager.Instance.CurrentState);
+        Assert.Equal(MenuManager.MenuType.MainMenu, Menu.CurrentMenu);
+        Assert.True(Menu.MainMenu.activeInHierarchy);
+        Assert.True(Menu.PlayGameButton.activeInHierarchy);
+        Assert.False(Menu.ResumeButton.activeInHierarchy);
+    }
+
+    [Fact]
+    public void G1_FailedSteamSignInQuitsWithoutTheTitle()
+    {
+        LoadIntro();
+        SteamClient.InitFails = true;
+
+        Click("PlayTheGame");
+        EngineHost.RunFrames(5);
+
+        Assert.True(EngineHost.QuitRequested);
+        Assert.Equal(BuildManager.START_SCREEN, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void G17_SettingsChangedInTheMenuSurviveRestart()
+    {
+        StartToTitle();
+        Click("Settings");
+        Click("Audio");
+        UnityEngine.Object.FindObjectsOfType<Slider>().Single(s => s.name == "MasterVolume").value = 0.25f;
+        Press("MenuButton");                              // back to the settings menu: saves
+
+        Restart();
+        StartToTitle();
+
+        Assert.Equal(0.25f, Menu.GameSaveManager.SettingsData.MasterVolume);
+        RuntimeManager.GetBus(GameSettingsData.MASTER_BUS).getVolume(out float volume);
+        Assert.Equal(0.25f, volume);
+        Click("Settings");
+        Click("Audio");
+        Assert.Equal(0.25f, UnityEngine.Object.FindObjectsOfType<Slider>().Single(s => s.name == "MasterVolume").value);
+    }
+
+    [Fact]
+    public void G17_UnreadableSettingsFileIsReplacedByDefaults()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
+        File.WriteAllText(SettingsFile, "not a settings file");
+
+        StartToTitle();
+
+        Assert.Equal(1f, Menu.GameSaveManager.SettingsData.MasterVolume);
+        Assert.NotEqual("not a settings file", File.ReadAllText(SettingsFile));
+    }
+
+    [Fact]
+    public void G22_MenuButtonPausesAndResumesInALevel()
+    {
+        StartToTitle();
+        Click("PlayGame");
+        EngineHost.RunFrames(150);
+        Assert.Equal(GameScenes.Levels[0], SceneManager.GetActiveScene().name);
+        Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
+
+        Press("MenuButton");
+        Assert.Equal(MenuManager.MenuType.MainMenu, Menu.CurrentMenu);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Cursor.visible);
+        Assert.True(Menu.ResumeButton.activeInHierarchy);
+
+        Press("MenuButton");
+        Assert.Equal(MenuManager.MenuType.None, Menu.CurrentMenu);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+    }
+
+    [Fact]
+    public void G22_MenuButtonStepsBackThroughSubmenusAndKeepsTheTitleMenuOpen()
+    {
+        StartToTitle();
+        Click("Settings");
+        Click("Graphics");
+        Assert.Equal(MenuManager.MenuType.SettingsSubMenu, Menu.CurrentMenu);
+
+        Press("MenuButton");
+        Assert.Equal(MenuManager.MenuType.SettingsTopMenu, Menu.CurrentMenu);
+        Assert.True(Menu.SettingsMenu.activeInHierarchy);
+        Assert.False(Menu.GraphicsMenu.activeInHierarchy);
+        Press("MenuButton");
+        Press("MenuButton");                              // in the title scene the main menu stays open
+
+        Assert.Equal(MenuManager.MenuType.MainMenu, Menu.CurrentMenu);
+        Assert.True(Menu.MainMenu.activeInHierarchy);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // A new run of the program on the same data folder: every object gone, the engine fresh.
+    void Restart()
+    {
+        foreach (var go in Resources.FindObjectsOfTypeAll<GameObject>())
+            try { UnityEngine.Object.DestroyImmediate(go); } catch (Exception) { }
+        EngineHost.Reset();
+        ReInput.Reset();
+        SteamClient.Reset();
+        RuntimeManager.Reset();
+    }
+}

@@ -1,0 +1,246 @@
+using System.Collections.Generic;
+using System.Linq;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class G23_G27_LevelsLoadingTests : GameTest
+{
+    static string ActiveScene => SceneManager.GetActiveScene().name;
+    static Loading_RootManager Root => Object.FindObjectOfType<Loading_RootManager>();
+
+    static PuzzleChooserItem[] OpenLevelSelection(MenuManager menu)
+    {
+        MenuRun.Click("LevelSelection");
+        return menu.GetComponentsInChildren<PuzzleChooserItem>();
+    }
+
+    static void RunUntilLoaded(string scene)
+    {
+        for (int i = 0; i < 400 && (ActiveScene != scene || Loading_RootManager.CurrentlyLoadingManualScene); i++) EngineHost.RunFrame();
+        EngineHost.RunFrames(5);
+    }
+
+    static void BuyFullGame() => SteamApps.SetDlcInstalled(SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID, true);
+
+    // ---- G23: level and puzzle selection ----
+
+    // Also keeps issue 5 item 1: without Player_Manager.ToggleLoadingManager handing the root manager to
+    // Common.LoadingRootManager, the chooser finds no root manager and builds no button.
+    [Fact]
+    public void G23_LevelSelectionBuildsButtonsGreysLockedLevelsAndLoadsTheChosenOne()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        menu.GameSaveManager.ProgressData.SetLevel(1, false);
+
+        var items = OpenLevelSelection(menu);
+
+        Assert.Equal(MenuManager.MenuType.PuzzleSelectTopMenu, menu.CurrentMenu);
+        Assert.Equal(new[] { "1", "2", "3", "4" }, items.Select(i => i.Text.text));
+        Assert.Equal(new[] { Color.white, Color.white, Color.grey, Color.grey }, items.Select(i => i.Image.color));
+
+        MenuRun.Click("PuzzleChooserItem_2"); // locked: nothing happens
+        EngineHost.RunFrames(100);
+        Assert.Equal(GameScenes.TitleScene, ActiveScene);
+        Assert.Equal(MenuManager.MenuType.PuzzleSelectTopMenu, menu.CurrentMenu);
+
+        MenuRun.Click("PuzzleChooserItem_1");
+        Assert.Equal(MenuManager.MenuType.None, menu.CurrentMenu);
+        RunUntilLoaded(GameScenes.Levels[1]);
+
+        Assert.Equal(GameScenes.Levels[1], ActiveScene);
+        Assert.Equal(1, Root.CurrentLevelIndex);
+        var anchor = new Vector3(0f, 1f, -5f);
+        Assert.True(Vector3.Distance(anchor, Player_Manager.Instance.transform.position) < 0.5f);
+        Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
+    }
+
+    [Fact]
+    public void G23_SceneSelectionListMakesAButtonPerLevelThatLoadsIt()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        SceneSelectionMenuList list = null;
+        EngineHost.Build(() =>
+        {
+            var prefab = EngineHost.CreatePrefab("SceneButton");
+            var button = prefab.AddComponent<SceneSelectionButton>();
+            button.MyButton = prefab.AddComponent<Button>();
+            button.MyButton.targetGraphic = prefab.AddComponent<Image>();
+            button.MyIndexText = GameScenes.UIObject("Index", prefab.transform, typeof(Text)).GetComponent<Text>();
+            button.MySceneText = GameScenes.UIObject("Scene", prefab.transform, typeof(Text)).GetComponent<Text>();
+            button.MyIcon = GameScenes.UIObject("Icon", prefab.transform, typeof(Image)).GetComponent<Image>();
+            var go = GameScenes.UIObject("SceneSelection", menu.transform);
+            list = go.AddComponent<SceneSelectionMenuList>();
+            list.ContentTransform = GameScenes.UIObject("Content", go.transform).transform;
+            list.ButtonPrefab = prefab;
+            list.ButtonColor1 = Color.white;
+            list.ButtonColor2 = Color.grey;
+        });
+        EngineHost.RunFrame();
+
+        var buttons = list.ContentTransform.GetComponentsInChildren<SceneSelectionButton>();
+        Assert.Equal(GameScenes.Levels, buttons.Select(b => b.MySceneText.text));
+        Assert.Equal(new[] { "#0", "#1", "#2", "#3" }, buttons.Select(b => b.MyIndexText.text));
+        Assert.Equal(Color.grey, buttons[1].MyButton.image.color);
+
+        buttons[2].MyButton.onClick.Invoke();
+        RunUntilLoaded(GameScenes.Levels[2]);
+        Assert.Equal(GameScenes.Levels[2], ActiveScene);
+
+        list.gameObject.SetActive(false);
+        EngineHost.RunFrame();
+        Assert.Empty(list.ContentTransform.GetComponentsInChildren<SceneSelectionButton>(true));
+    }
+
+    // ---- G24: scene-sequence loading and the connection hall ----
+
+    [Fact]
+    public void G24_PlayLoadsTheSequencesFirstLevelAndPlacesThePlayerAtItsAnchor()
+    {
+        var menu = MenuRun.StartToMainMenu();
+
+        MenuRun.Click("PlayGame");
+        EngineHost.RunFrames(20);
+        Assert.Equal(GameScenes.TitleScene, ActiveScene); // still loading in the background
+        RunUntilLoaded(GameScenes.Levels[0]);
+
+        Assert.Equal(new List<string> { GameScenes.Levels[0] }, Root._scenesActivated);
+        Assert.Equal(0, Root.CurrentLevelIndex);
+        Assert.Equal(MenuManager.MenuType.None, menu.CurrentMenu);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1f, -5f), Player_Manager.Instance.transform.position) < 0.5f);
+        Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
+    }
+
+    [Fact]
+    public void G24_ConnectionHallLoadsTheNextLevelAndCarriesThePlayerIntoIt()
+    {
+        MenuRun.StartToMainMenu();
+        MenuRun.Click("PlayGame");
+        RunUntilLoaded(GameScenes.Levels[0]);
+        var player = Player_Manager.Instance.transform;
+
+        Loading_ConnectionHallManager hall = null;
+        int entryOpened = 0;
+        EngineHost.Build(() =>
+        {
+            var go = new GameObject("ConnectionHall");
+            go.transform.position = player.position + new Vector3(0f, -1f, 2f);
+            hall = go.AddComponent<Loading_ConnectionHallManager>();
+            hall.Checkpoint = GameScenes.Child(go, "EntryCheckpoint").AddComponent<Checkpoint>();
+            hall.Checkpoint.SpecificConditions = new List<SaveCondition_Base>();
+            hall.OpenEntryDoorTriggerCall = GameScenes.Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
+            var exit = GameScenes.Child(go, "ExitDoor", new Vector3(0f, 1f, 2f));
+            hall.ExitDoorAnimator = exit.AddComponent<Animator>();
+            hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
+        });
+        hall.OpenEntryDoorTriggerCall.OnTriggerActivated += () => entryOpened++;
+        Vector3 offset = player.position - hall.transform.position;
+        EngineHost.RunFrames(150);
+
+        Assert.Equal(1, entryOpened);
+        Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.HasStartedLoadingNextScene, hall._loadingState);
+        Assert.True(Root.SceneLoader.SceneLoaded90Percent);
+        Assert.Equal(GameScenes.Levels[0], ActiveScene);
+
+        hall.InitializeActivationOfNextScene(); // as the hall's trigger does when the player walks in
+        EngineHost.RunFrames(30);
+
+        Assert.Equal(GameScenes.Levels[1], ActiveScene);
+        Assert.Equal(1, Root.CurrentLevelIndex);
+        Assert.Equal(new[] { GameScenes.Levels[0], GameScenes.Levels[1] }, Root._scenesActivated);
+        Assert.True(hall != null);
+        Assert.Equal(new Vector3(0f, 1f, -5f), hall.transform.position); // snapped onto the new level's anchor
+        Vector3 carried = hall.transform.position + offset - player.position;
+        Assert.True(new Vector2(carried.x, carried.z).magnitude < 0.1f); // the player kept its place in the hall
+        Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.NextSceneFullyActivated, hall._loadingState);
+        Assert.True(hall.ExitDoorAnimator.GetBool("OpenDoor"));
+        Assert.False(Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING);
+    }
+
+    [Fact]
+    public void G24_GoToTitleScreenAndEndCreditsLoadTheirScenes()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        MenuRun.Click("PlayGame");
+        RunUntilLoaded(GameScenes.Levels[0]);
+
+        GameplayChanger.GoToEndCredits();
+        RunUntilLoaded(BuildManager.END_CREDITS);
+        Assert.Equal(BuildManager.END_CREDITS, ActiveScene);
+        Assert.Equal(MenuManager.MenuType.EndCredits, menu.CurrentMenu);
+
+        GameplayChanger.GoToTitleScreen();
+        RunUntilLoaded(GameScenes.TitleScene);
+        Assert.Equal(GameScenes.TitleScene, ActiveScene);
+        Assert.Equal(MenuManager.MenuType.MainMenu, menu.CurrentMenu);
+        Assert.IsType<Player_State_Useless>(Player_Manager.Instance.CurrentState);
+    }
+
+    // ---- G27: F2T level lock ----
+
+    [Fact]
+    public void G27_LevelsAfterTooSenseToGatesStayLockedUntilThePurchase()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        GameplayChanger.UnlockAllLevels();
+
+        var items = OpenLevelSelection(menu);
+        Assert.Equal(new[] { Color.white, Color.white, Color.white, Color.grey }, items.Select(i => i.Image.color));
+        Assert.False(Root.LevelPartOfF2T(3));
+        MenuRun.Click("PuzzleChooserItem_3");
+        EngineHost.RunFrames(100);
+        Assert.Equal(GameScenes.TitleScene, ActiveScene);
+
+        BuyFullGame();
+        MenuRun.PressMenuButton();
+        items = OpenLevelSelection(menu);
+        Assert.Equal(Color.white, items[3].Image.color);
+        MenuRun.Click("PuzzleChooserItem_3");
+        RunUntilLoaded(GameScenes.Levels[3]);
+        Assert.Equal(GameScenes.Levels[3], ActiveScene);
+    }
+
+    [Fact]
+    public void G27_ContinuingPastTheFreeLevelsStartsAtTheFirstLevelWhileUnpaid()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        menu.GameSaveManager.ProgressData.SetLevel(3, false);
+
+        MenuRun.Click("PlayGame");
+        RunUntilLoaded(GameScenes.Levels[0]);
+
+        Assert.Equal(GameScenes.Levels[0], ActiveScene);
+        Assert.Equal(0, Root.CurrentLevelIndex);
+        Assert.Contains(EngineHost.Log, l => l.Contains("haven't purchased full game"));
+    }
+
+    [Fact]
+    public void G27_F2TManagerCallsItsTriggerOnceThePurchaseIsConfirmed()
+    {
+        MenuRun.StartToMainMenu();
+        F2TManager f2t = null;
+        EngineHost.Build(() =>
+        {
+            var go = new GameObject("F2T");
+            f2t = go.AddComponent<F2TManager>();
+            f2t.TriggerToCallWhenPurchaseConfirmed = GameScenes.Child(go, "Unlocked").AddComponent<TriggerCall>();
+            f2t.UnlockText = GameScenes.Child(go, "UnlockText").AddComponent<TextMeshPro>();
+        });
+        int unlocked = 0;
+        f2t.TriggerToCallWhenPurchaseConfirmed.OnTriggerActivated += () => unlocked++;
+        EngineHost.RunFrames(5);
+        Assert.Equal("UNLOCK THE FULL GAME", f2t.UnlockText.text);
+        Assert.Equal(0, unlocked);
+
+        f2t.OpenDLCStorePage();
+        Assert.Equal(SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID, SteamFriends.StoreOverlaysOpened.Last().Value);
+        BuyFullGame();
+        EngineHost.RunFrames(5);
+
+        Assert.Equal(1, unlocked);
+        Assert.False(f2t.enabled);
+    }
+}

@@ -1,0 +1,449 @@
+using System;
+using System.IO;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+// The player's rig from the host's builder (GameScenes.BuildPlayerRig) on a floor, lit from above unless asked
+// otherwise (a dark floor makes the player sink at once). Used by the player tests.
+static class PlayerWorld
+{
+    public static Player Pad => ReInput.players.GetPlayer(0);
+
+    public static Player_Manager Build(Vector3 position, bool lit = true, Action<GameObject> extra = null)
+    {
+        GameScenes.Setup(Path.Combine(Path.GetTempPath(), "player-tests"));
+        Player_Manager player = null;
+        EngineHost.Build(() =>
+        {
+            Floor(Vector3.zero, 200f);
+            if (lit)
+            {
+                var light = new GameObject("Light");
+                light.transform.position = new Vector3(0f, 10f, 0f);
+                light.AddComponent<Light>().range = 100f;
+                light.AddComponent<LightCollider>();
+            }
+            player = GameScenes.BuildPlayerRig(position).GetComponent<Player_Manager>();
+            extra?.Invoke(player.gameObject);
+        });
+        EngineHost.RunFrames(6); // the menu holds the look back for its first 0.1 s
+        return player;
+    }
+
+    public static GameObject Floor(Vector3 top, float size, string name = "Floor")
+    {
+        var go = new GameObject(name);
+        go.transform.position = top + Vector3.down * 0.5f;
+        go.AddComponent<BoxCollider>().size = new Vector3(size, 1f, size);
+        return go;
+    }
+
+    // Presses a button for one frame.
+    public static void Press(string action)
+    {
+        Pad.SetButton(action, true);
+        EngineHost.RunFrame();
+        Pad.SetButton(action, false);
+    }
+}
+
+public class G2_G6_PlayerTests : GameTest
+{
+    [Fact]
+    public void G2_RigStartsInStandardWithTheOtherStatesOffAndSwitchesStates()
+    {
+        int lateStarts = 0;
+        Player_Manager.LateStartDelegate onLateStart = () => lateStarts++;
+        Player_Manager.OnLateStart += onLateStart;
+        try
+        {
+            var player = PlayerWorld.Build(new Vector3(0f, 2f, 0f));
+
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+            Assert.All(player.GetComponents<Player_State_Base>().Where(s => s != player.CurrentState), s => Assert.False(s.enabled));
+            Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
+            Assert.Contains(player.ActiveStateElements, e => e is Player_Transition_GroundToAir);
+            Assert.Equal(1, lateStarts);
+            Assert.True(player.Common.IsGrounded);
+            Assert.Equal(0.9f, player.transform.position.y, 3);
+
+            player.SetState(typeof(Player_State_StopAndLook));
+            EngineHost.RunFrame();
+            Assert.IsType<Player_State_StopAndLook>(player.CurrentState);
+            Assert.False(player.GetComponent<Player_State_Standard>().enabled);
+            Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
+            Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_Forceless);
+            Assert.True(player.Common.PlayerRigidbody.isKinematic);
+
+            player.SetStateToPrevious();
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+            Assert.False(player.Common.PlayerRigidbody.isKinematic);
+        }
+        finally
+        {
+            Player_Manager.OnLateStart -= onLateStart;
+        }
+    }
+
+    [Fact]
+    public void G2_AStateTheRigLacksIsLoggedAndIgnored()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+
+        player.SetState(typeof(Player_State_Example));
+        player.SetState(typeof(Player_Behavior_StandardMove));
+
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.Contains(EngineHost.Log, l => l.Contains("MISSING state on Player: Player_State_Example"));
+    }
+
+    [Fact]
+    public void G2_AStateWithAnOverriddenProfileHandsItToTheElements()
+    {
+        var slow = new Player_Settings_Look { MouseXSensitivity = 0.5f };
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: rig =>
+        {
+            var state = rig.GetComponent<Player_State_StopAndLook>();
+            state.OverrideLookSettings = true;
+            state.OverriddenLookSettings = ScriptableObject.CreateInstance<FullInspector.SharedInstance<Player_Settings_Look>>();
+            state.OverriddenLookSettings.Instance = slow;
+        });
+        var standardLook = player.Common.PlayerLookSettings;
+        Assert.NotSame(slow, standardLook);
+
+        player.SetState(typeof(Player_State_StopAndLook));
+        Assert.Same(slow, player.Common.PlayerLookSettings);
+        PlayerWorld.Pad.SetAxis("LookHorizontal", 10f);
+        EngineHost.RunFrame();
+        Assert.Equal(5f, player.transform.eulerAngles.y, 2);
+
+        player.SetState(typeof(Player_State_Standard));
+        Assert.Same(standardLook, player.Common.PlayerLookSettings);
+    }
+
+    // G3: Walking (the stand-in has no collision response, so only a few frames are walked: gravity pulls a
+    // walking player into the floor, which in Unity the floor's collider holds up).
+    [Fact]
+    public void G3_MoveInputWalksForwardAndSlowWalkHalvesTheSpeed()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var body = player.Common.PlayerRigidbody;
+
+        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
+        EngineHost.RunFrames(8);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.InRange(body.velocity.z, 6f, 8f);
+        Assert.InRange(player.transform.position.z, 0.5f, 1.5f);
+        Assert.Equal(0f, player.transform.position.x, 3);
+        Assert.Equal(1f, player.Common.ExternalSpeedMultiplier);
+
+        body.velocity = Vector3.zero;
+        PlayerWorld.Pad.SetButton("Sprint", true);
+        EngineHost.RunFrames(8);
+        Assert.Equal(0.5f, player.Common.ExternalSpeedMultiplier);
+        Assert.InRange(body.velocity.z, 2.5f, 4f);
+
+        PlayerWorld.Pad.SetButton("Sprint", false);
+        EngineHost.RunFrame();
+        Assert.Equal(1f, player.Common.ExternalSpeedMultiplier);
+    }
+
+    [Fact]
+    public void G3_WithoutFloorThePlayerFallsAndAStillPlayerIsPutToSleep()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var body = player.Common.PlayerRigidbody;
+
+        // a slow drift without input stops at once; a faster one is only slowed by the drag
+        body.velocity = new Vector3(0.5f, 0f, 0f);
+        EngineHost.RunFrames(2);
+        Assert.True(body.velocity.magnitude < 0.001f);
+        body.velocity = new Vector3(2f, 0f, 0f);
+        EngineHost.RunFrame();
+        Assert.InRange(body.velocity.x, 1f, 1.9f);
+
+        player.transform.position = new Vector3(0f, 50f, 0f);
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        float before = body.velocity.y;
+        EngineHost.RunFrames(10);
+        Assert.Equal(before - 9.81f * 0.2f, body.velocity.y, 2);
+        Assert.True(player.transform.position.y < 49.8f);
+    }
+
+    [Fact]
+    public void G4_JumpGoesAirborneAndLandsBackInStandard()
+    {
+        int jumps = 0;
+        float impact = -1f;
+        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
+        Player_Behavior_StandardJump.PlayerLand onLand = i => impact = i;
+        Player_Behavior_StandardJump.OnPlayerJump += onJump;
+        Player_Transition_AirToGround.OnPlayerLand += onLand;
+        try
+        {
+            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+
+            PlayerWorld.Press("Jump");
+            Assert.Equal(1, jumps);
+            EngineHost.RunFrame();
+            Assert.Equal(Mathf.Sqrt(2f * 9.81f), player.Common.PlayerRigidbody.velocity.y, 1);
+            EngineHost.RunFrame();
+            Assert.IsType<Player_State_Airborne>(player.CurrentState);
+            Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardJump);
+
+            for (int i = 0; i < 100 && impact < 0f; i++) EngineHost.RunFrame();
+            Assert.True(impact > 3f);
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+            Assert.Equal(1, jumps);
+        }
+        finally
+        {
+            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
+            Player_Transition_AirToGround.OnPlayerLand -= onLand;
+        }
+    }
+
+    [Fact]
+    public void G4_NoJumpFromADarkSpotOrLongAfterLeavingTheGround()
+    {
+        int jumps = 0;
+        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
+        Player_Behavior_StandardJump.OnPlayerJump += onJump;
+        try
+        {
+            // a small block under the light shades the spot under the player's centre only: no sinking, no jump
+            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
+            {
+                var block = new GameObject("Block");
+                block.transform.position = new Vector3(0f, 5f, 0f);
+                block.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
+            });
+            PlayerWorld.Press("Jump");
+            EngineHost.RunFrames(15);
+            Assert.Equal(0, jumps);
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+
+            player.transform.position = new Vector3(0f, 50f, 0f);
+            EngineHost.RunFrames(30);
+            Assert.IsType<Player_State_Airborne>(player.CurrentState);
+            PlayerWorld.Press("Jump");
+            EngineHost.RunFrames(15);
+            Assert.Equal(0, jumps);
+        }
+        finally
+        {
+            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
+        }
+    }
+
+    [Fact]
+    public void G4_WithSinkingSwitchedOffADarkFloorDoesNotStopAJump()
+    {
+        int jumps = 0;
+        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
+        Player_Behavior_StandardJump.OnPlayerJump += onJump;
+        ShadowFinder.SHADOW_SINKING_DISABLED = true;
+        try
+        {
+            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), lit: false);
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+
+            PlayerWorld.Press("Jump");
+            Assert.Equal(1, jumps);
+        }
+        finally
+        {
+            ShadowFinder.SHADOW_SINKING_DISABLED = false;
+            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
+        }
+    }
+
+    [Fact]
+    public void G5_LookTurnsTheBodyAndPitchesTheCameraWithinItsClamp()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        float sensitivity = player.Common.PlayerLookSettings.MouseXSensitivity * player.Common.PlayerLookSettings.LookSensitivity;
+        var camera = player.Common.PlayerCameraTransform;
+
+        PlayerWorld.Pad.SetAxis("LookHorizontal", 10f);
+        EngineHost.RunFrames(5);
+        Assert.Equal(50f * sensitivity, player.transform.eulerAngles.y, 2);
+        Assert.Equal(0f, camera.localEulerAngles.y, 2);
+
+        PlayerWorld.Pad.SetAxis("LookHorizontal", 0f);
+        PlayerWorld.Pad.SetAxis("LookVertical", 100f);
+        EngineHost.RunFrames(6);
+        Assert.Equal(-90f, Mathf.DeltaAngle(0f, camera.localEulerAngles.x), 1);
+        PlayerWorld.Pad.SetAxis("LookVertical", -100f);
+        EngineHost.RunFrames(12);
+        Assert.Equal(90f, Mathf.DeltaAngle(0f, camera.localEulerAngles.x), 1);
+    }
+
+    [Fact]
+    public void G5_ShakeJoltsTheCameraUntilItRunsOutOrIsStopped()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var camera = player.Common.PlayerCameraTransform;
+        var shake = new CameraShakeSettings { ShakeAmount = 4f, Duration = 0.1f };
+        try
+        {
+            CameraShakeSettings.ShakeCamera(shake);
+            EngineHost.RunFrame();
+            Assert.True(Quaternion.Angle(Quaternion.identity, camera.localRotation) > 0.01f);
+            Assert.True(shake.Duration < 0.1f && shake.ShakeAmount < 4f);
+            EngineHost.RunFrames(6);
+            Assert.True(shake.Duration <= 0f);
+
+            // an emitter shakes while the player is within its radius, with the debug shaker's keys on top
+            GameObject emitter = null;
+            EngineHost.Build(() =>
+            {
+                emitter = new GameObject("Rumble");
+                emitter.transform.position = new Vector3(0f, 1f, 3f);
+                var e = emitter.AddComponent<CameraShakeEmitter>();
+                e.ShakeAmount = 3f;
+                e.FadeRadius = 5f;
+            });
+            EngineHost.RunFrames(3);
+            var rotations = Enumerable.Range(0, 4).Select(_ => { EngineHost.RunFrame(); return camera.localRotation; }).ToList();
+            Assert.True(rotations.Distinct().Count() > 1);
+
+            CameraShakeSettings.StopCameraShake(null);
+            emitter.SetActive(false);
+            EngineHost.RunFrames(2);
+            var still = camera.localRotation;
+            EngineHost.RunFrames(3);
+            Assert.True(Quaternion.Angle(still, camera.localRotation) < 0.01f);
+            Assert.Equal(0f, camera.localEulerAngles.y, 2);
+        }
+        finally
+        {
+            CameraShakeSettings.StopCameraShake(null);
+        }
+    }
+
+    [Fact]
+    public void G5_DebugShakerKeysStartAndStopAShake()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var camera = player.Common.PlayerCameraTransform;
+        try
+        {
+            EngineHost.Build(() =>
+            {
+                var go = new GameObject("DebugShaker");
+                go.AddComponent<TA_CameraShake>();
+                go.AddComponent<TriggerCall>();
+                go.AddComponent<DebugCameraShaker>();
+            });
+            EngineHost.RunFrame();
+            Input.SetKey(KeyCode.PageUp, true);
+            EngineHost.RunFrame();
+            Input.SetKey(KeyCode.PageUp, false);
+            var rotations = Enumerable.Range(0, 4).Select(_ => { EngineHost.RunFrame(); return camera.localRotation; }).ToList();
+            Assert.True(rotations.Distinct().Count() > 1);
+
+            Input.SetKey(KeyCode.PageDown, true);
+            EngineHost.RunFrame();
+            Input.SetKey(KeyCode.PageDown, false);
+            EngineHost.RunFrame();
+            var still = camera.localRotation;
+            EngineHost.RunFrames(3);
+            Assert.True(Quaternion.Angle(still, camera.localRotation) < 0.01f);
+        }
+        finally
+        {
+            CameraShakeSettings.StopCameraShake(null);
+        }
+    }
+
+    [Fact]
+    public void G6_PlayerRidesAMovingPlatformAndIsLetGoWhenLeavingIt()
+    {
+        GameObject platform = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 3f, 0f), extra: _ =>
+        {
+            platform = PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Platform");
+            platform.AddComponent<MovingObject>();
+        });
+        Assert.Equal(1.9f, player.transform.position.y, 2);
+        Assert.True(player.Common.IsGrounded);
+        Assert.Same(platform.transform, player.transform.parent);
+        Assert.True(player.Common.IsGroundedOnMovingPlatform);
+
+        for (int i = 0; i < 5; i++)
+        {
+            platform.transform.position += new Vector3(0.1f, 0f, 0f);
+            EngineHost.RunFrame();
+        }
+        Assert.Equal(0.5f, player.transform.position.x, 3);
+        Assert.True(player.Common.MovingObjectPlayerIsGroundedTo.IsCurrentlyMovingOrRotating);
+
+        platform.GetComponent<BoxCollider>().enabled = false;
+        EngineHost.RunFrame();
+        Assert.Null(player.transform.parent);
+        Assert.False(player.Common.IsGrounded);
+        Assert.Null(player.Common.MovingObjectPlayerIsGroundedTo);
+    }
+
+    [Fact]
+    public void G6_AFloorOnALayerThatIsNotWalkableDoesNotHoldThePlayer()
+    {
+        var player = PlayerWorld.Build(new Vector3(0f, 3f, 0f), extra: _ =>
+        {
+            var ledge = PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Ledge");
+            ledge.layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
+        });
+
+        Assert.False(player.Common.IsGrounded);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        Assert.True(player.Common.PlayerRigidbody.velocity.y < 0f);
+    }
+
+    [Fact]
+    public void G6_ResetAllPlayerSettingsPutsThePlayerBackToDefaults()
+    {
+        int deaths = 0, reloads = 0;
+        Player_Common.ResetAllPlayerSettingsDelegate onDeath = () => deaths++, onReload = () => reloads++;
+        Player_Common.OnResettingPlayerSettingsOnLevelDeath += onDeath;
+        Player_Common.OnResettingPlayerSettingsByReloadingScene += onReload;
+        try
+        {
+            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+            var common = player.Common;
+            player.SetState(typeof(Player_State_Useless));
+            Assert.False(common.PlayerCollider.enabled);
+            common.ExternalSpeedMultiplier = 0.2f;
+            common.ExternalLookMultiplier = 0.3f;
+            common.ExternalGravityMultiplier = 3f;
+            common.LevelSpecificMovementMultiplier = 0.5f;
+            ShadowFinder.SHADOW_SINKING_DISABLED = true;
+
+            common.ResetAllPlayerSettings();
+            Assert.IsType<Player_State_Standard>(player.CurrentState);
+            Assert.True(common.PlayerCollider.enabled);
+            Assert.False(common.PlayerRigidbody.isKinematic);
+            Assert.Equal(1f, common.ExternalSpeedMultiplier);
+            Assert.Equal(1f, common.ExternalLookMultiplier);
+            Assert.Equal(1f, common.ExternalGravityMultiplier);
+            Assert.Equal(0.5f, common.LevelSpecificMovementMultiplier);
+            Assert.True(ShadowFinder.SHADOW_SINKING_DISABLED);
+            Assert.Equal((1, 0), (deaths, reloads));
+
+            common.ResetAllPlayerSettings(true, true);
+            Assert.Equal(1f, common.LevelSpecificMovementMultiplier);
+            Assert.False(ShadowFinder.SHADOW_SINKING_DISABLED);
+            Assert.True(common.CameraRootAnimator.GetBool(AnimationStateNames.RESET_TO_DEFAULT_POV_ANIMATION));
+            Assert.Equal((1, 1), (deaths, reloads));
+        }
+        finally
+        {
+            ShadowFinder.SHADOW_SINKING_DISABLED = false;
+            Player_Common.OnResettingPlayerSettingsOnLevelDeath -= onDeath;
+            Player_Common.OnResettingPlayerSettingsByReloadingScene -= onReload;
+        }
+    }
+}
