@@ -252,9 +252,13 @@ public class G18_G21_SettingsMenuTests : GameTest
         Assert.False(MenuRun.Control<Dropdown>("InterfaceLanguage").transform.parent.Find("Subtitles").gameObject.activeSelf);
         Assert.False(menu.GetComponentsInChildren<Dropdown>(true).First(d => d.name == "SubtitleLanguage").gameObject.activeInHierarchy);
 
-        var label = GameScenes.UIObject("Custom", menu.transform, typeof(Text)).GetComponent<Text>();
-        label.text = "as authored";
-        label.gameObject.AddComponent<LocalizedMenuText>().Key = "no_such_key";
+        Text label = null;
+        EngineHost.Build(() =>
+        {
+            label = GameScenes.UIObject("Custom", menu.transform, typeof(Text)).GetComponent<Text>();
+            label.text = "as authored";
+            label.gameObject.AddComponent<LocalizedMenuText>().Key = "no_such_key";
+        });
         MenuRun.Control<Dropdown>("InterfaceLanguage").value = 1;
         Assert.Equal("as authored", label.text);
     }

@@ -180,7 +180,12 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.False(gui.CrosshairImage.enabled);
         Assert.False(animator.GetBool("InteractState"));
 
-        var second = new GameObject("HUD2").AddComponent<GameplayGUIManager>();
+        GameplayGUIManager second = null;
+        EngineHost.Build(() =>
+        {
+            second = new GameObject("HUD2").AddComponent<GameplayGUIManager>();
+            second.CrosshairInteractAnimator = second.gameObject.AddComponent<Animator>();
+        });
         EngineHost.RunFrame();
         Assert.True(second == null);
         Assert.Same(gui, GameplayGUIManager.Instance);

@@ -232,6 +232,12 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.Equal(AudioLogManager.PlayingStatus.Paused, logs.CurrentPlayStatus);
         player.Common.MusicManager.AudioLogPlayer.StopAllAudioLogs();
         Assert.Empty(logs.VoiceOverQueue);
+
+        var settings = player.Common.MenuManager.GameSaveManager.SettingsData;
+        settings.SubtitleLanguage = 1; // no French subtitle file: back to English
+        logs.ReloadSubtitlesFromXmlFile();
+        Assert.Equal(0, settings.SubtitleLanguage);
+        Assert.Contains(CatLadder, logs.SubtitleContainer.AllSubtitleNames);
     }
 
     static FMOD.Studio.PLAYBACK_STATE State(FMOD.Studio.EventInstance i) { i.getPlaybackState(out var st); return st; }

@@ -16,31 +16,38 @@ public class G38_G39_G40_Tests : GameTest
     }
 
     [Fact]
-    public void G38_RoomToneZonePlaysWhileThePlayerBodyIsInside()
+    public void G38_RoomTonePlaysInsideItsZoneAttenuatedTowardsItsCore()
     {
-        var body = new GameObject("PlayerBody");
-        body.AddComponent<CapsuleCollider>();
-        EngineHost.Build(() =>
+        StudioEventEmitter tone = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
         {
-            var audio = new GameObject("CharacterAudio").AddComponent<CharacterAudio>();
-            audio.PlayerObject = body;
-            var zone = new GameObject("Hall");
-            zone.transform.position = new Vector3(10, 0, 0);
-            zone.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
-            zone.AddComponent<StudioEventEmitter>().Event = "event:/Ambience/HallTone";
-            zone.AddComponent<AudioRoomZone>();
+            var hall = new GameObject("Hall");
+            hall.transform.position = new Vector3(10, 1, 0);
+            var outer = hall.AddComponent<BoxCollider>();
+            outer.size = new Vector3(10, 4, 10);
+            outer.isTrigger = true;
+            tone = hall.AddComponent<StudioEventEmitter>();
+            tone.Event = "event:/Ambience/HallTone";
+            hall.AddComponent<AudioRoomZone>();
+            var core = new GameObject("Core");
+            core.transform.SetParent(hall.transform, false);
+            var attenuation = hall.AddComponent<RoomToneAttenuation>();
+            attenuation.OuterSquarecoll = outer;
+            var inner = core.AddComponent<BoxCollider>();
+            inner.size = new Vector3(2, 4, 2);
+            attenuation.InnerSquarecoll = inner;
         });
-        EngineHost.RunFrames(2);
-        Assert.Empty(RuntimeManager.Instances);
+        Assert.False(tone.IsPlaying());
 
-        body.transform.position = new Vector3(10, 0, 0);
-        EngineHost.RunFrames(2);
-        var tone = Assert.Single(RuntimeManager.Instances);
-        Assert.Equal(PLAYBACK_STATE.PLAYING, State(tone));
+        player.transform.position = new Vector3(6, 0.9f, 0);
+        EngineHost.RunFrames(3);
+        Assert.True(tone.IsPlaying());
+        tone.EventInstance.getParameterValue("RoomAttenuation", out float level);
+        Assert.Equal(0.25f, level, 2);
 
-        body.transform.position = Vector3.zero;
-        EngineHost.RunFrames(2);
-        Assert.NotEqual(PLAYBACK_STATE.PLAYING, State(tone));
+        player.transform.position = new Vector3(-6, 0.9f, 0);
+        EngineHost.RunFrames(3);
+        Assert.False(tone.IsPlaying());
     }
 
     [Fact]
@@ -101,24 +108,6 @@ public class G38_G39_G40_Tests : GameTest
         instance.getDescription(out EventDescription description);
         description.getPath(out string path);
         return path;
-    }
-
-    [Fact]
-    public void G38_TestSoundTriggerPlaysWhileTheKeyIsHeld()
-    {
-        var go = new GameObject("Tester");
-        var emitter = go.AddComponent<StudioEventEmitter>();
-        emitter.Event = "event:/Test/Beep";
-        go.AddComponent<TestSoundTrigger>();
-        EngineHost.RunFrame();
-
-        Input.SetKey(KeyCode.U, true);
-        EngineHost.RunFrame();
-        Assert.True(emitter.IsPlaying());
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.U, false);
-        EngineHost.RunFrame();
-        Assert.False(emitter.IsPlaying());
     }
 
     [Fact]

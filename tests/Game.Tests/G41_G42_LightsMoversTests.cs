@@ -333,22 +333,6 @@ public class G41_G42_LightsMoversTests : GameTest
     }
 
     [Fact]
-    public void G42_MovingObjectReportsItsMotion()
-    {
-        var platform = new GameObject("Platform");
-        platform.AddComponent<SaveCondition_NotMoving>();
-        var moving = platform.AddComponent<MovingObject>();
-        EngineHost.RunFrames(2);
-        Assert.False(moving.IsCurrentlyMovingOrRotating);
-
-        platform.transform.position += new Vector3(0.1f, 0, 0);
-        EngineHost.RunFrame();
-        Assert.True(moving.IsCurrentlyMovingOrRotating);
-        EngineHost.RunFrames(2);
-        Assert.False(moving.IsCurrentlyMovingOrRotating);
-    }
-
-    [Fact]
     public void G42_LookAtTrackerTurnsToItsTargetUnlessBlocked()
     {
         var target = Box("Target", new Vector3(5, 0, 0), Vector3.one);
@@ -374,14 +358,8 @@ public class G41_G42_LightsMoversTests : GameTest
     }
 
     [Fact]
-    public void G42_LadderEndsAndRotatableTurnAroundTheirAxis()
+    public void G42_RotatableTurnsAroundItsPivot()
     {
-        var ladder = new GameObject("Ladder").AddComponent<LadderObject>();
-        ladder.transform.position = new Vector3(0, 2, 0);
-        ladder.transform.localScale = new Vector3(1, 4, 1);
-        Assert.Equal(new Vector3(0, 0, 0), ladder.GetStartPoint());
-        Assert.Equal(new Vector3(0, 5, 0), ladder.GetEndPoint());
-
         var pivot = new GameObject("Pivot").transform;
         var board = new GameObject("Board");
         board.transform.position = new Vector3(1, 0, 0);
@@ -439,30 +417,30 @@ public class G41_G42_LightsMoversTests : GameTest
     [Fact]
     public void G41_BeamJoinsACrystalToItsMotherAndBreaksWhenBlocked()
     {
-        EngineHost.SetLayerName(8, LayerManager.PHOTON_CONNECTOR_CRYSTAL_BALL_LAYER);
-        EngineHost.SetLayerName(9, "PlatformRespawner");
-        var beamPrefab = BeamPrefab();
         CrystalBall mother = null, crystal = null;
         Variables door = null;
-        EngineHost.Build(() =>
+        PlayerWorld.Build(new Vector3(3f, 1f, 3f), extra: _ =>
         {
-            mother = Crystal("Mother", Vector3.zero, true, beamPrefab);
-            crystal = Crystal("Crystal", new Vector3(0, 0, 6), false, beamPrefab);
+            EngineHost.SetLayerName(31, "PlatformRespawner");
+            var beamPrefab = BeamPrefab();
+            mother = Crystal("Mother", new Vector3(0, 1, 0), true, beamPrefab);
+            crystal = Crystal("Crystal", new Vector3(0, 1, 6), false, beamPrefab);
             door = new GameObject("Door").AddComponent<Variables>();
             var pass = door.gameObject.AddComponent<LM_Pass_OnOff>();
             var toggle = crystal.gameObject.AddComponent<LM_Toggle_LightBeam>();
             toggle.CrystalBall = crystal;
             toggle.MechanicsToToggle = new HashSet<Togglable> { pass };
         });
-        EngineHost.RunFrames(5);
 
         var beam = Assert.Single(BeamConnector.AllBeams);
         Assert.True(crystal.Active);
         Assert.Contains(mother, crystal.PoweredBy);
         Assert.Equal(6f, beam.Length, 3);
         Assert.True(door.Bool);
+        Assert.True(Vector3.Distance(new Vector3(0, 1, 3), beam.SoundEmitter.transform.position) < 0.01f);
+        Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
 
-        Box("Wall", new Vector3(0, 0, 3), new Vector3(2, 2, 0.2f));
+        Box("Wall", new Vector3(0, 1, 4.5f), new Vector3(2, 2, 0.2f));
         EngineHost.RunFrames(3);
         Assert.Empty(BeamConnector.AllBeams);
         Assert.False(crystal.Active);

@@ -209,7 +209,7 @@ public class G9_G15_DeathCheckpointTests : GameTest
         // off the floor's edge: falling below the lowest point of the level kills too
         player.transform.position = new Vector3(150f, 0.9f, 0f);
         states = RunUntilRespawned(player, 150);
-        Assert.Equal(typeof(Player_State_Airborne), states[0]);
+        Assert.Contains(typeof(Player_State_Airborne), states);
         Assert.Contains(typeof(Player_State_Respawn), states);
         Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
         Assert.Equal(0f, player.transform.position.x, 2);

@@ -15,34 +15,11 @@ public abstract class StereoFixTest : GameTest
 {
     protected static readonly string GameFolder = Path.Combine(Path.GetTempPath(), "StereoFixTests-" + Environment.ProcessId);
 
-    // The mod's statics as the process started them, read before any test runs.
-    static readonly List<(FieldInfo Field, object Value, Array Content)> Initial = new List<(FieldInfo, object, Array)>();
-
-    [ModuleInitializer]
-    internal static void ReadInitialModState()
-    {
-        foreach (var type in typeof(Hands).Assembly.GetTypes())
-            if (type.Namespace == "StereoFix" && !type.IsDefined(typeof(CompilerGeneratedAttribute), false))
-                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsLiteral)
-                    {
-                        object value = field.GetValue(null);
-                        Initial.Add((field, value, (value as Array)?.Clone() as Array));
-                    }
-    }
-
     protected StereoFixTest()
     {
         if (Directory.Exists(GameFolder)) Directory.Delete(GameFolder, true);
         Directory.CreateDirectory(Path.Combine(GameFolder, "Game_Data"));
         EngineHost.DataPath = Path.Combine(GameFolder, "Game_Data");
-        foreach (var (field, value, content) in Initial)
-        {
-            if (content != null) Array.Copy(content, (Array)value, content.Length);
-            else if (value is System.Collections.IDictionary map) map.Clear();
-            else if (value is System.Collections.IList list) list.Clear();
-            if (!field.IsInitOnly) field.SetValue(null, value);
-        }
     }
 
     // A config file beside the game, where the mod looks for it.

@@ -118,10 +118,11 @@ namespace UnityEngine
                 if (Live(c) && !c.started) { c.started = true; Send(c, "Start"); }
         }
 
+        // As in Unity, a behaviour enabled while a message goes round first gets that message on its next round.
         static void Broadcast(string message)
         {
-            foreach (var c in Snapshot())
-                if (Live(c) && c.started) Send(c, message);
+            foreach (var c in Snapshot().Where(c => Live(c) && c.started).ToArray())
+                if (Live(c)) Send(c, message);
         }
 
         static void RunInvokes()
