@@ -106,7 +106,7 @@ namespace StereoFix
         private static bool Read(int pad, out XInputState state)
         {
             state = default;
-            try { Resolve(); } catch (Exception error) { StereoCamera.LogOnce(ref s_loggedMissing, "[StereoFix] gamepad: XInput unreachable (" + error.Message + ")"); }
+            Resolve();
             if (s_getState == null)
             {
                 return false;

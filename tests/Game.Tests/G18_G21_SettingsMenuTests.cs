@@ -15,7 +15,9 @@ static class MenuRun
 {
     public static MenuManager StartToMainMenu()
     {
-        GameScenes.Setup(Path.Combine(Path.GetTempPath(), "menus-tests", Guid.NewGuid().ToString("N")));
+        string data = Path.Combine(Path.GetTempPath(), "menus-tests");
+        if (Directory.Exists(data)) Directory.Delete(data, true); // a first run: no progress or settings file yet
+        GameScenes.Setup(data);
         SceneManager.LoadScene(0);
         EngineHost.RunFrames(10);
         Click("PlayTheGame");

@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The player's rig from the host's builder (GameScenes.BuildPlayerRig) on a floor, lit from above unless asked
-// otherwise (a dark floor makes the player sink at once). Used by the player tests.
+// otherwise (a dark floor makes the player sink at once). Used by the player tests. The physics stand-in has no
+// collision response, so a walking player (gravity on while moving) sinks into the floor: walks are kept short.
 static class PlayerWorld
 {
     public static Player Pad => ReInput.players.GetPlayer(0);
@@ -18,13 +19,7 @@ static class PlayerWorld
         EngineHost.Build(() =>
         {
             Floor(Vector3.zero, 200f);
-            if (lit)
-            {
-                var light = new GameObject("Light");
-                light.transform.position = new Vector3(0f, 10f, 0f);
-                light.AddComponent<Light>().range = 100f;
-                light.AddComponent<LightCollider>();
-            }
+            if (lit) Lamp(new Vector3(0f, 10f, 0f), 100f);
             player = GameScenes.BuildPlayerRig(position).GetComponent<Player_Manager>();
             extra?.Invoke(player.gameObject);
         });
@@ -38,6 +33,14 @@ static class PlayerWorld
         go.transform.position = top + Vector3.down * 0.5f;
         go.AddComponent<BoxCollider>().size = new Vector3(size, 1f, size);
         return go;
+    }
+
+    public static void Lamp(Vector3 position, float range)
+    {
+        var go = new GameObject("Lamp");
+        go.transform.position = position;
+        go.AddComponent<Light>().range = range;
+        go.AddComponent<LightCollider>();
     }
 
     // Presses a button for one frame.
@@ -55,36 +58,28 @@ public class G2_G6_PlayerTests : GameTest
     public void G2_RigStartsInStandardWithTheOtherStatesOffAndSwitchesStates()
     {
         int lateStarts = 0;
-        Player_Manager.LateStartDelegate onLateStart = () => lateStarts++;
-        Player_Manager.OnLateStart += onLateStart;
-        try
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 2f, 0f));
+        Player_Manager.OnLateStart += () => lateStarts++;
+        var player = PlayerWorld.Build(new Vector3(0f, 2f, 0f));
 
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.All(player.GetComponents<Player_State_Base>().Where(s => s != player.CurrentState), s => Assert.False(s.enabled));
-            Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
-            Assert.Contains(player.ActiveStateElements, e => e is Player_Transition_GroundToAir);
-            Assert.Equal(1, lateStarts);
-            Assert.True(player.Common.IsGrounded);
-            Assert.Equal(0.9f, player.transform.position.y, 3);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.All(player.GetComponents<Player_State_Base>().Where(s => s != player.CurrentState), s => Assert.False(s.enabled));
+        Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
+        Assert.Contains(player.ActiveStateElements, e => e is Player_Transition_GroundToAir);
+        Assert.Equal(1, lateStarts);
+        Assert.True(player.Common.IsGrounded);
+        Assert.Equal(0.9f, player.transform.position.y, 3); // snapped onto the floor
 
-            player.SetState(typeof(Player_State_StopAndLook));
-            EngineHost.RunFrame();
-            Assert.IsType<Player_State_StopAndLook>(player.CurrentState);
-            Assert.False(player.GetComponent<Player_State_Standard>().enabled);
-            Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
-            Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_Forceless);
-            Assert.True(player.Common.PlayerRigidbody.isKinematic);
+        player.SetState(typeof(Player_State_StopAndLook));
+        EngineHost.RunFrame();
+        Assert.IsType<Player_State_StopAndLook>(player.CurrentState);
+        Assert.False(player.GetComponent<Player_State_Standard>().enabled);
+        Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardMove);
+        Assert.Contains(player.ActiveStateElements, e => e is Player_Behavior_Forceless);
+        Assert.True(player.Common.PlayerRigidbody.isKinematic);
 
-            player.SetStateToPrevious();
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.False(player.Common.PlayerRigidbody.isKinematic);
-        }
-        finally
-        {
-            Player_Manager.OnLateStart -= onLateStart;
-        }
+        player.SetStateToPrevious();
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.False(player.Common.PlayerRigidbody.isKinematic);
     }
 
     [Fact]
@@ -123,8 +118,6 @@ public class G2_G6_PlayerTests : GameTest
         Assert.Same(standardLook, player.Common.PlayerLookSettings);
     }
 
-    // G3: Walking (the stand-in has no collision response, so only a few frames are walked: gravity pulls a
-    // walking player into the floor, which in Unity the floor's collider holds up).
     [Fact]
     public void G3_MoveInputWalksForwardAndSlowWalkHalvesTheSpeed()
     {
@@ -156,7 +149,7 @@ public class G2_G6_PlayerTests : GameTest
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         var body = player.Common.PlayerRigidbody;
 
-        // a slow drift without input stops at once; a faster one is only slowed by the drag
+        // a slow drift without input stops; a faster one is only slowed by the drag
         body.velocity = new Vector3(0.5f, 0f, 0f);
         EngineHost.RunFrames(2);
         Assert.True(body.velocity.magnitude < 0.001f);
@@ -178,87 +171,51 @@ public class G2_G6_PlayerTests : GameTest
     {
         int jumps = 0;
         float impact = -1f;
-        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
-        Player_Behavior_StandardJump.PlayerLand onLand = i => impact = i;
-        Player_Behavior_StandardJump.OnPlayerJump += onJump;
-        Player_Transition_AirToGround.OnPlayerLand += onLand;
-        try
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        Player_Behavior_StandardJump.OnPlayerJump += () => jumps++;
+        Player_Transition_AirToGround.OnPlayerLand += i => impact = i;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
 
-            PlayerWorld.Press("Jump");
-            Assert.Equal(1, jumps);
-            EngineHost.RunFrame();
-            Assert.Equal(Mathf.Sqrt(2f * 9.81f), player.Common.PlayerRigidbody.velocity.y, 1);
-            EngineHost.RunFrame();
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
-            Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardJump);
+        PlayerWorld.Press("Jump");
+        Assert.Equal(1, jumps);
+        EngineHost.RunFrame();
+        Assert.Equal(Mathf.Sqrt(2f * 9.81f), player.Common.PlayerRigidbody.velocity.y, 1);
+        EngineHost.RunFrame();
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        Assert.DoesNotContain(player.ActiveStateElements, e => e is Player_Behavior_StandardJump);
 
-            for (int i = 0; i < 100 && impact < 0f; i++) EngineHost.RunFrame();
-            Assert.True(impact > 3f);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.Equal(1, jumps);
-        }
-        finally
-        {
-            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
-            Player_Transition_AirToGround.OnPlayerLand -= onLand;
-        }
+        for (int i = 0; i < 100 && impact < 0f; i++) EngineHost.RunFrame();
+        Assert.True(impact > 3f);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.Equal(1, jumps);
     }
 
     [Fact]
-    public void G4_NoJumpFromADarkSpotOrLongAfterLeavingTheGround()
+    public void G4_NoJumpFromADarkSpotOrLongAfterLeavingTheGroundButWithSinkingOffTheDarkDoesNotStopIt()
     {
         int jumps = 0;
-        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
-        Player_Behavior_StandardJump.OnPlayerJump += onJump;
-        try
+        Player_Behavior_StandardJump.OnPlayerJump += () => jumps++;
+        // a small block under the light shades the spot under the player's centre only: no sinking, no jump
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
         {
-            // a small block under the light shades the spot under the player's centre only: no sinking, no jump
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-            {
-                var block = new GameObject("Block");
-                block.transform.position = new Vector3(0f, 5f, 0f);
-                block.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
-            });
-            PlayerWorld.Press("Jump");
-            EngineHost.RunFrames(15);
-            Assert.Equal(0, jumps);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
+            var block = new GameObject("Block");
+            block.transform.position = new Vector3(0f, 5f, 0f);
+            block.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
+        });
+        PlayerWorld.Press("Jump");
+        EngineHost.RunFrames(15);
+        Assert.Equal(0, jumps);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
 
-            player.transform.position = new Vector3(0f, 50f, 0f);
-            EngineHost.RunFrames(30);
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
-            PlayerWorld.Press("Jump");
-            EngineHost.RunFrames(15);
-            Assert.Equal(0, jumps);
-        }
-        finally
-        {
-            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
-        }
-    }
-
-    [Fact]
-    public void G4_WithSinkingSwitchedOffADarkFloorDoesNotStopAJump()
-    {
-        int jumps = 0;
-        Player_Behavior_StandardJump.PlayerJump onJump = () => jumps++;
-        Player_Behavior_StandardJump.OnPlayerJump += onJump;
         ShadowFinder.SHADOW_SINKING_DISABLED = true;
-        try
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), lit: false);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
+        PlayerWorld.Press("Jump");
+        Assert.Equal(1, jumps);
 
-            PlayerWorld.Press("Jump");
-            Assert.Equal(1, jumps);
-        }
-        finally
-        {
-            ShadowFinder.SHADOW_SINKING_DISABLED = false;
-            Player_Behavior_StandardJump.OnPlayerJump -= onJump;
-        }
+        player.transform.position = new Vector3(0f, 50f, 0f);
+        EngineHost.RunFrames(30);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        PlayerWorld.Press("Jump");
+        EngineHost.RunFrames(15);
+        Assert.Equal(1, jumps);
     }
 
     [Fact]
@@ -282,82 +239,64 @@ public class G2_G6_PlayerTests : GameTest
         Assert.Equal(90f, Mathf.DeltaAngle(0f, camera.localEulerAngles.x), 1);
     }
 
+    static bool Jolting(Transform camera) =>
+        Enumerable.Range(0, 4).Select(_ => { EngineHost.RunFrame(); return camera.localRotation; }).Distinct().Count() > 1;
+
+    static bool Still(Transform camera)
+    {
+        EngineHost.RunFrames(2);
+        var still = camera.localRotation;
+        EngineHost.RunFrames(3);
+        return Quaternion.Angle(still, camera.localRotation) < 0.01f;
+    }
+
     [Fact]
-    public void G5_ShakeJoltsTheCameraUntilItRunsOutOrIsStopped()
+    public void G5_ShakesFromCodeAnEmitterAndTheDebugKeysJoltTheCameraUntilTheyEnd()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         var camera = player.Common.PlayerCameraTransform;
         var shake = new CameraShakeSettings { ShakeAmount = 4f, Duration = 0.1f };
-        try
-        {
-            CameraShakeSettings.ShakeCamera(shake);
-            EngineHost.RunFrame();
-            Assert.True(Quaternion.Angle(Quaternion.identity, camera.localRotation) > 0.01f);
-            Assert.True(shake.Duration < 0.1f && shake.ShakeAmount < 4f);
-            EngineHost.RunFrames(6);
-            Assert.True(shake.Duration <= 0f);
 
-            // an emitter shakes while the player is within its radius, with the debug shaker's keys on top
-            GameObject emitter = null;
-            EngineHost.Build(() =>
-            {
-                emitter = new GameObject("Rumble");
-                emitter.transform.position = new Vector3(0f, 1f, 3f);
-                var e = emitter.AddComponent<CameraShakeEmitter>();
-                e.ShakeAmount = 3f;
-                e.FadeRadius = 5f;
-            });
-            EngineHost.RunFrames(3);
-            var rotations = Enumerable.Range(0, 4).Select(_ => { EngineHost.RunFrame(); return camera.localRotation; }).ToList();
-            Assert.True(rotations.Distinct().Count() > 1);
+        CameraShakeSettings.ShakeCamera(shake);
+        EngineHost.RunFrame();
+        Assert.True(Quaternion.Angle(Quaternion.identity, camera.localRotation) > 0.01f);
+        Assert.True(shake.Duration < 0.1f && shake.ShakeAmount < 4f);
+        EngineHost.RunFrames(6);
+        Assert.True(shake.Duration <= 0f);
 
-            CameraShakeSettings.StopCameraShake(null);
-            emitter.SetActive(false);
-            EngineHost.RunFrames(2);
-            var still = camera.localRotation;
-            EngineHost.RunFrames(3);
-            Assert.True(Quaternion.Angle(still, camera.localRotation) < 0.01f);
-            Assert.Equal(0f, camera.localEulerAngles.y, 2);
-        }
-        finally
+        // an emitter shakes while the player is within its radius
+        GameObject emitter = null;
+        EngineHost.Build(() =>
         {
-            CameraShakeSettings.StopCameraShake(null);
-        }
-    }
+            emitter = new GameObject("Rumble");
+            emitter.transform.position = new Vector3(0f, 1f, 3f);
+            var e = emitter.AddComponent<CameraShakeEmitter>();
+            e.ShakeAmount = 3f;
+            e.FadeRadius = 5f;
+        });
+        Assert.True(Jolting(camera));
+        CameraShakeSettings.StopCameraShake(null);
+        emitter.SetActive(false);
+        Assert.True(Still(camera));
+        Assert.Equal(0f, camera.localEulerAngles.y, 2);
 
-    [Fact]
-    public void G5_DebugShakerKeysStartAndStopAShake()
-    {
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        var camera = player.Common.PlayerCameraTransform;
-        try
+        // the debug shaker's keys
+        EngineHost.Build(() =>
         {
-            EngineHost.Build(() =>
-            {
-                var go = new GameObject("DebugShaker");
-                go.AddComponent<TA_CameraShake>();
-                go.AddComponent<TriggerCall>();
-                go.AddComponent<DebugCameraShaker>();
-            });
-            EngineHost.RunFrame();
-            Input.SetKey(KeyCode.PageUp, true);
-            EngineHost.RunFrame();
-            Input.SetKey(KeyCode.PageUp, false);
-            var rotations = Enumerable.Range(0, 4).Select(_ => { EngineHost.RunFrame(); return camera.localRotation; }).ToList();
-            Assert.True(rotations.Distinct().Count() > 1);
-
-            Input.SetKey(KeyCode.PageDown, true);
-            EngineHost.RunFrame();
-            Input.SetKey(KeyCode.PageDown, false);
-            EngineHost.RunFrame();
-            var still = camera.localRotation;
-            EngineHost.RunFrames(3);
-            Assert.True(Quaternion.Angle(still, camera.localRotation) < 0.01f);
-        }
-        finally
-        {
-            CameraShakeSettings.StopCameraShake(null);
-        }
+            var go = new GameObject("DebugShaker");
+            go.AddComponent<TA_CameraShake>();
+            go.AddComponent<TriggerCall>();
+            go.AddComponent<DebugCameraShaker>();
+        });
+        EngineHost.RunFrame();
+        Input.SetKey(KeyCode.PageUp, true);
+        EngineHost.RunFrame();
+        Input.SetKey(KeyCode.PageUp, false);
+        Assert.True(Jolting(camera));
+        Input.SetKey(KeyCode.PageDown, true);
+        EngineHost.RunFrame();
+        Input.SetKey(KeyCode.PageDown, false);
+        Assert.True(Still(camera));
     }
 
     [Fact]
@@ -393,10 +332,7 @@ public class G2_G6_PlayerTests : GameTest
     public void G6_AFloorOnALayerThatIsNotWalkableDoesNotHoldThePlayer()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 3f, 0f), extra: _ =>
-        {
-            var ledge = PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Ledge");
-            ledge.layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
-        });
+            PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Ledge").layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER));
 
         Assert.False(player.Common.IsGrounded);
         Assert.IsType<Player_State_Airborne>(player.CurrentState);
@@ -407,43 +343,31 @@ public class G2_G6_PlayerTests : GameTest
     public void G6_ResetAllPlayerSettingsPutsThePlayerBackToDefaults()
     {
         int deaths = 0, reloads = 0;
-        Player_Common.ResetAllPlayerSettingsDelegate onDeath = () => deaths++, onReload = () => reloads++;
-        Player_Common.OnResettingPlayerSettingsOnLevelDeath += onDeath;
-        Player_Common.OnResettingPlayerSettingsByReloadingScene += onReload;
-        try
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-            var common = player.Common;
-            player.SetState(typeof(Player_State_Useless));
-            Assert.False(common.PlayerCollider.enabled);
-            common.ExternalSpeedMultiplier = 0.2f;
-            common.ExternalLookMultiplier = 0.3f;
-            common.ExternalGravityMultiplier = 3f;
-            common.LevelSpecificMovementMultiplier = 0.5f;
-            ShadowFinder.SHADOW_SINKING_DISABLED = true;
+        Player_Common.OnResettingPlayerSettingsOnLevelDeath += () => deaths++;
+        Player_Common.OnResettingPlayerSettingsByReloadingScene += () => reloads++;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var common = player.Common;
+        player.SetState(typeof(Player_State_Useless));
+        Assert.False(common.PlayerCollider.enabled);
+        common.ExternalSpeedMultiplier = 0.2f;
+        common.ExternalLookMultiplier = 0.3f;
+        common.ExternalGravityMultiplier = 3f;
+        common.LevelSpecificMovementMultiplier = 0.5f;
+        ShadowFinder.SHADOW_SINKING_DISABLED = true;
 
-            common.ResetAllPlayerSettings();
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.True(common.PlayerCollider.enabled);
-            Assert.False(common.PlayerRigidbody.isKinematic);
-            Assert.Equal(1f, common.ExternalSpeedMultiplier);
-            Assert.Equal(1f, common.ExternalLookMultiplier);
-            Assert.Equal(1f, common.ExternalGravityMultiplier);
-            Assert.Equal(0.5f, common.LevelSpecificMovementMultiplier);
-            Assert.True(ShadowFinder.SHADOW_SINKING_DISABLED);
-            Assert.Equal((1, 0), (deaths, reloads));
+        common.ResetAllPlayerSettings();
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.True(common.PlayerCollider.enabled);
+        Assert.False(common.PlayerRigidbody.isKinematic);
+        Assert.Equal((1f, 1f, 1f), (common.ExternalSpeedMultiplier, common.ExternalLookMultiplier, common.ExternalGravityMultiplier));
+        Assert.Equal(0.5f, common.LevelSpecificMovementMultiplier);
+        Assert.True(ShadowFinder.SHADOW_SINKING_DISABLED);
+        Assert.Equal((1, 0), (deaths, reloads));
 
-            common.ResetAllPlayerSettings(true, true);
-            Assert.Equal(1f, common.LevelSpecificMovementMultiplier);
-            Assert.False(ShadowFinder.SHADOW_SINKING_DISABLED);
-            Assert.True(common.CameraRootAnimator.GetBool(AnimationStateNames.RESET_TO_DEFAULT_POV_ANIMATION));
-            Assert.Equal((1, 1), (deaths, reloads));
-        }
-        finally
-        {
-            ShadowFinder.SHADOW_SINKING_DISABLED = false;
-            Player_Common.OnResettingPlayerSettingsOnLevelDeath -= onDeath;
-            Player_Common.OnResettingPlayerSettingsByReloadingScene -= onReload;
-        }
+        common.ResetAllPlayerSettings(true, true);
+        Assert.Equal(1f, common.LevelSpecificMovementMultiplier);
+        Assert.False(ShadowFinder.SHADOW_SINKING_DISABLED);
+        Assert.True(common.CameraRootAnimator.GetBool(AnimationStateNames.RESET_TO_DEFAULT_POV_ANIMATION));
+        Assert.Equal((1, 1), (deaths, reloads));
     }
 }

@@ -21,19 +21,6 @@ public class G33_PlayerScreenActionTests : GameTest
         PlayerWorld.Pad.controllers.lastActiveController = joystick;
     }
 
-    // An action on its own object, built like a scene (Awake after the fields), then a frame for its Start.
-    static T Action<T>(Action<T> setup = null) where T : TriggerAction
-    {
-        T action = null;
-        EngineHost.Build(() =>
-        {
-            action = new GameObject(typeof(T).Name).AddComponent<T>();
-            setup?.Invoke(action);
-        });
-        EngineHost.RunFrame();
-        return action;
-    }
-
     static float CameraYaw => Common.PlayerCameraTransform.localEulerAngles.y;
 
     [Fact]

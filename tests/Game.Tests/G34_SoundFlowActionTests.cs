@@ -32,18 +32,6 @@ public class G34_SoundFlowActionTests : GameTest
         Assert.Equal(GameScenes.Levels[0], SceneManager.GetActiveScene().name);
     }
 
-    static T Action<T>(Action<T> setup = null) where T : TriggerAction
-    {
-        T action = null;
-        EngineHost.Build(() =>
-        {
-            action = new GameObject(typeof(T).Name).AddComponent<T>();
-            setup?.Invoke(action);
-        });
-        EngineHost.RunFrame();
-        return action;
-    }
-
     static PLAYBACK_STATE State(EventInstance instance)
     {
         instance.getPlaybackState(out PLAYBACK_STATE state);

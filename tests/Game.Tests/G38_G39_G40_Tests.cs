@@ -85,7 +85,7 @@ public class G38_G39_G40_Tests : GameTest
     }
 
     [Fact]
-    public void G38_VoiceOverControllerPlaysItsEventsInTurnAndSkipsBlanks()
+    public void G38_VoiceOverControllerPlaysItsEventsInTurnAndWaitsAtABlank()
     {
         var controller = new GameObject("Narrator").AddComponent<VoiceOverController>();
         controller.VoiceEvents = new List<string> { "event:/VO/One", "", "event:/VO/Two" };
@@ -101,6 +101,20 @@ public class G38_G39_G40_Tests : GameTest
         Assert.Equal(new[] { "event:/VO/One", "event:/VO/Two", "event:/VO/Two" }, RuntimeManager.Instances.Select(Path).ToArray());
         controller.PlayNextAudioLog();
         Assert.Equal(3, RuntimeManager.Instances.Count);
+    }
+
+    [Fact]
+    public void G38_TestSoundTriggerPlaysWhileUIsHeld()
+    {
+        var emitter = new GameObject("Tester").AddComponent<StudioEventEmitter>();
+        emitter.Event = "event:/Test/Beep";
+        emitter.gameObject.AddComponent<TestSoundTrigger>();
+        Input.SetKey(KeyCode.U, true);
+        EngineHost.RunFrames(2);
+        Assert.True(emitter.IsPlaying());
+        Input.SetKey(KeyCode.U, false);
+        EngineHost.RunFrame();
+        Assert.False(emitter.IsPlaying());
     }
 
     static string Path(EventInstance instance)

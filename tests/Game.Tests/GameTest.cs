@@ -45,6 +45,19 @@ public abstract class GameTest : IDisposable
         Clear();
     }
 
+    // A trigger action on its own object, built like a scene (Awake after the fields), then a frame for its Start.
+    protected static T Action<T>(Action<T> setup = null) where T : TriggerAction
+    {
+        T action = null;
+        EngineHost.Build(() =>
+        {
+            action = new GameObject(typeof(T).Name).AddComponent<T>();
+            setup?.Invoke(action);
+        });
+        EngineHost.RunFrame();
+        return action;
+    }
+
     static void Clear()
     {
         foreach (var gameObject in Resources.FindObjectsOfTypeAll<GameObject>())

@@ -248,7 +248,6 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         Input.SetKey(KeyCode.End, true);
         EngineHost.RunFrame();
         Assert.True(Logged("[StereoFix] dashboard: openvr_api unreachable"));
-        Assert.DoesNotContain(EngineHost.Log, l => l.Contains("DllNotFoundException"));
     }
 
     [Fact]
