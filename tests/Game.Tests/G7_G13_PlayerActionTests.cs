@@ -27,45 +27,37 @@ public class G7_G13_PlayerActionTests : GameTest
     public void G7_InteractOnATriggerInViewRunsItsActions()
     {
         int interacts = 0;
-        Player_Behavior_TriggerInteract.TriggerInteractDelegate onInteract = () => interacts++;
-        Player_Behavior_TriggerInteract.OnTriggerInteract += onInteract;
-        try
+        Player_Behavior_TriggerInteract.OnTriggerInteract += () => interacts++;
+        Index count = null, hovers = null;
+        TriggerInteract button = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
         {
-            Index count = null, hovers = null;
-            TriggerInteract button = null;
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-            {
-                var go = BoxInView("Button");
-                button = go.AddComponent<TriggerInteract>();
-                count = CountingAction(go);
-                var hover = new GameObject("Hover");
-                button.TriggerToCallOnHoverEnter = hover.AddComponent<TriggerCall>();
-                hovers = CountingAction(hover);
-            });
-            Assert.Equal(1, hovers.Value);
+            var go = BoxInView("Button");
+            button = go.AddComponent<TriggerInteract>();
+            count = CountingAction(go);
+            var hover = new GameObject("Hover");
+            button.TriggerToCallOnHoverEnter = hover.AddComponent<TriggerCall>();
+            hovers = CountingAction(hover);
+        });
+        Assert.Equal(1, hovers.Value);
 
-            PlayerWorld.Press("Interact");
-            Assert.Equal(1, count.Value);
-            Assert.Equal(1, interacts);
-            EngineHost.RunFrames(3);
-            Assert.Equal(1, count.Value);
+        PlayerWorld.Press("Interact");
+        Assert.Equal(1, count.Value);
+        Assert.Equal(1, interacts);
+        EngineHost.RunFrames(3);
+        Assert.Equal(1, count.Value);
 
-            button.CanTrigger = false;
-            PlayerWorld.Press("Interact");
-            Assert.Equal(1, count.Value);
-            Assert.Equal(1, interacts);
+        button.CanTrigger = false;
+        PlayerWorld.Press("Interact");
+        Assert.Equal(1, count.Value);
+        Assert.Equal(1, interacts);
 
-            // turned away, the button is out of view
-            button.CanTrigger = true;
-            player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-            EngineHost.RunFrame();
-            PlayerWorld.Press("Interact");
-            Assert.Equal(1, count.Value);
-        }
-        finally
-        {
-            Player_Behavior_TriggerInteract.OnTriggerInteract -= onInteract;
-        }
+        // turned away, the button is out of view
+        button.CanTrigger = true;
+        player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        EngineHost.RunFrame();
+        PlayerWorld.Press("Interact");
+        Assert.Equal(1, count.Value);
     }
 
     [Fact]
@@ -195,36 +187,27 @@ public class G7_G13_PlayerActionTests : GameTest
     public void G11_HittingALedgeInTheAirVaultsAndEndsWithTheVaultAnimation()
     {
         int vaultsDone = 0;
-        Player_Behavior_Vaulting.VoidDelegate onDone = () => vaultsDone++;
-        Player_Behavior_Vaulting.DoneVaulting += onDone;
-        try
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, -2f));
-            player.transform.position = new Vector3(0f, 1.6f, 0.45f);
-            EngineHost.RunFrames(2);
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        Player_Behavior_Vaulting.DoneVaulting += () => vaultsDone++;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, -2f));
+        player.transform.position = new Vector3(0f, 1.6f, 0.45f);
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
 
-            EngineHost.Build(() => VaultEdge());
-            EngineHost.RunFrame();
-            Assert.IsType<Player_State_Vaulting>(player.CurrentState);
-            Assert.True(player.Common.PlayerRigidbody.isKinematic);
+        EngineHost.Build(() => VaultEdge());
+        EngineHost.RunFrame();
+        Assert.IsType<Player_State_Vaulting>(player.CurrentState);
+        Assert.True(player.Common.PlayerRigidbody.isKinematic);
 
-            for (int i = 0; i < 5 && vaultsDone == 0; i++) EngineHost.RunFrame();
-            Assert.Equal(1, vaultsDone);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.False(player.Common.PlayerRigidbody.isKinematic);
-        }
-        finally
-        {
-            Player_Behavior_Vaulting.DoneVaulting -= onDone;
-        }
+        for (int i = 0; i < 5 && vaultsDone == 0; i++) EngineHost.RunFrame();
+        Assert.Equal(1, vaultsDone);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.False(player.Common.PlayerRigidbody.isKinematic);
     }
 
     [Fact]
     public void G11_NoVaultOverALedgeFacedSidewaysOrLeftInTheDark()
     {
         ShadowFinder.SHADOW_SINKING_DISABLED = true; // stands in the dark without sinking
-        try
         {
             var player = PlayerWorld.Build(new Vector3(0f, 1f, -2f), lit: false);
             player.transform.position = new Vector3(0f, 1.6f, 0.45f);
@@ -236,22 +219,12 @@ public class G7_G13_PlayerActionTests : GameTest
 
             // lit, but the edge turned sideways to the player
             UnityEngine.Object.DestroyImmediate(edge);
-            EngineHost.Build(() =>
-            {
-                var light = new GameObject("Light");
-                light.transform.position = new Vector3(0f, 10f, 0f);
-                light.AddComponent<Light>().range = 100f;
-                light.AddComponent<LightCollider>();
-            });
+            EngineHost.Build(() => PlayerWorld.Lamp(new Vector3(0f, 10f, 0f), 100f));
             player.transform.position = new Vector3(0f, 1.6f, 0.45f);
             EngineHost.RunFrame();
             VaultEdge(90f);
             EngineHost.RunFrames(2);
             Assert.IsType<Player_State_Airborne>(player.CurrentState);
-        }
-        finally
-        {
-            ShadowFinder.SHADOW_SINKING_DISABLED = false;
         }
     }
 
@@ -264,36 +237,29 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.IsType<Player_State_Standard>(player.CurrentState);
 
         DebugChanger.DEBUG_MODE = true;
-        try
-        {
-            PlayerWorld.Press("Enable_NoClip_Debug");
-            Assert.IsType<Player_State_NoClip>(player.CurrentState);
-            Assert.True(player.Common.PlayerCollider.isTrigger);
-            Assert.False(player.Common.CameraRootAnimator.enabled);
+        PlayerWorld.Press("Enable_NoClip_Debug");
+        Assert.IsType<Player_State_NoClip>(player.CurrentState);
+        Assert.True(player.Common.PlayerCollider.isTrigger);
+        Assert.False(player.Common.CameraRootAnimator.enabled);
 
-            var start = player.transform.position;
-            PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
-            PlayerWorld.Pad.SetAxis("NoClip_MoveUp", 1f);
-            EngineHost.RunFrames(10);
-            PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
-            PlayerWorld.Pad.SetAxis("NoClip_MoveUp", 0f);
-            var flown = player.transform.position - start;
-            Assert.Equal(1f, flown.z, 2); // 5 m/s for 0.2 s
-            Assert.Equal(1f, flown.y, 2);
-            PlayerWorld.Pad.SetAxis("NoClip_MoveDown", 1f);
-            EngineHost.RunFrames(10);
-            PlayerWorld.Pad.SetAxis("NoClip_MoveDown", 0f);
-            Assert.Equal(start.y, player.transform.position.y, 2);
+        var start = player.transform.position;
+        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
+        PlayerWorld.Pad.SetAxis("NoClip_MoveUp", 1f);
+        EngineHost.RunFrames(10);
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        PlayerWorld.Pad.SetAxis("NoClip_MoveUp", 0f);
+        var flown = player.transform.position - start;
+        Assert.Equal(1f, flown.z, 2); // 5 m/s for 0.2 s
+        Assert.Equal(1f, flown.y, 2);
+        PlayerWorld.Pad.SetAxis("NoClip_MoveDown", 1f);
+        EngineHost.RunFrames(10);
+        PlayerWorld.Pad.SetAxis("NoClip_MoveDown", 0f);
+        Assert.Equal(start.y, player.transform.position.y, 2);
 
-            PlayerWorld.Press("Disable_NoClip_Debug");
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            Assert.False(player.Common.PlayerCollider.isTrigger);
-            Assert.True(player.Common.CameraRootAnimator.enabled);
-        }
-        finally
-        {
-            DebugChanger.DEBUG_MODE = false;
-        }
+        PlayerWorld.Press("Disable_NoClip_Debug");
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.False(player.Common.PlayerCollider.isTrigger);
+        Assert.True(player.Common.CameraRootAnimator.enabled);
     }
 
     [Fact]

@@ -42,56 +42,46 @@ public class G9_G15_DeathCheckpointTests : GameTest
     public void G15_StandingInACheckpointSavesAndARespawnRestoresThePlayerAndTheScene()
     {
         int saves = 0;
-        SaveManager.CheckpointDelegate onSave = () => saves++;
-        SaveManager.OnSavingCheckpointSuccess += onSave;
-        try
-        {
-            Checkpoint checkpoint = null;
-            Index index = null;
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => checkpoint = Hall(out index));
-            Assert.NotNull(SaveManager.Instance);
-            Assert.Equal(1, saves); // the hall's first save when it made the SaveManager
-            index.SetIndex(2);
-            EngineHost.RunFrames(30); // grounded for half a second in the checkpoint
-            Assert.Equal(2, saves);
-            Assert.Same(checkpoint, player.Common.SavablePlayer.LastCheckpoint);
-            Assert.Equal(player.transform.position, player.Common.SavablePlayer.MySaveStateContainer.MySaveData.SavedPosition);
+        SaveManager.OnSavingCheckpointSuccess += () => saves++;
+        Checkpoint checkpoint = null;
+        Index index = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => checkpoint = Hall(out index));
+        Assert.NotNull(SaveManager.Instance);
+        Assert.Equal(1, saves); // the hall's first save when it made the SaveManager
+        index.SetIndex(2);
+        EngineHost.RunFrames(30); // grounded for half a second in the checkpoint
+        Assert.Equal(2, saves);
+        Assert.Same(checkpoint, player.Common.SavablePlayer.LastCheckpoint);
+        Assert.Equal(player.transform.position, player.Common.SavablePlayer.MySaveStateContainer.MySaveData.SavedPosition);
 
-            // the checkpoint does not save again within its interval
-            EngineHost.RunFrames(30);
-            Assert.Equal(2, saves);
+        // the checkpoint does not save again within its interval
+        EngineHost.RunFrames(30);
+        Assert.Equal(2, saves);
 
-            index.SetIndex(5);
-            player.transform.position = new Vector3(20f, 0.9f, 20f);
-            player.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
-            player.Common.PlayerCameraTransform.localRotation = Quaternion.Euler(30f, 0f, 0f);
-            EngineHost.RunFrame();
-            player.SetState(typeof(Player_State_Respawn));
-            var states = RunUntilRespawned(player, 20);
+        index.SetIndex(5);
+        player.transform.position = new Vector3(20f, 0.9f, 20f);
+        player.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
+        player.Common.PlayerCameraTransform.localRotation = Quaternion.Euler(30f, 0f, 0f);
+        EngineHost.RunFrame();
+        player.SetState(typeof(Player_State_Respawn));
+        var states = RunUntilRespawned(player, 20);
 
-            Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
-            Assert.Equal(2, index.Value);
-            Assert.Equal(0f, player.transform.position.x, 2); // the checkpoint's fixed save pose
-            Assert.Equal(0f, player.transform.position.z, 2);
-            Assert.Equal(0.9f, player.transform.position.y, 2);
-            Assert.Equal(90f, player.transform.eulerAngles.y, 1);
-            Assert.Equal(Quaternion.identity, player.Common.PlayerCameraTransform.localRotation);
-        }
-        finally
-        {
-            SaveManager.OnSavingCheckpointSuccess -= onSave;
-        }
+        Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
+        Assert.Equal(2, index.Value);
+        Assert.Equal(0f, player.transform.position.x, 2); // the checkpoint's fixed save pose
+        Assert.Equal(0f, player.transform.position.z, 2);
+        Assert.Equal(0.9f, player.transform.position.y, 2);
+        Assert.Equal(90f, player.transform.eulerAngles.y, 1);
+        Assert.Equal(Quaternion.identity, player.Common.PlayerCameraTransform.localRotation);
     }
 
     [Fact]
     public void G15_NoSaveWhileTheConditionsFailAndTheFailureIsReported()
     {
         int saves = 0, failures = 0;
-        SaveManager.CheckpointDelegate onSave = () => saves++, onFail = () => failures++;
-        SaveManager.OnSavingCheckpointSuccess += onSave;
-        SaveCondition_Base.OnSavingCheckpointFailure += onFail;
-        SaveCondition_Base.LogCheckpointing = true;
-        try
+        SaveManager.OnSavingCheckpointSuccess += () => saves++;
+        SaveCondition_Base.OnSavingCheckpointFailure += () => failures++;
+        SaveCondition_Base.LogCheckpointing = true; // the failure is only reported when checkpoints are logged
         {
             Index index = null;
             var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => Hall(out index));
@@ -114,13 +104,6 @@ public class G9_G15_DeathCheckpointTests : GameTest
             EngineHost.RunFrames(5);
             Assert.Equal(1, saves);
         }
-        finally
-        {
-            SaveManager.ToggleCheckpointSystem(true);
-            SaveCondition_Base.LogCheckpointing = false;
-            SaveManager.OnSavingCheckpointSuccess -= onSave;
-            SaveCondition_Base.OnSavingCheckpointFailure -= onFail;
-        }
     }
 
     [Fact]
@@ -129,17 +112,12 @@ public class G9_G15_DeathCheckpointTests : GameTest
         int sinkingDone = 0;
         float cameraDepth = 0f;
         Player_State_ShadowSinking.ShadowSinkDurationMultiplier = 0.2f; // 0.6 s instead of 3
-        try
         {
             Index index = null;
             var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
             {
                 Hall(out index);
-                // the light reaches the start only, not the dark corner at x = 30
-                var light = new GameObject("Lamp");
-                light.transform.position = new Vector3(0f, 3f, 0f);
-                light.AddComponent<Light>().range = 5f;
-                light.AddComponent<LightCollider>();
+                PlayerWorld.Lamp(new Vector3(0f, 3f, 0f), 5f); // lights the start only, not the dark corner at x = 30
             }, lit: false);
             Assert.IsType<Player_State_Standard>(player.CurrentState);
             var camera = player.Common.PlayerCameraTransform;
@@ -161,10 +139,6 @@ public class G9_G15_DeathCheckpointTests : GameTest
             EngineHost.RunFrames(10);
             Assert.IsType<Player_State_Standard>(player.CurrentState);
         }
-        finally
-        {
-            Player_State_ShadowSinking.ShadowSinkDurationMultiplier = 1f;
-        }
     }
 
     [Fact]
@@ -184,21 +158,14 @@ public class G9_G15_DeathCheckpointTests : GameTest
 
         // flying through it in no-clip is harmless
         DebugChanger.DEBUG_MODE = true;
-        try
-        {
-            PlayerWorld.Press("Enable_NoClip_Debug");
-            player.transform.position = new Vector3(10f, 0.9f, 0f);
-            EngineHost.RunFrames(40);
-            Assert.IsType<Player_State_NoClip>(player.CurrentState);
-            player.transform.position = new Vector3(0f, 0.9f, 0f);
-            EngineHost.RunFrame();
-            PlayerWorld.Press("Disable_NoClip_Debug");
-            EngineHost.RunFrame();
-        }
-        finally
-        {
-            DebugChanger.DEBUG_MODE = false;
-        }
+        PlayerWorld.Press("Enable_NoClip_Debug");
+        player.transform.position = new Vector3(10f, 0.9f, 0f);
+        EngineHost.RunFrames(40);
+        Assert.IsType<Player_State_NoClip>(player.CurrentState);
+        player.transform.position = new Vector3(0f, 0.9f, 0f);
+        EngineHost.RunFrame();
+        PlayerWorld.Press("Disable_NoClip_Debug");
+        EngineHost.RunFrame();
         Assert.IsType<Player_State_Standard>(player.CurrentState);
 
         player.transform.position = new Vector3(10f, 0.9f, 0f);
@@ -237,16 +204,9 @@ public class G9_G15_DeathCheckpointTests : GameTest
         Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
         Assert.Equal(0f, player.transform.position.x, 2);
 
-        try
-        {
-            PlayerWorld.Press("ResetInitialLevelCheckpoint");
-            Assert.True(Loading_RootManager.CurrentlyLoadingManualScene);
-            EngineHost.RunFrame();
-            Assert.IsType<Player_State_Useless>(player.CurrentState);
-        }
-        finally
-        {
-            Loading_RootManager.CurrentlyLoadingManualScene = false;
-        }
+        PlayerWorld.Press("ResetInitialLevelCheckpoint");
+        Assert.True(Loading_RootManager.CurrentlyLoadingManualScene);
+        EngineHost.RunFrame();
+        Assert.IsType<Player_State_Useless>(player.CurrentState);
     }
 }
