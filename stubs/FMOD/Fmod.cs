@@ -6,7 +6,6 @@ namespace FMOD
         OK,
         ERR_INVALID_HANDLE,
         ERR_INVALID_PARAM,
-        ERR_EVENT_NOTFOUND,
     }
 
     public struct VECTOR
@@ -19,7 +18,6 @@ namespace FMOD
     public struct ATTRIBUTES_3D
     {
         public VECTOR position;
-        public VECTOR velocity;
         public VECTOR forward;
         public VECTOR up;
     }

@@ -3,29 +3,21 @@ using System.Collections.Generic;
 
 namespace FMOD.Studio
 {
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
 
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
-    public enum USER_PROPERTY_TYPE { INTEGER, BOOLEAN, FLOAT, STRING }
+    public enum USER_PROPERTY_TYPE { STRING }
 
     public struct USER_PROPERTY
     {
         public string name;
         public USER_PROPERTY_TYPE type;
-        private int _int;
-        private float _float;
         private string _string;
 
-        public int intValue() { return _int; }
-        public bool boolValue() { return _int != 0; }
-        public float floatValue() { return _float; }
         public string stringValue() { return _string; }
 
         // Stand-in helpers for tests and hosts.
-        public static USER_PROPERTY FromInt(string name, int value) => new USER_PROPERTY { name = name, type = USER_PROPERTY_TYPE.INTEGER, _int = value };
-        public static USER_PROPERTY FromBool(string name, bool value) => new USER_PROPERTY { name = name, type = USER_PROPERTY_TYPE.BOOLEAN, _int = value ? 1 : 0 };
-        public static USER_PROPERTY FromFloat(string name, float value) => new USER_PROPERTY { name = name, type = USER_PROPERTY_TYPE.FLOAT, _float = value };
         public static USER_PROPERTY FromString(string name, string value) => new USER_PROPERTY { name = name, type = USER_PROPERTY_TYPE.STRING, _string = value };
     }
 
@@ -48,7 +40,6 @@ namespace FMOD.Studio
         public bool Destroyed;
         public float PositionMs;
         public float LastSample;
-        public float Volume = 1f;
         public int StartCount;
         public int StopCount;
         public STOP_MODE LastStopMode;
@@ -184,14 +175,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getPaused(out bool paused)
-        {
-            paused = false;
-            if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
-            paused = data.Paused;
-            return RESULT.OK;
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
             if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
@@ -233,21 +216,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT setVolume(float volume)
-        {
-            if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
-            data.Volume = volume;
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume, out float finalvolume)
-        {
-            volume = finalvolume = 0f;
-            if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
-            volume = finalvolume = data.Volume;
-            return RESULT.OK;
-        }
-
         public RESULT setTimelinePosition(int position)
         {
             if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
@@ -273,7 +241,6 @@ namespace FMOD.Studio
 
         // Stand-in inspection for tests (read without advancing FMOD's validity rules).
         public string Path => data?.Info.Path;
-        public bool IsReleased => data != null && data.Released;
         public int StartCount => data == null ? 0 : data.StartCount;
         public int StopCount => data == null ? 0 : data.StopCount;
         public STOP_MODE LastStopMode => data == null ? STOP_MODE.ALLOWFADEOUT : data.LastStopMode;
@@ -284,8 +251,6 @@ namespace FMOD.Studio
         internal EventInfo info;
 
         internal EventDescription(EventInfo i) { info = i; }
-
-        public bool isValid() => info != null;
 
         public RESULT getPath(out string path)
         {
@@ -314,15 +279,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getUserProperty(string name, out USER_PROPERTY property)
-        {
-            property = default;
-            if (info == null) return RESULT.ERR_INVALID_HANDLE;
-            foreach (var p in info.UserProperties)
-                if (p.name == name) { property = p; return RESULT.OK; }
-            return RESULT.ERR_EVENT_NOTFOUND;
-        }
-
         public RESULT createInstance(out EventInstance instance)
         {
             instance = default;
@@ -349,14 +305,6 @@ namespace FMOD.Studio
             _data.Parameters[_name] = value;
             return RESULT.OK;
         }
-
-        public RESULT getValue(out float value)
-        {
-            value = 0f;
-            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-            _data.Parameters.TryGetValue(_name, out value);
-            return RESULT.OK;
-        }
     }
 
     public struct Bus
@@ -364,14 +312,6 @@ namespace FMOD.Studio
         internal BusData data;
 
         internal Bus(BusData d) { data = d; }
-
-        public bool isValid() => data != null;
-
-        public RESULT getPath(out string path)
-        {
-            path = data?.Path;
-            return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
 
         public RESULT setVolume(float volume)
         {
@@ -403,19 +343,6 @@ namespace FMOD.Studio
             return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
-        public RESULT setMute(bool mute)
-        {
-            if (data == null) return RESULT.ERR_INVALID_HANDLE;
-            data.Muted = mute;
-            return RESULT.OK;
-        }
-
-        public RESULT getMute(out bool mute)
-        {
-            mute = data != null && data.Muted;
-            return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-
         // Stops every live instance whose event is routed to this bus or below it.
         public RESULT stopAllEvents(STOP_MODE mode)
         {
@@ -428,9 +355,6 @@ namespace FMOD.Studio
             Registry.SampleAll();
             return RESULT.OK;
         }
-
-        // Stand-in inspection for tests.
-        public int StopAllEventsCount => data == null ? 0 : data.StopAllCount;
     }
 
     public struct Bank
@@ -438,14 +362,6 @@ namespace FMOD.Studio
         internal string path;
 
         internal Bank(string p) { path = p; }
-
-        public bool isValid() => path != null;
-
-        public RESULT getPath(out string p)
-        {
-            p = path;
-            return path == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
 
         public RESULT getEventCount(out int count)
         {
@@ -468,23 +384,12 @@ namespace FMOD.Studio
     // FMOD.Studio.System: the studio system handle (RuntimeManager.StudioSystem).
     public struct System
     {
-        public bool isValid() => true;
-
         public RESULT getBankList(out Bank[] array)
         {
             var list = new List<Bank>();
             foreach (var b in Registry.Banks)
                 list.Add(new Bank(b));
             array = list.ToArray();
-            return RESULT.OK;
-        }
-
-        public RESULT getEvent(string path, out EventDescription description)
-        {
-            description = default;
-            if (path == null || !Registry.Events.TryGetValue(path, out var info))
-                return RESULT.ERR_EVENT_NOTFOUND;
-            description = new EventDescription(info);
             return RESULT.OK;
         }
 

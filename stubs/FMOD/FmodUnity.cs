@@ -15,7 +15,6 @@ namespace FMODUnity
     public struct PlayedOneShot
     {
         public string Path;
-        public Vector3 Position;
     }
 
     public static class RuntimeManager
@@ -23,8 +22,6 @@ namespace FMODUnity
         // Stand-in record for tests: every instance created and every one-shot played, in order.
         public static readonly List<EventInstance> Instances = new List<EventInstance>();
         public static readonly List<PlayedOneShot> PlayedOneShots = new List<PlayedOneShot>();
-
-        public static bool IsInitialized => true;
 
         public static FMOD.Studio.System StudioSystem => new FMOD.Studio.System();
 
@@ -66,14 +63,9 @@ namespace FMODUnity
             return instance;
         }
 
-        public static EventDescription GetEventDescription(string path)
-        {
-            return string.IsNullOrEmpty(path) ? new EventDescription() : new EventDescription(Info(path));
-        }
-
         public static void PlayOneShot(string path, Vector3 position = new Vector3())
         {
-            PlayedOneShots.Add(new PlayedOneShot { Path = path, Position = position });
+            PlayedOneShots.Add(new PlayedOneShot { Path = path });
             var instance = CreateInstance(path);
             instance.set3DAttributes(RuntimeUtils.To3DAttributes(position));
             instance.start();

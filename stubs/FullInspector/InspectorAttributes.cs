@@ -1,4 +1,4 @@
-// Stand-in for the FullInspector Inspector* attributes (Full Inspector asset): inspector-only markers that keep their arguments.
+// Stand-in for the FullInspector Inspector* attributes (Full Inspector asset): inspector-only markers.
 using System;
 
 namespace FullInspector
@@ -6,72 +6,61 @@ namespace FullInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorShowIfAttribute : Attribute
     {
-        public string ConditionalMemberName;
-        public InspectorShowIfAttribute(string conditionalMemberName) { ConditionalMemberName = conditionalMemberName; }
+        public InspectorShowIfAttribute(string conditionalMemberName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorHideIfAttribute : Attribute
     {
-        public string ConditionalMemberName;
-        public InspectorHideIfAttribute(string conditionalMemberName) { ConditionalMemberName = conditionalMemberName; }
+        public InspectorHideIfAttribute(string conditionalMemberName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorTooltipAttribute : Attribute
     {
-        public string Tooltip;
-        public InspectorTooltipAttribute(string tooltip) { Tooltip = tooltip; }
+        public InspectorTooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorNameAttribute : Attribute
     {
-        public string DisplayName;
-        public InspectorNameAttribute(string displayName) { DisplayName = displayName; }
+        public InspectorNameAttribute(string displayName) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorHeaderAttribute : Attribute
     {
-        public string Header;
-        public InspectorHeaderAttribute(string header) { Header = header; }
+        public InspectorHeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorCommentAttribute : Attribute
     {
-        public string Comment;
-        public InspectorCommentAttribute(string comment) { Comment = comment; }
+        public InspectorCommentAttribute(string comment) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorCategoryAttribute : Attribute
     {
-        public string Category;
-        public InspectorCategoryAttribute(string category) { Category = category; }
+        public InspectorCategoryAttribute(string category) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorOrderAttribute : Attribute
     {
-        public double Order;
-        public InspectorOrderAttribute(double order) { Order = order; }
+        public InspectorOrderAttribute(double order) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorRangeAttribute : Attribute
     {
-        public float Min;
-        public float Max;
-        public InspectorRangeAttribute(float min, float max) { Min = min; Max = max; }
+        public InspectorRangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InspectorMarginAttribute : Attribute
     {
-        public int Margin;
-        public InspectorMarginAttribute(int margin) { Margin = margin; }
+        public InspectorMarginAttribute(int margin) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]

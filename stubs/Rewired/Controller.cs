@@ -8,18 +8,15 @@ namespace Rewired
     {
         Keyboard,
         Mouse,
-        Joystick,
-        Custom
+        Joystick
     }
 
     public class ControllerElementIdentifier
     {
-        public int id;
         public string name;
 
-        public ControllerElementIdentifier(int id, string name)
+        public ControllerElementIdentifier(string name)
         {
-            this.id = id;
             this.name = name;
         }
     }
@@ -63,9 +60,7 @@ namespace Rewired
             if (value != 0f) ReInput.controllers.lastActiveController = this;
         }
 
-        public bool GetButton(int index) => _buttons[index].Current;
         public bool GetButtonDown(int index) => _buttons[index].Current && !_buttons[index].Previous;
-        public bool GetButtonUp(int index) => !_buttons[index].Current && _buttons[index].Previous;
         public float GetAxis(int index) => _axes[index].Current;
         public float GetAxisRaw(int index) => _axes[index].Current;
 
@@ -85,7 +80,7 @@ namespace Rewired
             : this(id, name, hardwareName, hardwareTypeGuid, buttonNames.Length, 4)
         {
             for (int i = 0; i < buttonNames.Length; i++)
-                ButtonElementIdentifiers.Add(new ControllerElementIdentifier(i, buttonNames[i]));
+                ButtonElementIdentifiers.Add(new ControllerElementIdentifier(buttonNames[i]));
         }
 
         public Joystick(int id, string name, string hardwareName, Guid hardwareTypeGuid, int buttonCount, int axisCount)

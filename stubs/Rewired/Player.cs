@@ -5,21 +5,11 @@ namespace Rewired
 {
     public class Player
     {
-        public readonly int id;
-        public string name;
-        public bool isPlaying = true;
-
         private readonly Dictionary<string, FedValue<bool>> _buttons = new Dictionary<string, FedValue<bool>>();
         private readonly Dictionary<string, FedValue<float>> _axes = new Dictionary<string, FedValue<float>>();
 
         public readonly ControllerHelper controllers = new ControllerHelper();
         public readonly List<VibrationCall> VibrationCalls = new List<VibrationCall>();
-
-        public Player(int id, string name)
-        {
-            this.id = id;
-            this.name = name;
-        }
 
         // Feed: the state of an action from the next frame on (held until fed again).
         public void SetButton(string actionName, bool pressed) => Button(actionName).Feed(pressed);
@@ -28,7 +18,6 @@ namespace Rewired
         public bool GetButton(string actionName) => Button(actionName).Current;
         public bool GetButtonDown(string actionName) => Button(actionName).Current && !Button(actionName).Previous;
         public bool GetButtonUp(string actionName) => !Button(actionName).Current && Button(actionName).Previous;
-        public float GetAxis(string actionName) => Axis(actionName).Current;
         public float GetAxisRaw(string actionName) => Axis(actionName).Current;
 
         public bool GetAnyButton()
@@ -40,17 +29,17 @@ namespace Rewired
 
         public void SetVibration(int motorIndex, float motorLevel)
         {
-            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, -1f, UnityEngine.Time.frameCount));
+            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, -1f));
         }
 
         public void SetVibration(int motorIndex, float motorLevel, float duration)
         {
-            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, duration, UnityEngine.Time.frameCount));
+            VibrationCalls.Add(new VibrationCall(motorIndex, motorLevel, duration));
         }
 
         public void StopVibration()
         {
-            VibrationCalls.Add(new VibrationCall(-1, 0f, 0f, UnityEngine.Time.frameCount));
+            VibrationCalls.Add(new VibrationCall(-1, 0f, 0f));
         }
 
         private FedValue<bool> Button(string actionName)
@@ -73,14 +62,12 @@ namespace Rewired
             public int Motor;
             public float Level;
             public float Duration;
-            public int Frame;
 
-            public VibrationCall(int motor, float level, float duration, int frame)
+            public VibrationCall(int motor, float level, float duration)
             {
                 Motor = motor;
                 Level = level;
                 Duration = duration;
-                Frame = frame;
             }
 
             public bool IsStop => Motor < 0;

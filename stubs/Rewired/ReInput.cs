@@ -15,13 +15,6 @@ namespace Rewired
         // The frame readers are in: Time.frameCount plus the explicit NextFrame steps.
         internal static long CurrentFrame => ((long)UnityEngine.Time.frameCount << 20) + s_manualFrames;
 
-        // Moves the fed values on one frame for callers that do not advance Time.frameCount.
-        // Values roll lazily, once per change of frame, so calling it as well as running frames is harmless.
-        public static void NextFrame()
-        {
-            s_manualFrames++;
-        }
-
         public static void Reset()
         {
             isReady = true;
@@ -33,22 +26,13 @@ namespace Rewired
         {
             private readonly List<Player> _players = new List<Player>();
 
-            public IList<Player> AllPlayers => _players;
-
             // Player ids start at 0; a player is made the first time its id is asked for.
             public Player GetPlayer(int playerId)
             {
                 if (playerId < 0) return null;
                 while (_players.Count <= playerId)
-                    _players.Add(new Player(_players.Count, "Player" + _players.Count));
+                    _players.Add(new Player());
                 return _players[playerId];
-            }
-
-            public Player GetPlayer(string name)
-            {
-                foreach (Player player in _players)
-                    if (player.name == name) return player;
-                return null;
             }
         }
 
@@ -63,12 +47,6 @@ namespace Rewired
             public IList<Joystick> Joysticks => _joysticks;
 
             public void AddJoystick(Joystick joystick) => _joysticks.Add(joystick);
-
-            public void RemoveJoystick(Joystick joystick)
-            {
-                _joysticks.Remove(joystick);
-                if (lastActiveController == joystick) lastActiveController = null;
-            }
 
             public Controller GetLastActiveController() => lastActiveController;
 

@@ -12,7 +12,6 @@ namespace Steamworks.Data
             _identifier = name;
         }
 
-        public string Identifier => _identifier;
         public string Name => _identifier;
 
         public bool State
@@ -41,8 +40,6 @@ namespace Steamworks.Data
             return done;
         }
 
-        public bool Clear() => SteamUserStats.SetAchievement(_identifier, false);
-
         public override string ToString() => _identifier;
     }
 
@@ -55,6 +52,5 @@ namespace Steamworks.Data
 
     public struct Screenshot
     {
-        public uint Value;
     }
 }

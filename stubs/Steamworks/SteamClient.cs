@@ -8,8 +8,6 @@ namespace Steamworks
         public uint Value;
 
         public static implicit operator AppId(uint value) => new AppId { Value = value };
-        public static implicit operator AppId(int value) => new AppId { Value = (uint)value };
-        public static implicit operator uint(AppId id) => id.Value;
 
         public override string ToString() => Value.ToString();
     }
@@ -19,7 +17,6 @@ namespace Steamworks
         public ulong Value;
 
         public static implicit operator SteamId(ulong value) => new SteamId { Value = value };
-        public static implicit operator ulong(SteamId id) => id.Value;
 
         public override string ToString() => Value.ToString();
     }
@@ -32,8 +29,6 @@ namespace Steamworks
         public static bool InitFails;
 
         public static bool IsValid { get; private set; }
-        public static bool IsLoggedOn => IsValid;
-        public static AppId AppId { get; private set; }
         public static string Name => IsValid ? StandInName : null;
         public static SteamId SteamId => IsValid ? StandInSteamId : 0UL;
         public static int CallbackRuns { get; private set; }
@@ -43,7 +38,6 @@ namespace Steamworks
         public static void Init(uint appid, bool asyncCallbacks = true)
         {
             if (InitFails) throw new Exception("Steam is not running");
-            AppId = appid;
             IsValid = true;
             InitTime = DateTime.UtcNow;
         }
@@ -66,7 +60,6 @@ namespace Steamworks
         {
             IsValid = false;
             InitFails = false;
-            AppId = 0u;
             CallbackRuns = 0;
             SteamApps.Reset();
             SteamUserStats.Reset();

@@ -41,21 +41,17 @@ namespace Steamworks
 
     public static class SteamScreenshots
     {
-        private static uint s_taken;
-
         public static event Action<Screenshot> OnScreenshotReady;
 
         // As the Steam overlay's screenshot key: a screenshot is taken and reported.
         public static void TriggerScreenshot()
         {
             if (!SteamClient.IsValid) return;
-            s_taken++;
-            OnScreenshotReady?.Invoke(new Screenshot { Value = s_taken });
+            OnScreenshotReady?.Invoke(new Screenshot());
         }
 
         internal static void Reset()
         {
-            s_taken = 0;
             OnScreenshotReady = null;
         }
     }

@@ -10,9 +10,6 @@ namespace UnityEngine
         [System.Serializable]
         sealed class Param
         {
-            public string name;
-            public int hash;
-            public AnimatorControllerParameterType type;
             public float f;
             public int i;
             public bool b;
@@ -20,7 +17,6 @@ namespace UnityEngine
 
         static readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         readonly Dictionary<int, Param> _params = new Dictionary<int, Param>();
-        readonly List<Param> _paramOrder = new List<Param>();
         readonly List<StateMachineBehaviour> _behaviours = new List<StateMachineBehaviour>();
         readonly List<int> _triggerQueue = new List<int>();
 
@@ -32,11 +28,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public int layerCount { get { return 1; } }
 
         // ---------- hashing ----------
         public static int StringToHash(string name)
@@ -61,63 +52,37 @@ namespace UnityEngine
         }
 
         // ---------- parameters ----------
-        Param Get(int hash, AnimatorControllerParameterType type, bool create)
+        Param Get(int hash, bool create)
         {
             Param p;
             if (_params.TryGetValue(hash, out p)) return p;
             if (!create) return null;
-            p = new Param { hash = hash, name = NameOf(hash) ?? hash.ToString(), type = type };
+            p = new Param();
             _params[hash] = p;
-            _paramOrder.Add(p);
             return p;
         }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { Param p = Get(id, AnimatorControllerParameterType.Bool, true); p.b = value; }
+        public void SetBool(int id, bool value) { Param p = Get(id, true); p.b = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { Param p = Get(id, AnimatorControllerParameterType.Bool, false); return p != null && p.b; }
+        public bool GetBool(int id) { Param p = Get(id, false); return p != null && p.b; }
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Param p = Get(id, AnimatorControllerParameterType.Float, true); p.f = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) { SetFloat(id, value); }
+        public void SetFloat(int id, float value) { Param p = Get(id, true); p.f = value; }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { Param p = Get(id, AnimatorControllerParameterType.Float, false); return p != null ? p.f : 0f; }
+        public float GetFloat(int id) { Param p = Get(id, false); return p != null ? p.f : 0f; }
 
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { Param p = Get(id, AnimatorControllerParameterType.Int, true); p.i = value; }
+        public void SetInteger(int id, int value) { Param p = Get(id, true); p.i = value; }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { Param p = Get(id, AnimatorControllerParameterType.Int, false); return p != null ? p.i : 0; }
+        public int GetInteger(int id) { Param p = Get(id, false); return p != null ? p.i : 0; }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id)
         {
-            Param p = Get(id, AnimatorControllerParameterType.Trigger, true);
+            Param p = Get(id, true);
             p.b = true;
             if (!_triggerQueue.Contains(id)) _triggerQueue.Add(id);
         }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id)
-        {
-            Param p = Get(id, AnimatorControllerParameterType.Trigger, false);
-            if (p != null) p.b = false;
-            _triggerQueue.Remove(id);
-        }
-
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                AnimatorControllerParameter[] r = new AnimatorControllerParameter[_paramOrder.Count];
-                for (int k = 0; k < r.Length; k++)
-                {
-                    Param p = _paramOrder[k];
-                    r[k] = new AnimatorControllerParameter { name = p.name, type = p.type, defaultBool = p.b, defaultFloat = p.f, defaultInt = p.i };
-                }
-                return r;
-            }
-        }
-        public int parameterCount { get { return _paramOrder.Count; } }
 
         // ---------- states ----------
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -128,26 +93,15 @@ namespace UnityEngine
         {
             _pendingPlay = NameOf(stateNameHash); _pendingPlayHash = stateNameHash; _hasPendingPlay = true;
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            Play(stateName, layer);
-        }
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            Play(stateHashName, layer);
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return _state; }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-        public bool IsInTransition(int layerIndex) { return false; }
-        public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : ""; }
 
         static AnimatorStateInfo MakeState(string name, int hashIfUnnamed)
         {
             if (name == null)
-                return new AnimatorStateInfo { shortNameHash = hashIfUnnamed, fullPathHash = hashIfUnnamed, length = 0f };
+                return new AnimatorStateInfo { shortNameHash = hashIfUnnamed, fullPathHash = hashIfUnnamed };
             if (name.StartsWith(BaseLayer)) name = name.Substring(BaseLayer.Length);
-            return new AnimatorStateInfo { name = name, shortNameHash = StringToHash(name), fullPathHash = StringToHash(BaseLayer + name), length = 0f };
+            return new AnimatorStateInfo { shortNameHash = StringToHash(name), fullPathHash = StringToHash(BaseLayer + name) };
         }
 
         // ---------- behaviours ----------
@@ -155,26 +109,6 @@ namespace UnityEngine
         public void AddBehaviour(StateMachineBehaviour behaviour)
         {
             if (behaviour != null && !_behaviours.Contains(behaviour)) _behaviours.Add(behaviour);
-        }
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (StateMachineBehaviour b in _behaviours) if (b is T t) return t;
-            return null;
-        }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            List<T> r = new List<T>();
-            foreach (StateMachineBehaviour b in _behaviours) if (b is T t) r.Add(t);
-            return r.ToArray();
-        }
-
-        public void Rebind()
-        {
-            _state = new AnimatorStateInfo();
-            _inEnteredState = false;
-            _hasPendingPlay = false;
-            _triggerQueue.Clear();
-            foreach (Param p in _paramOrder) { p.b = false; p.f = 0f; p.i = 0; }
         }
 
         // ---------- advancing (message from the frame loop) ----------
@@ -189,7 +123,6 @@ namespace UnityEngine
             if (_inEnteredState)
             {
                 AnimatorStateInfo ended = _state;
-                ended.normalizedTime = 1f;
                 _state = new AnimatorStateInfo();
                 _inEnteredState = false;
                 foreach (StateMachineBehaviour b in _behaviours.ToArray())
@@ -207,7 +140,7 @@ namespace UnityEngine
             {
                 int id = _triggerQueue[0];
                 _triggerQueue.RemoveAt(0);
-                Param p = Get(id, AnimatorControllerParameterType.Trigger, false);
+                Param p = Get(id, false);
                 if (p != null) p.b = false;
                 Enter(MakeState(NameOf(id), id));
             }
@@ -221,7 +154,4 @@ namespace UnityEngine
                 if (b != null) b.OnStateEnter(this, state, 0);
         }
     }
-
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 }

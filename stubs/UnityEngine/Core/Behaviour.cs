@@ -14,12 +14,10 @@ namespace UnityEngine
             get => enabledField;
             set { if (enabledField == value) return; enabledField = value; if (go != null) EngineHost.Refresh(go, this); }
         }
-        public bool isActiveAndEnabled => enabledField && go != null && go.activeInHierarchy && onEnabled;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -35,27 +33,10 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = EngineHost.FindMethod(GetType(), methodName);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var r = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
-            var c = StartCoroutine(r);
-            if (c != null) c.methodName = methodName;
-            return c;
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineHost.coroutines.ToArray()) if (c.owner == this && c.root == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (var c in EngineHost.coroutines.ToArray()) if (c.owner == this && c.methodName == methodName) c.Stop(); }
-        public void StopAllCoroutines() { foreach (var c in EngineHost.coroutines.ToArray()) if (c.owner == this) c.Stop(); }
 
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time, rate = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => EngineHost.invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.owner == this && i.method == methodName);
     }
 
     public class ScriptableObject : Object
@@ -69,13 +50,6 @@ namespace UnityEngine
             EngineHost.Send(so, "Awake");
             EngineHost.Send(so, "OnEnable");
             return so;
-        }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = null;
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-                try { t ??= a.GetTypes().FirstOrDefault(x => x.Name == className && typeof(ScriptableObject).IsAssignableFrom(x)); } catch (System.Reflection.ReflectionTypeLoadException) { }
-            return t == null ? null : CreateInstance(t);
         }
     }
 
@@ -91,35 +65,14 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> pred;
-        public WaitUntil(Func<bool> predicate) { pred = predicate; }
-        public override bool keepWaiting => !pred();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> pred;
-        public WaitWhile(Func<bool> predicate) { pred = predicate; }
-        public override bool keepWaiting => pred();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         internal float prog;
-        internal Action finish;
         public bool isDone => done;
         public float progress => done ? 1f : prog;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { if (done) return; done = true; prog = 1f; completed?.Invoke(this); }
     }
@@ -129,15 +82,13 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float waitUntil;
         internal int yieldFrame;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
         internal void Stop()
         {
             done = true; stack.Clear(); EngineHost.coroutines.Remove(this);

@@ -14,14 +14,6 @@ namespace UnityEngine
         static Camera[] Enabled => EngineHost.components.OfType<Camera>().Where(c => EngineHost.Live(c) && c.enabledField).ToArray();
         public static Camera main => Enabled.Where(c => c.CompareTag("MainCamera")).OrderBy(c => c.depth).FirstOrDefault();
         public static Camera[] allCameras => Enabled;
-        public static int allCamerasCount => Enabled.Length;
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            var a = Enabled;
-            int n = System.Math.Min(a.Length, cameras.Length);
-            System.Array.Copy(a, cameras, n);
-            return n;
-        }
         internal static void ResetStatics() { onPreCull = onPreRender = onPostRender = null; current = null; }
 
         public void Render() => RenderEye();

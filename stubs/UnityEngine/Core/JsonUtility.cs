@@ -21,11 +21,6 @@ namespace UnityEngine
             Fill(o, doc.RootElement);
             return o;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            using var doc = JsonDocument.Parse(json);
-            Fill(objectToOverwrite, doc.RootElement);
-        }
 
         static IEnumerable<FieldInfo> Fields(Type t)
         {
@@ -68,46 +63,6 @@ namespace UnityEngine
             object o = t.IsValueType ? (existing ?? Activator.CreateInstance(t)) : Cloner.Create(t);
             Fill(o, v);
             return o;
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            var ms = new MemoryStream();
-            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-                Write(w, obj, 0);
-            return Encoding.UTF8.GetString(ms.ToArray());
-        }
-
-        static void Write(Utf8JsonWriter w, object v, int depth)
-        {
-            switch (v)
-            {
-                case null: w.WriteNullValue(); return;
-                case string s: w.WriteStringValue(s); return;
-                case bool b: w.WriteBooleanValue(b); return;
-                case Enum en: w.WriteNumberValue(Convert.ToInt64(en)); return;
-                case float f: w.WriteNumberValue(f); return;
-                case double d: w.WriteNumberValue(d); return;
-                case Object uo when depth > 0: w.WriteStartObject(); w.WriteNumber("instanceID", uo.GetInstanceID()); w.WriteEndObject(); return;
-            }
-            if (v.GetType().IsPrimitive) { w.WriteNumberValue(Convert.ToDecimal(v, CultureInfo.InvariantCulture)); return; }
-            if (v is IList list && depth < 10)
-            {
-                w.WriteStartArray();
-                foreach (var x in list) Write(w, x, depth + 1);
-                w.WriteEndArray();
-                return;
-            }
-            w.WriteStartObject();
-            if (depth < 10)
-                foreach (var f in Fields(v.GetType()))
-                {
-                    w.WritePropertyName(f.Name);
-                    Write(w, f.GetValue(v), depth + 1);
-                }
-            w.WriteEndObject();
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -22,7 +22,6 @@ namespace UnityEngine
         internal virtual string GetName() => _name;
         internal virtual void SetName(string v) => _name = v ?? "";
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id;
         public override string ToString() => Alive(this) ? name + " (" + GetType().FullName + ")" : "null";
 
         internal static bool Alive(Object o) => (object)o != null && !o.destroyed;
@@ -46,7 +45,6 @@ namespace UnityEngine
             if (!EngineHost.pendingDestroy.Contains(obj)) EngineHost.pendingDestroy.Add(obj);
         }
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -65,7 +63,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)CloneObject(original, parent, instantiateInWorldSpace, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)CloneObject(original, null, true, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)CloneObject(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => CloneObject(original, null, true, position, rotation);
 
         static Object CloneObject(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
         {

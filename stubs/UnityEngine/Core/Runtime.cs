@@ -16,20 +16,13 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
-        public static float smoothDeltaTime => dt;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float time => inFixed ? fixedTimeField : timeField;
-        public static float fixedTime => fixedTimeField;
         public static float unscaledTime => unscaledField;
         public static float realtimeSinceStartup => realField;
-        public static double realtimeSinceStartupAsDouble => realField;
-        public static float timeSinceLevelLoad => timeField - levelLoadTime;
-        internal static float levelLoadTime;
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {
-            timeField = unscaledField = realField = dt = udt = fixedTimeField = levelLoadTime = 0; inFixed = false;
+            timeField = unscaledField = realField = dt = udt = fixedTimeField = 0; inFixed = false;
             timeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 0.3333333f; frameCount = 0;
         }
         internal static void BeginFrame(float step)
@@ -41,37 +34,26 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, Switch = 32 }
     public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static string persistentDataPath => EngineHost.PersistentDataPath;
         public static string streamingAssetsPath => EngineHost.StreamingAssetsPath;
         public static string dataPath => EngineHost.DataPath;
-        public static string temporaryCachePath => Path.GetTempPath();
-        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : RuntimePlatform.LinuxPlayer;
-        public static string version { get; set; } = "1.0";
         public static string unityVersion => "2019.4.0f1";
-        public static string productName { get; set; } = "Lightmatter";
-        public static string companyName { get; set; } = "Tunnel Vision Games";
-        public static string identifier => companyName + "." + productName;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
         public static event Action onBeforeRender;
         public static event Action quitting;
         public static event LogCallback logMessageReceived;
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        internal static void Reset() { onBeforeRender = null; quitting = null; logMessageReceived = null; OpenedUrls.Clear(); targetFrameRate = -1; runInBackground = false; backgroundLoadingPriority = ThreadPriority.BelowNormal; }
+        internal static void Reset() { onBeforeRender = null; quitting = null; logMessageReceived = null; OpenedUrls.Clear(); targetFrameRate = -1; backgroundLoadingPriority = ThreadPriority.BelowNormal; }
         internal static void RaiseBeforeRender() => EngineHost.Raise(onBeforeRender);
         internal static void RaiseLog(string msg, string trace, LogType type) => logMessageReceived?.Invoke(msg, trace, type);
 
@@ -86,11 +68,8 @@ namespace UnityEngine
         }
     }
 
-
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
         static void Write(LogType type, string msg)
         {
             string line = type == LogType.Log ? msg : type + ": " + msg;
@@ -101,25 +80,14 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogFormat(Object context, string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString()); }
-        public static void Assert(bool condition, object message, Object context) => Assert(condition, message);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() => Write(LogType.Log, "Debug.Break");
-        public static void ClearDeveloperConsole() { }
     }
 
     public struct LayerMask
@@ -141,14 +109,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save() { }
     }
@@ -157,10 +117,8 @@ namespace UnityEngine
     {
         byte[] data = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
         public override string ToString() => text;
     }
 
@@ -175,7 +133,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta") && (Path.GetFileNameWithoutExtension(f) == file || Path.GetFileName(f) == file)).OrderBy(f => f).FirstOrDefault();
         }
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
             string f = FindFile(path);
@@ -195,16 +152,8 @@ namespace UnityEngine
             o.name = Path.GetFileNameWithoutExtension(f);
             return o;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(EngineHost.ResourcesPath ?? "", path ?? "");
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(x => x != null).ToArray();
-        }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => EngineHost.AllObjects(typeof(T), true).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type type) => EngineHost.AllObjects(type, true).ToArray();
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }
 

@@ -14,9 +14,6 @@ namespace UnityEngine
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public bool hasChanged { get; set; }
-        void Changed() => hasChanged = true;
-
         internal void MoveInto(Transform n)
         {
             n.lp = lp; n.lr = lr; n.ls = ls; n.parentT = parentT;
@@ -28,19 +25,19 @@ namespace UnityEngine
 
         static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
-        public Vector3 localPosition { get => lp; set { lp = value; Changed(); } }
-        public Quaternion localRotation { get => lr; set { lr = value; Changed(); } }
-        public Vector3 localScale { get => ls; set { ls = value; Changed(); } }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set { lr = Quaternion.Euler(value); Changed(); } }
+        public Vector3 localPosition { get => lp; set { lp = value; } }
+        public Quaternion localRotation { get => lr; set { lr = value; } }
+        public Vector3 localScale { get => ls; set { ls = value; } }
+        public Vector3 localEulerAngles { get => lr.eulerAngles; set { lr = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get => parentT == null ? lp : parentT.TransformPoint(lp);
-            set { lp = parentT == null ? value : parentT.InverseTransformPoint(value); Changed(); }
+            set { lp = parentT == null ? value : parentT.InverseTransformPoint(value); }
         }
         public Quaternion rotation
         {
             get => parentT == null ? lr : parentT.rotation * lr;
-            set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; Changed(); }
+            set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
@@ -48,56 +45,25 @@ namespace UnityEngine
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Matrix4x4 localToWorldMatrix => parentT == null ? Matrix4x4.TRS(lp, lr, ls) : parentT.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void GetPositionAndRotation(out Vector3 p, out Quaternion r) { p = position; r = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { lp = p; lr = r; Changed(); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 q = lp + lr * Vector3.Scale(ls, p);
             return parentT == null ? q : parentT.TransformPoint(q);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 q = parentT == null ? p : parentT.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(lr) * (q - lp), ls);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 q = lr * Vector3.Scale(ls, v);
-            return parentT == null ? q : parentT.TransformVector(q);
-        }
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 q = parentT == null ? v : parentT.InverseTransformVector(v);
-            return Div(Quaternion.Inverse(lr) * q, ls);
-        }
 
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
         }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -107,7 +73,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -131,12 +96,10 @@ namespace UnityEngine
                 else gameObject.SetScene(p.gameObject.sceneData);
             }
             if (worldPositionStays) { position = wp; rotation = wr; ls = p == null ? wl : Div(wl, p.lossyScale); }
-            Changed();
             EngineHost.Refresh(gameObject);
         }
 
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public int hierarchyCount => 1 + children.Sum(c => c.hierarchyCount);
         public Transform Find(string n)
@@ -149,8 +112,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         List<Transform> Siblings => parentT != null ? parentT.children : null;
         public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int i)
@@ -158,9 +119,6 @@ namespace UnityEngine
             var s = Siblings; if (s == null) return;
             s.Remove(this); s.Insert(System.Math.Max(0, System.Math.Min(i, s.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() { return enabled && gameObject.activeInHierarchy; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public class EventSystem : UIBehaviour
@@ -32,17 +31,13 @@ namespace UnityEngine.EventSystems
 
         public GameObject firstSelectedGameObject;
         public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
 
         [System.NonSerialized] private GameObject m_Selected;
         [System.NonSerialized] private BaseInputModule m_CurrentInputModule;
         [System.NonSerialized] private BaseEventData m_DummyData;
 
         public GameObject currentSelectedGameObject => m_Selected;
-        public GameObject lastSelectedGameObject { get; private set; }
         public bool alreadySelecting { get; private set; }
-        public BaseInputModule currentInputModule => m_CurrentInputModule;
-        public bool isFocused => true;
 
         private BaseEventData baseEventDataCache => m_DummyData ?? (m_DummyData = new BaseEventData(this));
 
@@ -64,27 +59,11 @@ namespace UnityEngine.EventSystems
             {
                 if (selected == m_Selected) return;
                 ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.deselectHandler);
-                if (m_Selected != null) lastSelectedGameObject = m_Selected;
                 m_Selected = selected;
                 ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.selectHandler);
             }
             finally { alreadySelecting = false; }
         }
-
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (var r in BaseRaycaster.all)
-            {
-                if (r != null && r.IsActive()) r.Raycast(eventData, raycastResults);
-            }
-            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
-        }
-
-        public void UpdateModules() { }
 
         protected override void OnEnable()
         {

@@ -15,12 +15,10 @@ namespace UnityEngine.EventSystems
         public virtual void ActivateModule() { }
         public virtual void DeactivateModule() { }
         public virtual void UpdateModule() { }
-        public virtual bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 
     public abstract class PointerInputModule : BaseInputModule
     {
-        public const int kMouseLeftId = -1;
     }
 
     public class StandaloneInputModule : PointerInputModule
@@ -31,15 +29,6 @@ namespace UnityEngine.EventSystems
         private string m_CancelButton = "Cancel";
         private float m_InputActionsPerSecond = 10f;
         private float m_RepeatDelay = 0.5f;
-        private bool m_ForceModuleActive;
-
-        public string horizontalAxis { get => m_HorizontalAxis; set => m_HorizontalAxis = value; }
-        public string verticalAxis { get => m_VerticalAxis; set => m_VerticalAxis = value; }
-        public string submitButton { get => m_SubmitButton; set => m_SubmitButton = value; }
-        public string cancelButton { get => m_CancelButton; set => m_CancelButton = value; }
-        public float inputActionsPerSecond { get => m_InputActionsPerSecond; set => m_InputActionsPerSecond = value; }
-        public float repeatDelay { get => m_RepeatDelay; set => m_RepeatDelay = value; }
-        public bool forceModuleActive { get => m_ForceModuleActive; set => m_ForceModuleActive = value; }
 
         private MoveDirection m_LastDir = MoveDirection.None;
         private float m_NextMoveTime;
@@ -93,11 +82,6 @@ namespace UnityEngine.EventSystems
     public abstract class BaseRaycaster : UIBehaviour
     {
         internal static readonly List<BaseRaycaster> all = new List<BaseRaycaster>();
-
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-        public abstract Camera eventCamera { get; }
-        public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
 
         protected override void OnEnable() { base.OnEnable(); if (!all.Contains(this)) all.Add(this); }
         protected override void OnDisable() { all.Remove(this); base.OnDisable(); }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
     [Serializable]
     public struct Keyframe
@@ -44,35 +44,8 @@ namespace UnityEngine
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
 
         // Adds a key with a smooth tangent through its neighbours; returns its index, or -1 if a key is already at that time.
-        public int AddKey(float time, float value)
-        {
-            for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == time) return -1;
-            int idx = 0;
-            while (idx < m_Keys.Count && m_Keys[idx].time < time) idx++;
-            float tangent = 0f;
-            bool hasPrev = idx > 0, hasNext = idx < m_Keys.Count;
-            if (hasPrev && hasNext)
-                tangent = (m_Keys[idx].value - m_Keys[idx - 1].value) / (m_Keys[idx].time - m_Keys[idx - 1].time);
-            m_Keys.Insert(idx, new Keyframe(time, value, tangent, tangent));
-            return idx;
-        }
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == key.time) return -1;
-            int idx = 0;
-            while (idx < m_Keys.Count && m_Keys[idx].time < key.time) idx++;
-            m_Keys.Insert(idx, key);
-            return idx;
-        }
         static float WrapTime(float t, float start, float end, WrapMode mode)
         {
             float len = end - start;

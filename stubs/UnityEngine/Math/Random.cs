@@ -6,19 +6,16 @@ namespace UnityEngine
     public static class Random
     {
         static uint s0, s1, s2, s3;
-        static int s_Seed;
 
         static Random() { InitState(Environment.TickCount); }
 
         public static void InitState(int seed)
         {
-            s_Seed = seed;
             uint z = (uint)seed;
             uint Next() { z = z * 1812433253u + 1u; uint v = z; v ^= v >> 16; v *= 0x45d9f3bu; v ^= v >> 16; return v; }
             s0 = Next(); s1 = Next(); s2 = Next(); s3 = Next();
             if ((s0 | s1 | s2 | s3) == 0) s0 = 1;
         }
-        public static int seed { get => s_Seed; set => InitState(value); }
 
         static uint NextUInt()
         {
@@ -38,34 +35,6 @@ namespace UnityEngine
             if (min == max) return min;
             if (max < min) return max + 1 + (int)(NextUInt() % (uint)(min - max));
             return min + (int)(NextUInt() % (uint)(max - min));
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f), a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-            }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value);
-                return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
-            }
-        }
-        // Uniform random rotation (Shoemake).
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
-                float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
         }
     }
 }

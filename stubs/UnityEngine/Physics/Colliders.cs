@@ -6,7 +6,6 @@ namespace UnityEngine
         bool _enabled = true;
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
 
         public Rigidbody attachedRigidbody
         {
@@ -57,16 +56,6 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             if (!IsLive) return false;
             return Physics.RayVsCollider(this, ray.origin, ray.direction, 0f, maxDistance, out hitInfo);
-        }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            return bounds.ClosestPoint(position);
-        }
-
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            return bounds.ClosestPoint(position);
         }
     }
 

@@ -46,11 +46,6 @@ namespace UnityEngine
         }
 
         // ---------- layer / pair ignores ----------
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            _ignoreLayers[layer1 & 31, layer2 & 31] = ignore;
-            _ignoreLayers[layer2 & 31, layer1 & 31] = ignore;
-        }
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
@@ -168,36 +163,15 @@ namespace UnityEngine
         }
 
         // ---------- Raycast ----------
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit h;
-            return CastFirst(origin, 0f, direction, out h, maxDistance, layerMask, queryTriggerInteraction);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return CastFirst(origin, 0f, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit h;
-            return CastFirst(ray.origin, 0f, ray.direction, out h, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return CastFirst(ray.origin, 0f, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return CastAll(origin, 0f, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return CastAll(ray.origin, 0f, ray.direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
         }
 
         // ---------- SphereCast ----------
@@ -229,26 +203,6 @@ namespace UnityEngine
             foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
                 if (SphereTouches(c.bounds, position, radius)) found.Add(c);
             return found.ToArray();
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
-                if (SphereTouches(c.bounds, position, radius)) return true;
-            return false;
-        }
-
-        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            float len = (end - start).magnitude;
-            int steps = Mathf.Max(1, Mathf.CeilToInt(len / Mathf.Max(radius * 0.5f, 0.01f)));
-            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
-            {
-                Bounds b = c.bounds;
-                for (int i = 0; i <= steps; i++)
-                    if (SphereTouches(b, Vector3.Lerp(start, end, (float)i / steps), radius)) return true;
-            }
-            return false;
         }
 
         static List<Collider> BoxOverlaps(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask, QueryTriggerInteraction qti)
@@ -372,9 +326,7 @@ namespace UnityEngine
         // The collision as seen from 'self': the other collider, and a contact whose normal points from other towards self.
         static Collision MakeCollision(Collider self, Collider other, bool withContact)
         {
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
-            Collision col = new Collision { collider = other, rigidbody = ro, relativeVelocity = vo - vs, _contacts = new ContactPoint[0] };
+            Collision col = new Collision { collider = other, _contacts = new ContactPoint[0] };
             if (!withContact) return col;
             Bounds a = self.bounds, b = other.bounds;
             Vector3 imin = Vector3.Max(a.min, b.min), imax = Vector3.Min(a.max, b.max);
@@ -390,7 +342,7 @@ namespace UnityEngine
             n[axis] = sign;
             Vector3 point = (imin + imax) * 0.5f;
             point[axis] = sign > 0f ? b.max[axis] : b.min[axis];
-            col._contacts = new[] { new ContactPoint { point = point, normal = n, separation = -best, thisCollider = self, otherCollider = other } };
+            col._contacts = new[] { new ContactPoint { point = point, normal = n } };
             return col;
         }
     }

@@ -9,12 +9,8 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotation = 112
     }
-
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
 
     public class Rigidbody : Component
     {
@@ -27,13 +23,7 @@ namespace UnityEngine
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public bool detectCollisions { get; set; } = true;
-        public Vector3 centerOfMass { get; set; }
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         Vector3 _accel, _deltaV, _angAccel, _deltaW;
         bool _hasMovePos, _hasMoveRot, _sleeping;
@@ -53,39 +43,6 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: _deltaV += force; break;
             }
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            _sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: _angAccel += torque / SafeMass; break;
-                case ForceMode.Acceleration: _angAccel += torque; break;
-                case ForceMode.Impulse: _deltaW += torque / SafeMass; break;
-                case ForceMode.VelocityChange: _deltaW += torque; break;
-            }
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
-            Vector3 d = position - from;
-            float dist = d.magnitude;
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-            Vector3 dir = dist > 1e-6f ? d / dist : Vector3.up;
-            AddForce(dir * (explosionForce * falloff), mode);
-        }
-
-        public void MovePosition(Vector3 p) { _movePos = p; _hasMovePos = true; }
-        public void MoveRotation(Quaternion r) { _moveRot = r; _hasMoveRot = true; }
-
-        public void Sleep() { _sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { _sleeping = false; }
-        public bool IsSleeping() { return _sleeping; }
 
         // One fixed step of the plain integrator (called by Physics.Simulate).
         internal void Step(float dt)

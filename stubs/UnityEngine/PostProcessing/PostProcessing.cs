@@ -16,23 +16,17 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public T value;
         public ParameterOverride() { }
-        public ParameterOverride(T value) : this(value, false) { }
-        public ParameterOverride(T value, bool overrideState) { this.value = value; this.overrideState = overrideState; }
         public void Override(T x) { overrideState = true; value = x; }
-        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
         public override string ToString() => value + (overrideState ? " (override)" : "");
     }
 
     [Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
     [Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
-    [Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
-    [Serializable] public sealed class TextureParameter : ParameterOverride<Texture> { }
 
     [Serializable]
     public class PostProcessEffectSettings : ScriptableObject
     {
         public bool active = true;
-        public BoolParameter enabled = new BoolParameter { value = false };
 
         // A copy whose parameters are copies too (as a profile instance gets).
         internal PostProcessEffectSettings Clone()
@@ -51,24 +45,13 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable]
     public sealed class Bloom : PostProcessEffectSettings
     {
-        public FloatParameter intensity = new FloatParameter { value = 0f };
-        public FloatParameter threshold = new FloatParameter { value = 1f };
-        [Range(0f, 1f)] public FloatParameter softKnee = new FloatParameter { value = 0.5f };
-        public FloatParameter clamp = new FloatParameter { value = 65472f };
-        [Range(1f, 10f)] public FloatParameter diffusion = new FloatParameter { value = 7f };
-        [Range(-1f, 1f)] public FloatParameter anamorphicRatio = new FloatParameter { value = 0f };
-        public ColorParameter color = new ColorParameter { value = Color.white };
         public BoolParameter fastMode = new BoolParameter { value = false };
-        public TextureParameter dirtTexture = new TextureParameter();
-        public FloatParameter dirtIntensity = new FloatParameter { value = 0f };
     }
 
     [Serializable]
     public sealed class ChromaticAberration : PostProcessEffectSettings
     {
-        public TextureParameter spectralLut = new TextureParameter();
         [Range(0f, 1f)] public FloatParameter intensity = new FloatParameter { value = 0f };
-        public BoolParameter fastMode = new BoolParameter { value = false };
     }
 
     public sealed class PostProcessProfile : ScriptableObject
@@ -90,7 +73,6 @@ namespace UnityEngine.Rendering.PostProcessing
             settings.Add(effect);
             return effect;
         }
-        public bool HasSettings<T>() where T : PostProcessEffectSettings => HasSettings(typeof(T));
         public bool HasSettings(Type type) => settings.Exists(s => s != null && s.GetType() == type);
         public T GetSetting<T>() where T : PostProcessEffectSettings
         {
@@ -116,9 +98,6 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public PostProcessProfile sharedProfile;
         public bool isGlobal;
-        public float blendDistance;
-        [Range(0f, 1f)] public float weight = 1f;
-        public float priority;
         PostProcessProfile _instance;
 
         // Like the package: reading .profile gives this volume its own copy of the shared profile.
@@ -138,40 +117,17 @@ namespace UnityEngine.Rendering.PostProcessing
     }
 
     [Serializable]
-    public sealed class FastApproximateAntialiasing
-    {
-        public bool fastMode;
-        public bool keepAlpha;
-    }
-
-    [Serializable]
     public sealed class SubpixelMorphologicalAntialiasing
     {
         public enum Quality { Low = 0, Medium = 1, High = 2 }
         public Quality quality = Quality.High;
     }
 
-    [Serializable]
-    public sealed class TemporalAntialiasing
-    {
-        [Range(0.1f, 1f)] public float jitterSpread = 0.75f;
-        [Range(0f, 3f)] public float sharpness = 0.25f;
-        [Range(0f, 0.99f)] public float stationaryBlending = 0.95f;
-        [Range(0f, 0.99f)] public float motionBlending = 0.85f;
-    }
-
     public sealed class PostProcessLayer : MonoBehaviour
     {
         public enum Antialiasing { None = 0, FastApproximateAntialiasing = 1, SubpixelMorphologicalAntialiasing = 2, TemporalAntialiasing = 3 }
 
-        public Transform volumeTrigger;
-        public LayerMask volumeLayer;
-        public bool stopNaNPropagation = true;
         public Antialiasing antialiasingMode = Antialiasing.None;
-        public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
         public SubpixelMorphologicalAntialiasing subpixelMorphologicalAntialiasing = new SubpixelMorphologicalAntialiasing();
-        public FastApproximateAntialiasing fastApproximateAntialiasing = new FastApproximateAntialiasing();
-
-        public void ResetHistory() { }
     }
 }

@@ -4,9 +4,9 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    [System.Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+    public enum CameraClearFlags { Skybox = 1, Depth = 3 }
+    [System.Flags] public enum DepthTextureMode { DepthNormals = 2 }
+    public enum RenderingPath { UsePlayerSettings = -1, Forward = 1 }
     public enum StereoTargetEyeMask { None = 0, Left = 1, Right = 2, Both = 3 }
 
     public partial class Camera : Behaviour
@@ -22,7 +22,6 @@ namespace UnityEngine
         public RenderTexture targetTexture;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public DepthTextureMode depthTextureMode;
         public bool allowHDR = true;
         public bool allowMSAA = true;
@@ -31,8 +30,6 @@ namespace UnityEngine
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public StereoTargetEyeMask stereoTargetEye = StereoTargetEyeMask.Both;
         public float stereoSeparation = 0.022f;
-        public float stereoConvergence = 10f;
-        public int targetDisplay;
 
         float? _aspect;
         Matrix4x4? _projection;
@@ -74,22 +71,14 @@ namespace UnityEngine
         }
         public MonoOrStereoscopicEye stereoActiveEye { get; set; } = MonoOrStereoscopicEye.Mono;
 
-        public Rect pixelRect
-        {
-            get => new Rect(rect.x * TargetWidth, rect.y * TargetHeight, rect.width * TargetWidth, rect.height * TargetHeight);
-            set => rect = new Rect(value.x / TargetWidth, value.y / TargetHeight, value.width / TargetWidth, value.height / TargetHeight);
-        }
         int TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         int TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public int pixelWidth => Mathf.Max(1, (int)(rect.width * TargetWidth));
         public int pixelHeight => Mathf.Max(1, (int)(rect.height * TargetHeight));
 
         public float aspect { get => _aspect ?? (float)pixelWidth / pixelHeight; set => _aspect = value; }
-        public void ResetAspect() => _aspect = null;
 
         public Matrix4x4 projectionMatrix { get => _projection ?? ComputeProjection(); set => _projection = value; }
-        public void ResetProjectionMatrix() => _projection = null;
-        public Matrix4x4 nonJitteredProjectionMatrix { get => projectionMatrix; set { } }
 
         public Matrix4x4 worldToCameraMatrix
         {
@@ -102,7 +91,6 @@ namespace UnityEngine
             }
             set => _worldToCamera = value;
         }
-        public void ResetWorldToCameraMatrix() => _worldToCamera = null;
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
         Matrix4x4 ComputeProjection()
@@ -132,10 +120,7 @@ namespace UnityEngine
             return shift * worldToCameraMatrix;
         }
         public Matrix4x4 GetStereoProjectionMatrix(StereoscopicEye eye) => _stereoProjection[(int)eye] ?? projectionMatrix;
-        public void SetStereoViewMatrix(StereoscopicEye eye, Matrix4x4 matrix) => _stereoView[(int)eye] = matrix;
         public void SetStereoProjectionMatrix(StereoscopicEye eye, Matrix4x4 matrix) => _stereoProjection[(int)eye] = matrix;
-        public void ResetStereoViewMatrices() { _stereoView[0] = null; _stereoView[1] = null; }
-        public void ResetStereoProjectionMatrices() { _stereoProjection[0] = null; _stereoProjection[1] = null; }
 
         // Camera space here is Unity's local space of the camera: x right, y up, z forward.
         Vector3 ToLocal(Vector3 world) => Quaternion.Inverse(transform.rotation) * (world - transform.position);
@@ -156,31 +141,6 @@ namespace UnityEngine
             float hh = HalfHeightAt(position.z), hw = hh * aspect;
             return ToWorld(new Vector3((position.x * 2f - 1f) * hw, (position.y * 2f - 1f) * hh, position.z));
         }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            Rect p = pixelRect;
-            return new Vector3(p.x + v.x * p.width, p.y + v.y * p.height, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3((position.x - p.x) / p.width, (position.y - p.y) / p.height, position.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
-        }
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            // Starts on the near plane, as in Unity.
-            Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : (near - transform.position).normalized;
-            return new Ray(near, dir);
-        }
-        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
 
         // Command buffers are kept per event; nothing executes them.
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
@@ -188,26 +148,6 @@ namespace UnityEngine
             if (!_buffers.TryGetValue(evt, out var list)) _buffers[evt] = list = new List<CommandBuffer>();
             list.Add(buffer);
         }
-        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-        {
-            if (_buffers.TryGetValue(evt, out var list)) list.Remove(buffer);
-        }
-        public void RemoveCommandBuffers(CameraEvent evt) => _buffers.Remove(evt);
-        public void RemoveAllCommandBuffers() => _buffers.Clear();
         public CommandBuffer[] GetCommandBuffers(CameraEvent evt) => _buffers.TryGetValue(evt, out var list) ? list.ToArray() : new CommandBuffer[0];
-        public int commandBufferCount { get { int n = 0; foreach (var l in _buffers.Values) n += l.Count; return n; } }
-
-        public void CopyFrom(Camera other)
-        {
-            if (other == null) return;
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-            orthographic = other.orthographic; orthographicSize = other.orthographicSize; targetTexture = other.targetTexture;
-            cullingMask = other.cullingMask; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-            depthTextureMode = other.depthTextureMode; allowHDR = other.allowHDR; allowMSAA = other.allowMSAA;
-            useOcclusionCulling = other.useOcclusionCulling; renderingPath = other.renderingPath; rect = other.rect;
-            stereoTargetEye = other.stereoTargetEye; stereoSeparation = other.stereoSeparation; stereoConvergence = other.stereoConvergence;
-            depth = other.depth; _aspect = other._aspect; _projection = other._projection; _worldToCamera = other._worldToCamera;
-            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-        }
     }
 }

@@ -9,18 +9,15 @@ namespace UnityEngine
         public static int BlitCount;
         public static int DrawMeshCount;
         public static Material LastBlitMaterial;
-        public static int LastBlitPass = -1;
 
-        internal static void ResetState() { BlitCount = 0; DrawMeshCount = 0; LastBlitMaterial = null; LastBlitPass = -1; }
+        internal static void ResetState() { BlitCount = 0; DrawMeshCount = 0; LastBlitMaterial = null; }
 
-        public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null, -1);
         public static void Blit(Texture source, RenderTexture dest, Material mat) => Blit(source, dest, mat, -1);
         // The source's pixels land in the target (nearest sample); the material is recorded, not run.
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
         {
             BlitCount++;
             LastBlitMaterial = mat;
-            LastBlitPass = pass;
             if (mat != null && source != null) mat.SetTexture("_MainTex", source);
             if (mat != null) mat.SetPass(pass < 0 ? 0 : pass);
             RenderTexture.active = dest;
@@ -48,15 +45,14 @@ namespace UnityEngine
     // Immediate-mode drawing: the matrix stack and the begun/ended state are kept, nothing is drawn.
     public static class GL
     {
-        public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1, LINE_STRIP = 2;
+        public const int QUADS = 7;
         static readonly Stack<Matrix4x4> s_stack = new Stack<Matrix4x4>();
         static readonly Stack<Matrix4x4> s_projectionStack = new Stack<Matrix4x4>();
         public static Matrix4x4 modelview = Matrix4x4.identity;
         static Matrix4x4 s_projection = Matrix4x4.identity;
-        public static int Mode = -1;
         public static int VertexCount;
 
-        internal static void ResetState() { s_stack.Clear(); s_projectionStack.Clear(); modelview = Matrix4x4.identity; s_projection = Matrix4x4.identity; Mode = -1; VertexCount = 0; }
+        internal static void ResetState() { s_stack.Clear(); s_projectionStack.Clear(); modelview = Matrix4x4.identity; s_projection = Matrix4x4.identity; VertexCount = 0; }
         public static void PushMatrix() { s_stack.Push(modelview); s_projectionStack.Push(s_projection); }
         public static void PopMatrix()
         {
@@ -70,9 +66,8 @@ namespace UnityEngine
             s_projection = m;
             modelview = Matrix4x4.identity;
         }
-        public static void LoadIdentity() => modelview = Matrix4x4.identity;
-        public static void Begin(int mode) { Mode = mode; VertexCount = 0; }
-        public static void End() => Mode = -1;
+        public static void Begin(int mode) { VertexCount = 0; }
+        public static void End() { }
         public static void Vertex3(float x, float y, float z) => VertexCount++;
         public static void MultiTexCoord2(int unit, float x, float y) { }
         public static void MultiTexCoord(int unit, Vector3 v) { }

@@ -1,21 +1,16 @@
 // Stand-in for UnityEngine.Light (Unity engine): the light's settings kept, nothing lit.
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Rectangle = 3, Disc = 4 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-    public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
+    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+    public enum LightShadows { None = 0 }
 
     public class Light : Behaviour
     {
         public LightType type = LightType.Point;
         public Color color = Color.white;
         public float intensity = 1f;
-        public float bounceIntensity = 1f;
         public float range = 10f;
         public float spotAngle = 30f;
         public LightShadows shadows = LightShadows.None;
-        public float shadowStrength = 1f;
-        public int cullingMask = -1;
-        public LightRenderMode renderMode = LightRenderMode.Auto;
     }
 }

@@ -32,23 +32,7 @@ namespace UnityEngine
 
         public int renderQueue => 2000;
 
-        public static void SetGlobalFloat(string name, float value) => Globals[PropertyToID(name)] = value;
-        public static void SetGlobalFloat(int id, float value) => Globals[id] = value;
-        public static void SetGlobalInt(string name, int value) => Globals[PropertyToID(name)] = (float)value;
-        public static void SetGlobalInt(int id, int value) => Globals[id] = (float)value;
-        public static void SetGlobalColor(string name, Color value) => Globals[PropertyToID(name)] = value;
-        public static void SetGlobalColor(int id, Color value) => Globals[id] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => Globals[PropertyToID(name)] = value;
-        public static void SetGlobalVector(int id, Vector4 value) => Globals[id] = value;
-        public static void SetGlobalMatrix(string name, Matrix4x4 value) => Globals[PropertyToID(name)] = value;
-        public static void SetGlobalMatrix(int id, Matrix4x4 value) => Globals[id] = value;
-        public static void SetGlobalTexture(string name, Texture value) => Globals[PropertyToID(name)] = value;
-        public static void SetGlobalTexture(int id, Texture value) => Globals[id] = value;
-        public static float GetGlobalFloat(string name) => Globals.TryGetValue(PropertyToID(name), out var v) && v is float f ? f : 0f;
         static readonly HashSet<string> s_keywords = new HashSet<string>();
-        public static void EnableKeyword(string keyword) => s_keywords.Add(keyword);
-        public static void DisableKeyword(string keyword) => s_keywords.Remove(keyword);
-        public static bool IsKeywordEnabled(string keyword) => s_keywords.Contains(keyword);
     }
 
     // Conversions shared by Material and MaterialPropertyBlock: colours and vectors are the same four numbers.
@@ -66,7 +50,6 @@ namespace UnityEngine
         Shader _shader;
         [System.NonSerialized] internal Object InstanceOwner;
         int _renderQueue = -1;
-        public int lastSetPass = -1;
 
         public Material(Shader shader) { _shader = shader; name = shader != null ? shader.name : string.Empty; }
         public Material(Material source)
@@ -85,68 +68,29 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-        public bool HasProperty(string name) => _values.ContainsKey(Shader.PropertyToID(name));
-        public bool HasProperty(int id) => _values.ContainsKey(id);
-
         public void SetFloat(string name, float value) => _values[Shader.PropertyToID(name)] = value;
         public void SetFloat(int id, float value) => _values[id] = value;
         public void SetInt(string name, int value) => _values[Shader.PropertyToID(name)] = (float)value;
-        public void SetInt(int id, int value) => _values[id] = (float)value;
         public void SetColor(string name, Color value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetColor(int id, Color value) => _values[id] = value;
         public void SetVector(string name, Vector4 value) => _values[Shader.PropertyToID(name)] = value;
         public void SetVector(int id, Vector4 value) => _values[id] = value;
-        public void SetMatrix(string name, Matrix4x4 value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetMatrix(int id, Matrix4x4 value) => _values[id] = value;
         public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetTexture(int id, Texture value) => _values[id] = value;
 
         object Get(int id) => _values.TryGetValue(id, out var v) ? v : null;
         public float GetFloat(string name) => PropertyValues.ToFloat(Get(Shader.PropertyToID(name)));
-        public float GetFloat(int id) => PropertyValues.ToFloat(Get(id));
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int id) => (int)GetFloat(id);
         public Color GetColor(string name) => PropertyValues.ToColor(Get(Shader.PropertyToID(name)));
-        public Color GetColor(int id) => PropertyValues.ToColor(Get(id));
         public Vector4 GetVector(string name) => PropertyValues.ToVector(Get(Shader.PropertyToID(name)));
-        public Vector4 GetVector(int id) => PropertyValues.ToVector(Get(id));
-        public Matrix4x4 GetMatrix(string name) => Get(Shader.PropertyToID(name)) is Matrix4x4 m ? m : Matrix4x4.identity;
-        public Matrix4x4 GetMatrix(int id) => Get(id) is Matrix4x4 m ? m : Matrix4x4.identity;
         public Texture GetTexture(string name) => Get(Shader.PropertyToID(name)) as Texture;
-        public Texture GetTexture(int id) => Get(id) as Texture;
-
-        public void EnableKeyword(string keyword) { if (!_keywords.Contains(keyword)) _keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
 
         // Nothing is drawn; the pass last selected is remembered.
-        public bool SetPass(int pass) { lastSetPass = pass; return true; }
+        public bool SetPass(int pass) => true;
     }
 
     public sealed class MaterialPropertyBlock
     {
         readonly Dictionary<int, object> _values = new Dictionary<int, object>();
-        public bool isEmpty => _values.Count == 0;
-        public void Clear() => _values.Clear();
         internal void CopyFrom(MaterialPropertyBlock other) { _values.Clear(); if (other != null) foreach (var kv in other._values) _values[kv.Key] = kv.Value; }
 
-        public void SetFloat(string name, float value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetFloat(int id, float value) => _values[id] = value;
-        public void SetInt(string name, int value) => _values[Shader.PropertyToID(name)] = (float)value;
-        public void SetColor(string name, Color value) => _values[Shader.PropertyToID(name)] = value;
         public void SetColor(int id, Color value) => _values[id] = value;
-        public void SetVector(string name, Vector4 value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetVector(int id, Vector4 value) => _values[id] = value;
-        public void SetMatrix(int id, Matrix4x4 value) => _values[id] = value;
-        public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
-        public void SetTexture(int id, Texture value) => _values[id] = value;
-        object Get(int id) => _values.TryGetValue(id, out var v) ? v : null;
-        public float GetFloat(string name) => PropertyValues.ToFloat(Get(Shader.PropertyToID(name)));
-        public float GetFloat(int id) => PropertyValues.ToFloat(Get(id));
-        public Color GetColor(string name) => PropertyValues.ToColor(Get(Shader.PropertyToID(name)));
-        public Color GetColor(int id) => PropertyValues.ToColor(Get(id));
-        public Vector4 GetVector(string name) => PropertyValues.ToVector(Get(Shader.PropertyToID(name)));
-        public Vector4 GetVector(int id) => PropertyValues.ToVector(Get(id));
-        public Texture GetTexture(int id) => Get(id) as Texture;
     }
 }

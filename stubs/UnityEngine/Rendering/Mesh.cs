@@ -12,30 +12,16 @@ namespace UnityEngine
         public Vector2[] uv2 = new Vector2[0];
         public Color[] colors = new Color[0];
         public Bounds bounds;
-        public bool isReadable = true;
         [System.NonSerialized] internal Object InstanceOwner;
 
         public Mesh() { }
 
         public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-        public int vertexCount => _vertices.Length;
 
         public int[] triangles
         {
             get { var all = new List<int>(); foreach (var s in _subMeshes) all.AddRange(s); return all.ToArray(); }
             set { _subMeshes = new List<int[]> { value != null ? (int[])value.Clone() : new int[0] }; RecalculateBounds(); }
-        }
-        public int subMeshCount
-        {
-            get => _subMeshes.Count;
-            set { while (_subMeshes.Count < value) _subMeshes.Add(new int[0]); if (value >= 1 && _subMeshes.Count > value) _subMeshes.RemoveRange(value, _subMeshes.Count - value); }
-        }
-        public int[] GetTriangles(int submesh) => (int[])_subMeshes[submesh].Clone();
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            subMeshCount = Mathf.Max(subMeshCount, submesh + 1);
-            _subMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0];
-            RecalculateBounds();
         }
 
         public void RecalculateBounds()
@@ -46,11 +32,7 @@ namespace UnityEngine
             bounds = b;
         }
 
-        public void UploadMeshData(bool markNoLongerReadable) { if (markNoLongerReadable) isReadable = false; }
-        public void Clear()
-        {
-            _vertices = new Vector3[0]; _subMeshes = new List<int[]> { new int[0] };
-        }
+        public void UploadMeshData(bool markNoLongerReadable) { }
 
         internal Mesh Copy()
         {

@@ -4,9 +4,9 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
-    public enum LineAlignment { View = 0, Local = 1, TransformZ = 1 }
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
+    public enum MotionVectorGenerationMode { Object = 1, ForceNoMotion = 2 }
+    public enum LineAlignment { View = 0 }
+    public enum LineTextureMode { Stretch = 0 }
 
     public class Renderer : Component
     {
@@ -19,10 +19,6 @@ namespace UnityEngine
         public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode = MotionVectorGenerationMode.Object;
-        public int sortingOrder;
-
-        // Visible while enabled on an active object (no culling is done).
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {
@@ -55,7 +51,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public bool HasPropertyBlock() => _block != null && !_block.isEmpty;
         public void GetPropertyBlock(MaterialPropertyBlock properties) { if (properties == null) return; properties.CopyFrom(_block); }
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -93,16 +88,9 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-        public override Bounds bounds => WorldBounds(sharedMesh);
-    }
-
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
     public class LineRenderer : Renderer
@@ -124,7 +112,6 @@ namespace UnityEngine
             set { var p = new Vector3[Mathf.Max(0, value)]; System.Array.Copy(_positions, p, Mathf.Min(p.Length, _positions.Length)); _positions = p; }
         }
         public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
         public void SetPositions(Vector3[] positions)
         {
             if (positions == null) return;
@@ -142,23 +129,13 @@ namespace UnityEngine
             }
         }
     }
-
-    public class TrailRenderer : Renderer
-    {
-        public float time = 5f;
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public float widthMultiplier = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-    }
 }
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
-    public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
-    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
-    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
-    public enum CullMode { Off = 0, Front = 1, Back = 2 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
+    public enum LightProbeUsage { Off = 0, BlendProbes = 1 }
+    public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1 }
+    public enum BlendMode { SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+    public enum CullMode { Off = 0 }
 }

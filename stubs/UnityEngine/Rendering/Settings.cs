@@ -4,35 +4,25 @@ using System;
 namespace UnityEngine
 {
     public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
-    public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
+    public enum ShadowResolution { Low = 0, High = 2 }
     public enum ShadowmaskMode { Shadowmask = 0, DistanceShadowmask = 1 }
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class QualitySettings
     {
-        static readonly string[] s_names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        static int s_level = 5;
-        public static string[] names => (string[])s_names.Clone();
-        public static int GetQualityLevel() => s_level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_level = Math.Clamp(index, 0, s_names.Length - 1);
-
         internal static void ResetState()
         {
-            s_level = 5; vSyncCount = 1; antiAliasing = 0; shadows = ShadowQuality.All; shadowResolution = ShadowResolution.High;
+            vSyncCount = 1; shadows = ShadowQuality.All; shadowResolution = ShadowResolution.High;
         }
 
         public static int vSyncCount = 1;
-        public static int antiAliasing;
         public static ShadowQuality shadows = ShadowQuality.All;
         public static ShadowResolution shadowResolution = ShadowResolution.High;
         public static ShadowmaskMode shadowmaskMode = ShadowmaskMode.DistanceShadowmask;
         public static float shadowDistance = 150f;
-        public static int shadowCascades = 4;
         public static int pixelLightCount = 4;
         public static int maxQueuedFrames = 2;
-        public static float lodBias = 2f;
     }
 
     public struct Resolution
@@ -66,15 +56,12 @@ namespace UnityEngine
 
         public static int width => s_width;
         public static int height => s_height;
-        public static float dpi = 96f;
         public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
         // The display's mode: the chosen size in full screen, the desktop's otherwise.
         public static Resolution currentResolution => s_current;
-        public static FullScreenMode fullScreenMode { get => s_mode; set => SetResolution(s_width, s_height, value); }
         public static bool fullScreen { get => s_mode != FullScreenMode.Windowed; set => SetResolution(s_width, s_height, value); }
 
         public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, preferredRefreshRate);
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode) => SetResolution(width, height, fullscreenMode, 0);
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
         {

@@ -6,11 +6,11 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGB64 = 10, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, ARGBInt = 17, RGInt = 18, RInt = 19, BGRA32 = 20, RGB111110Float = 22, RG32 = 23, RGBAUShort = 24, RG16 = 25 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+    public enum RenderTextureReadWrite { Default = 0, sRGB = 2 }
+    public enum FilterMode { Bilinear = 1 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum VRTextureUsage { None = 0, OneEye = 1, TwoEyes = 2 }
 
     public class Texture : Object
@@ -19,7 +19,6 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public FilterMode filterMode = FilterMode.Bilinear;
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public Vector4 texelSize => new Vector4(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f, width, height);
 
         // Pixels, row by row from the bottom, as Unity lays them out; null until something needs them.
         internal Color[] Pixels;
@@ -34,27 +33,14 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public TextureFormat format { get; private set; }
-        public int mipmapCount { get; private set; } = 1;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             this.width = Math.Max(1, width);
             this.height = Math.Max(1, height);
             format = textureFormat;
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(this.width, this.height), 2)) : 1;
             EnsurePixels();
-        }
-
-        static Texture2D s_white, s_black;
-        public static Texture2D whiteTexture => s_white != null ? s_white : (s_white = Filled(Color.white, "UnityWhite"));
-        public static Texture2D blackTexture => s_black != null ? s_black : (s_black = Filled(new Color(0f, 0f, 0f, 1f), "UnityBlack"));
-        static Texture2D Filled(Color c, string n)
-        {
-            var t = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = n };
-            for (int i = 0; i < t.Pixels.Length; i++) t.Pixels[i] = c;
-            return t;
         }
 
         bool HasAlpha => format != TextureFormat.RGB24 && format != TextureFormat.RGB565 && format != TextureFormat.DXT1 && format != TextureFormat.R8 && format != TextureFormat.R16 && format != TextureFormat.RHalf && format != TextureFormat.RFloat;
@@ -81,27 +67,12 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { EnsurePixels(); Pixels[Index(x, y)] = Store(color); }
-        public Color GetPixel(int x, int y) { EnsurePixels(); return Pixels[Index(x, y)]; }
-        public Color[] GetPixels() => (Color[])EnsurePixels().Clone();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return r;
-        }
-        public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            if (colors == null || colors.Length < blockWidth * blockHeight) throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
         public void SetPixels32(Color32[] colors)
         {
             if (colors == null || colors.Length < width * height) throw new ArgumentException("Array size must be at least width*height");
             var p = EnsurePixels();
             for (int i = 0; i < p.Length; i++) p[i] = Store(new Color(colors[i].r / 255f, colors[i].g / 255f, colors[i].b / 255f, colors[i].a / 255f));
         }
-        static byte B(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
 
         // Copies from the active RenderTexture's pixels (blank where nothing was drawn) into this texture.
         public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
@@ -126,16 +97,7 @@ namespace UnityEngine
 
         public int appliedCount;
         public void Apply() => Apply(true, false);
-        public void Apply(bool updateMipmaps) => Apply(updateMipmaps, false);
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) => appliedCount++;
-
-        public bool Resize(int width, int height) => Resize(width, height, format, mipmapCount > 1);
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.width = Math.Max(1, width); this.height = Math.Max(1, height); this.format = format;
-            Pixels = null; EnsurePixels();
-            return true;
-        }
 
         public byte[] EncodeToPNG() => Png.Encode(this, HasAlpha);
     }
@@ -223,52 +185,19 @@ namespace UnityEngine
     {
         static RenderTexture s_active;
         static readonly List<RenderTexture> s_pool = new List<RenderTexture>();
-        bool _created;
-        bool _inPoolUse;
 
-        public int depth;
-        public RenderTextureFormat format = RenderTextureFormat.Default;
         public int antiAliasing = 1;
         public VRTextureUsage vrUsage = VRTextureUsage.None;
-        public bool useMipMap;
-        public bool autoGenerateMips = true;
-        public bool sRGB;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default, RenderTextureReadWrite.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth, format, RenderTextureReadWrite.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
         {
-            this.width = width; this.height = height; this.depth = depth; this.format = format;
-            sRGB = readWrite == RenderTextureReadWrite.sRGB;
+            this.width = width; this.height = height;
         }
-        public RenderTexture(RenderTexture other) : this(other.width, other.height, other.depth, other.format) { antiAliasing = other.antiAliasing; vrUsage = other.vrUsage; }
 
         internal static void ResetState() { s_active = null; s_pool.Clear(); }
         public static RenderTexture active { get => s_active; set => s_active = value; }
 
-        public bool Create() { _created = true; EnsurePixels(); return true; }
-        public void Release() { _created = false; Pixels = null; }
-        public bool IsCreated() => _created;
-        public void DiscardContents() { }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
-        {
-            foreach (var rt in s_pool)
-                if (!rt._inPoolUse && rt != null && rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format && rt.antiAliasing == antiAliasing)
-                {
-                    rt._inPoolUse = true;
-                    return rt;
-                }
-            var t = new RenderTexture(width, height, depthBuffer, format, readWrite) { antiAliasing = antiAliasing, name = "TempBuffer " + (s_pool.Count + 1) };
-            t._inPoolUse = true;
-            t.Create();
-            s_pool.Add(t);
-            return t;
-        }
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if (temp != null) temp._inPoolUse = false;
-        }
+        public bool Create() { EnsurePixels(); return true; }
     }
 }

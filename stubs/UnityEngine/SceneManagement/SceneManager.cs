@@ -6,8 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     internal class SceneData
     {
@@ -27,17 +26,7 @@ namespace UnityEngine.SceneManagement
         public string path => data?.path ?? "";
         public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public bool isDirty => false;
         public bool IsValid() => data != null;
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects()
-        {
-            var d = data;
-            return d == null ? new GameObject[0] : EngineHost.gameObjects.Where(g => !g.destroyed && g.sceneData == d && g.transform.parent == null).ToArray();
-        }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;
         public override int GetHashCode() => handle;
         public override string ToString() => name;
@@ -46,7 +35,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneUtility
     {
         public static string GetScenePathByBuildIndex(int buildIndex) => buildIndex >= 0 && buildIndex < SceneManager.buildPaths.Count ? SceneManager.buildPaths[buildIndex] : "";
-        public static int GetBuildIndexByScenePath(string scenePath) => SceneManager.IndexOf(scenePath);
     }
 
     public static class SceneManager
@@ -87,21 +75,9 @@ namespace UnityEngine.SceneManagement
             return i >= 0 ? i : buildPaths.FindIndex(p => NameOf(p) == nameOrPath);
         }
 
-        public static int sceneCount => loaded.Count;
         public static int sceneCountInBuildSettings => buildPaths.Count;
         public static Scene GetActiveScene() => new Scene(active);
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded || scene.data == DontDestroyScene) return false;
-            var old = active;
-            active = scene.data;
-            if (old != active) activeSceneChanged?.Invoke(new Scene(old), scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name || s.path == name));
-        public static Scene GetSceneByPath(string scenePath) => GetSceneByName(scenePath);
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
         public static Scene CreateScene(string sceneName)
         {
             var sd = new SceneData { name = sceneName, loaded = true };
@@ -128,18 +104,11 @@ namespace UnityEngine.SceneManagement
             return p;
         }
         public static void LoadScene(string sceneName) => Queue(sceneName, -1, LoadSceneMode.Single, false);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, -1, mode, false);
         public static void LoadScene(int sceneBuildIndex) => Queue(null, sceneBuildIndex, LoadSceneMode.Single, false);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Queue(null, sceneBuildIndex, mode, false);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(sceneName, -1, LoadSceneMode.Single, true)?.op;
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, -1, mode, true)?.op;
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(null, sceneBuildIndex, LoadSceneMode.Single, true)?.op;
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(null, sceneBuildIndex, mode, true)?.op;
 
         public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(scene.data);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(loaded.FirstOrDefault(s => s.name == sceneName || s.path == sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) => Unload(scene.data);
         static AsyncOperation Unload(SceneData sd)
         {
             if (sd == null || !sd.loaded || !loaded.Contains(sd)) { Debug.LogError("Scene to unload is invalid"); return null; }
@@ -199,7 +168,6 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (var s in loaded.Where(s => s != sd).ToArray()) DoUnload(s);
                 active = sd;
-                Time.levelLoadTime = Time.time;
             }
             var existing = new HashSet<GameObject>(EngineHost.gameObjects);
             if (builders.TryGetValue(name, out var build))

@@ -6,7 +6,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; }
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
     }
 }

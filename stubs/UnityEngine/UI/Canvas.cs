@@ -6,7 +6,7 @@ namespace UnityEngine
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
     [Flags]
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
+    public enum AdditionalCanvasShaderChannels { TexCoord1 = 1, TexCoord2 = 2, Normal = 8, Tangent = 16 }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
@@ -18,22 +18,11 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float referencePixelsPerUnit { get; set; } = 100f;
-        public int targetDisplay { get; set; }
         public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
 
         // No Canvas on any ancestor.
         public bool isRootCanvas => ParentCanvas() == null;
-
-        public Canvas rootCanvas
-        {
-            get { Canvas c = this; for (Canvas p = ParentCanvas(); p != null; p = p.ParentCanvas()) c = p; return c; }
-        }
 
         private Canvas ParentCanvas()
         {
@@ -84,19 +73,13 @@ namespace UnityEngine
         private float m_Alpha = 1f;
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 
     public sealed class CanvasRenderer : Component
     {
         private Color m_Color = Color.white;
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
-        public void SetAlpha(float alpha) { m_Color.a = alpha; }
-        public float GetAlpha() { return m_Color.a; }
-        public void Clear() { }
     }
 }

@@ -8,28 +8,14 @@ namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool m_IsOn;
         private ToggleGroup m_Group;
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive()) { m_Group.RegisterToggle(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
-            }
-        }
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
@@ -94,24 +80,11 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() { return m_Toggles.Exists(t => t != null && t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.FindAll(t => t != null && t.isOn); }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (t == null) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction { LeftToRight, RightToLeft, TopToBottom }
 
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -122,24 +95,12 @@ namespace UnityEngine.UI
         private float m_Value;
         private Direction m_Direction = Direction.LeftToRight;
 
-        public RectTransform fillRect;
-        public RectTransform handleRect;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public Direction direction { get => m_Direction; set => m_Direction = value; }
         public float minValue { get => m_MinValue; set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value, true); } } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value, true); } } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value, true); } } }
 
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
-
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
         private float ClampValue(float input)
         {
@@ -193,8 +154,6 @@ namespace UnityEngine.UI
             public Sprite image { get; set; }
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable]
@@ -203,18 +162,14 @@ namespace UnityEngine.UI
         private int m_Value;
         private List<OptionData> m_Options = new List<OptionData>();
 
-        public RectTransform template;
         public Text captionText;
         public Image captionImage;
         public Text itemText;
-        public Image itemImage;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
         public List<OptionData> options { get => m_Options; set { m_Options = value ?? new List<OptionData>(); RefreshShownValue(); } }
-        public bool IsExpanded { get; private set; }
 
         public int value { get => m_Value; set => Set(value, true); }
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
 
         // Ignored while there are no options; otherwise clamped to the options and shown in the caption.
         private void Set(int input, bool sendCallback)
@@ -236,14 +191,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { foreach (Sprite s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
-        // No pop-up list is built; the expanded flag is kept.
-        public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
-        public void Hide() { IsExpanded = false; }
+        // No pop-up list is built.
+        public void Show() { }
+        public void Hide() { }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
         public virtual void OnSubmit(BaseEventData eventData) { Show(); }

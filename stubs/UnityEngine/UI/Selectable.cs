@@ -13,7 +13,6 @@ namespace UnityEngine.UI
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
         public Selectable selectOnUp { get; set; }
         public Selectable selectOnDown { get; set; }
         public Selectable selectOnLeft { get; set; }
@@ -45,25 +44,14 @@ namespace UnityEngine.UI
         };
     }
 
-    [Serializable]
-    public struct SpriteState
-    {
-        public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
-    }
-
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
         public static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
-        public static int allSelectableCount => allSelectablesArray.Length;
-        public static List<Selectable> allSelectables { get { s_Selectables.RemoveAll(s => s == null); return new List<Selectable>(s_Selectables); } }
 
         private bool m_Interactable = true;
         private Navigation m_Navigation = Navigation.defaultNavigation;
@@ -74,12 +62,9 @@ namespace UnityEngine.UI
         private bool m_HasSelection, m_PointerInside, m_PointerDown;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public Transition transition { get => m_Transition; set => m_Transition = value; }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; ApplyState(true); } }
-        public SpriteState spriteState { get; set; }
         public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; ApplyState(true); } }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        public Animator animator => GetComponent<Animator>();
 
         // Turning interactable off drops the selection if this object holds it.
         public bool interactable
@@ -161,16 +146,6 @@ namespace UnityEngine.UI
             m_HasSelection = m_PointerInside = m_PointerDown = false;
             base.OnDisable();
         }
-
-        public virtual void Select()
-        {
-            EventSystem es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
-        }
-
-        public bool IsHighlighted() { return m_PointerInside && IsInteractable(); }
-        public bool IsPressed() { return m_PointerDown && m_PointerInside && IsInteractable(); }
 
         // Automatic navigation: the nearest enabled, interactable selectable whose centre lies in that direction
         // (score: distance along the direction over squared distance).

@@ -7,7 +7,7 @@ namespace UnityEngine.XR
 {
     public static class XRSettings
     {
-        public enum StereoRenderingMode { MultiPass, SinglePass, SinglePassInstanced, SinglePassMultiview }
+        public enum StereoRenderingMode { MultiPass, SinglePass }
 
         static bool s_Enabled;
         // Unity keeps enabled false while no device is loaded.
@@ -20,7 +20,6 @@ namespace UnityEngine.XR
 
     public static class XRDevice
     {
-        public static bool isPresent => XRSettings.isDeviceActive;
         public static string model => XRStandIn.Present ? XRStandIn.Model : "";
         public static TrackingSpaceType GetTrackingSpaceType() => XRStandIn.Space;
         // Accepted only while a device is active.
@@ -163,22 +162,15 @@ namespace UnityEngine.XR
             if (d == null || channel >= d.HapticChannels) return false;
             XRStandIn.s_Haptics.Add(new XRStandIn.HapticImpulse
             {
-                DeviceName = d.Name, Node = d.Node, Channel = channel,
+                Node = d.Node,
                 Amplitude = Mathf.Clamp01(amplitude), Duration = Math.Max(0f, duration), Frame = Time.frameCount,
             });
             return true;
-        }
-        public void StopHaptics()
-        {
-            var d = Record;
-            if (d != null) XRStandIn.s_HapticStops.Add(d.Node);
         }
 
         public bool Equals(InputDevice o) => m_Id == o.m_Id;
         public override bool Equals(object o) => o is InputDevice d && Equals(d);
         public override int GetHashCode() => m_Id.GetHashCode();
-        public static bool operator ==(InputDevice a, InputDevice b) => a.m_Id == b.m_Id;
-        public static bool operator !=(InputDevice a, InputDevice b) => a.m_Id != b.m_Id;
         public override string ToString() => name ?? "<invalid device>";
     }
 }

@@ -16,7 +16,7 @@ namespace UnityEngine.XR
         }
         public struct HapticImpulse
         {
-            public string DeviceName; public XRNode Node; public uint Channel; public float Amplitude; public float Duration; public int Frame;
+            public XRNode Node; public float Amplitude; public float Duration; public int Frame;
             public override string ToString() => Node + " " + Amplitude + " for " + Duration + " s at frame " + Frame;
         }
 
@@ -35,7 +35,6 @@ namespace UnityEngine.XR
 
         // ---- read back ----
         public static IReadOnlyList<HapticImpulse> HapticImpulses => s_Haptics;
-        public static IReadOnlyList<XRNode> HapticStops => s_HapticStops;
         // Frame numbers of every InputTracking.Recenter call.
         public static IReadOnlyList<int> Recenters => s_Recenters;
         public static bool IsAutoCameraTrackingDisabled(Camera camera) => s_NoAutoTracking.Contains(camera);
@@ -77,17 +76,6 @@ namespace UnityEngine.XR
                 Put(d, CommonUsages.centerEyePosition.name, position);
                 Put(d, CommonUsages.centerEyeRotation.name, rotation);
             }
-        }
-        public static void SetTracked(XRNode node, bool tracked)
-        {
-            if (node == XRNode.Head) node = XRNode.CenterEye;
-            var n = GetNode(node);
-            SetNode(node, n.Position, n.Rotation, tracked);
-        }
-        public static void RemoveNode(XRNode node)
-        {
-            if (node == XRNode.Head || node == XRNode.CenterEye) { s_Nodes.Remove(XRNode.Head); node = XRNode.CenterEye; }
-            s_Nodes.Remove(node);
         }
 
         // Connects a device at a node with the given usages (values start at false/0/zero/identity).

@@ -3,11 +3,11 @@ using System;
 
 namespace UnityEngine.XR
 {
-    public enum XRNode { LeftEye, RightEye, CenterEye, Head, LeftHand, RightHand, GameController, TrackingReference, HardwareTracker }
+    public enum XRNode { CenterEye, Head, LeftHand, RightHand }
 
     public enum TrackingSpaceType { Stationary, RoomScale }
 
-    public enum InputDeviceRole { Unknown, Generic, LeftHanded, RightHanded, GameController, TrackingReference, HardwareTracker, LegacyController }
+    public enum InputDeviceRole { Unknown, Generic, LeftHanded, RightHanded }
 
     public struct XRNodeState
     {
@@ -46,8 +46,6 @@ namespace UnityEngine.XR
         public bool Equals(InputFeatureUsage o) => name == o.name && type == o.type;
         public override bool Equals(object o) => o is InputFeatureUsage u && Equals(u);
         public override int GetHashCode() => HashCode.Combine(name, type);
-        public static bool operator ==(InputFeatureUsage a, InputFeatureUsage b) => a.Equals(b);
-        public static bool operator !=(InputFeatureUsage a, InputFeatureUsage b) => !a.Equals(b);
         public override string ToString() => name;
     }
 
@@ -60,8 +58,6 @@ namespace UnityEngine.XR
         public bool Equals(InputFeatureUsage<T> o) => name == o.name;
         public override bool Equals(object o) => o is InputFeatureUsage<T> u && Equals(u);
         public override int GetHashCode() => name == null ? 0 : name.GetHashCode();
-        public static bool operator ==(InputFeatureUsage<T> a, InputFeatureUsage<T> b) => a.Equals(b);
-        public static bool operator !=(InputFeatureUsage<T> a, InputFeatureUsage<T> b) => !a.Equals(b);
         public override string ToString() => name;
     }
 
