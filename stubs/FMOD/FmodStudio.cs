@@ -78,8 +78,6 @@ namespace FMOD.Studio
         public string Path;
         public float Volume = 1f;
         public bool Paused;
-        public bool Muted;
-        public int StopAllCount;
     }
 
     internal static class Registry
@@ -197,16 +195,13 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getParameterValue(string name, out float value, out float finalvalue)
+        public RESULT getParameterValue(string name, out float value)
         {
-            value = finalvalue = 0f;
+            value = 0f;
             if (!Ok()) return RESULT.ERR_INVALID_HANDLE;
             data.Parameters.TryGetValue(name, out value);
-            finalvalue = value;
             return RESULT.OK;
         }
-
-        public RESULT getParameterValue(string name, out float value) => getParameterValue(name, out value, out _);
 
         public RESULT getParameter(string name, out ParameterInstance instance)
         {
@@ -320,14 +315,11 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume, out float finalvolume)
+        public RESULT getVolume(out float volume)
         {
-            volume = finalvolume = data == null ? 0f : data.Volume;
-            if (data != null && data.Muted) finalvolume = 0f;
+            volume = data == null ? 0f : data.Volume;
             return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
-
-        public RESULT getVolume(out float volume) => getVolume(out volume, out _);
 
         public RESULT setPaused(bool paused)
         {
@@ -347,7 +339,6 @@ namespace FMOD.Studio
         public RESULT stopAllEvents(STOP_MODE mode)
         {
             if (data == null) return RESULT.ERR_INVALID_HANDLE;
-            data.StopAllCount++;
             Registry.SampleAll();
             foreach (var d in Registry.Live.ToArray())
                 if (d.State != PLAYBACK_STATE.STOPPED && Registry.OnBus(data.Path, d.Info.Bus))

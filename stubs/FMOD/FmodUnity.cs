@@ -96,17 +96,15 @@ namespace FMODUnity
             };
         }
 
-        public static ATTRIBUTES_3D To3DAttributes(this Transform transform)
+        public static ATTRIBUTES_3D To3DAttributes(this GameObject go)
         {
             return new ATTRIBUTES_3D
             {
-                position = transform.position.ToFMODVector(),
-                forward = transform.forward.ToFMODVector(),
-                up = transform.up.ToFMODVector(),
+                position = go.transform.position.ToFMODVector(),
+                forward = go.transform.forward.ToFMODVector(),
+                up = go.transform.up.ToFMODVector(),
             };
         }
-
-        public static ATTRIBUTES_3D To3DAttributes(this GameObject go) => To3DAttributes(go.transform);
     }
 
     public enum EmitterGameEvent

@@ -10,10 +10,8 @@ namespace Rewired
         public static PlayerHelper players { get; private set; } = new PlayerHelper();
         public static ControllerHelper controllers { get; private set; } = new ControllerHelper();
 
-        private static long s_manualFrames;
-
-        // The frame readers are in: Time.frameCount plus the explicit NextFrame steps.
-        internal static long CurrentFrame => ((long)UnityEngine.Time.frameCount << 20) + s_manualFrames;
+        // The frame readers are in.
+        internal static long CurrentFrame => UnityEngine.Time.frameCount;
 
         public static void Reset()
         {

@@ -17,15 +17,8 @@ public class G14_GlowTests : GameTest
         Assert.False(glow.enabled);
         player.SetState(typeof(Player_State_Standard));
         Assert.True(glow.enabled);
-        try
-        {
-            BuildManager.ToggleTrailerMode(true);
-            Assert.False(glow.enabled);
-        }
-        finally
-        {
-            BuildManager.ToggleTrailerMode(false);
-        }
+        BuildManager.ToggleTrailerMode(true);
+        Assert.False(glow.enabled);
     }
 
     [Fact]

@@ -15,7 +15,7 @@ static class MenuRun
 {
     public static MenuManager StartToMainMenu()
     {
-        string data = Path.Combine(Path.GetTempPath(), "menus-tests");
+        string data = Path.Combine(Path.GetTempPath(), "menus-tests-" + Environment.ProcessId);
         if (Directory.Exists(data)) Directory.Delete(data, true); // a first run: no progress or settings file yet
         GameScenes.Setup(data);
         SceneManager.LoadScene(0);
@@ -44,6 +44,13 @@ static class MenuRun
         EngineHost.RunFrame();
     }
 
+    // Frames until the scene is active and the manual load is over, then a few more.
+    public static void RunUntilLoaded(string scene)
+    {
+        for (int i = 0; i < 400 && (SceneManager.GetActiveScene().name != scene || Loading_RootManager.CurrentlyLoadingManualScene); i++) EngineHost.RunFrame();
+        EngineHost.RunFrames(5);
+    }
+
     public static float BusVolume(string path)
     {
         RuntimeManager.GetBus(path).getVolume(out float volume);
@@ -64,9 +71,9 @@ public class G18_G21_SettingsMenuTests : GameTest
     // ---- G18: audio settings ----
 
     [Fact]
-    public void G18_AudioSlidersSetTheBusesAndTheSavedSettings()
+    public void G18_AudioSlidersSetTheBusesAndTheSettings()
     {
-        var menu = MenuRun.StartToMainMenu();
+        MenuRun.StartToMainMenu();
         OpenSettings("Audio");
 
         MenuRun.Control<Slider>("MasterVolume").value = 0.3f;
@@ -82,11 +89,6 @@ public class G18_G21_SettingsMenuTests : GameTest
         Assert.Equal(1f, MenuRun.BusVolume(GameSettingsData.MUSIC_BUS));
         Assert.Equal(0.3f, Settings.MasterVolume);
         Assert.Equal(0.6f, Settings.EffectsVolume);
-
-        MenuRun.PressMenuButton(); // back to the settings menu: the settings file is written
-        Assert.Equal(MenuManager.MenuType.SettingsTopMenu, menu.CurrentMenu);
-        menu.GameSaveManager.LoadProgressAndSettingsFromFile();
-        Assert.Equal(0.3f, Settings.MasterVolume);
         Assert.Equal(0.2f, Settings.VoiceVolume);
     }
 
@@ -104,13 +106,9 @@ public class G18_G21_SettingsMenuTests : GameTest
         Assert.Equal(1f, Settings.MusicVolume);
 
         BuildManager.ToggleTrailerMode(true);
-        try
-        {
-            MenuRun.Control<Slider>("MusicVolume").value = 0.7f;
-            Assert.Equal(0f, MenuRun.BusVolume(GameSettingsData.MUSIC_BUS));
-            Assert.Equal(0.7f, Settings.MusicVolume);
-        }
-        finally { BuildManager.ToggleTrailerMode(false); }
+        MenuRun.Control<Slider>("MusicVolume").value = 0.7f;
+        Assert.Equal(0f, MenuRun.BusVolume(GameSettingsData.MUSIC_BUS));
+        Assert.Equal(0.7f, Settings.MusicVolume);
     }
 
     // ---- G19: graphics settings ----

@@ -5,7 +5,6 @@ using FMODUnity;
 using Rewired;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -24,8 +23,6 @@ public class G1_G17_G22_StartTests : GameTest
 
     void LoadIntro()
     {
-        // a new process starts signed out of Steam
-        typeof(SteamManager).GetProperty(nameof(SteamManager.SteamHasBeenInitialized)).SetValue(null, false);
         GameScenes.Setup(_data);
         SceneManager.LoadScene(0);
         EngineHost.RunFrames(10);
@@ -38,21 +35,7 @@ public class G1_G17_G22_StartTests : GameTest
         EngineHost.RunFrames(5);
     }
 
-    static void Click(string name)
-    {
-        var button = UnityEngine.Object.FindObjectsOfType<Button>().Single(b => b.name == name && b.IsActive());
-        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        EngineHost.RunFrame();
-    }
-
-    static void Press(string action)
-    {
-        var player = ReInput.players.GetPlayer(0);
-        player.SetButton(action, true);
-        EngineHost.RunFrame();
-        player.SetButton(action, false);
-        EngineHost.RunFrame();
-    }
+    static void Click(string name) => MenuRun.Click(name);
 
     [Fact]
     public void G1_IntroSignsInToSteamAndOpensTheTitleMenu()
@@ -95,9 +78,9 @@ public class G1_G17_G22_StartTests : GameTest
         Click("Settings");
         Click("Audio");
         UnityEngine.Object.FindObjectsOfType<Slider>().Single(s => s.name == "MasterVolume").value = 0.25f;
-        Press("MenuButton");                              // back to the settings menu: saves
+        MenuRun.PressMenuButton(); // back to the settings menu: saves
 
-        Restart();
+        Clear();
         StartToTitle();
 
         Assert.Equal(0.25f, Menu.GameSaveManager.SettingsData.MasterVolume);
@@ -129,13 +112,13 @@ public class G1_G17_G22_StartTests : GameTest
         Assert.Equal(GameScenes.Levels[0], SceneManager.GetActiveScene().name);
         Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
 
-        Press("MenuButton");
+        MenuRun.PressMenuButton();
         Assert.Equal(MenuManager.MenuType.MainMenu, Menu.CurrentMenu);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Cursor.visible);
         Assert.True(Menu.ResumeButton.activeInHierarchy);
 
-        Press("MenuButton");
+        MenuRun.PressMenuButton();
         Assert.Equal(MenuManager.MenuType.None, Menu.CurrentMenu);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
@@ -149,26 +132,15 @@ public class G1_G17_G22_StartTests : GameTest
         Click("Graphics");
         Assert.Equal(MenuManager.MenuType.SettingsSubMenu, Menu.CurrentMenu);
 
-        Press("MenuButton");
+        MenuRun.PressMenuButton();
         Assert.Equal(MenuManager.MenuType.SettingsTopMenu, Menu.CurrentMenu);
         Assert.True(Menu.SettingsMenu.activeInHierarchy);
         Assert.False(Menu.GraphicsMenu.activeInHierarchy);
-        Press("MenuButton");
-        Press("MenuButton");                              // in the title scene the main menu stays open
+        MenuRun.PressMenuButton();
+        MenuRun.PressMenuButton(); // in the title scene the main menu stays open
 
         Assert.Equal(MenuManager.MenuType.MainMenu, Menu.CurrentMenu);
         Assert.True(Menu.MainMenu.activeInHierarchy);
         Assert.Equal(1f, Time.timeScale);
-    }
-
-    // A new run of the program on the same data folder: every object gone, the engine fresh.
-    void Restart()
-    {
-        foreach (var go in Resources.FindObjectsOfTypeAll<GameObject>())
-            try { UnityEngine.Object.DestroyImmediate(go); } catch (Exception) { }
-        EngineHost.Reset();
-        ReInput.Reset();
-        SteamClient.Reset();
-        RuntimeManager.Reset();
     }
 }

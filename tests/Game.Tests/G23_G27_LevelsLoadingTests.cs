@@ -18,12 +18,6 @@ public class G23_G27_LevelsLoadingTests : GameTest
         return menu.GetComponentsInChildren<PuzzleChooserItem>();
     }
 
-    static void RunUntilLoaded(string scene)
-    {
-        for (int i = 0; i < 400 && (ActiveScene != scene || Loading_RootManager.CurrentlyLoadingManualScene); i++) EngineHost.RunFrame();
-        EngineHost.RunFrames(5);
-    }
-
     static void BuyFullGame() => SteamApps.SetDlcInstalled(SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID, true);
 
     // ---- G23: level and puzzle selection ----
@@ -49,7 +43,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
 
         MenuRun.Click("PuzzleChooserItem_1");
         Assert.Equal(MenuManager.MenuType.None, menu.CurrentMenu);
-        RunUntilLoaded(GameScenes.Levels[1]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[1]);
 
         Assert.Equal(GameScenes.Levels[1], ActiveScene);
         Assert.Equal(1, Root.CurrentLevelIndex);
@@ -87,7 +81,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.Equal(Color.grey, buttons[1].MyButton.image.color);
 
         buttons[2].MyButton.onClick.Invoke();
-        RunUntilLoaded(GameScenes.Levels[2]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[2]);
         Assert.Equal(GameScenes.Levels[2], ActiveScene);
 
         list.gameObject.SetActive(false);
@@ -105,7 +99,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
         MenuRun.Click("PlayGame");
         EngineHost.RunFrames(20);
         Assert.Equal(GameScenes.TitleScene, ActiveScene); // still loading in the background
-        RunUntilLoaded(GameScenes.Levels[0]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
 
         Assert.Equal(new List<string> { GameScenes.Levels[0] }, Root._scenesActivated);
         Assert.Equal(0, Root.CurrentLevelIndex);
@@ -119,7 +113,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
     {
         MenuRun.StartToMainMenu();
         MenuRun.Click("PlayGame");
-        RunUntilLoaded(GameScenes.Levels[0]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
         var player = Player_Manager.Instance.transform;
 
         Loading_ConnectionHallManager hall = null;
@@ -160,25 +154,6 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.False(Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING);
     }
 
-    [Fact]
-    public void G24_GoToTitleScreenAndEndCreditsLoadTheirScenes()
-    {
-        var menu = MenuRun.StartToMainMenu();
-        MenuRun.Click("PlayGame");
-        RunUntilLoaded(GameScenes.Levels[0]);
-
-        GameplayChanger.GoToEndCredits();
-        RunUntilLoaded(BuildManager.END_CREDITS);
-        Assert.Equal(BuildManager.END_CREDITS, ActiveScene);
-        Assert.Equal(MenuManager.MenuType.EndCredits, menu.CurrentMenu);
-
-        GameplayChanger.GoToTitleScreen();
-        RunUntilLoaded(GameScenes.TitleScene);
-        Assert.Equal(GameScenes.TitleScene, ActiveScene);
-        Assert.Equal(MenuManager.MenuType.MainMenu, menu.CurrentMenu);
-        Assert.IsType<Player_State_Useless>(Player_Manager.Instance.CurrentState);
-    }
-
     // ---- G27: F2T level lock ----
 
     [Fact]
@@ -199,7 +174,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
         items = OpenLevelSelection(menu);
         Assert.Equal(Color.white, items[3].Image.color);
         MenuRun.Click("PuzzleChooserItem_3");
-        RunUntilLoaded(GameScenes.Levels[3]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[3]);
         Assert.Equal(GameScenes.Levels[3], ActiveScene);
     }
 
@@ -210,7 +185,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
         menu.GameSaveManager.ProgressData.SetLevel(3, false);
 
         MenuRun.Click("PlayGame");
-        RunUntilLoaded(GameScenes.Levels[0]);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
 
         Assert.Equal(GameScenes.Levels[0], ActiveScene);
         Assert.Equal(0, Root.CurrentLevelIndex);

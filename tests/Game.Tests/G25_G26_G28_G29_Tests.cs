@@ -197,8 +197,7 @@ public class G25_G26_G28_G29_Tests : GameTest
     {
         var menu = MenuRun.StartToMainMenu();
         MenuRun.Click("PlayGame");
-        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != GameScenes.Levels[0]; i++) EngineHost.RunFrame();
-        EngineHost.RunFrames(5);
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
         return menu;
     }
 
@@ -214,8 +213,7 @@ public class G25_G26_G28_G29_Tests : GameTest
         var menu = StartInFirstLevel();
         QualitySettings.vSyncCount = 0;
         GameplayChanger.GoToEndCredits();
-        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != BuildManager.END_CREDITS; i++) EngineHost.RunFrame();
-        EngineHost.RunFrames(5);
+        MenuRun.RunUntilLoaded(BuildManager.END_CREDITS);
         var credits = UnityEngine.Object.FindObjectOfType<EndCredits>();
         int ended = 0;
         credits.TriggerToCallAfterCreditsHaveEnded.OnTriggerActivated += () => ended++;
@@ -263,15 +261,11 @@ public class G25_G26_G28_G29_Tests : GameTest
         });
         EngineHost.RunFrame();
         SaveCondition_Base.LogCheckpointing = true;
-        try
+        for (int i = 0; i < 40; i++)
         {
-            for (int i = 0; i < 40; i++)
-            {
-                Assert.False(SaveCondition_Base.AllConditionsAreMet());
-                EngineHost.RunFrame();
-            }
+            Assert.False(SaveCondition_Base.AllConditionsAreMet());
+            EngineHost.RunFrame();
         }
-        finally { SaveCondition_Base.LogCheckpointing = false; }
         Assert.Contains(EngineHost.Log, l => l.Contains("Object is not INSIDE the boundary box"));
         Assert.True(icon.enabled);
         Assert.Equal(Color.red, icon.color);
@@ -285,15 +279,11 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.Equal("v. 1.09", gui.VersionName.text);
         Assert.False(gui.PuzzleName.enabled);
 
-        try
-        {
-            Assert.Equal("True", DebugChanger.ShowPuzzleName());
-            GameplayChanger.LoadSpecificLevelViaRootManager(1);
-            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != GameScenes.Levels[1]; i++) EngineHost.RunFrame();
-            Assert.True(gui.PuzzleName.enabled);
-            Assert.Equal(GameScenes.Levels[1], gui.PuzzleName.text);
-        }
-        finally { VersionBuildGUI.SHOW_PUZZLE_NAME = false; }
+        Assert.Equal("True", DebugChanger.ShowPuzzleName());
+        GameplayChanger.LoadSpecificLevelViaRootManager(1);
+        for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != GameScenes.Levels[1]; i++) EngineHost.RunFrame();
+        Assert.True(gui.PuzzleName.enabled);
+        Assert.Equal(GameScenes.Levels[1], gui.PuzzleName.text);
     }
 
     [Fact]
@@ -312,9 +302,7 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.True(DebugChanger.CanEnableNoClip);
         int jumps = EventLogManager.TotalJumpCount;
 
-        ReInput.players.GetPlayer(0).SetButton("Jump", true);
-        EngineHost.RunFrame();
-        ReInput.players.GetPlayer(0).SetButton("Jump", false);
+        PlayerWorld.Press("Jump");
         EngineHost.RunFrames(10);
 
         Assert.StartsWith("(1) - 00:00:", hud.LevelTime.text);
@@ -338,32 +326,29 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.False(DebugChanger.DEBUG_MODE);
         MenuRun.PressMenuButton();
 
-        try
-        {
-            foreach (var key in new[] { menu.DebugKey1, menu.DebugKey2, menu.DebugKey3, menu.DebugKey4, menu.DebugKey5 }) Input.SetKey(key, true);
-            EngineHost.RunFrame();
-            MenuRun.Click("Graphics");
-            foreach (var key in new[] { menu.DebugKey1, menu.DebugKey2, menu.DebugKey3, menu.DebugKey4, menu.DebugKey5 }) Input.SetKey(key, false);
+        var keys = new[] { menu.DebugKey1, menu.DebugKey2, menu.DebugKey3, menu.DebugKey4, menu.DebugKey5 };
+        foreach (var key in keys) Input.SetKey(key, true);
+        EngineHost.RunFrame();
+        MenuRun.Click("Graphics");
+        foreach (var key in keys) Input.SetKey(key, false);
 
-            Assert.True(DebugChanger.DEBUG_MODE);
-            Assert.True(menu.DebugMenu.activeSelf);
-            Assert.False(menu.GraphicsMenu.activeSelf);
-            var creator = menu.DebugReferenceManager.SettingsButtonUiCreator;
-            Assert.Equal(new[] { "Debug", "Optimization", "Trailer", "Steam" }, creator.ButtonPanel.Cast<Transform>().Select(t => t.name));
-            Assert.Contains(creator.SettingsPanel.Cast<Transform>(), t => t.name == "UnlockAllLevels");
+        Assert.True(DebugChanger.DEBUG_MODE);
+        Assert.True(menu.DebugMenu.activeSelf);
+        Assert.False(menu.GraphicsMenu.activeSelf);
+        var creator = menu.DebugReferenceManager.SettingsButtonUiCreator;
+        Assert.Equal(new[] { "Debug", "Optimization", "Trailer", "Steam" }, creator.ButtonPanel.Cast<Transform>().Select(t => t.name));
+        Assert.Contains(creator.SettingsPanel.Cast<Transform>(), t => t.name == "UnlockAllLevels");
 
-            MenuRun.Click("Debug");
-            var shown = creator.SettingsPanel.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
-            Assert.Equal(10, shown.Length);
-            Assert.DoesNotContain("SteamInfo", shown);
+        MenuRun.Click("Debug");
+        var shown = creator.SettingsPanel.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
+        Assert.Equal(10, shown.Length);
+        Assert.DoesNotContain("SteamInfo", shown);
 
-            MenuRun.Click("UnlockAllLevels");
-            Assert.Equal(9001, menu.GameSaveManager.ProgressData.HighestUnlockedLevel);
-            Assert.Equal("UnlockAllLevels 9001", creator.SettingsPanel.Find("UnlockAllLevels").GetComponentInChildren<Text>().text);
-            MenuRun.Click("GetCurrentPlayerState");
-            Assert.Equal("GetCurrentPlayerState Player_State_Useless", creator.SettingsPanel.Find("GetCurrentPlayerState").GetComponentInChildren<Text>().text);
-        }
-        finally { DebugChanger.DEBUG_MODE = false; }
+        MenuRun.Click("UnlockAllLevels");
+        Assert.Equal(9001, menu.GameSaveManager.ProgressData.HighestUnlockedLevel);
+        Assert.Equal("UnlockAllLevels 9001", creator.SettingsPanel.Find("UnlockAllLevels").GetComponentInChildren<Text>().text);
+        MenuRun.Click("GetCurrentPlayerState");
+        Assert.Equal("GetCurrentPlayerState Player_State_Useless", creator.SettingsPanel.Find("GetCurrentPlayerState").GetComponentInChildren<Text>().text);
     }
 
     [Fact]
@@ -381,7 +366,6 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.False(menu.CheckpointIndicator.enabled);
         Assert.Equal("True", GameplayChanger.DisableShadowSinking());
         Assert.True(ShadowFinder.SHADOW_SINKING_DISABLED);
-        GameplayChanger.DisableShadowSinking();
         Assert.Equal("0", GameplayChanger.ClearAllSaveData());
     }
 }

@@ -14,7 +14,7 @@ static class PlayerWorld
 
     public static Player_Manager Build(Vector3 position, bool lit = true, Action<GameObject> extra = null)
     {
-        GameScenes.Setup(Path.Combine(Path.GetTempPath(), "player-tests"));
+        GameScenes.Setup(Path.Combine(Path.GetTempPath(), "player-tests-" + Environment.ProcessId)); // a folder per run
         Player_Manager player = null;
         EngineHost.Build(() =>
         {
@@ -49,6 +49,14 @@ static class PlayerWorld
         Pad.SetButton(action, true);
         EngineHost.RunFrame();
         Pad.SetButton(action, false);
+    }
+
+    // Presses a key for one frame.
+    public static void Tap(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineHost.RunFrame();
+        Input.SetKey(key, false);
     }
 }
 
@@ -289,13 +297,9 @@ public class G2_G6_PlayerTests : GameTest
             go.AddComponent<DebugCameraShaker>();
         });
         EngineHost.RunFrame();
-        Input.SetKey(KeyCode.PageUp, true);
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.PageUp, false);
+        PlayerWorld.Tap(KeyCode.PageUp);
         Assert.True(Jolting(camera));
-        Input.SetKey(KeyCode.PageDown, true);
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.PageDown, false);
+        PlayerWorld.Tap(KeyCode.PageDown);
         Assert.True(Still(camera));
     }
 

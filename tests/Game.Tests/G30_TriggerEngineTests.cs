@@ -13,8 +13,7 @@ public class G30_TriggerEngineTests : GameTest
         {
             var go = new GameObject(name);
             trigger = go.AddComponent<T>();
-            index = go.AddComponent<Index>();
-            TriggerScene.AddOne(go, index);
+            index = TriggerScene.Counting(go);
             setup?.Invoke(trigger);
         });
         count = index;

@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
 
-// A TriggerCall whose actions the setup adds (in GetComponents order), built like a scene; and a counting action.
+// A TriggerCall whose actions the setup adds (in GetComponents order), built like a scene; counting actions; and a
+// TriggerCall without actions that reports each call.
 static class TriggerScene
 {
     public static TriggerCall Call(string name, System.Action<GameObject> actions)
@@ -26,6 +27,21 @@ static class TriggerScene
         add.Index = index;
         add.Change = TA_SetIndex.ChangeType.Add;
         add.Value = 1;
+    }
+
+    public static Index Counting(GameObject go)
+    {
+        var index = go.AddComponent<Index>();
+        AddOne(go, index);
+        return index;
+    }
+
+    public static TriggerCall Counter(string name, System.Action fired)
+    {
+        var trigger = new GameObject(name).AddComponent<TriggerCall>();
+        trigger.UsableWithoutTriggerActions = true;
+        trigger.OnTriggerActivated += () => fired();
+        return trigger;
     }
 }
 

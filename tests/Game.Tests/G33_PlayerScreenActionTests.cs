@@ -72,14 +72,8 @@ public class G33_PlayerScreenActionTests : GameTest
     // A trigger with an action that counts its calls in the returned Index.
     static TriggerCall Counter(GameObject go, out Index count)
     {
-        count = go.AddComponent<Index>();
-        count.MaxIndex = 10;
-        var trigger = go.AddComponent<TriggerCall>();
-        var add = go.AddComponent<TA_SetIndex>();
-        add.Index = count;
-        add.Change = TA_SetIndex.ChangeType.Add;
-        add.Value = 1;
-        return trigger;
+        count = TriggerScene.Counting(go);
+        return go.AddComponent<TriggerCall>();
     }
 
     [Fact]
@@ -218,22 +212,15 @@ public class G33_PlayerScreenActionTests : GameTest
         var sink = Action<TA_SetPlayerState>(a => a.StateToChangeTo = "Player_State_ShadowSinking");
         float duration = _player.DefaultMovementSettings.Instance.SinkDuration * 0.5f;
         var screen = Common.MenuManager.ScreenFade;
-        try
-        {
-            shorter.Trigger();
-            sink.Trigger();
-            float start = Time.time;
-            int frames = 0;
-            while (!screen.CurrentlyFading && frames++ < 500)
-                EngineHost.RunFrame();
+        shorter.Trigger();
+        sink.Trigger();
+        float start = Time.time;
+        int frames = 0;
+        while (!screen.CurrentlyFading && frames++ < 500)
+            EngineHost.RunFrame();
 
-            Assert.IsType<Player_State_ShadowSinking>(_player.CurrentState);
-            Assert.InRange(Time.time - start, duration, duration + 0.1f);
-            Assert.Equal(-1.3f, Common.PlayerCameraTransform.localPosition.y, 3);
-        }
-        finally
-        {
-            Player_State_ShadowSinking.ShadowSinkDurationMultiplier = 1f;
-        }
+        Assert.IsType<Player_State_ShadowSinking>(_player.CurrentState);
+        Assert.InRange(Time.time - start, duration, duration + 0.1f);
+        Assert.Equal(-1.3f, Common.PlayerCameraTransform.localPosition.y, 3);
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using FMOD.Studio;
 using FMODUnity;
@@ -19,13 +17,7 @@ public class G34_SoundFlowActionTests : GameTest
     // From the intro to the title screen (menu open), then with Play into the first level (menu closed).
     static void StartGame(bool intoLevel = true)
     {
-        string data = Path.Combine(Path.GetTempPath(), "actions-g34");
-        if (Directory.Exists(data)) Directory.Delete(data, true);
-        GameScenes.Setup(data);
-        SceneManager.LoadScene(0);
-        EngineHost.RunFrames(10);
-        UnityEngine.Object.FindObjectOfType<IntroScreenManager>().PlayTheGame();
-        EngineHost.RunFrames(20);
+        MenuRun.StartToMainMenu();
         if (!intoLevel) return;
         Common.MenuManager.PlayGame();
         EngineHost.RunFrames(110);
@@ -171,91 +163,74 @@ public class G34_SoundFlowActionTests : GameTest
     {
         StartGame();
         RuntimeManager.RegisterEvent("event:/DeveloperCommentary/Awakening", 500);
-        bool enabled = DeveloperCommentaryManager.DeveloperCommentaryEnabled;
         DeveloperCommentaryManager.DeveloperCommentaryEnabled = true;
-        try
+        var commentary = Action<TA_PlayDeveloperCommentary>(a =>
         {
-            var commentary = Action<TA_PlayDeveloperCommentary>(a =>
-            {
-                a.DeveloperVoicePath = "event:/DeveloperCommentary/Awakening";
-                a.LevelName = "Awakening";
-                a.DeveloperNames = new List<string> { "Ann", "Bo" };
-                a.MyAnimator = new GameObject("Orb").AddComponent<Animator>();
-            });
-            var hello = Action<TA_PlayTowerSpeak>(a => a.TowerSpeakEventName = "Hello");
-            var later = Action<TA_PlayTowerSpeak>(a => a.TowerSpeakEventName = "Later");
-            var cancel = Action<TA_PlayTowerSpeakWithInterruption>(a => a.CancelAllSpeaksWithoutPlayingNewOne = true);
+            a.DeveloperVoicePath = "event:/DeveloperCommentary/Awakening";
+            a.LevelName = "Awakening";
+            a.DeveloperNames = new List<string> { "Ann", "Bo" };
+            a.MyAnimator = new GameObject("Orb").AddComponent<Animator>();
+        });
+        var hello = Action<TA_PlayTowerSpeak>(a => a.TowerSpeakEventName = "Hello");
+        var later = Action<TA_PlayTowerSpeak>(a => a.TowerSpeakEventName = "Later");
+        var cancel = Action<TA_PlayTowerSpeakWithInterruption>(a => a.CancelAllSpeaksWithoutPlayingNewOne = true);
 
-            commentary.Trigger();
-            hello.Trigger();
-            cancel.Trigger();
-            EngineHost.RunFrames(5);
+        commentary.Trigger();
+        hello.Trigger();
+        cancel.Trigger();
+        EngineHost.RunFrames(5);
 
-            Assert.True(TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY);
-            Assert.Equal("Ann\nBo\n", Common.MenuManager.DeveloperCommentaryDeveloperNames.text);
-            Assert.StartsWith("\"Awakening\"", Common.MenuManager.DeveloperCommentaryLogName.text);
-            Assert.Empty(Played(Voice("Hello")));
-            Assert.Equal(AudioLogManager.PlayingStatus.Playing, Logs.CurrentPlayStatus);
-            Assert.DoesNotContain("event:/DeveloperCommentary/Awakening", Common.MenuManager.GameSaveManager.ProgressData.VoiceOversUnlocked);
+        Assert.True(TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY);
+        Assert.Equal("Ann\nBo\n", Common.MenuManager.DeveloperCommentaryDeveloperNames.text);
+        Assert.StartsWith("\"Awakening\"", Common.MenuManager.DeveloperCommentaryLogName.text);
+        Assert.Empty(Played(Voice("Hello")));
+        Assert.Equal(AudioLogManager.PlayingStatus.Playing, Logs.CurrentPlayStatus);
+        Assert.DoesNotContain("event:/DeveloperCommentary/Awakening", Common.MenuManager.GameSaveManager.ProgressData.VoiceOversUnlocked);
 
-            EngineHost.RunFrames(30);
-            Assert.False(TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY);
-            Assert.Equal("", Common.MenuManager.DeveloperCommentaryLogName.text);
-            // A tower speak refused during the commentary counts as played; a new one plays now.
-            hello.Trigger();
-            Assert.Empty(Played(Voice("Hello")));
-            later.Trigger();
-            Assert.Single(Played(Voice("Later")));
-        }
-        finally
-        {
-            DeveloperCommentaryManager.DeveloperCommentaryEnabled = enabled;
-            TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY = false;
-        }
+        EngineHost.RunFrames(30);
+        Assert.False(TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY);
+        Assert.Equal("", Common.MenuManager.DeveloperCommentaryLogName.text);
+        // A tower speak refused during the commentary counts as played; a new one plays now.
+        hello.Trigger();
+        Assert.Empty(Played(Voice("Hello")));
+        later.Trigger();
+        Assert.Single(Played(Voice("Later")));
     }
 
     [Fact]
     public void G34_CheckpointTogglesDecideWhetherACheckpointSaves()
     {
         int saves = 0;
-        SaveManager.CheckpointDelegate counted = () => saves++;
-        SaveManager.OnSavingCheckpointSuccess += counted;
-        try
+        SaveManager.OnSavingCheckpointSuccess += () => saves++;
+        // The player falls through a tall checkpoint: airborne, so no save until the grounded condition is off.
+        PlayerWorld.Build(new Vector3(0f, 30f, 0f), extra: player =>
         {
-            // The player falls through a tall checkpoint: airborne, so no save until the grounded condition is off.
-            PlayerWorld.Build(new Vector3(0f, 30f, 0f), extra: player =>
-            {
-                var box = new GameObject("Checkpoint");
-                box.transform.position = new Vector3(0f, 25f, 0f);
-                box.tag = LayerManager.CHECKPOINT_TAG;
-                box.layer = LayerMask.NameToLayer(LayerManager.CHECKPOINT_LAYER);
-                var collider = box.AddComponent<BoxCollider>();
-                collider.isTrigger = true;
-                collider.size = new Vector3(4f, 20f, 4f);
-                box.AddComponent<Checkpoint>().SpecificConditions = new List<SaveCondition_Base>();
-                new GameObject("_SaveManager").AddComponent<SaveManager>().CreateDataContainersForAllSavables();
-            });
-            var systemOff = Action<TA_ToggleCheckpointSystem>(a => a.EnableCheckpointSystem = false);
-            var systemOn = Action<TA_ToggleCheckpointSystem>(a => a.EnableCheckpointSystem = true);
-            var groundedOff = Action<TA_ToggleGroundedCheckpointCondition>();
+            var box = new GameObject("Checkpoint");
+            box.transform.position = new Vector3(0f, 25f, 0f);
+            box.tag = LayerManager.CHECKPOINT_TAG;
+            box.layer = LayerMask.NameToLayer(LayerManager.CHECKPOINT_LAYER);
+            var collider = box.AddComponent<BoxCollider>();
+            collider.isTrigger = true;
+            collider.size = new Vector3(4f, 20f, 4f);
+            box.AddComponent<Checkpoint>().SpecificConditions = new List<SaveCondition_Base>();
+            new GameObject("_SaveManager").AddComponent<SaveManager>().CreateDataContainersForAllSavables();
+        });
+        var systemOff = Action<TA_ToggleCheckpointSystem>(a => a.EnableCheckpointSystem = false);
+        var systemOn = Action<TA_ToggleCheckpointSystem>(a => a.EnableCheckpointSystem = true);
+        var groundedOff = Action<TA_ToggleGroundedCheckpointCondition>();
 
-            EngineHost.RunFrames(5);
-            Assert.False(Common.IsGrounded);
-            Assert.Equal(0, saves);
-            systemOff.Trigger();
-            groundedOff.Trigger();
-            EngineHost.RunFrames(3);
-            Assert.Equal(0, saves);
-            systemOn.Trigger();
-            EngineHost.RunFrames(2);
+        EngineHost.RunFrames(5);
+        Assert.False(Common.IsGrounded);
+        Assert.Equal(0, saves);
+        systemOff.Trigger();
+        groundedOff.Trigger();
+        EngineHost.RunFrames(3);
+        Assert.Equal(0, saves);
+        systemOn.Trigger();
+        EngineHost.RunFrames(2);
 
-            Assert.True(saves > 0);
-            Assert.True(Common.SavablePlayer.MySaveStateContainer.MySaveData.SavedPosition.y > 20f);
-        }
-        finally
-        {
-            SaveManager.OnSavingCheckpointSuccess -= counted;
-        }
+        Assert.True(saves > 0);
+        Assert.True(Common.SavablePlayer.MySaveStateContainer.MySaveData.SavedPosition.y > 20f);
     }
 
     [Fact]
@@ -277,10 +252,13 @@ public class G34_SoundFlowActionTests : GameTest
         credits.Trigger();
         EngineHost.RunFrames(300);
         Assert.Equal(BuildManager.END_CREDITS, SceneManager.GetActiveScene().name);
+        Assert.Equal(MenuManager.MenuType.EndCredits, Common.MenuManager.CurrentMenu);
 
         title.Trigger();
         EngineHost.RunFrames(300);
         Assert.Equal(BuildManager.TITLE_SCREEN, SceneManager.GetActiveScene().name);
+        Assert.Equal(MenuManager.MenuType.MainMenu, Common.MenuManager.CurrentMenu);
+        Assert.IsType<Player_State_Useless>(Player_Manager.Instance.CurrentState);
 
         exit.Trigger();
         Assert.True(EngineHost.QuitRequested);
@@ -292,14 +270,8 @@ public class G34_SoundFlowActionTests : GameTest
         StartGame();
         var achievement = Action<TA_TriggerAchievement>(a => a.MyAchievementType = AchievementData.AchievementName.DieHard);
         BuildManager.ToggleTrailerMode(true);
-        try
-        {
-            achievement.Trigger();
-        }
-        finally
-        {
-            BuildManager.ToggleTrailerMode(false);
-        }
+        achievement.Trigger();
+        BuildManager.ToggleTrailerMode(false);
         Assert.False(new Steamworks.Data.Achievement("DieHard").State);
         achievement.Trigger();
         Assert.True(new Steamworks.Data.Achievement("DieHard").State);

@@ -51,20 +51,14 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
             scale.ChooseVariable = Variables.VariableType.Float;
             scale.MaximumScaleVector = new Vector3(2, 2, 2);
 
-            var opened = new GameObject("Opened").AddComponent<TriggerCall>();
-            opened.UsableWithoutTriggerActions = true;
-            opened.OnTriggerActivated += () => m.Opened++;
-            var closed = new GameObject("Closed").AddComponent<TriggerCall>();
-            closed.UsableWithoutTriggerActions = true;
-            closed.OnTriggerActivated += () => m.Closed++;
             var call = m.Door.gameObject.AddComponent<LM_Eval_CallTrigger>();
             call.Variables = m.Variables;
             call.ChooseVariable = Variables.VariableType.Float;
             call.Is = LM_Eval_CallTrigger.ConditionType.EqualOrHigherThan;
             call.FloatToCheckAgainst = 1f;
-            call.TriggerToCall = opened;
+            call.TriggerToCall = TriggerScene.Counter("Opened", () => m.Opened++);
             call.CallOtherTriggerOnConditionNotMet = true;
-            call.ElseCallThisTrigger = closed;
+            call.ElseCallThisTrigger = TriggerScene.Counter("Closed", () => m.Closed++);
             call.CheckAndResolveOnFirstPass = false;
         });
         return m;
@@ -270,13 +264,9 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.True(efxPaused);
         Assert.Contains(FMODUnity.RuntimeManager.Instances, i => Path(i) == "snapshot:/PauseMenuLowpass" && State(i) == FMOD.Studio.PLAYBACK_STATE.PLAYING);
 
-        try
-        {
-            BuildManager.ToggleTrailerMode(true);
-            FMODUnity.RuntimeManager.GetBus("bus:/GlobalBus/Ingame/Music").getVolume(out float volume);
-            Assert.Equal(0f, volume);
-        }
-        finally { BuildManager.ToggleTrailerMode(false); }
+        BuildManager.ToggleTrailerMode(true);
+        FMODUnity.RuntimeManager.GetBus("bus:/GlobalBus/Ingame/Music").getVolume(out float volume);
+        Assert.Equal(0f, volume);
     }
 
     static string Path(FMOD.Studio.EventInstance i) { i.getDescription(out var d); d.getPath(out string p); return p; }
@@ -340,18 +330,14 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.Equal(CatLadder.ToUpper(), tester.VoiceOverPath.text);
         Assert.EndsWith("[Z]", tester.PlayButtonText.text);
 
-        Input.SetKey(KeyCode.Z, true);
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.Z, false);
+        PlayerWorld.Tap(KeyCode.Z);
         EngineHost.RunFrames(30);
         Assert.Equal(CatLadder, player.Common.AudioLogManager.CurrentAudioLog.Name);
         Assert.Equal("/ 4.0", tester.CurrentAudioLength.text);
         Assert.Equal("Independent_IB_Cat_Under_Ladder_1", tester.CurrentLineName.text);
         Assert.StartsWith("Letters: 17", tester.NumberOfCharacters.text);
 
-        Input.SetKey(KeyCode.X, true);
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.X, false);
+        PlayerWorld.Tap(KeyCode.X);
         Assert.Equal(AudioLogManager.PlayingStatus.Paused, player.Common.AudioLogManager.CurrentPlayStatus);
         Assert.StartsWith("1 - 0.", tester.StopWatchRounds1.text);
     }

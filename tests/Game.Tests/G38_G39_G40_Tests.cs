@@ -233,19 +233,11 @@ public class G38_G39_G40_Tests : GameTest
         return PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: extra);
     }
 
-    static TriggerCall Counter(string name, System.Action fired)
-    {
-        var trigger = new GameObject(name).AddComponent<TriggerCall>();
-        trigger.UsableWithoutTriggerActions = true;
-        trigger.OnTriggerActivated += () => fired();
-        return trigger;
-    }
-
     [Fact]
     public void G40_ScreenshotUnlocksNoPicturesOnceAndPromptsTheNarrator()
     {
         int prompted = 0;
-        SignedIn(_ => new GameObject("NoPhotographs").AddComponent<NoPhotographsAchievement>().VoiceToPlayWhenInMidwayHub = Counter("Prompt", () => prompted++));
+        SignedIn(_ => new GameObject("NoPhotographs").AddComponent<NoPhotographsAchievement>().VoiceToPlayWhenInMidwayHub = TriggerScene.Counter("Prompt", () => prompted++));
 
         Steamworks.SteamScreenshots.TriggerScreenshot();
         EngineHost.RunFrame();
@@ -341,7 +333,7 @@ public class G38_G39_G40_Tests : GameTest
             open.gameObject.AddComponent<TA_TriggerAchievement>().MyAchievementType = AchievementData.AchievementName.CatButtonPush;
             door = new GameObject("CatDoor").AddComponent<CatAchievementDoor>();
             door.OpenDoorTrigger = open;
-            door.CloseDoorTrigger = Counter("CloseDoor", () => closed++);
+            door.CloseDoorTrigger = TriggerScene.Counter("CloseDoor", () => closed++);
             door.PlaySounds = door.gameObject.AddComponent<TA_PlaySounds>();
             door.DoorAnimator = door.gameObject.AddComponent<Animator>();
             door.CatToShow = new GameObject("Cat");

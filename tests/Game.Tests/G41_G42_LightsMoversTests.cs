@@ -199,15 +199,12 @@ public class G41_G42_LightsMoversTests : GameTest
             var a = new GameObject("A").transform;
             var b = new GameObject("B").transform;
             b.position = new Vector3(2, 0, 0);
-            var trigger = new GameObject("Done").AddComponent<TriggerCall>();
-            trigger.UsableWithoutTriggerActions = true;
-            trigger.OnTriggerActivated += () => fired++;
             mover = new GameObject("Mover").AddComponent<SmoothObjectMover>();
             mover.Positions = new List<Transform> { a, b };
             mover.MaxSpeed = 4f;
             mover.Acceleration = 8f;
             mover.TriggerOnCompletion = true;
-            mover.TriggerToCall = trigger;
+            mover.TriggerToCall = TriggerScene.Counter("Done", () => fired++);
         });
         EngineHost.RunFrame();
 

@@ -229,13 +229,6 @@ public class G43_G44_G45_Tests : GameTest
         Assert.Equal("", EventLogManager.RecentVOPlayed);
     }
 
-    static void Tap(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        EngineHost.RunFrame();
-        Input.SetKey(key, false);
-    }
-
     [Fact]
     public void G45_ScreenshotKeyWritesAPngOnlyInDebugMode()
     {
@@ -249,29 +242,20 @@ public class G43_G44_G45_Tests : GameTest
         var start = System.DateTime.Now.AddSeconds(-1);
         System.Func<string[]> newShots = () => System.IO.Directory.Exists(folder)
             ? System.IO.Directory.GetFiles(folder, "Screenshot_*.png").Where(f => System.IO.File.GetLastWriteTime(f) >= start).ToArray() : new string[0];
-        try
-        {
-            GameplayChanger.TrailerMode();
-            Assert.True(player.GetComponent<ScreenshotCapture>().enabled);
-            Input.SetKey(KeyCode.LeftAlt, true);
-            Tap(KeyCode.P);
-            EngineHost.RunFrame();
-            Assert.Empty(newShots());
+        GameplayChanger.TrailerMode();
+        Assert.True(player.GetComponent<ScreenshotCapture>().enabled);
+        Input.SetKey(KeyCode.LeftAlt, true);
+        PlayerWorld.Tap(KeyCode.P);
+        EngineHost.RunFrame();
+        Assert.Empty(newShots());
 
-            DebugChanger.DEBUG_MODE = true;
-            Tap(KeyCode.P);
-            EngineHost.RunFrame();
-            var file = Assert.Single(newShots());
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, System.IO.File.ReadAllBytes(file).Take(4));
-            Assert.Equal(0.2f, player.Common.ToonEdgeDetection.DarkEdgesColor.r, 3);
-            Assert.Contains(EngineHost.Log, l => l == "Screenshot saved: " + file);
-        }
-        finally
-        {
-            DebugChanger.DEBUG_MODE = false;
-            Input.SetKey(KeyCode.LeftAlt, false);
-            BuildManager.ToggleTrailerMode(false);
-        }
+        DebugChanger.DEBUG_MODE = true;
+        PlayerWorld.Tap(KeyCode.P);
+        EngineHost.RunFrame();
+        var file = Assert.Single(newShots());
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, System.IO.File.ReadAllBytes(file).Take(4));
+        Assert.Equal(0.2f, player.Common.ToonEdgeDetection.DarkEdgesColor.r, 3);
+        Assert.Contains(EngineHost.Log, l => l == "Screenshot saved: " + file);
     }
 
     [Fact]
@@ -290,7 +274,7 @@ public class G43_G44_G45_Tests : GameTest
         Input.SetKey(KeyCode.RightAlt, false);
         Assert.Equal(body.position.y + 1f, pointer.transform.position.y, 1);
 
-        Tap(KeyCode.P);
+        PlayerWorld.Tap(KeyCode.P);
         EngineHost.RunFrame();
         Assert.True(Vector3.Angle(body.forward, pointer.transform.position - body.position) < 1f);
 
@@ -298,7 +282,7 @@ public class G43_G44_G45_Tests : GameTest
         crate.AddComponent<BoxCollider>();
         crate.AddComponent<MeshRenderer>();
         crate.transform.position = pointer.transform.position;
-        Tap(KeyCode.L);
+        PlayerWorld.Tap(KeyCode.L);
         Assert.False(crate.GetComponent<MeshRenderer>().enabled);
 
         DebugChanger.ToggleTrailerPointer();
@@ -320,20 +304,16 @@ public class G43_G44_G45_Tests : GameTest
         });
         var parent = player.Common.MenuManager.DeveloperCommentaryParent;
         Assert.False(commentary.gameObject.activeSelf);
-        try
-        {
-            manager.DeveloperCommentaryToggler.isOn = true;
-            Assert.True(DeveloperCommentaryManager.DeveloperCommentaryEnabled);
-            Assert.True(commentary.gameObject.activeSelf);
-            Assert.True(commentary.MyAnimator.gameObject.activeSelf);
-            Assert.True(parent.activeSelf);
-            Assert.Equal(1f, player.Common.MenuManager.GameSaveManager.SettingsData.DeveloperCommentaryVolume);
+        manager.DeveloperCommentaryToggler.isOn = true;
+        Assert.True(DeveloperCommentaryManager.DeveloperCommentaryEnabled);
+        Assert.True(commentary.gameObject.activeSelf);
+        Assert.True(commentary.MyAnimator.gameObject.activeSelf);
+        Assert.True(parent.activeSelf);
+        Assert.Equal(1f, player.Common.MenuManager.GameSaveManager.SettingsData.DeveloperCommentaryVolume);
 
-            manager.DeveloperCommentaryToggler.isOn = false;
-            Assert.False(commentary.gameObject.activeSelf);
-            Assert.False(parent.activeSelf);
-        }
-        finally { DeveloperCommentaryManager.DeveloperCommentaryEnabled = false; }
+        manager.DeveloperCommentaryToggler.isOn = false;
+        Assert.False(commentary.gameObject.activeSelf);
+        Assert.False(parent.activeSelf);
     }
 
     [Fact]

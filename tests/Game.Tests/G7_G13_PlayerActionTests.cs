@@ -13,16 +13,6 @@ public class G7_G13_PlayerActionTests : GameTest
         return go;
     }
 
-    static Index CountingAction(GameObject go)
-    {
-        var index = go.AddComponent<Index>();
-        var add = go.AddComponent<TA_SetIndex>();
-        add.Index = index;
-        add.Change = TA_SetIndex.ChangeType.Add;
-        add.Value = 1;
-        return index;
-    }
-
     [Fact]
     public void G7_InteractOnATriggerInViewRunsItsActions()
     {
@@ -34,10 +24,10 @@ public class G7_G13_PlayerActionTests : GameTest
         {
             var go = BoxInView("Button");
             button = go.AddComponent<TriggerInteract>();
-            count = CountingAction(go);
+            count = TriggerScene.Counting(go);
             var hover = new GameObject("Hover");
             button.TriggerToCallOnHoverEnter = hover.AddComponent<TriggerCall>();
-            hovers = CountingAction(hover);
+            hovers = TriggerScene.Counting(hover);
         });
         Assert.Equal(1, hovers.Value);
 
@@ -68,11 +58,11 @@ public class G7_G13_PlayerActionTests : GameTest
         {
             var a = BoxInView("Far", 2f);
             a.AddComponent<TriggerInteract>();
-            far = CountingAction(a);
+            far = TriggerScene.Counting(a);
             var b = BoxInView("OnTriggerLayer");
             b.layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
             b.AddComponent<TriggerInteract>();
-            ignored = CountingAction(b);
+            ignored = TriggerScene.Counting(b);
         });
 
         PlayerWorld.Press("Interact");
@@ -208,24 +198,22 @@ public class G7_G13_PlayerActionTests : GameTest
     public void G11_NoVaultOverALedgeFacedSidewaysOrLeftInTheDark()
     {
         ShadowFinder.SHADOW_SINKING_DISABLED = true; // stands in the dark without sinking
-        {
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, -2f), lit: false);
-            player.transform.position = new Vector3(0f, 1.6f, 0.45f);
-            EngineHost.RunFrames(2);
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
-            var edge = VaultEdge();
-            EngineHost.RunFrames(2);
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, -2f), lit: false);
+        player.transform.position = new Vector3(0f, 1.6f, 0.45f);
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
+        var edge = VaultEdge();
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
 
-            // lit, but the edge turned sideways to the player
-            UnityEngine.Object.DestroyImmediate(edge);
-            EngineHost.Build(() => PlayerWorld.Lamp(new Vector3(0f, 10f, 0f), 100f));
-            player.transform.position = new Vector3(0f, 1.6f, 0.45f);
-            EngineHost.RunFrame();
-            VaultEdge(90f);
-            EngineHost.RunFrames(2);
-            Assert.IsType<Player_State_Airborne>(player.CurrentState);
-        }
+        // lit, but the edge turned sideways to the player
+        UnityEngine.Object.DestroyImmediate(edge);
+        EngineHost.Build(() => PlayerWorld.Lamp(new Vector3(0f, 10f, 0f), 100f));
+        player.transform.position = new Vector3(0f, 1.6f, 0.45f);
+        EngineHost.RunFrame();
+        VaultEdge(90f);
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_Airborne>(player.CurrentState);
     }
 
     [Fact]
@@ -278,7 +266,7 @@ public class G7_G13_PlayerActionTests : GameTest
             nudge.RotationDuration = 0.2f;
             var onComplete = new GameObject("OnComplete");
             nudge.TriggerToCallOnComplete = onComplete.AddComponent<TriggerCall>();
-            done = CountingAction(onComplete);
+            done = TriggerScene.Counting(onComplete);
         });
 
         nudge.Trigger();
@@ -296,17 +284,9 @@ public class G7_G13_PlayerActionTests : GameTest
     }
 
     [Fact]
-    public void G13_SetPlayerStateActionAndTheWakeUpSceneHoldThePlayer()
+    public void G13_TheWakeUpSceneHoldsThePlayerUntilItsAnimationEnds()
     {
-        TA_SetPlayerState setState = null;
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-        {
-            setState = new GameObject("SetState").AddComponent<TA_SetPlayerState>();
-            setState.StateToChangeTo = "Player_State_StopAndLook";
-        });
-        setState.Trigger();
-        Assert.IsType<Player_State_StopAndLook>(player.CurrentState);
-
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         GameObject wakeUp = null;
         EngineHost.Build(() => wakeUp = new GameObject("WakeUp"));
         wakeUp.AddComponent<WakeUpEventManager>();

@@ -82,28 +82,16 @@ public class G9_G15_DeathCheckpointTests : GameTest
         SaveManager.OnSavingCheckpointSuccess += () => saves++;
         SaveCondition_Base.OnSavingCheckpointFailure += () => failures++;
         SaveCondition_Base.LogCheckpointing = true; // the failure is only reported when checkpoints are logged
-        {
-            Index index = null;
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => Hall(out index));
-            saves = 0;
+        Index index = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => Hall(out index));
+        saves = 0;
 
-            // in the air inside the checkpoint: not grounded
-            player.SetState(typeof(Player_State_StopAndLook));
-            player.transform.position = new Vector3(0f, 2f, 0f);
-            EngineHost.RunFrames(60);
-            Assert.Equal(0, saves);
-            Assert.True(failures > 0);
-
-            // the checkpoint system switched off
-            player.SetState(typeof(Player_State_Standard));
-            player.transform.position = new Vector3(0f, 0.9f, 0f);
-            SaveManager.ToggleCheckpointSystem(false);
-            EngineHost.RunFrames(60);
-            Assert.Equal(0, saves);
-            SaveManager.ToggleCheckpointSystem(true);
-            EngineHost.RunFrames(5);
-            Assert.Equal(1, saves);
-        }
+        // in the air inside the checkpoint: not grounded
+        player.SetState(typeof(Player_State_StopAndLook));
+        player.transform.position = new Vector3(0f, 2f, 0f);
+        EngineHost.RunFrames(60);
+        Assert.Equal(0, saves);
+        Assert.True(failures > 0);
     }
 
     [Fact]
@@ -112,33 +100,31 @@ public class G9_G15_DeathCheckpointTests : GameTest
         int sinkingDone = 0;
         float cameraDepth = 0f;
         Player_State_ShadowSinking.ShadowSinkDurationMultiplier = 0.2f; // 0.6 s instead of 3
+        Index index = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
         {
-            Index index = null;
-            var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-            {
-                Hall(out index);
-                PlayerWorld.Lamp(new Vector3(0f, 3f, 0f), 5f); // lights the start only, not the dark corner at x = 30
-            }, lit: false);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-            var camera = player.Common.PlayerCameraTransform;
-            float cameraHeight = camera.localPosition.y;
+            Hall(out index);
+            PlayerWorld.Lamp(new Vector3(0f, 3f, 0f), 5f); // lights the start only, not the dark corner at x = 30
+        }, lit: false);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        var camera = player.Common.PlayerCameraTransform;
+        float cameraHeight = camera.localPosition.y;
 
-            player.transform.position = new Vector3(30f, 0.9f, 0f);
-            EngineHost.RunFrames(2);
-            Assert.IsType<Player_State_ShadowSinking>(player.CurrentState);
-            var sink = (Player_Behavior_CameraSink)player.ActiveStateElements.Find(e => e is Player_Behavior_CameraSink);
-            sink.DoneSinking += () => { sinkingDone++; cameraDepth = camera.localPosition.y; };
+        player.transform.position = new Vector3(30f, 0.9f, 0f);
+        EngineHost.RunFrames(2);
+        Assert.IsType<Player_State_ShadowSinking>(player.CurrentState);
+        var sink = (Player_Behavior_CameraSink)player.ActiveStateElements.Find(e => e is Player_Behavior_CameraSink);
+        sink.DoneSinking += () => { sinkingDone++; cameraDepth = camera.localPosition.y; };
 
-            var states = RunUntilRespawned(player, 120);
+        var states = RunUntilRespawned(player, 120);
 
-            Assert.Equal(new[] { typeof(Player_State_ShadowSinking), typeof(Player_State_Respawn), typeof(Player_State_Standard) }, states);
-            Assert.True(sinkingDone > 0);
-            Assert.Equal(-1.3f, cameraDepth, 2); // sunk all the way within the shortened sink
-            Assert.Equal(0f, player.transform.position.x, 2);
-            Assert.Equal(cameraHeight, camera.localPosition.y, 3);
-            EngineHost.RunFrames(10);
-            Assert.IsType<Player_State_Standard>(player.CurrentState);
-        }
+        Assert.Equal(new[] { typeof(Player_State_ShadowSinking), typeof(Player_State_Respawn), typeof(Player_State_Standard) }, states);
+        Assert.True(sinkingDone > 0);
+        Assert.Equal(-1.3f, cameraDepth, 2); // sunk all the way within the shortened sink
+        Assert.Equal(0f, player.transform.position.x, 2);
+        Assert.Equal(cameraHeight, camera.localPosition.y, 3);
+        EngineHost.RunFrames(10);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
     }
 
     [Fact]

@@ -58,7 +58,8 @@ public abstract class GameTest : IDisposable
         return action;
     }
 
-    static void Clear()
+    // What a new run of the game starts from (also between the two runs of a restart test).
+    protected static void Clear()
     {
         foreach (var gameObject in Resources.FindObjectsOfTypeAll<GameObject>())
         {

@@ -21,13 +21,8 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         Player_Manager player = null;
         EngineHost.Build(() =>
         {
-            var floor = new GameObject("Floor");
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
-            floor.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
-            var light = new GameObject("Light");
-            light.transform.position = new Vector3(0f, 10f, 0f);
-            light.AddComponent<Light>().range = 100f;
-            light.AddComponent<LightCollider>();
+            PlayerWorld.Floor(Vector3.zero, 200f);
+            PlayerWorld.Lamp(new Vector3(0f, 10f, 0f), 100f);
             player = GameScenes.BuildPlayerRig(new Vector3(0f, 1f, 0f)).GetComponent<Player_Manager>();
         });
         EngineHost.RunFrames(3);
@@ -87,11 +82,7 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
             box.transform.position = player.transform.position + new Vector3(1f, 0.5f, 0.3f);
             box.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
             box.AddComponent<TriggerInteract>();
-            pressed = box.AddComponent<Index>();
-            var add = box.AddComponent<TA_SetIndex>();
-            add.Index = pressed;
-            add.Change = TA_SetIndex.ChangeType.Add;
-            add.Value = 1;
+            pressed = TriggerScene.Counting(box);
         });
         XRStandIn.SetNode(XRNode.RightHand, new Vector3(0.2f, 1.5f, 0.3f), Quaternion.Euler(-45f, 90f, 0f));
         EngineHost.RunFrames(2);
@@ -228,9 +219,7 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         var player = StartPlayer();
         Assert.Single(XRStandIn.Recenters);
 
-        Input.SetKey(KeyCode.Home, true);
-        EngineHost.RunFrame();
-        Input.SetKey(KeyCode.Home, false);
+        PlayerWorld.Tap(KeyCode.Home);
         Assert.Equal(2, XRStandIn.Recenters.Count);
         Assert.True(Logged("height: recentred (Home key)"));
 

@@ -1,16 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using Rewired;
 using StereoFix;
 using UnityEngine;
 using UnityEngine.XR;
 using Xunit;
 
-// The VR mod keeps its state in statics that a game process starts once. Each test starts them afresh
-// (as a new process would) and gives the game a folder of its own for the mod's StereoFix.*.txt files.
+// The VR mod's tests: each gives the game a folder of its own for the mod's StereoFix.*.txt files (GameTest starts
+// the mod's statics afresh, as a new process would).
 public abstract class StereoFixTest : GameTest
 {
     protected static readonly string GameFolder = Path.Combine(Path.GetTempPath(), "StereoFixTests-" + Environment.ProcessId);

@@ -58,8 +58,7 @@ namespace UnityEngine
         internal static void RaiseLog(string msg, string trace, LogType type) => logMessageReceived?.Invoke(msg, trace, type);
 
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
+        public static void Quit()
         {
             if (EngineHost.QuitRequested) return;
             EngineHost.QuitRequested = true;
@@ -80,8 +79,7 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.ToString());

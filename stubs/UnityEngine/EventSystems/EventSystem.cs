@@ -29,8 +29,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
 
         [System.NonSerialized] private GameObject m_Selected;
         [System.NonSerialized] private BaseInputModule m_CurrentInputModule;
@@ -76,12 +74,6 @@ namespace UnityEngine.EventSystems
             if (m_CurrentInputModule != null) { m_CurrentInputModule.DeactivateModule(); m_CurrentInputModule = null; }
             s_Systems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (firstSelectedGameObject != null && m_Selected == null) SetSelectedGameObject(firstSelectedGameObject);
         }
 
         protected virtual void Update()

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.EventSystems (Unity UI): event data classes, MoveDirection, RaycastResult and the I*Handler interfaces.
-using System.Collections.Generic;
+// Stand-in for UnityEngine.EventSystems (Unity UI): event data classes, MoveDirection and the I*Handler interfaces.
 
 namespace UnityEngine.EventSystems
 {
@@ -18,13 +17,7 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual bool used => m_Used;
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         private readonly EventSystem m_EventSystem;
 

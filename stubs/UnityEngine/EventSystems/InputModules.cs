@@ -43,8 +43,7 @@ namespace UnityEngine.EventSystems
             if (es == null || es.currentSelectedGameObject == null) return;
             var data = new BaseEventData(es);
             ExecuteEvents.Execute(es.currentSelectedGameObject, data, ExecuteEvents.updateSelectedHandler);
-            if (data.used || !es.sendNavigationEvents) return;
-            if (SendMove(es)) return;
+            SendMove(es);
             GameObject sel = es.currentSelectedGameObject;
             if (sel == null) return;
             if (Down(m_SubmitButton)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.submitHandler);
@@ -52,7 +51,7 @@ namespace UnityEngine.EventSystems
         }
 
         // First move at once, the next after repeatDelay, then inputActionsPerSecond while held.
-        private bool SendMove(EventSystem es)
+        private void SendMove(EventSystem es)
         {
             var v = new Vector2(Axis(m_HorizontalAxis), Axis(m_VerticalAxis));
             MoveDirection dir = MoveDirection.None;
@@ -61,11 +60,11 @@ namespace UnityEngine.EventSystems
                 if (Mathf.Abs(v.x) > Mathf.Abs(v.y)) dir = v.x > 0 ? MoveDirection.Right : MoveDirection.Left;
                 else dir = v.y > 0 ? MoveDirection.Up : MoveDirection.Down;
             }
-            if (dir == MoveDirection.None) { m_LastDir = MoveDirection.None; return false; }
+            if (dir == MoveDirection.None) { m_LastDir = MoveDirection.None; return; }
             float now = Time.unscaledTime;
             if (dir == m_LastDir)
             {
-                if (now < m_NextMoveTime) return false;
+                if (now < m_NextMoveTime) return;
                 m_NextMoveTime = now + 1f / Mathf.Max(0.01f, m_InputActionsPerSecond);
             }
             else
@@ -75,7 +74,6 @@ namespace UnityEngine.EventSystems
             }
             var axis = new AxisEventData(es) { moveVector = v, moveDir = dir };
             ExecuteEvents.Execute(es.currentSelectedGameObject, axis, ExecuteEvents.moveHandler);
-            return axis.used;
         }
     }
 

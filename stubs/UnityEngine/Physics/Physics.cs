@@ -31,7 +31,6 @@ namespace UnityEngine
             public int GetHashCode(Pair p) { return RuntimeHelpers.GetHashCode(p.A) * 31 + RuntimeHelpers.GetHashCode(p.B) + (p.Trigger ? 1 : 0); }
         }
 
-        static readonly bool[,] _ignoreLayers = new bool[32, 32];
         static readonly Dictionary<Collider, HashSet<Collider>> _ignoredPairs = new Dictionary<Collider, HashSet<Collider>>(new RefEq<Collider>());
         static List<Pair> _contacts = new List<Pair>();
 
@@ -40,17 +39,14 @@ namespace UnityEngine
         {
             gravity = new Vector3(0f, -9.81f, 0f);
             queriesHitTriggers = true;
-            System.Array.Clear(_ignoreLayers, 0, _ignoreLayers.Length);
             _ignoredPairs.Clear();
             _contacts.Clear();
         }
 
         // ---------- layer / pair ignores ----------
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-        {
-            return _ignoreLayers[layer1 & 31, layer2 & 31];
-        }
+        // Every layer collides with every layer: nothing sets the layer matrix.
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
@@ -274,7 +270,7 @@ namespace UnityEngine
                     if (ReferenceEquals(ra, rbb)) continue;
                     if ((ra != null && !ra.detectCollisions) || (rbb != null && !rbb.detectCollisions)) continue;
                     Collider a = live[i], b = live[j];
-                    if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) || IsIgnored(a, b)) continue;
+                    if (IsIgnored(a, b)) continue;
                     if (!BoxesTouch(bounds[i].min, bounds[i].max, bounds[j].min, bounds[j].max)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !((ra != null && !ra.isKinematic) || (rbb != null && !rbb.isKinematic))) continue;

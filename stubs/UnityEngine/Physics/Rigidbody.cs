@@ -25,16 +25,12 @@ namespace UnityEngine
         public RigidbodyConstraints constraints { get; set; }
         public bool detectCollisions { get; set; } = true;
 
-        Vector3 _accel, _deltaV, _angAccel, _deltaW;
-        bool _hasMovePos, _hasMoveRot, _sleeping;
-        Vector3 _movePos;
-        Quaternion _moveRot;
+        Vector3 _accel, _deltaV;
 
         float SafeMass { get { return mass > 0f ? mass : 1f; } }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            _sleeping = false;
             switch (mode)
             {
                 case ForceMode.Force: _accel += force / SafeMass; break;
@@ -47,21 +43,19 @@ namespace UnityEngine
         // One fixed step of the plain integrator (called by Physics.Simulate).
         internal void Step(float dt)
         {
-            if (_hasMovePos) { transform.position = _movePos; _hasMovePos = false; }
-            if (_hasMoveRot) { transform.rotation = _moveRot; _hasMoveRot = false; }
-            if (isKinematic || _sleeping)
+            if (isKinematic)
             {
-                _accel = _deltaV = _angAccel = _deltaW = Vector3.zero;
+                _accel = _deltaV = Vector3.zero;
                 return;
             }
             Vector3 a = _accel;
             if (useGravity) a += Physics.gravity;
             Vector3 v = velocity + a * dt + _deltaV;
             v *= Mathf.Max(0f, 1f - drag * dt);
-            Vector3 w = angularVelocity + _angAccel * dt + _deltaW;
+            Vector3 w = angularVelocity;
             w *= Mathf.Max(0f, 1f - angularDrag * dt);
             if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
-            _accel = _deltaV = _angAccel = _deltaW = Vector3.zero;
+            _accel = _deltaV = Vector3.zero;
 
             RigidbodyConstraints c = constraints;
             if ((c & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;

@@ -15,7 +15,6 @@ namespace UnityEngine.Rendering.PostProcessing
     public class ParameterOverride<T> : ParameterOverride
     {
         public T value;
-        public ParameterOverride() { }
         public void Override(T x) { overrideState = true; value = x; }
         public override string ToString() => value + (overrideState ? " (override)" : "");
     }

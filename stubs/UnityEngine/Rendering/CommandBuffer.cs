@@ -51,8 +51,7 @@ namespace UnityEngine.Rendering
         public void SetGlobalColor(int nameID, Color value) => Add("SetGlobalColor " + nameID + " " + value);
         public void SetGlobalVector(int nameID, Vector4 value) => Add("SetGlobalVector " + nameID + " " + value);
 
-        public void DrawRenderer(Renderer renderer, Material material, int submeshIndex) => DrawRenderer(renderer, material, submeshIndex, -1);
-        public void DrawRenderer(Renderer renderer, Material material, int submeshIndex, int shaderPass)
-            => Add("DrawRenderer " + (renderer != null ? renderer.name : "null") + " " + (material != null ? material.name : "null") + " sub " + submeshIndex + " pass " + shaderPass);
+        public void DrawRenderer(Renderer renderer, Material material, int submeshIndex)
+            => Add("DrawRenderer " + (renderer != null ? renderer.name : "null") + " " + (material != null ? material.name : "null") + " sub " + submeshIndex + " pass -1");
     }
 }

@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine): play/stop state and the emission setting kept; no particles simulated.
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
-
     public class ParticleSystem : Component
     {
         bool _playing, _emissionEnabled = true, _playOnAwake = true;
@@ -12,14 +10,8 @@ namespace UnityEngine
 
         private void Awake() { if (_playOnAwake) _playing = true; }
 
-        ParticleSystem[] Targets(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-        public void Play() => Play(true);
-        public void Play(bool withChildren) { foreach (var p in Targets(withChildren)) p._playing = true; }
-        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
-        {
-            foreach (var p in Targets(withChildren)) p._playing = false;
-        }
+        public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p._playing = true; }
+        public void Stop() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p._playing = false; }
 
         public EmissionModule emission => new EmissionModule(this);
 

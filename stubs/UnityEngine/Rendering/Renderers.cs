@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Renderer and its kinds (Unity engine): materials, flags and bounds kept; nothing drawn.
-using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63 }
     public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
-    public enum RenderTextureReadWrite { Default = 0, sRGB = 2 }
+    public enum RenderTextureReadWrite { Default = 0 }
     public enum FilterMode { Bilinear = 1 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum VRTextureUsage { None = 0, OneEye = 1, TwoEyes = 2 }
@@ -34,8 +34,7 @@ namespace UnityEngine
     {
         public TextureFormat format { get; private set; }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = Math.Max(1, width);
             this.height = Math.Max(1, height);
@@ -95,9 +94,7 @@ namespace UnityEngine
                 }
         }
 
-        public int appliedCount;
-        public void Apply() => Apply(true, false);
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) => appliedCount++;
+        public void Apply() { }
 
         public byte[] EncodeToPNG() => Png.Encode(this, HasAlpha);
     }
@@ -189,8 +186,7 @@ namespace UnityEngine
         public int antiAliasing = 1;
         public VRTextureUsage vrUsage = VRTextureUsage.None;
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default, RenderTextureReadWrite.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
+        public RenderTexture(int width, int height, int depth)
         {
             this.width = width; this.height = height;
         }

@@ -4,10 +4,9 @@ namespace UnityEngine
     public enum HorizontalWrapMode { Wrap }
     public enum VerticalWrapMode { Truncate }
 
-    // A blank placeholder font: only its name is known.
+    // A blank placeholder font.
     public class Font : Object
     {
-        public Font() { }
     }
 
     public class Sprite : Object

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI Toggle, ToggleGroup, Slider, Dropdown (Unity UI): values with their change events, as the settings menus use them.
+// Stand-in for UnityEngine.UI Toggle, Slider, Dropdown (Unity UI): values with their change events, as the settings menus use them.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -12,37 +12,18 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         private bool m_IsOn;
-        private ToggleGroup m_Group;
 
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
-        private void Set(bool value, bool sendCallback)
+        public bool isOn
         {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+            get => m_IsOn;
+            set
             {
-                m_IsOn = true;
-                m_Group.NotifyToggleOn(this, sendCallback);
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(m_IsOn);
             }
-            if (graphic != null) graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (m_Group != null) m_Group.RegisterToggle(this);
-        }
-
-        protected override void OnDisable()
-        {
-            if (m_Group != null) m_Group.UnregisterToggle(this);
-            base.OnDisable();
         }
 
         private void InternalToggle()
@@ -57,29 +38,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        private bool m_AllowSwitchOff;
-        [NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
-        public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
-
-        // Every other toggle of the group goes off.
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
-        {
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (t == null || t == toggle) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-        }
-
-        public bool AnyTogglesOn() { return m_Toggles.Exists(t => t != null && t.isOn); }
     }
 
     public class Slider : Selectable

@@ -41,23 +41,11 @@ namespace UnityEngine.UI
         // or real time, or at once when duration <= 0 or the graphic is inactive.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
-            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            if (!useRGB && !useAlpha) return;
             Color from = canvasRenderer.GetColor();
-            Color to = new Color(useRGB ? targetColor.r : from.r, useRGB ? targetColor.g : from.g,
-                                 useRGB ? targetColor.b : from.b, useAlpha ? targetColor.a : from.a);
+            Color to = new Color(targetColor.r, targetColor.g, targetColor.b, useAlpha ? targetColor.a : from.a);
             if (m_Tween != null) { StopCoroutine(m_Tween); m_Tween = null; }
             if (duration <= 0f || !IsActive()) { canvasRenderer.SetColor(to); return; }
             m_Tween = StartCoroutine(Fade(from, to, duration, ignoreTimeScale));
-        }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            CrossFadeColor(new Color(1f, 1f, 1f, alpha), duration, ignoreTimeScale, true, false);
         }
 
         private IEnumerator Fade(Color from, Color to, float duration, bool ignoreTimeScale)

@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine.UI ScrollRect, CanvasScaler, GraphicRaycaster (Unity UI): scroll position from the content and viewport rects, canvas scale from the screen size.
-using System;
-using System.Collections.Generic;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.RectTransform (Unity UI core): a Transform with anchors, pivot and size; anchoredPosition is kept in step with localPosition.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

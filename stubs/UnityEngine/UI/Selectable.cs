@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI Selectable, Navigation, ColorBlock, SpriteState, Button (Unity UI): selection through the EventSystem, move navigation, click/submit.
+// Stand-in for UnityEngine.UI Selectable, Navigation, ColorBlock, Button (Unity UI): selection through the EventSystem, move navigation, click/submit.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
