@@ -35,7 +35,6 @@ public class ShadowFinder : MonoBehaviour
 
     void Update()
     {
-        _objectsToHitLayerMask = ObjectsToHitLayerMask;
         AllFloorPointsAreInShadow = AreAllFloorPointsInShadow(Vector3.zero);
 
         bool anyPointInDynamicLight = false;

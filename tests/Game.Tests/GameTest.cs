@@ -13,7 +13,7 @@ using UnityEngine.XR;
 // Every test starts from a fresh engine, as a new run of the game would: the objects of the last test get
 // OnDisable/OnDestroy, the stand-ins' state is cleared, and the game's and the mod's statics are put back as the
 // process started them.
-public abstract class GameTest : IDisposable
+public abstract class GameTest
 {
     static readonly List<(FieldInfo Field, object Value, object Content)> Initial = new List<(FieldInfo, object, object)>();
 
@@ -36,11 +36,6 @@ public abstract class GameTest : IDisposable
     }
 
     protected GameTest()
-    {
-        Clear();
-    }
-
-    public void Dispose()
     {
         Clear();
     }
