@@ -1,6 +1,7 @@
 // Stand-in for FMODUnity (FMOD Studio 1.10 Unity integration): RuntimeManager, RuntimeUtils, [EventRef], StudioEventEmitter. Nothing is heard; state is kept.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using FMOD;
 using FMOD.Studio;
 using UnityEngine;
@@ -23,7 +24,30 @@ namespace FMODUnity
         public static readonly List<EventInstance> Instances = new List<EventInstance>();
         public static readonly List<PlayedOneShot> PlayedOneShots = new List<PlayedOneShot>();
 
-        public static FMOD.Studio.System StudioSystem => new FMOD.Studio.System();
+        static bool _banksLoaded;
+
+        public static FMOD.Studio.System StudioSystem { get { LoadBanks(); return new FMOD.Studio.System(); } }
+
+        // As FMOD loads its banks from StreamingAssets on first use, the stand-in loads its one placeholder bank there:
+        // a text file, one event a line: path;length in ms[;user property=value...].
+        static void LoadBanks()
+        {
+            if (_banksLoaded) return;
+            _banksLoaded = true;
+            string bank = Path.Combine(Application.streamingAssetsPath, "Master Bank.txt");
+            if (!File.Exists(bank)) return;
+            foreach (string line in File.ReadAllLines(bank))
+            {
+                string[] fields = line.Split(';');
+                var properties = new USER_PROPERTY[fields.Length - 2];
+                for (int i = 0; i < properties.Length; i++)
+                {
+                    string[] property = fields[i + 2].Split('=');
+                    properties[i] = USER_PROPERTY.FromString(property[0], property[1]);
+                }
+                RegisterEvent(fields[0], int.Parse(fields[1]), properties);
+            }
+        }
 
         // Stand-in API: makes an event known (length in ms, 0 = plays until stopped; user properties).
         // Set Bus/Bank on the returned info to route it; events registered here are listed in the master bank.
@@ -38,16 +62,18 @@ namespace FMODUnity
             return info;
         }
 
-        // Stand-in API: forget every event, bus, instance and one-shot.
+        // Stand-in API: forget every event, bus, instance and one-shot; the bank is loaded again on next use.
         public static void Reset()
         {
             FMOD.Studio.Registry.Clear();
+            _banksLoaded = false;
             Instances.Clear();
             PlayedOneShots.Clear();
         }
 
         private static EventInfo Info(string path)
         {
+            LoadBanks();
             if (!FMOD.Studio.Registry.Events.TryGetValue(path, out var info))
                 FMOD.Studio.Registry.Events[path] = info = new EventInfo { Path = path };
             return info;

@@ -163,8 +163,6 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
     public void G36_VoiceOversQueueShowTimedSubtitlesFireTimelineTriggersAndUnlock()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        FMODUnity.RuntimeManager.RegisterEvent(CatLadder, 4500);
-        FMODUnity.RuntimeManager.RegisterEvent(FluffBall, 4000);
         int atOneSecond = 0;
         EngineHost.Build(() =>
         {
@@ -207,7 +205,6 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
     public void G36_NoQueueingWhenAskedNotToAndSubtitlesOffHidesThem()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        FMODUnity.RuntimeManager.RegisterEvent(CatLadder, 3000);
         var logs = player.Common.AudioLogManager;
         player.Common.MenuManager.GameSaveManager.SettingsData.ShowSubtitles = false;
 
@@ -286,8 +283,6 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         progress.VoiceOversUnlocked.AddRange(new[] { CatLadder, FluffBall });
         progress.MusicUnlocked.Clear();
         progress.MusicUnlocked.Add("event:/Music/Theme");
-        FMODUnity.RuntimeManager.RegisterEvent(CatLadder, 4000, FMOD.Studio.USER_PROPERTY.FromString("Name", "Cat under a ladder"));
-        FMODUnity.RuntimeManager.RegisterEvent(FluffBall, 4000);
         return menu;
     }
 
@@ -303,7 +298,7 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.True(menu.TransparentBackground.activeSelf);
 
         menu.ChangeVoiceOver(5);
-        Assert.Equal((FluffBall + "*").ToUpper(), menu.VoiceOverPath.text);
+        Assert.Equal("FOUR-LEGGED FLUFF BALL", menu.VoiceOverPath.text);
         Assert.Equal("(2 / 2)", menu.VoiceOverCount.text);
         menu.PlayVoiceOver();
         menu.PlayMusic();
@@ -333,7 +328,7 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         PlayerWorld.Tap(KeyCode.Z);
         EngineHost.RunFrames(30);
         Assert.Equal(CatLadder, player.Common.AudioLogManager.CurrentAudioLog.Name);
-        Assert.Equal("/ 4.0", tester.CurrentAudioLength.text);
+        Assert.Equal("/ 4.5", tester.CurrentAudioLength.text);
         Assert.Equal("Independent_IB_Cat_Under_Ladder_1", tester.CurrentLineName.text);
         Assert.StartsWith("Letters: 17", tester.NumberOfCharacters.text);
 
