@@ -271,16 +271,26 @@ public class V1_V8_StereoFixTests : StereoFixTest
         var dest = new RenderTexture(64, 64, 0);
         var material = new Material(Shader.Find("Hidden/SSR"));
         var written = new List<RenderTexture>();
+        var bottomLeftTopRight = new List<Vector3>();
+        camera.farClipPlane = 10f;
+        foreach (var (eye, lean) in new[] { (Camera.StereoscopicEye.Left, 0.5f), (Camera.StereoscopicEye.Right, -0.5f) })
+        {
+            var projection = Matrix4x4.identity;
+            projection.m02 = lean;
+            camera.SetStereoProjectionMatrix(eye, projection);
+        }
         Camera.onPreRender += c =>
         {
             SsrFix.RaycastCornerBlit(c, source, dest, material);
             written.Add(RenderTexture.active);
+            bottomLeftTopRight.AddRange(new[] { GL.Vertices[0][1], GL.Vertices[2][1] });
         };
         EngineHost.RunFrame();
 
         Assert.Equal(new[] { dest, dest }, written);
         Assert.Same(source, material.GetTexture("_MainTex"));
-        Assert.Equal(4, GL.VertexCount);
+        Assert.Equal(4, GL.Vertices.Count);
+        Assert.Equal(new[] { new Vector3(-5f, -10f, 10f), new Vector3(15f, 10f, 10f), new Vector3(-15f, -10f, 10f), new Vector3(5f, 10f, 10f) }, bottomLeftTopRight);
         Assert.True(Logged("SSR: per-eye corner rays"));
 
         int before = Graphics.DrawMeshCount;

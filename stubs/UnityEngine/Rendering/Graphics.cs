@@ -42,7 +42,7 @@ namespace UnityEngine
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) => DrawMeshCount++;
     }
 
-    // Immediate-mode drawing: the matrix stack and the begun/ended state are kept, nothing is drawn.
+    // Immediate-mode drawing: the matrix stack and the vertices with their texture coordinates are kept, nothing is drawn.
     public static class GL
     {
         public const int QUADS = 7;
@@ -50,9 +50,11 @@ namespace UnityEngine
         static readonly Stack<Matrix4x4> s_projectionStack = new Stack<Matrix4x4>();
         public static Matrix4x4 modelview = Matrix4x4.identity;
         static Matrix4x4 s_projection = Matrix4x4.identity;
-        public static int VertexCount;
+        // Each vertex since Begin, with the texture coordinates (units 0 and 1) it was given.
+        public static readonly List<Vector3[]> Vertices = new List<Vector3[]>();
+        static readonly Vector3[] s_texCoords = new Vector3[2];
 
-        internal static void ResetState() { s_stack.Clear(); s_projectionStack.Clear(); modelview = Matrix4x4.identity; s_projection = Matrix4x4.identity; VertexCount = 0; }
+        internal static void ResetState() { s_stack.Clear(); s_projectionStack.Clear(); modelview = Matrix4x4.identity; s_projection = Matrix4x4.identity; Vertices.Clear(); System.Array.Clear(s_texCoords, 0, 2); }
         public static void PushMatrix() { s_stack.Push(modelview); s_projectionStack.Push(s_projection); }
         public static void PopMatrix()
         {
@@ -66,11 +68,11 @@ namespace UnityEngine
             s_projection = m;
             modelview = Matrix4x4.identity;
         }
-        public static void Begin(int mode) { VertexCount = 0; }
+        public static void Begin(int mode) { Vertices.Clear(); }
         public static void End() { }
-        public static void Vertex3(float x, float y, float z) => VertexCount++;
-        public static void MultiTexCoord2(int unit, float x, float y) { }
-        public static void MultiTexCoord(int unit, Vector3 v) { }
+        public static void Vertex3(float x, float y, float z) => Vertices.Add((Vector3[])s_texCoords.Clone());
+        public static void MultiTexCoord2(int unit, float x, float y) => s_texCoords[unit] = new Vector3(x, y, 0f);
+        public static void MultiTexCoord(int unit, Vector3 v) => s_texCoords[unit] = v;
     }
 
     // Editor drawing only: nothing is drawn in a player build.
