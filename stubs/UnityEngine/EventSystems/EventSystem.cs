@@ -29,19 +29,17 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        // What is selected and the input module now feeding events (run-time state, not copied with the object).
+        [System.NonSerialized] private GameObject _selection;
+        [System.NonSerialized] private BaseInputModule _module;
 
-        [System.NonSerialized] private GameObject m_Selected;
-        [System.NonSerialized] private BaseInputModule m_CurrentInputModule;
-        [System.NonSerialized] private BaseEventData m_DummyData;
-
-        public GameObject currentSelectedGameObject => m_Selected;
+        public GameObject currentSelectedGameObject => _selection;
+        // True while the deselect/select messages of a change are being sent.
         public bool alreadySelecting { get; private set; }
-
-        private BaseEventData baseEventDataCache => m_DummyData ?? (m_DummyData = new BaseEventData(this));
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            SetSelectedGameObject(selected, baseEventDataCache);
+            SetSelectedGameObject(selected, new BaseEventData(this));
         }
 
         // The old selection gets OnDeselect, then the new one OnSelect.
@@ -49,16 +47,16 @@ namespace UnityEngine.EventSystems
         {
             if (alreadySelecting)
             {
-                Debug.LogError("Attempting to select " + (selected == null ? "null" : selected.name) + " while already selecting an object.");
+                Debug.LogError("EventSystem: cannot select " + (selected == null ? "nothing" : selected.name) + " while a selection change is under way.");
                 return;
             }
             alreadySelecting = true;
             try
             {
-                if (selected == m_Selected) return;
-                ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.deselectHandler);
-                m_Selected = selected;
-                ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.selectHandler);
+                if (selected == _selection) return;
+                ExecuteEvents.Execute(_selection, pointer, ExecuteEvents.deselectHandler);
+                _selection = selected;
+                ExecuteEvents.Execute(_selection, pointer, ExecuteEvents.selectHandler);
             }
             finally { alreadySelecting = false; }
         }
@@ -71,7 +69,7 @@ namespace UnityEngine.EventSystems
 
         protected override void OnDisable()
         {
-            if (m_CurrentInputModule != null) { m_CurrentInputModule.DeactivateModule(); m_CurrentInputModule = null; }
+            if (_module != null) { _module.DeactivateModule(); _module = null; }
             s_Systems.Remove(this);
             base.OnDisable();
         }
@@ -82,21 +80,19 @@ namespace UnityEngine.EventSystems
             BaseInputModule chosen = null;
             foreach (var m in GetComponents<BaseInputModule>())
             {
-                if (m != null && m.IsActive() && m.IsModuleSupported() && (m == m_CurrentInputModule || m.ShouldActivateModule())) { chosen = m; break; }
+                if (m != null && m.IsActive() && m.IsModuleSupported() && (m == _module || m.ShouldActivateModule())) { chosen = m; break; }
             }
-            if (chosen != m_CurrentInputModule)
+            if (chosen != _module)
             {
-                if (m_CurrentInputModule != null) m_CurrentInputModule.DeactivateModule();
-                m_CurrentInputModule = chosen;
+                if (_module != null) _module.DeactivateModule();
+                _module = chosen;
                 if (chosen != null) chosen.ActivateModule();
             }
-            if (m_CurrentInputModule != null)
+            if (_module != null)
             {
-                m_CurrentInputModule.UpdateModule();
-                m_CurrentInputModule.Process();
+                _module.UpdateModule();
+                _module.Process();
             }
         }
-
-        public override string ToString() { return "Selected: " + (m_Selected == null ? "none" : m_Selected.name); }
     }
 }

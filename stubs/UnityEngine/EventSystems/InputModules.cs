@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.EventSystems input modules and raycasters (Unity UI): StandaloneInputModule turns the legacy Input's axes/buttons into move/submit/cancel events.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -23,19 +22,13 @@ namespace UnityEngine.EventSystems
 
     public class StandaloneInputModule : PointerInputModule
     {
-        private string m_HorizontalAxis = "Horizontal";
-        private string m_VerticalAxis = "Vertical";
-        private string m_SubmitButton = "Submit";
-        private string m_CancelButton = "Cancel";
-        private float m_InputActionsPerSecond = 10f;
-        private float m_RepeatDelay = 0.5f;
+        // Reads the input manager's default axes and buttons (always set up). A held direction moves once, again after
+        // a pause, then steadily.
+        const string AxisX = "Horizontal", AxisY = "Vertical", SubmitName = "Submit", CancelName = "Cancel";
+        const float DeadZone = 0.5f, PauseBeforeRepeat = 0.4f, RepeatEvery = 0.15f;
 
-        private MoveDirection m_LastDir = MoveDirection.None;
-        private float m_NextMoveTime;
-
-        // Unknown axes/buttons count as idle.
-        private static float Axis(string name) { try { return string.IsNullOrEmpty(name) ? 0f : Input.GetAxisRaw(name); } catch (Exception) { return 0f; } }
-        private static bool Down(string name) { try { return !string.IsNullOrEmpty(name) && Input.GetButtonDown(name); } catch (Exception) { return false; } }
+        private MoveDirection _held = MoveDirection.None;
+        private float _nextMoveAt;
 
         public override void Process()
         {
@@ -46,32 +39,24 @@ namespace UnityEngine.EventSystems
             SendMove(es);
             GameObject sel = es.currentSelectedGameObject;
             if (sel == null) return;
-            if (Down(m_SubmitButton)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.submitHandler);
-            if (Down(m_CancelButton)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.cancelHandler);
+            if (Input.GetButtonDown(SubmitName)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.submitHandler);
+            if (Input.GetButtonDown(CancelName)) ExecuteEvents.Execute(sel, new BaseEventData(es), ExecuteEvents.cancelHandler);
         }
 
-        // First move at once, the next after repeatDelay, then inputActionsPerSecond while held.
         private void SendMove(EventSystem es)
         {
-            var v = new Vector2(Axis(m_HorizontalAxis), Axis(m_VerticalAxis));
+            var v = new Vector2(Input.GetAxisRaw(AxisX), Input.GetAxisRaw(AxisY));
             MoveDirection dir = MoveDirection.None;
-            if (Mathf.Abs(v.x) >= 0.6f || Mathf.Abs(v.y) >= 0.6f)
+            if (Mathf.Abs(v.x) >= DeadZone || Mathf.Abs(v.y) >= DeadZone)
             {
                 if (Mathf.Abs(v.x) > Mathf.Abs(v.y)) dir = v.x > 0 ? MoveDirection.Right : MoveDirection.Left;
                 else dir = v.y > 0 ? MoveDirection.Up : MoveDirection.Down;
             }
-            if (dir == MoveDirection.None) { m_LastDir = MoveDirection.None; return; }
+            if (dir == MoveDirection.None) { _held = MoveDirection.None; return; }
             float now = Time.unscaledTime;
-            if (dir == m_LastDir)
-            {
-                if (now < m_NextMoveTime) return;
-                m_NextMoveTime = now + 1f / Mathf.Max(0.01f, m_InputActionsPerSecond);
-            }
-            else
-            {
-                m_LastDir = dir;
-                m_NextMoveTime = now + m_RepeatDelay;
-            }
+            if (dir == _held && now < _nextMoveAt) return;
+            _nextMoveAt = now + (dir == _held ? RepeatEvery : PauseBeforeRepeat);
+            _held = dir;
             var axis = new AxisEventData(es) { moveVector = v, moveDir = dir };
             ExecuteEvents.Execute(es.currentSelectedGameObject, axis, ExecuteEvents.moveHandler);
         }

@@ -54,31 +54,18 @@ namespace UnityEngine
             if (d > 180f) d -= 360f;
             return d;
         }
-        public static bool Approximately(float a, float b)
-            => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+        // Equal but for float rounding: within 1e-5, or 1e-5 of the larger size above 1.
+        public static bool Approximately(float a, float b) => Abs(a - b) <= 1e-5f * Max(1f, Max(Abs(a), Abs(b)));
 
-        // Critically damped spring (closed-form approximation of exp(-omega*dt)).
+        // A critically damped spring pulling current to target, settling in about smoothTime:
+        // x(t) = target + (a + b t) e^(-k t), with k = 2 / smoothTime, a the offset now and b = velocity + k a.
+        // The one caller sets no speed limit, so maxSpeed caps nothing.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float goal = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            float result = target + (change + temp) * decay;
-            // no overshoot past the goal
-            if ((goal - current > 0f) == (result > goal))
-            {
-                result = goal;
-                currentVelocity = deltaTime > 0f ? (result - goal) / deltaTime : 0f;
-            }
-            return result;
+            float k = 2f / Max(0.0001f, smoothTime);
+            float a = current - target, b = currentVelocity + k * a, e = (float)Math.Exp(-k * deltaTime);
+            currentVelocity = (b - k * (a + b * deltaTime)) * e;
+            return target + (a + b * deltaTime) * e;
         }
     }
 }

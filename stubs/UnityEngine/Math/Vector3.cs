@@ -76,24 +76,13 @@ namespace UnityEngine
             float a = Angle(from, to);
             return Dot(axis, Cross(from, to)) < 0f ? -a : a;
         }
+        // Mathf.SmoothDamp's spring on each axis, over this frame's Time.deltaTime.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            float deltaTime = Time.deltaTime;
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float decay = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 goal = target;
-            Vector3 change = current - target;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            Vector3 result = target + (change + temp) * decay;
-            if (Dot(goal - current, result - goal) > 0f)
-            {
-                result = goal;
-                currentVelocity = zero;
-            }
-            return result;
+            float k = 2f / Math.Max(0.0001f, smoothTime), t = Time.deltaTime, e = (float)Math.Exp(-k * t);
+            Vector3 a = current - target, b = currentVelocity + k * a;
+            currentVelocity = (b - k * (a + b * t)) * e;
+            return target + (a + b * t) * e;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);

@@ -46,36 +46,34 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { ColorTint }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
-        private static readonly List<Selectable> s_Selectables = new List<Selectable>();
+        // The enabled selectables, which move navigation picks from.
+        private static readonly List<Selectable> _enabled = new List<Selectable>();
 
-        public static Selectable[] allSelectablesArray { get { s_Selectables.RemoveAll(s => s == null); return s_Selectables.ToArray(); } }
+        private bool _interactable = true;
+        private Navigation _navigation = Navigation.defaultNavigation;
+        private ColorBlock _colors = ColorBlock.defaultColorBlock;
+        // The graphic tinted with the colour of the state.
+        private Graphic _tinted;
+        // Held selection, pointer over it, pointer pressed on it.
+        private bool _selected, _hovered, _pressed;
 
-        private bool m_Interactable = true;
-        private Navigation m_Navigation = Navigation.defaultNavigation;
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        private Transition m_Transition = Transition.ColorTint;
-        private Graphic m_TargetGraphic;
-
-        private bool m_HasSelection, m_PointerInside, m_PointerDown;
-
-        public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public ColorBlock colors { get => m_Colors; set { m_Colors = value; ApplyState(true); } }
-        public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; ApplyState(true); } }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Navigation navigation { get => _navigation; set => _navigation = value; }
+        public ColorBlock colors { get => _colors; set { _colors = value; ApplyState(true); } }
+        public Graphic targetGraphic { get => _tinted; set { _tinted = value; ApplyState(true); } }
+        public Image image => _tinted as Image;
 
         // Turning interactable off drops the selection if this object holds it.
         public bool interactable
         {
-            get => m_Interactable;
+            get => _interactable;
             set
             {
-                if (m_Interactable == value) return;
-                m_Interactable = value;
+                if (_interactable == value) return;
+                _interactable = value;
                 EventSystem es = EventSystem.current;
-                if (!m_Interactable && es != null && es.currentSelectedGameObject == gameObject && !es.alreadySelecting)
+                if (!_interactable && es != null && es.currentSelectedGameObject == gameObject && !es.alreadySelecting)
                     es.SetSelectedGameObject(null);
                 ApplyState(true);
             }
@@ -86,9 +84,9 @@ namespace UnityEngine.UI
             get
             {
                 if (!IsInteractable()) return SelectionState.Disabled;
-                if (m_PointerDown) return SelectionState.Pressed;
-                if (m_HasSelection) return SelectionState.Selected;
-                if (m_PointerInside) return SelectionState.Highlighted;
+                if (_pressed) return SelectionState.Pressed;
+                if (_selected) return SelectionState.Selected;
+                if (_hovered) return SelectionState.Highlighted;
                 return SelectionState.Normal;
             }
         }
@@ -96,7 +94,7 @@ namespace UnityEngine.UI
         // Interactable unless a CanvasGroup above says otherwise.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable) return false;
+            if (!_interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
@@ -112,38 +110,38 @@ namespace UnityEngine.UI
         // The ColorTint transition tints the target graphic's CanvasRenderer.
         private void ApplyState(bool instant)
         {
-            if (m_Transition != Transition.ColorTint || m_TargetGraphic == null) return;
+            if (_tinted == null) return;
             Color c;
             switch (currentSelectionState)
             {
-                case SelectionState.Highlighted: c = m_Colors.highlightedColor; break;
-                case SelectionState.Pressed: c = m_Colors.pressedColor; break;
-                case SelectionState.Selected: c = m_Colors.selectedColor; break;
-                case SelectionState.Disabled: c = m_Colors.disabledColor; break;
-                default: c = m_Colors.normalColor; break;
+                case SelectionState.Highlighted: c = _colors.highlightedColor; break;
+                case SelectionState.Pressed: c = _colors.pressedColor; break;
+                case SelectionState.Selected: c = _colors.selectedColor; break;
+                case SelectionState.Disabled: c = _colors.disabledColor; break;
+                default: c = _colors.normalColor; break;
             }
-            m_TargetGraphic.CrossFadeColor(c * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
+            _tinted.CrossFadeColor(c * _colors.colorMultiplier, instant ? 0f : _colors.fadeDuration, true, true);
         }
 
         protected override void Awake()
         {
             base.Awake();
-            if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
+            if (_tinted == null) _tinted = GetComponent<Graphic>();
         }
 
         protected override void OnEnable()
         {
             base.OnEnable();
-            if (!s_Selectables.Contains(this)) s_Selectables.Add(this);
+            if (!_enabled.Contains(this)) _enabled.Add(this);
             EventSystem es = EventSystem.current;
-            m_HasSelection = es != null && es.currentSelectedGameObject == gameObject;
+            _selected = es != null && es.currentSelectedGameObject == gameObject;
             ApplyState(true);
         }
 
         protected override void OnDisable()
         {
-            s_Selectables.Remove(this);
-            m_HasSelection = m_PointerInside = m_PointerDown = false;
+            _enabled.Remove(this);
+            _selected = _hovered = _pressed = false;
             base.OnDisable();
         }
 
@@ -155,7 +153,8 @@ namespace UnityEngine.UI
             Vector3 from = Centre(this);
             Selectable best = null;
             float bestScore = float.NegativeInfinity;
-            foreach (Selectable sel in allSelectablesArray)
+            _enabled.RemoveAll(s => s == null);
+            foreach (Selectable sel in _enabled)
             {
                 if (sel == this || !sel.IsActive() || !sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
                 Vector3 v = Centre(sel) - from;
@@ -177,8 +176,8 @@ namespace UnityEngine.UI
 
         private Selectable Find(Navigation.Mode axis, Func<Navigation, Selectable> explicitTarget, Vector3 dir)
         {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget(m_Navigation);
-            if ((m_Navigation.mode & axis) != 0) return FindSelectable(transform.rotation * dir);
+            if (_navigation.mode == Navigation.Mode.Explicit) return explicitTarget(_navigation);
+            if ((_navigation.mode & axis) != 0) return FindSelectable(transform.rotation * dir);
             return null;
         }
 
@@ -206,23 +205,23 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
+            if (IsInteractable() && _navigation.mode != Navigation.Mode.None && EventSystem.current != null)
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            m_PointerDown = true;
+            _pressed = true;
             ApplyState(false);
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
-            m_PointerDown = false;
+            _pressed = false;
             ApplyState(false);
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) { m_PointerInside = true; ApplyState(false); }
-        public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; ApplyState(false); }
-        public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; ApplyState(false); }
-        public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; ApplyState(false); }
+        public virtual void OnPointerEnter(PointerEventData eventData) { _hovered = true; ApplyState(false); }
+        public virtual void OnPointerExit(PointerEventData eventData) { _hovered = false; ApplyState(false); }
+        public virtual void OnSelect(BaseEventData eventData) { _selected = true; ApplyState(false); }
+        public virtual void OnDeselect(BaseEventData eventData) { _selected = false; ApplyState(false); }
     }
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
