@@ -246,7 +246,7 @@ public class AudioLogManager : MonoBehaviour
 				if (CurrentAudioLog.DontShowSubtitlesWhilePlaying())
 					DisplaySubtitles(false);
 				else
-					DisplaySubtitles(CurrentTimeSeconds - AudioLog.DELAY_BETWEEN_LINES< CurrentAudioLength/1000);
+					DisplaySubtitles(CurrentTimeSeconds - AudioLog.DELAY_BETWEEN_LINES< CurrentAudioLength/1000f);
 
 
 				if (PrimaryAudioLogController.GetPlaybackState() == PLAYBACK_STATE.STOPPED)

@@ -6,7 +6,7 @@ public class PerformanceLogger : MonoBehaviour
     public static PerformanceLogger Instance;
     public bool UsePerformanceLogger = true;
 
-    private float _sceneLoadingBeginTime;
+    private float _sceneLoadingBeginTime = -1f;
 
     private void OnEnable()
     {
@@ -26,7 +26,9 @@ public class PerformanceLogger : MonoBehaviour
                 _sceneLoadingBeginTime = Time.realtimeSinceStartup;
                 break;
             case PerformanceEventType.SceneLoadingEnd:
-                Debug.Log(string.Format("[Performance] Scene loading took {0:0.00} seconds", Time.realtimeSinceStartup - _sceneLoadingBeginTime));
+                if (_sceneLoadingBeginTime < 0f) { break; }
+                CustomDebug.Log(string.Format("Scene loading took {0:0.00} seconds", Time.realtimeSinceStartup - _sceneLoadingBeginTime), DebugType.Optimization);
+                _sceneLoadingBeginTime = -1f;
                 break;
         }
     }

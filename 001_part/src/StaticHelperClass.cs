@@ -42,9 +42,8 @@ public static class StaticHelperClass
 
     public static int Wrap(int value, int min, int max)
     {
-        int del = min - 1;
         if (value > max) return ((value - min) % (max - min + 1)) + min;
-        if (value < min) return (Modulo(value, (max - min + 1))) + min;
+        if (value < min) return (Modulo(value - min, (max - min + 1))) + min;
         return value;
     }
 

@@ -49,9 +49,9 @@ public class TA_MovingObject_SetIndex : TriggerAction
             Index = MovingObject.Index;
         }
 
-        if (AddOrSetIndex == SetIndexType.Add)
+        if (SetIndex && AddOrSetIndex == SetIndexType.Add)
             Index.AddIndex(Value);
-        else
+        else if (SetIndex)
             Index.SetIndex(Value);
 
         if (MoveObject)

@@ -50,11 +50,11 @@ public class TA_RotateObject : TriggerAction
             Index = RotatingObject.Index;
         }
 
-        if (AddOrSetIndex == SetIndexType.Add)
+        if (SetIndex && AddOrSetIndex == SetIndexType.Add)
         {
             Index.AddIndex(Value);
         }
-        else
+        else if (SetIndex)
         {
             Index.SetIndex(Value);
         }

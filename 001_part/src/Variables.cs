@@ -62,8 +62,7 @@ public class Variables : BaseBehavior, ISavable
         {
             if (WrapInt)
             {
-                Int = Int + (MaxInt - MinInt + 1);
-                Int = ((Int - MinInt) % (MaxInt - MinInt + 1)) + MinInt;
+                Int = StaticHelperClass.Wrap(Int, MinInt, MaxInt);
             }
             else
             {

@@ -9,9 +9,9 @@ public class G16_DesignerVariablesTests : GameTest
         var go = new GameObject("Index");
         var index = go.AddComponent<Index>();
         index.ClampIndex = true;
-        index.MinIndex = 0;
-        index.MaxIndex = 2;
-        index.Value = 2;
+        index.MinIndex = 1;
+        index.MaxIndex = 3;
+        index.Value = 3;
         var action = go.AddComponent<TA_SetIndex>();
         action.Index = index;
         action.Change = TA_SetIndex.ChangeType.Add;
@@ -19,11 +19,11 @@ public class G16_DesignerVariablesTests : GameTest
 
         action.Trigger();
 
-        Assert.Equal(2, index.PreviousValue);
-        Assert.Equal(2, index.Value);
-        action.Value = 1;
+        Assert.Equal(3, index.PreviousValue);
+        Assert.Equal(3, index.Value);
+        action.Value = -4;
         action.Trigger();
-        Assert.Equal(0, index.Value);
+        Assert.Equal(2, index.Value);
     }
 
     [Fact]
@@ -49,7 +49,7 @@ public class G16_DesignerVariablesTests : GameTest
 
         variables.AddInt(1);
         Assert.Equal(1, variables.Int);
-        variables.AddInt(-1);
+        variables.AddInt(-4);
         Assert.Equal(3, variables.Int);
     }
 }

@@ -221,6 +221,8 @@ public class G18_G21_SettingsMenuTests : GameTest
         Assert.Equal("acherus_militant_1_light", settingsLabel.font.name);
         OpenSettings("Language");
 
+        MenuRun.Control<Dropdown>("InterfaceLanguage").value = 3; // German has no interface text yet: English shows
+        Assert.Equal("GERMAN", MenuRun.Control<Dropdown>("InterfaceLanguage").captionText.text);
         MenuRun.Control<Dropdown>("InterfaceLanguage").value = 1;
         MenuRun.Control<Toggle>("DyslexicFont").isOn = true;
 

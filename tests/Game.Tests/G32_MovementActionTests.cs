@@ -193,6 +193,8 @@ public class G32_MovementActionTests : GameTest
     {
         SmoothObjectMover lift = null;
         SmoothObjectRotator gate = null;
+        TA_MovingObject_SetIndex move = null;
+        TA_RotateObject rotate = null;
         var done = Done(out Index arrived);
         EngineHost.Build(() =>
         {
@@ -211,11 +213,11 @@ public class G32_MovementActionTests : GameTest
         });
         var trigger = Trigger("Call", go =>
         {
-            var move = go.AddComponent<TA_MovingObject_SetIndex>();
+            move = go.AddComponent<TA_MovingObject_SetIndex>();
             move.MovingObject = lift;
             move.AddOrSetIndex = TA_MovingObject_SetIndex.SetIndexType.Set;
             move.Value = 1;
-            var rotate = go.AddComponent<TA_RotateObject>();
+            rotate = go.AddComponent<TA_RotateObject>();
             rotate.RotatingObject = gate;
             rotate.AddOrSetIndex = TA_RotateObject.SetIndexType.Set;
             rotate.Value = 1;
@@ -228,6 +230,15 @@ public class G32_MovementActionTests : GameTest
         Near(new Vector3(0, 3, 0), lift.transform.position);
         Assert.Equal(1, arrived.Value);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, 90, 0), gate.transform.rotation) < 1f, "gate at " + gate.transform.eulerAngles);
+
+        // with SetIndex off they leave the index alone and only start the objects towards it
+        move.SetIndex = rotate.SetIndex = false;
+        lift.Index.SetIndex(0);
+        gate.Index.SetIndex(0);
+        trigger.Trigger();
+        EngineHost.RunFrames(150);
+        Near(Vector3.zero, lift.transform.position);
+        Assert.True(Quaternion.Angle(Quaternion.identity, gate.transform.rotation) < 1f, "gate at " + gate.transform.eulerAngles);
     }
 
     [Fact]

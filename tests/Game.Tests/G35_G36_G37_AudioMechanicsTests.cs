@@ -194,7 +194,9 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         EngineHost.RunFrames(70);
         Assert.Equal("Let's hope you are not superstitious.", subtitle.text);
 
-        EngineHost.RunFrames(110);
+        EngineHost.RunFrames(85); // 4.3 s into the 4.5 s voice-over: its last line still shows
+        Assert.True(subtitle.gameObject.activeSelf);
+        EngineHost.RunFrames(25);
         Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
         Assert.Single(logs.VoiceOverQueue);
         EngineHost.RunFrames(220);

@@ -149,18 +149,21 @@ public class G43_G44_G45_Tests : GameTest
     public void G44_PerformanceLoggerTimesSceneLoadingOnlyWhenOn()
     {
         var logger = new GameObject("PerformanceLogger").AddComponent<PerformanceLogger>();
+        CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingEnd); // no Begin: nothing to time
         CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingBegin);
         EngineHost.RunFrames(5);
         CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingEnd);
-        Assert.Single(EngineHost.Log, l => l.StartsWith("[Performance] Scene loading took"));
+        CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingEnd); // no new Begin
+        Assert.Single(EngineHost.Log, l => l.StartsWith("Scene loading took 0.") && l.Contains("[Optimization]"));
 
+        CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingBegin);
         logger.UsePerformanceLogger = false;
         CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingEnd);
         logger.UsePerformanceLogger = true;
         logger.gameObject.SetActive(false);
         Assert.Null(PerformanceLogger.Instance);
         CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingEnd);
-        Assert.Single(EngineHost.Log, l => l.StartsWith("[Performance]"));
+        Assert.Single(EngineHost.Log, l => l.StartsWith("Scene loading took"));
     }
 
     [Fact]

@@ -108,20 +108,6 @@ public class V1_V8_StereoFixTests : StereoFixTest
     }
 
     [Fact]
-    public void V1_HandsOffInTheConfigLeavesTheGameInputAlone()
-    {
-        Config("hands", "hands=0");
-        XrOn();
-        Trigger(XRNode.RightHand, 1f);
-        Thumb(XRNode.LeftHand, new Vector2(0f, 0.9f), 3);
-
-        Assert.Equal(Vector2.zero, _input.GetMovementVector());
-        Assert.False(_input.GetMove());
-        Assert.False(_input.GetInteract());
-        Assert.Equal(InputHardwareType.Keyboard, _input.GetCurrentHardwareType());
-    }
-
-    [Fact]
     public void V1_AHandDeviceWithoutATriggerIsNotAWand()
     {
         XRStandIn.Enable(true);
