@@ -478,6 +478,7 @@ public class Loading_RootManager : BaseBehavior
     #region Subscribed to scene loading events
     private void SceneHasBeenManuallyLoadedWithoutAsync(Scene scene, LoadSceneMode loadSceneMode)
     {
+        SceneManager.sceneLoaded -= SceneHasBeenManuallyLoadedWithoutAsync;
         TeleportAndSnapPlayerToNewScene(scene.name);
     }
 

@@ -208,11 +208,12 @@ public class G25_G26_G28_G29_Tests : GameTest
     }
 
     [Fact]
-    public void G26_HoldingTheMenuButtonSkipsTheCreditsToTheirTrigger()
+    public void G26_HoldingTheMenuButtonSkipsTheCreditsToTheTitleWherePlayStillStartsTheLevel()
     {
-        var menu = StartInFirstLevel();
+        var menu = MenuRun.StartToMainMenu();
         QualitySettings.vSyncCount = 0;
-        GameplayChanger.GoToEndCredits();
+        MenuRun.Click("Extras");
+        MenuRun.Click("Credits");
         MenuRun.RunUntilLoaded(BuildManager.END_CREDITS);
         var credits = UnityEngine.Object.FindObjectOfType<EndCredits>();
         int ended = 0;
@@ -234,6 +235,15 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.Equal(1, ended);
         Assert.Equal(0f, credits.ScrollingCredits.speed);
         Assert.Equal(0, QualitySettings.vSyncCount);
+
+        HoldMenuButton(false, 1);
+        MenuRun.RunUntilLoaded(GameScenes.TitleScene);
+        int fadeIns = EngineHost.Log.Count(l => l.StartsWith("Fading in after loading"));
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+        Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1f, -5f), Player_Manager.Instance.transform.position) < 0.5f);
+        Assert.Equal(fadeIns + 1, EngineHost.Log.Count(l => l.StartsWith("Fading in after loading")));
     }
 
     [Fact]
