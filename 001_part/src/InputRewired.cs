@@ -71,7 +71,7 @@ public class InputRewired : InputBase
 
     public override bool GetSprint()
     {
-        return _playerInput.GetButton(SPRINT);
+        return false;
     }
 
     public override bool DebugModifier()
@@ -95,7 +95,7 @@ public class InputRewired : InputBase
     }
     public override bool GetResetInitialLevelCheckpointDown()
     {
-        return _playerInput.GetButtonDown(RELOAD_INITIAL_LEVEL_CHECKPOINT);
+        return false;
     }
 
     public override bool GetDebugNoClipEnableDown()

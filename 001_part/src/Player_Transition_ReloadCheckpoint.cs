@@ -7,7 +7,7 @@ public class Player_Transition_ReloadCheckpoint : Player_Transition_Base {
     }
 
     protected override bool TransitionConditionsMet() {
-        return _playerInput.GetResetCheckpointDown();
+        return false;
     }
 
     protected override void ActivateTransition() {

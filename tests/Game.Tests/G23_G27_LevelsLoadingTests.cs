@@ -20,6 +20,25 @@ public class G23_G27_LevelsLoadingTests : GameTest
 
     static void BuyFullGame() => SteamApps.SetDlcInstalled(SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID, true);
 
+    // A connection hall just ahead of the player: it preloads the next level.
+    static Loading_ConnectionHallManager Hall(Transform player)
+    {
+        Loading_ConnectionHallManager hall = null;
+        EngineHost.Build(() =>
+        {
+            var go = new GameObject("ConnectionHall");
+            go.transform.position = player.position + new Vector3(0f, -1f, 2f);
+            hall = go.AddComponent<Loading_ConnectionHallManager>();
+            hall.Checkpoint = GameScenes.Child(go, "EntryCheckpoint").AddComponent<Checkpoint>();
+            hall.Checkpoint.SpecificConditions = new List<SaveCondition_Base>();
+            hall.OpenEntryDoorTriggerCall = GameScenes.Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
+            var exit = GameScenes.Child(go, "ExitDoor", new Vector3(0f, 1f, 2f));
+            hall.ExitDoorAnimator = exit.AddComponent<Animator>();
+            hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
+        });
+        return hall;
+    }
+
     // ---- G23: level and puzzle selection ----
 
     // Also keeps issue 5 item 1: without Player_Manager.ToggleLoadingManager handing the root manager to
@@ -116,20 +135,8 @@ public class G23_G27_LevelsLoadingTests : GameTest
         MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
         var player = Player_Manager.Instance.transform;
 
-        Loading_ConnectionHallManager hall = null;
+        var hall = Hall(player);
         int entryOpened = 0;
-        EngineHost.Build(() =>
-        {
-            var go = new GameObject("ConnectionHall");
-            go.transform.position = player.position + new Vector3(0f, -1f, 2f);
-            hall = go.AddComponent<Loading_ConnectionHallManager>();
-            hall.Checkpoint = GameScenes.Child(go, "EntryCheckpoint").AddComponent<Checkpoint>();
-            hall.Checkpoint.SpecificConditions = new List<SaveCondition_Base>();
-            hall.OpenEntryDoorTriggerCall = GameScenes.Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
-            var exit = GameScenes.Child(go, "ExitDoor", new Vector3(0f, 1f, 2f));
-            hall.ExitDoorAnimator = exit.AddComponent<Animator>();
-            hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
-        });
         hall.OpenEntryDoorTriggerCall.OnTriggerActivated += () => entryOpened++;
         Vector3 offset = player.position - hall.transform.position;
         EngineHost.RunFrames(150);
@@ -152,6 +159,32 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.NextSceneFullyActivated, hall._loadingState);
         Assert.True(hall.ExitDoorAnimator.GetBool("OpenDoor"));
         Assert.False(Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING);
+    }
+
+    // G10 with G24: Retry Puzzle in the pause menu while the hall holds the next level preloaded at 90 %.
+    [Fact]
+    public void G10_G24_RetryPuzzleWhileTheHallPreloadsReloadsTheLevelWithThePlayerAtTheAnchor()
+    {
+        MenuRun.StartToMainMenu();
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+        var player = Player_Manager.Instance;
+        var hall = Hall(player.transform);
+        EngineHost.RunFrames(150);
+        Assert.True(Root.SceneLoader.SceneLoaded90Percent);
+        int level = SceneManager.GetActiveScene().handle;
+        player.transform.position = new Vector3(5f, 0.9f, 5f);
+
+        MenuRun.PressMenuButton();
+        MenuRun.Click("RetryPuzzle");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+
+        Assert.False(Loading_RootManager.CurrentlyLoadingManualScene);
+        Assert.NotEqual(level, SceneManager.GetActiveScene().handle);
+        Assert.Equal(GameScenes.Levels[0], ActiveScene);
+        Assert.True(hall == null);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1f, -5f), player.transform.position) < 0.5f);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
     }
 
     // ---- G27: F2T level lock ----

@@ -127,7 +127,7 @@ public class G2_G6_PlayerTests : GameTest
     }
 
     [Fact]
-    public void G3_MoveInputWalksForwardAndSlowWalkHalvesTheSpeed()
+    public void G3_MoveInputWalksForward()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         var body = player.Common.PlayerRigidbody;
@@ -138,17 +138,6 @@ public class G2_G6_PlayerTests : GameTest
         Assert.InRange(body.velocity.z, 6f, 8f);
         Assert.InRange(player.transform.position.z, 0.5f, 1.5f);
         Assert.Equal(0f, player.transform.position.x, 3);
-        Assert.Equal(1f, player.Common.ExternalSpeedMultiplier);
-
-        body.velocity = Vector3.zero;
-        PlayerWorld.Pad.SetButton("Sprint", true);
-        EngineHost.RunFrames(8);
-        Assert.Equal(0.5f, player.Common.ExternalSpeedMultiplier);
-        Assert.InRange(body.velocity.z, 2.5f, 4f);
-
-        PlayerWorld.Pad.SetButton("Sprint", false);
-        EngineHost.RunFrame();
-        Assert.Equal(1f, player.Common.ExternalSpeedMultiplier);
     }
 
     [Fact]

@@ -168,31 +168,4 @@ public class G9_G15_DeathCheckpointTests : GameTest
         Assert.Equal(0f, player.transform.position.x, 2);
         Assert.Equal(0.9f, player.transform.position.y, 2);
     }
-
-    [Fact]
-    public void G10_TheCheckpointKeyRespawnsAndTheLevelKeyReloadsTheLevel()
-    {
-        Index index = null;
-        Loading_RootManager root = null;
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-        {
-            Hall(out index);
-            root = new GameObject("Loading_RootManager").AddComponent<Loading_RootManager>();
-            root.CurrentBuildType = GameSaveManager.BuildType.Full;
-            root.ReadOnlyScenes_Full = new List<string>(GameScenes.Levels);
-        });
-        player.transform.position = new Vector3(5f, 0.9f, 5f);
-        EngineHost.RunFrame();
-
-        PlayerWorld.Press("ResetCheckpoint");
-        Assert.IsType<Player_State_Respawn>(player.CurrentState);
-        var states = RunUntilRespawned(player, 20);
-        Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
-        Assert.Equal(0f, player.transform.position.x, 2);
-
-        PlayerWorld.Press("ResetInitialLevelCheckpoint");
-        Assert.True(Loading_RootManager.CurrentlyLoadingManualScene);
-        EngineHost.RunFrame();
-        Assert.IsType<Player_State_Useless>(player.CurrentState);
-    }
 }
