@@ -6,8 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // The player's rig from the host's builder (GameScenes.BuildPlayerRig) on a floor, lit from above unless asked
-// otherwise (a dark floor makes the player sink at once). Used by the player tests. The physics stand-in has no
-// collision response, so a walking player (gravity on while moving) sinks into the floor: walks are kept short.
+// otherwise (a dark floor makes the player sink at once). Used by the player tests.
 static class PlayerWorld
 {
     public static Player Pad => ReInput.players.GetPlayer(0);
@@ -129,7 +128,7 @@ public class G2_G6_PlayerTests : GameTest
     [Fact]
     public void G3_MoveInputWalksForwardAndSlowWalkHalvesTheSpeed()
     {
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => PlayerWorld.Floor(new Vector3(0f, 1.5f, 3.5f), 1f, "Wall").transform.localScale = new Vector3(4f, 2f, 1f));
         var body = player.Common.PlayerRigidbody;
 
         PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
@@ -149,6 +148,12 @@ public class G2_G6_PlayerTests : GameTest
         PlayerWorld.Pad.SetButton("Sprint", false);
         EngineHost.RunFrame();
         Assert.Equal(1f, player.Common.ExternalSpeedMultiplier);
+
+        // on along the floor until the wall's face at z 3 stops the body
+        EngineHost.RunFrames(40);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+        Assert.Equal(0.9f, player.transform.position.y, 3);
+        Assert.Equal(2.7f, player.transform.position.z, 3);
     }
 
     [Fact]
@@ -195,6 +200,8 @@ public class G2_G6_PlayerTests : GameTest
         Assert.True(impact > 3f);
         Assert.IsType<Player_State_Standard>(player.CurrentState);
         Assert.Equal(1, jumps);
+        EngineHost.RunFrames(30);
+        Assert.Equal(0.9f, player.transform.position.y, 3); // stays on the floor
     }
 
     [Fact]
@@ -330,6 +337,9 @@ public class G2_G6_PlayerTests : GameTest
         Assert.Null(player.transform.parent);
         Assert.False(player.Common.IsGrounded);
         Assert.Null(player.Common.MovingObjectPlayerIsGroundedTo);
+        EngineHost.RunFrames(40);
+        Assert.Equal(0.9f, player.transform.position.y, 3); // down on the floor
+        Assert.True(player.Common.IsGrounded);
     }
 
     [Fact]
@@ -340,7 +350,7 @@ public class G2_G6_PlayerTests : GameTest
 
         Assert.False(player.Common.IsGrounded);
         Assert.IsType<Player_State_Airborne>(player.CurrentState);
-        Assert.True(player.Common.PlayerRigidbody.velocity.y < 0f);
+        Assert.Equal(1.9f, player.transform.position.y, 3); // its collider still bears the body
     }
 
     [Fact]

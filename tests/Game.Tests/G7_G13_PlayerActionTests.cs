@@ -79,7 +79,7 @@ public class G7_G13_PlayerActionTests : GameTest
         go.transform.position = position;
         var box = go.AddComponent<BoxCollider>();
         box.size = new Vector3(0.5f, 0.5f, 0.5f);
-        go.AddComponent<Rigidbody>().isKinematic = true; // resting on its shelf
+        go.AddComponent<Rigidbody>();
         var portable = go.AddComponent<T>();
         portable.Collider = box;
         portable.CarryAnchor = new GameObject("CarryAnchor").transform;
@@ -119,6 +119,8 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.Same(shelf, portable.transform.parent);
         Assert.False(body.isKinematic);
         Assert.True(body.useGravity);
+        EngineHost.RunFrames(40);
+        Assert.Equal(0.25f, portable.transform.position.y, 3); // fallen onto the floor
     }
 
     [Fact]
@@ -192,6 +194,9 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.Equal(1, vaultsDone);
         Assert.IsType<Player_State_Standard>(player.CurrentState);
         Assert.False(player.Common.PlayerRigidbody.isKinematic);
+        EngineHost.RunFrames(40); // the stand-in's animation lifts nothing: down along the ledge's face to the floor
+        Assert.Equal(0.9f, player.transform.position.y, 3);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
     }
 
     [Fact]

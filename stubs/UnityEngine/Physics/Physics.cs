@@ -240,7 +240,38 @@ namespace UnityEngine
         {
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
                 if (rb != null && rb.gameObject.activeInHierarchy) rb.Step(step);
+            KeepOut();
             UpdateContacts();
+        }
+
+        // After the bodies have moved, a non-kinematic body is put back out of every solid collider it went into, along
+        // the axis that MakeCollision picks, to touching (a hair inside, so that it stays a contact). It loses its velocity
+        // into a collider it was already touching; one it has just hit leaves it this step, so the game reads the speed
+        // a body landed with.
+        static void KeepOut()
+        {
+            HashSet<Pair> touching = new HashSet<Pair>(_contacts, new PairEq());
+            List<Collider> solid = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+                if (c.IsLive && !c.isTrigger) solid.Add(c);
+            foreach (Collider own in solid)
+            {
+                Rigidbody rb = own.attachedRigidbody;
+                if (rb == null || rb.isKinematic || !rb.detectCollisions) continue;
+                foreach (Collider other in solid)
+                {
+                    Rigidbody orb = other.attachedRigidbody;
+                    if (ReferenceEquals(orb, rb) || (orb != null && !orb.detectCollisions) || IsIgnored(own, other)) continue;
+                    Bounds a = own.bounds, b = other.bounds;
+                    if (!BoxesTouch(a.min, a.max, b.min, b.max)) continue;
+                    ContactPoint contact = MakeCollision(own, other, true)._contacts[0];
+                    Vector3 n = contact.normal;
+                    float depth = Vector3.Dot(n, contact.point - (Vector3.Dot(n, Vector3.one) > 0f ? a.min : a.max)) - 1e-4f;
+                    if (depth > 0f) rb.transform.position += n * depth;
+                    if (touching.Contains(new Pair { A = own, B = other }) || touching.Contains(new Pair { A = other, B = own }))
+                        rb.velocity -= n * Mathf.Min(0f, Vector3.Dot(rb.velocity, n));
+                }
+            }
         }
 
         static void UpdateContacts()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody and its enums (Unity engine): integrates forces, gravity and velocity into the transform; no collision response.
+// Stand-in for UnityEngine.Rigidbody and its enums (Unity engine): integrates forces, gravity and velocity into the transform; Physics keeps a non-kinematic body out of solid colliders.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
