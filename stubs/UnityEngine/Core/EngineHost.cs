@@ -42,10 +42,12 @@ namespace UnityEngine
         public static void Build(Action build)
         {
             var existing = new HashSet<GameObject>(gameObjects);
+            var had = new HashSet<Component>(components);
             suspend++;
             try { build(); }
             finally { suspend--; }
             foreach (var g in gameObjects.ToArray()) if (!existing.Contains(g)) Refresh(g);
+            foreach (var c in components.ToArray()) if (!had.Contains(c)) Refresh(c.go, c); // also those added to older objects
         }
 
         static EngineHost() { Reset(); }
