@@ -209,9 +209,9 @@ public class V1_V8_StereoFixTests : StereoFixTest
         EngineHost.RunFrame();
 
         Assert.False(StereoCamera.IsMultiPass(camera));
-        Assert.All(targets, t => Assert.Equal(StereoTargetEyeMask.Both, t));
-        Assert.All(keep, Assert.False);
-        Assert.All(cull, Assert.True);
+        Assert.Equal(new[] { StereoTargetEyeMask.Both }, targets); // one render for both eyes
+        Assert.Equal(new[] { false }, keep);
+        Assert.Equal(new[] { true }, cull);
     }
 
     [Fact]

@@ -21,7 +21,8 @@ namespace UnityEngine
         internal void RenderLoop()
         {
             if (!EngineHost.Live(this)) return;
-            if (stereoEnabled)
+            // A multi-pass stereo camera renders once per eye; a single-pass one once for both, no eye active.
+            if (stereoEnabled && XR.XRSettings.stereoRenderingMode == XR.XRSettings.StereoRenderingMode.MultiPass)
             {
                 stereoActiveEye = MonoOrStereoscopicEye.Left; RenderEye();
                 stereoActiveEye = MonoOrStereoscopicEye.Right; RenderEye();
