@@ -186,7 +186,9 @@ public static class GameScenes
         var capsule = player.AddComponent<CapsuleCollider>();
         capsule.height = 1.8f;
         capsule.radius = 0.3f;
-        player.AddComponent<Savable_Player>();
+        // the player's save data container comes with the prefab, made in the editor
+        var container = player.AddComponent<SaveStateContainer>();
+        container.InitializeSaveDataContainer(player.AddComponent<Savable_Player>());
         // The player's states, as on the prefab ([RequireComponent] alone would take StandardWithoutJumping for Standard).
         foreach (var state in new[] { typeof(Player_State_Airborne), typeof(Player_State_CarryingObject), typeof(Player_State_Vaulting),
                      typeof(Player_State_Respawn), typeof(Player_State_ShadowSinking), typeof(Player_State_NoClip), typeof(Player_State_StopAndLook),
@@ -267,6 +269,9 @@ public static class GameScenes
         Child(player, "SteamManager").AddComponent<SteamManager>();
         Child(player, "SteamAchievementManager").AddComponent<SteamAchievementManager>();
         Child(player, "InputAccessor").AddComponent<InputAccessor>();
+        // player 0's keyboard maps, one per layout the controls menu offers (QWERTY, AZERTY, DVORAK)
+        for (int layout = 0; layout < 3; layout++)
+            Rewired.ReInput.players.GetPlayer(0).controllers.maps.AddMap(new Rewired.ControllerMap(Rewired.ControllerType.Keyboard, 0, 0, layout));
         Child(player, "PlayerFadeInManager").AddComponent<PlayerFadeInManager>();
         Child(player, "CameraVolumeManager").AddComponent<CameraVolumeManager>();
         Child(player, "EventLogManager").AddComponent<EventLogManager>();
@@ -278,12 +283,16 @@ public static class GameScenes
         audio.RespawnEvent = "event:/Character/Respawn";
         audio.ShadowSinkingEvent = "event:/Character/ShadowSinking";
         audio.PlayerFallEvent = "event:/Character/Fall";
+        audio.gameObject.AddComponent<SurfaceChecker>();
         var logs = Child(player, "AudioLogManager");
         logs.AddComponent<AudioLogManager>().PrimaryAudioLogController = logs.AddComponent<AudioLogController>();
         var music = Child(player, "MusicManager").AddComponent<MusicManager>();
         music.LowpassEventString = "snapshot:/PauseMenuLowpass";
         var vibration = Child(player, "VibrationManager");
-        vibration.AddComponent<VibrationManager>().MyController = vibration.AddComponent<XboxVibration>();
+        var xbox = vibration.AddComponent<XboxVibration>();
+        vibration.AddComponent<VibrationManager>().MyController = xbox;
+        xbox.SinkingVibrationCurve = Curve(0f, 0f, 1f, 1f);
+        xbox.PhotonConnetorVibrationCurve = Curve(0f, 0f, 1f, 0.5f);
         var hud = UIObject("HUD", player.transform, typeof(Canvas));
         var gui = hud.AddComponent<GameplayGUIManager>();
         var crosshair = UIObject("Crosshair", hud.transform, typeof(Image), typeof(Animator));
@@ -294,6 +303,7 @@ public static class GameScenes
         var debug = Child(player, "Debug");
         Child(debug, "Graphy").AddComponent<Tayx.Graphy.GraphyManager>().gameObject.SetActive(false);
         Child(debug, "PerformanceLogger").AddComponent<PerformanceLogger>().gameObject.SetActive(false);
+        Child(debug, "RemoteTriggerActivator").AddComponent<RemoteTriggerActivator>();
         return player;
     }
 

@@ -11,8 +11,6 @@ public class Savable_Player : MonoBehaviour, ISavable
     private void OnEnable()
     {
         MySaveStateContainer = GetComponent<SaveStateContainer>();
-        if (MySaveStateContainer == null) { MySaveStateContainer = gameObject.AddComponent<SaveStateContainer>(); }
-        if (MySaveStateContainer.MySaveData == null) { MySaveStateContainer.InitializeSaveDataContainer(this); }
     }
 
     public void SetCurrentCheckpoint(Checkpoint checkpoint)

@@ -184,9 +184,8 @@ public class G18_G21_SettingsMenuTests : GameTest
     [Fact]
     public void G20_ControlsChangeLookSettingsVibrationAndKeyboardMap()
     {
-        var maps = ReInput.players.GetPlayer(0).controllers.maps;
-        for (int layout = 0; layout < 3; layout++) maps.AddMap(new ControllerMap(ControllerType.Keyboard, 0, 0, layout));
         MenuRun.StartToMainMenu();
+        var maps = ReInput.players.GetPlayer(0).controllers.maps;
         OpenSettings("Controls");
         var look = Player_Manager.Instance.Common.PlayerLookSettings;
 

@@ -367,5 +367,6 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.Equal("True", GameplayChanger.DisableShadowSinking());
         Assert.True(ShadowFinder.SHADOW_SINKING_DISABLED);
         Assert.Equal("0", GameplayChanger.ClearAllSaveData());
+        Assert.Equal("True", DebugChanger.RemoteTrigger());
     }
 }

@@ -175,6 +175,14 @@ public class G38_G39_G40_Tests : GameTest
         pad.VibrationCalls.Clear();
         EngineHost.RunFrames(120); // falls to the floor from 12 m and lands hard
         Assert.Contains(pad.VibrationCalls, c => c.Motor == 0 && c.Level > 0f && c.Duration > 0f);
+
+        pad.VibrationCalls.Clear();
+        vibration.PhotonConnectorVibration(1f, 1f);
+        Assert.Equal(new[] { (0, 0.25f), (1, 0.25f) }, pad.VibrationCalls.Select(c => (c.Motor, c.Level)));
+        GameObject.Find("Lamp").SetActive(false); // the floor goes dark: the player sinks, the pad rumbles more and more
+        pad.VibrationCalls.Clear();
+        EngineHost.RunFrames(30);
+        Assert.True(pad.VibrationCalls.Last(c => c.Motor == 0).Level > pad.VibrationCalls.First(c => c.Motor == 0).Level);
     }
 
     [Fact]
@@ -200,11 +208,7 @@ public class G38_G39_G40_Tests : GameTest
     [Fact]
     public void G38_JumpAndLandingSoundsCarryTheSurfaceAndImpact()
     {
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: p =>
-        {
-            GameObject.Find("Floor").AddComponent<Surface>().MySurface = Surface.SurfaceType.Metal;
-            p.GetComponentInChildren<CharacterAudio>().gameObject.AddComponent<SurfaceChecker>();
-        });
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => GameObject.Find("Floor").AddComponent<Surface>().MySurface = Surface.SurfaceType.Metal);
         EngineHost.RunFrames(10);
         Assert.Equal((int)Surface.SurfaceType.Metal, SurfaceChecker.SURFACE_INDEX);
         RuntimeManager.Instances.Clear();
