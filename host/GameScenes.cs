@@ -373,7 +373,10 @@ public static class GameScenes
         var extras = UIObject("ExtrasMenu", root.transform);
         menu.ExtrasMenu = extras;
         menu.CreditsButton = MakeButton("Credits", extras.transform, menu, nameof(MenuManager.OpenEndCredits));
-        menu.AudioPlayerButton = MakeButton("AudioPlayer", extras.transform);
+        menu.SoundTest = BuildSoundTest(root.transform);
+        menu.AudioPlayerButton = MakeButton("AudioPlayer", extras.transform, menu.SoundTest.GetComponent<SoundTestManager>(), nameof(SoundTestManager.ToggleGameObject));
+        var commentary = MakeToggle("DeveloperCommentary", extras.transform);
+        commentary.gameObject.AddComponent<DeveloperCommentaryManager>().DeveloperCommentaryToggler = commentary;
         MakeButton("ClearAllSaveData", extras.transform, menu, nameof(MenuManager.ClearAllSaveData));
 
         // Level selection: opened (and first woken) from the main menu.
@@ -393,6 +396,7 @@ public static class GameScenes
         var snapper = puzzles.AddComponent<RectScrollSnapper>();
         snapper.ScrollRect = chooser.PuzzleChooserScrollRect;
         snapper.ContentPanel = (RectTransform)content.transform;
+        snapper.ScrollParentToAddUISelectorsTo = content;
         chooser.RectScrollSnapper = snapper;
 
         BuildDebugMenu(root.transform, menu);
@@ -513,6 +517,29 @@ public static class GameScenes
         l.SubtitleToggler = MakeToggle("Subtitles", go.transform);
         l.DyslexicToggler = MakeToggle("DyslexicFont", go.transform);
         MakeButton("RestoreLanguage", go.transform, menu, nameof(MenuManager.RestoreLanguageSettings));
+        return go;
+    }
+
+    // Extras -> Audio player: the unlocked voice-overs and music, its buttons calling SoundTestManager's handlers.
+    static GameObject BuildSoundTest(Transform parent)
+    {
+        var go = UIObject("SoundTest", parent);
+        go.SetActive(false);
+        var s = go.AddComponent<SoundTestManager>();
+        s.VoiceOverPath = UIObject("VoiceOverPath", go.transform, typeof(Text)).GetComponent<Text>();
+        s.VoiceOverCount = UIObject("VoiceOverCount", go.transform, typeof(Text)).GetComponent<Text>();
+        s.MusicPath = UIObject("MusicPath", go.transform, typeof(Text)).GetComponent<Text>();
+        s.MusicCount = UIObject("MusicCount", go.transform, typeof(Text)).GetComponent<Text>();
+        s.TransparentBackground = UIObject("TransparentBackground", parent, typeof(Image));
+        s.TransparentBackground.SetActive(false);
+        MakeButton("PreviousVoiceOver", go.transform, s, nameof(SoundTestManager.ChangeVoiceOver), -1);
+        MakeButton("NextVoiceOver", go.transform, s, nameof(SoundTestManager.ChangeVoiceOver), 1);
+        MakeButton("PlayVoiceOver", go.transform, s, nameof(SoundTestManager.PlayVoiceOver));
+        MakeButton("StopVoiceOver", go.transform, s, nameof(SoundTestManager.StopVoiceOver));
+        MakeButton("PreviousMusic", go.transform, s, nameof(SoundTestManager.ChangeMusic), -1);
+        MakeButton("NextMusic", go.transform, s, nameof(SoundTestManager.ChangeMusic), 1);
+        MakeButton("PlayMusic", go.transform, s, nameof(SoundTestManager.PlayMusic));
+        MakeButton("StopMusic", go.transform, s, nameof(SoundTestManager.StopMusic));
         return go;
     }
 

@@ -35,6 +35,14 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.Equal(MenuManager.MenuType.PuzzleSelectTopMenu, menu.CurrentMenu);
         Assert.Equal(new[] { "1", "2", "3", "4" }, items.Select(i => i.Text.text));
         Assert.Equal(new[] { Color.white, Color.white, Color.grey, Color.grey }, items.Select(i => i.Image.color));
+        // G22: the list scrolls to the item selected by keyboard or pad
+        var content = (RectTransform)items[0].transform.parent;
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(items[3].gameObject);
+        PlayerWorld.Pad.SetAxis("MoveVertical", -1f);
+        EngineHost.RunFrame();
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        Assert.Same(items[3].transform, menu.PuzzleSelectionMenu.GetComponent<RectScrollSnapper>().CurrentlySelectedRect);
+        Assert.Equal(new Vector2(42f, -400f), content.anchoredPosition); // the item's place (the content's own, unlaid) plus the offset
 
         MenuRun.Click("PuzzleChooserItem_2"); // locked: nothing happens
         EngineHost.RunFrames(100);

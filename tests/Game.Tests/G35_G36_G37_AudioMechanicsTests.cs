@@ -271,16 +271,8 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
 
     static string Path(FMOD.Studio.EventInstance i) { i.getDescription(out var d); d.getPath(out string p); return p; }
 
-    static T Menu<T>(Player_Manager player) where T : SoundTestManager
+    static void UnlockSounds(Player_Manager player)
     {
-        T menu = null;
-        EngineHost.Build(() =>
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            menu = go.AddComponent<T>();
-            GameScenes.Wire(menu, go.transform);
-        });
         var progress = player.Common.MenuManager.GameSaveManager.ProgressData;
         progress.VoiceOversUnlocked.Clear();
         progress.VoiceOversUnlocked.AddRange(new[] { CatLadder, FluffBall });
@@ -288,30 +280,35 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         progress.MusicUnlocked.Add("event:/Music/Theme");
         FMODUnity.RuntimeManager.RegisterEvent(CatLadder, 4000, FMOD.Studio.USER_PROPERTY.FromString("Name", "Cat under a ladder"));
         FMODUnity.RuntimeManager.RegisterEvent(FluffBall, 4000);
-        return menu;
     }
 
     [Fact]
     public void G37_SoundTestMenuListsUnlockedSoundsAndPlaysThem()
     {
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        var menu = Menu<SoundTestManager>(player);
-        menu.gameObject.SetActive(true);
+        MenuRun.StartToMainMenu();
+        var player = Player_Manager.Instance;
+        UnlockSounds(player);
+        MenuRun.Click("Extras");
+        MenuRun.Click("AudioPlayer");
+        var menu = player.Common.MenuManager.SoundTest.GetComponent<SoundTestManager>();
+        Assert.True(menu.gameObject.activeSelf);
         Assert.Equal("CAT UNDER A LADDER", menu.VoiceOverPath.text);
         Assert.Equal("(1 / 2)", menu.VoiceOverCount.text);
         Assert.Equal("EVENT:/MUSIC/THEME*", menu.MusicPath.text);
         Assert.True(menu.TransparentBackground.activeSelf);
 
-        menu.ChangeVoiceOver(5);
+        MenuRun.Click("NextVoiceOver");
+        MenuRun.Click("NextVoiceOver");
         Assert.Equal((FluffBall + "*").ToUpper(), menu.VoiceOverPath.text);
         Assert.Equal("(2 / 2)", menu.VoiceOverCount.text);
-        menu.PlayVoiceOver();
-        menu.PlayMusic();
+        MenuRun.Click("PlayVoiceOver");
+        MenuRun.Click("PlayMusic");
         EngineHost.RunFrames(5);
         Assert.Equal(FluffBall, player.Common.AudioLogManager.CurrentAudioLog.Name);
         Assert.Equal("event:/Music/Theme", player.Common.MusicManager.CurrentMusic);
 
-        menu.gameObject.SetActive(false);
+        MenuRun.Click("AudioPlayer");
+        Assert.False(menu.gameObject.activeSelf);
         Assert.Equal(AudioLogManager.PlayingStatus.Stopped, player.Common.AudioLogManager.CurrentPlayStatus);
         Assert.False(menu.TransparentBackground.activeSelf);
 
@@ -324,7 +321,15 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
     public void G37_JukeboxTesterPlaysPausesAndTimesByKeyboard()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        var tester = Menu<AudioLogPlaybackJukeBoxTester>(player);
+        AudioLogPlaybackJukeBoxTester tester = null;
+        EngineHost.Build(() =>
+        {
+            var go = new GameObject("Tester");
+            go.SetActive(false);
+            tester = go.AddComponent<AudioLogPlaybackJukeBoxTester>();
+            GameScenes.Wire(tester, go.transform);
+        });
+        UnlockSounds(player);
         tester.gameObject.SetActive(true);
         EngineHost.RunFrame();
         Assert.Equal(CatLadder.ToUpper(), tester.VoiceOverPath.text);

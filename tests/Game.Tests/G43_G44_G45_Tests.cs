@@ -293,25 +293,25 @@ public class G43_G44_G45_Tests : GameTest
     [Fact]
     public void G45_DeveloperCommentaryToggleShowsTheCommentariesAndTheirParent()
     {
+        var menu = MenuRun.StartToMainMenu();
         TA_PlayDeveloperCommentary commentary = null;
-        DeveloperCommentaryManager manager = null;
-        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
+        EngineHost.Build(() =>
         {
             commentary = new GameObject("Commentary").AddComponent<TA_PlayDeveloperCommentary>();
             commentary.MyAnimator = new GameObject("Speaker").AddComponent<Animator>();
-            manager = new GameObject("DevCommentary").AddComponent<DeveloperCommentaryManager>();
-            manager.DeveloperCommentaryToggler = new GameObject("Toggle").AddComponent<UnityEngine.UI.Toggle>();
         });
-        var parent = player.Common.MenuManager.DeveloperCommentaryParent;
+        var parent = menu.DeveloperCommentaryParent;
+        MenuRun.Click("Extras");
         Assert.False(commentary.gameObject.activeSelf);
-        manager.DeveloperCommentaryToggler.isOn = true;
+        var toggle = MenuRun.Control<UnityEngine.UI.Toggle>("DeveloperCommentary");
+        toggle.isOn = true;
         Assert.True(DeveloperCommentaryManager.DeveloperCommentaryEnabled);
         Assert.True(commentary.gameObject.activeSelf);
         Assert.True(commentary.MyAnimator.gameObject.activeSelf);
         Assert.True(parent.activeSelf);
-        Assert.Equal(1f, player.Common.MenuManager.GameSaveManager.SettingsData.DeveloperCommentaryVolume);
+        Assert.Equal(1f, menu.GameSaveManager.SettingsData.DeveloperCommentaryVolume);
 
-        manager.DeveloperCommentaryToggler.isOn = false;
+        toggle.isOn = false;
         Assert.False(commentary.gameObject.activeSelf);
         Assert.False(parent.activeSelf);
     }
