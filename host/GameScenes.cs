@@ -121,25 +121,45 @@ public static class GameScenes
         new GameObject("TitleScreenManager").AddComponent<TitleScreenManager>();
     }
 
-    // Every level of the sequence: a lit floor, the anchor the player is placed at, with its checkpoint.
+    // Every level of the sequence: a lit floor, the anchor the player is placed at, with its checkpoint, and ahead of it,
+    // farther than the hall's BeginLoadingNextSceneDistance, the level's end: the connection hall to the next level
+    // (in level 3 behind the F2T gate), or in the last level a trigger that loads the credits.
     public static void BuildLevelScene(Scene scene)
     {
-        Floor("Floor", Vector3.zero, 30f);
-        // the scene's save manager, as the editor bakes it (this level has no savables of its own)
+        Floor("Floor", new Vector3(0f, 0f, 10f), 50f);
+        // the scene's save manager; its list of the savables' containers is left empty (nothing here is reloaded on a respawn)
         new GameObject("SaveManager").AddComponent<SaveManager>().MySaveDataContainers = new List<SaveStateContainer>();
 
-        var lightGo = new GameObject("Light");
-        lightGo.transform.position = new Vector3(0f, 8f, 0f);
-        var light = lightGo.AddComponent<Light>();
-        light.type = LightType.Point;
-        light.range = 40f;
-        light.shadows = LightShadows.None;
-        lightGo.AddComponent<LightCollider>();
+        PointLight(new GameObject("Light"), new Vector3(0f, 8f, 0f), 40f);
 
         var anchor = new GameObject("Loading_ConnectionHallAnchor");
         anchor.transform.position = new Vector3(0f, 1f, -5f);
         anchor.AddComponent<Loading_ConnectionHallAnchor>().MyParticleSpawnerBoxes = new List<ParticleSpawnerBox>();
-        var cp = Child(anchor, "Checkpoint");
+        MakeCheckpoint(anchor);
+
+        var end = new Vector3(0f, 1f, 25f);
+        if (scene.name == Levels[Levels.Length - 1])
+        {
+            PlayerTriggerBox("LoadCredits", null, end).AddComponent<TA_LoadCredits>();
+            return;
+        }
+        if (scene.name.Contains(F2TManager.F2T_END_LEVEL)) BuildF2TGate(new Vector3(0f, 0f, 15f));
+        BuildConnectionHall(end);
+    }
+
+    static void PointLight(GameObject go, Vector3 localPosition, float range)
+    {
+        go.transform.localPosition = localPosition;
+        var light = go.AddComponent<Light>();
+        light.type = LightType.Point;
+        light.range = range;
+        light.shadows = LightShadows.None;
+        go.AddComponent<LightCollider>();
+    }
+
+    static Checkpoint MakeCheckpoint(GameObject parent)
+    {
+        var cp = Child(parent, "Checkpoint");
         cp.tag = LayerManager.CHECKPOINT_TAG;
         cp.layer = LayerMask.NameToLayer(LayerManager.CHECKPOINT_LAYER);
         var box = cp.AddComponent<BoxCollider>();
@@ -147,6 +167,57 @@ public static class GameScenes
         box.size = new Vector3(3f, 3f, 3f);
         var checkpoint = cp.AddComponent<Checkpoint>();
         checkpoint.SpecificConditions = new List<SaveCondition_Base>();
+        return checkpoint;
+    }
+
+    // The connection hall: its entry checkpoint at its root, the doors' trigger calls and the exit door's animator, a floor
+    // of its own (it carries the player over to the next level's anchor), and inside it the trigger that activates the next level.
+    static void BuildConnectionHall(Vector3 position)
+    {
+        var go = new GameObject("Loading_ConnectionHall");
+        go.transform.position = position;
+        var hall = go.AddComponent<Loading_ConnectionHallManager>();
+        hall.Checkpoint = MakeCheckpoint(go);
+        hall.OpenEntryDoorTriggerCall = Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
+        var exit = Child(go, "ExitDoor", new Vector3(0f, 0f, 8f));
+        hall.ExitDoorAnimator = exit.AddComponent<Animator>();
+        hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
+        Child(go, "HallFloor", new Vector3(0f, -1.5f, 4f)).AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 12f);
+        PointLight(Child(go, "HallLight"), new Vector3(0f, 3f, 4f), 10f);
+        var activate = PlayerTriggerBox("ActivateNextScene", go, new Vector3(0f, 0f, 4f)).AddComponent<TA_UnityEvent>();
+        activate.MyEvent = new UnityEngine.Events.UnityEvent();
+        activate.MyEvent.AddPersistentListener(hall, nameof(Loading_ConnectionHallManager.InitializeActivationOfNextScene));
+    }
+
+    // Level 3's F2T gate: a solid wall with the unlock text, taken away by the trigger F2TManager calls once the purchase is confirmed.
+    static void BuildF2TGate(Vector3 position)
+    {
+        var go = new GameObject("F2TGate");
+        go.transform.position = position;
+        var f2t = go.AddComponent<F2TManager>();
+        var gate = Child(go, "Gate", new Vector3(0f, 2f, 0f));
+        gate.AddComponent<BoxCollider>().size = new Vector3(50f, 4f, 0.5f);
+        f2t.UnlockText = Child(gate, "UnlockText", new Vector3(0f, 0f, -0.3f)).AddComponent<TextMeshPro>();
+        var open = Child(go, "OpenGate");
+        open.AddComponent<TA_SetGameObjects>().ObjectsToDeactivate.Add(gate);
+        f2t.TriggerToCallWhenPurchaseConfirmed = open.AddComponent<TriggerCall>();
+    }
+
+    // A trigger box whose actions run once, when the player walks in.
+    static GameObject PlayerTriggerBox(string name, GameObject parent, Vector3 localPosition)
+    {
+        var go = new GameObject(name);
+        go.layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = localPosition;
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(4f, 3f, 1f);
+        var trigger = go.AddComponent<TriggerCollider>();
+        trigger.UseTag = true;
+        trigger.Tag = LayerManager.PLAYER_TAG;
+        trigger.OneShot = true;
+        return go;
     }
 
     public static void BuildEndCreditsScene(Scene scene)

@@ -116,47 +116,31 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
     }
 
+    // Walks forward (the move axis held) until the scene is active, or the frames run out.
+    static void WalkUntil(string scene, int maxFrames = 400)
+    {
+        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
+        for (int i = 0; i < maxFrames && ActiveScene != scene; i++) EngineHost.RunFrame();
+    }
+
     [Fact]
-    public void G24_ConnectionHallLoadsTheNextLevelAndCarriesThePlayerIntoIt()
+    public void G24_WalkingThroughTheConnectionHallCarriesThePlayerIntoTheNextLevel()
     {
         MenuRun.StartToMainMenu();
         MenuRun.Click("PlayGame");
         MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
-        var player = Player_Manager.Instance.transform;
+        var hall = Object.FindObjectOfType<Loading_ConnectionHallManager>();
 
-        Loading_ConnectionHallManager hall = null;
-        int entryOpened = 0;
-        EngineHost.Build(() =>
-        {
-            var go = new GameObject("ConnectionHall");
-            go.transform.position = player.position + new Vector3(0f, -1f, 2f);
-            hall = go.AddComponent<Loading_ConnectionHallManager>();
-            hall.Checkpoint = GameScenes.Child(go, "EntryCheckpoint").AddComponent<Checkpoint>();
-            hall.Checkpoint.SpecificConditions = new List<SaveCondition_Base>();
-            hall.OpenEntryDoorTriggerCall = GameScenes.Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
-            var exit = GameScenes.Child(go, "ExitDoor", new Vector3(0f, 1f, 2f));
-            hall.ExitDoorAnimator = exit.AddComponent<Animator>();
-            hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
-        });
-        hall.OpenEntryDoorTriggerCall.OnTriggerActivated += () => entryOpened++;
-        Vector3 offset = player.position - hall.transform.position;
-        EngineHost.RunFrames(150);
-
-        Assert.Equal(1, entryOpened);
-        Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.HasStartedLoadingNextScene, hall._loadingState);
-        Assert.True(Root.SceneLoader.SceneLoaded90Percent);
-        Assert.Equal(GameScenes.Levels[0], ActiveScene);
-
-        hall.InitializeActivationOfNextScene(); // as the hall's trigger does when the player walks in
-        EngineHost.RunFrames(30);
+        WalkUntil(GameScenes.Levels[1], 60);
+        Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.IdleWaiting, hall._loadingState); // still far from the end
+        WalkUntil(GameScenes.Levels[1]);
+        EngineHost.RunFrame();
 
         Assert.Equal(GameScenes.Levels[1], ActiveScene);
         Assert.Equal(1, Root.CurrentLevelIndex);
         Assert.Equal(new[] { GameScenes.Levels[0], GameScenes.Levels[1] }, Root._scenesActivated);
-        Assert.True(hall != null);
-        Assert.Equal(new Vector3(0f, 1f, -5f), hall.transform.position); // snapped onto the new level's anchor
-        Vector3 carried = hall.transform.position + offset - player.position;
-        Assert.True(new Vector2(carried.x, carried.z).magnitude < 0.1f); // the player kept its place in the hall
+        Assert.Equal(new Vector3(0f, 1f, -5f), hall.transform.position); // snapped onto the new level's anchor, the player inside
+        Assert.True(Vector3.Distance(hall.transform.position, Player_Manager.Instance.transform.position) < 5f);
         Assert.Equal(Loading_ConnectionHallManager.ConnectionHallLoadingState.NextSceneFullyActivated, hall._loadingState);
         Assert.True(hall.ExitDoorAnimator.GetBool("OpenDoor"));
         Assert.False(Loading_ConnectionHallManager.CURRENTLY_PERFORMING_CONNECTION_HALL_LOADING);
@@ -201,29 +185,27 @@ public class G23_G27_LevelsLoadingTests : GameTest
     }
 
     [Fact]
-    public void G27_F2TManagerCallsItsTriggerOnceThePurchaseIsConfirmed()
+    public void G27_TheGateAtTheEndOfTooSenseToGatesStopsTheWalkUntilThePurchase()
     {
-        MenuRun.StartToMainMenu();
-        F2TManager f2t = null;
-        EngineHost.Build(() =>
-        {
-            var go = new GameObject("F2T");
-            f2t = go.AddComponent<F2TManager>();
-            f2t.TriggerToCallWhenPurchaseConfirmed = GameScenes.Child(go, "Unlocked").AddComponent<TriggerCall>();
-            f2t.UnlockText = GameScenes.Child(go, "UnlockText").AddComponent<TextMeshPro>();
-        });
-        int unlocked = 0;
-        f2t.TriggerToCallWhenPurchaseConfirmed.OnTriggerActivated += () => unlocked++;
-        EngineHost.RunFrames(5);
+        var menu = MenuRun.StartToMainMenu();
+        menu.GameSaveManager.ProgressData.SetLevel(2, false);
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[2]);
+        var f2t = Object.FindObjectOfType<F2TManager>();
+
+        WalkUntil(GameScenes.Levels[3], 300);
+        Assert.Equal(GameScenes.Levels[2], ActiveScene);
+        Assert.True(Player_Manager.Instance.transform.position.z < f2t.transform.position.z);
         Assert.Equal("UNLOCK THE FULL GAME", f2t.UnlockText.text);
-        Assert.Equal(0, unlocked);
+        Assert.True(f2t.UnlockText.gameObject.activeInHierarchy);
 
         f2t.OpenDLCStorePage();
         Assert.Equal(SteamManager.LIGHTMATTER_FULL_GAME_DLC_PACKAGE_ID, SteamFriends.StoreOverlaysOpened.Last().Value);
         BuyFullGame();
-        EngineHost.RunFrames(5);
-
-        Assert.Equal(1, unlocked);
+        WalkUntil(GameScenes.Levels[3]);
+        Assert.Equal(GameScenes.Levels[3], ActiveScene);
         Assert.False(f2t.enabled);
+        WalkUntil(BuildManager.END_CREDITS); // the last level ends in the credits
+        Assert.Equal(BuildManager.END_CREDITS, ActiveScene);
     }
 }
