@@ -121,25 +121,45 @@ public static class GameScenes
         new GameObject("TitleScreenManager").AddComponent<TitleScreenManager>();
     }
 
-    // Every level of the sequence: a lit floor, the anchor the player is placed at, with its checkpoint.
+    // Every level of the sequence: a lit floor, the anchor the player is placed at, with its checkpoint, and ahead of it,
+    // farther than the hall's BeginLoadingNextSceneDistance, the level's end: the connection hall to the next level
+    // (in level 3 behind the F2T gate), or in the last level a trigger that loads the credits.
     public static void BuildLevelScene(Scene scene)
     {
-        Floor("Floor", Vector3.zero, 30f);
-        // the scene's save manager, as the editor bakes it (this level has no savables of its own)
+        Floor("Floor", new Vector3(0f, 0f, 10f), 50f);
+        // the scene's save manager; its list of the savables' containers is left empty (nothing here is reloaded on a respawn)
         new GameObject("SaveManager").AddComponent<SaveManager>().MySaveDataContainers = new List<SaveStateContainer>();
 
-        var lightGo = new GameObject("Light");
-        lightGo.transform.position = new Vector3(0f, 8f, 0f);
-        var light = lightGo.AddComponent<Light>();
-        light.type = LightType.Point;
-        light.range = 40f;
-        light.shadows = LightShadows.None;
-        lightGo.AddComponent<LightCollider>();
+        PointLight(new GameObject("Light"), new Vector3(0f, 8f, 0f), 40f);
 
         var anchor = new GameObject("Loading_ConnectionHallAnchor");
         anchor.transform.position = new Vector3(0f, 1f, -5f);
         anchor.AddComponent<Loading_ConnectionHallAnchor>().MyParticleSpawnerBoxes = new List<ParticleSpawnerBox>();
-        var cp = Child(anchor, "Checkpoint");
+        MakeCheckpoint(anchor);
+
+        var end = new Vector3(0f, 1f, 25f);
+        if (scene.name == Levels[Levels.Length - 1])
+        {
+            PlayerTriggerBox("LoadCredits", null, end).AddComponent<TA_LoadCredits>();
+            return;
+        }
+        if (scene.name.Contains(F2TManager.F2T_END_LEVEL)) BuildF2TGate(new Vector3(0f, 0f, 15f));
+        BuildConnectionHall(end);
+    }
+
+    static void PointLight(GameObject go, Vector3 localPosition, float range)
+    {
+        go.transform.localPosition = localPosition;
+        var light = go.AddComponent<Light>();
+        light.type = LightType.Point;
+        light.range = range;
+        light.shadows = LightShadows.None;
+        go.AddComponent<LightCollider>();
+    }
+
+    static Checkpoint MakeCheckpoint(GameObject parent)
+    {
+        var cp = Child(parent, "Checkpoint");
         cp.tag = LayerManager.CHECKPOINT_TAG;
         cp.layer = LayerMask.NameToLayer(LayerManager.CHECKPOINT_LAYER);
         var box = cp.AddComponent<BoxCollider>();
@@ -147,6 +167,57 @@ public static class GameScenes
         box.size = new Vector3(3f, 3f, 3f);
         var checkpoint = cp.AddComponent<Checkpoint>();
         checkpoint.SpecificConditions = new List<SaveCondition_Base>();
+        return checkpoint;
+    }
+
+    // The connection hall: its entry checkpoint at its root, the doors' trigger calls and the exit door's animator, a floor
+    // of its own (it carries the player over to the next level's anchor), and inside it the trigger that activates the next level.
+    static void BuildConnectionHall(Vector3 position)
+    {
+        var go = new GameObject("Loading_ConnectionHall");
+        go.transform.position = position;
+        var hall = go.AddComponent<Loading_ConnectionHallManager>();
+        hall.Checkpoint = MakeCheckpoint(go);
+        hall.OpenEntryDoorTriggerCall = Child(go, "OpenEntryDoor").AddComponent<TriggerCall>();
+        var exit = Child(go, "ExitDoor", new Vector3(0f, 0f, 8f));
+        hall.ExitDoorAnimator = exit.AddComponent<Animator>();
+        hall.OpenExitDoorTriggerCall = exit.AddComponent<TriggerCall>();
+        Child(go, "HallFloor", new Vector3(0f, -1.5f, 4f)).AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 12f);
+        PointLight(Child(go, "HallLight"), new Vector3(0f, 3f, 4f), 10f);
+        var activate = PlayerTriggerBox("ActivateNextScene", go, new Vector3(0f, 0f, 4f)).AddComponent<TA_UnityEvent>();
+        activate.MyEvent = new UnityEngine.Events.UnityEvent();
+        activate.MyEvent.AddPersistentListener(hall, nameof(Loading_ConnectionHallManager.InitializeActivationOfNextScene));
+    }
+
+    // Level 3's F2T gate: a solid wall with the unlock text, taken away by the trigger F2TManager calls once the purchase is confirmed.
+    static void BuildF2TGate(Vector3 position)
+    {
+        var go = new GameObject("F2TGate");
+        go.transform.position = position;
+        var f2t = go.AddComponent<F2TManager>();
+        var gate = Child(go, "Gate", new Vector3(0f, 2f, 0f));
+        gate.AddComponent<BoxCollider>().size = new Vector3(50f, 4f, 0.5f);
+        f2t.UnlockText = Child(gate, "UnlockText", new Vector3(0f, 0f, -0.3f)).AddComponent<TextMeshPro>();
+        var open = Child(go, "OpenGate");
+        open.AddComponent<TA_SetGameObjects>().ObjectsToDeactivate.Add(gate);
+        f2t.TriggerToCallWhenPurchaseConfirmed = open.AddComponent<TriggerCall>();
+    }
+
+    // A trigger box whose actions run once, when the player walks in.
+    static GameObject PlayerTriggerBox(string name, GameObject parent, Vector3 localPosition)
+    {
+        var go = new GameObject(name);
+        go.layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = localPosition;
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(4f, 3f, 1f);
+        var trigger = go.AddComponent<TriggerCollider>();
+        trigger.UseTag = true;
+        trigger.Tag = LayerManager.PLAYER_TAG;
+        trigger.OneShot = true;
+        return go;
     }
 
     public static void BuildEndCreditsScene(Scene scene)
@@ -186,7 +257,9 @@ public static class GameScenes
         var capsule = player.AddComponent<CapsuleCollider>();
         capsule.height = 1.8f;
         capsule.radius = 0.3f;
-        player.AddComponent<Savable_Player>();
+        // the player's save data container comes with the prefab, made in the editor
+        var container = player.AddComponent<SaveStateContainer>();
+        container.InitializeSaveDataContainer(player.AddComponent<Savable_Player>());
         // The player's states, as on the prefab ([RequireComponent] alone would take StandardWithoutJumping for Standard).
         foreach (var state in new[] { typeof(Player_State_Airborne), typeof(Player_State_CarryingObject), typeof(Player_State_Vaulting),
                      typeof(Player_State_Respawn), typeof(Player_State_ShadowSinking), typeof(Player_State_NoClip), typeof(Player_State_StopAndLook),
@@ -267,6 +340,9 @@ public static class GameScenes
         Child(player, "SteamManager").AddComponent<SteamManager>();
         Child(player, "SteamAchievementManager").AddComponent<SteamAchievementManager>();
         Child(player, "InputAccessor").AddComponent<InputAccessor>();
+        // player 0's keyboard maps, one per layout the controls menu offers (QWERTY, AZERTY, DVORAK)
+        for (int layout = 0; layout < 3; layout++)
+            Rewired.ReInput.players.GetPlayer(0).controllers.maps.AddMap(new Rewired.ControllerMap(Rewired.ControllerType.Keyboard, 0, 0, layout));
         Child(player, "PlayerFadeInManager").AddComponent<PlayerFadeInManager>();
         Child(player, "CameraVolumeManager").AddComponent<CameraVolumeManager>();
         Child(player, "EventLogManager").AddComponent<EventLogManager>();
@@ -278,12 +354,16 @@ public static class GameScenes
         audio.RespawnEvent = "event:/Character/Respawn";
         audio.ShadowSinkingEvent = "event:/Character/ShadowSinking";
         audio.PlayerFallEvent = "event:/Character/Fall";
+        audio.gameObject.AddComponent<SurfaceChecker>();
         var logs = Child(player, "AudioLogManager");
         logs.AddComponent<AudioLogManager>().PrimaryAudioLogController = logs.AddComponent<AudioLogController>();
         var music = Child(player, "MusicManager").AddComponent<MusicManager>();
         music.LowpassEventString = "snapshot:/PauseMenuLowpass";
         var vibration = Child(player, "VibrationManager");
-        vibration.AddComponent<VibrationManager>().MyController = vibration.AddComponent<XboxVibration>();
+        var xbox = vibration.AddComponent<XboxVibration>();
+        vibration.AddComponent<VibrationManager>().MyController = xbox;
+        xbox.SinkingVibrationCurve = Curve(0f, 0f, 1f, 1f);
+        xbox.PhotonConnetorVibrationCurve = Curve(0f, 0f, 1f, 0.5f);
         var hud = UIObject("HUD", player.transform, typeof(Canvas));
         var gui = hud.AddComponent<GameplayGUIManager>();
         var crosshair = UIObject("Crosshair", hud.transform, typeof(Image), typeof(Animator));
@@ -294,6 +374,7 @@ public static class GameScenes
         var debug = Child(player, "Debug");
         Child(debug, "Graphy").AddComponent<Tayx.Graphy.GraphyManager>().gameObject.SetActive(false);
         Child(debug, "PerformanceLogger").AddComponent<PerformanceLogger>().gameObject.SetActive(false);
+        Child(debug, "RemoteTriggerActivator").AddComponent<RemoteTriggerActivator>();
         return player;
     }
 
@@ -363,7 +444,10 @@ public static class GameScenes
         var extras = UIObject("ExtrasMenu", root.transform);
         menu.ExtrasMenu = extras;
         menu.CreditsButton = MakeButton("Credits", extras.transform, menu, nameof(MenuManager.OpenEndCredits));
-        menu.AudioPlayerButton = MakeButton("AudioPlayer", extras.transform);
+        menu.SoundTest = BuildSoundTest(root.transform);
+        menu.AudioPlayerButton = MakeButton("AudioPlayer", extras.transform, menu.SoundTest.GetComponent<SoundTestManager>(), nameof(SoundTestManager.ToggleGameObject));
+        var commentary = MakeToggle("DeveloperCommentary", extras.transform);
+        commentary.gameObject.AddComponent<DeveloperCommentaryManager>().DeveloperCommentaryToggler = commentary;
         MakeButton("ClearAllSaveData", extras.transform, menu, nameof(MenuManager.ClearAllSaveData));
 
         // Level selection: opened (and first woken) from the main menu.
@@ -383,6 +467,7 @@ public static class GameScenes
         var snapper = puzzles.AddComponent<RectScrollSnapper>();
         snapper.ScrollRect = chooser.PuzzleChooserScrollRect;
         snapper.ContentPanel = (RectTransform)content.transform;
+        snapper.ScrollParentToAddUISelectorsTo = content;
         chooser.RectScrollSnapper = snapper;
 
         BuildDebugMenu(root.transform, menu);
@@ -503,6 +588,29 @@ public static class GameScenes
         l.SubtitleToggler = MakeToggle("Subtitles", go.transform);
         l.DyslexicToggler = MakeToggle("DyslexicFont", go.transform);
         MakeButton("RestoreLanguage", go.transform, menu, nameof(MenuManager.RestoreLanguageSettings));
+        return go;
+    }
+
+    // Extras -> Audio player: the unlocked voice-overs and music, its buttons calling SoundTestManager's handlers.
+    static GameObject BuildSoundTest(Transform parent)
+    {
+        var go = UIObject("SoundTest", parent);
+        go.SetActive(false);
+        var s = go.AddComponent<SoundTestManager>();
+        s.VoiceOverPath = UIObject("VoiceOverPath", go.transform, typeof(Text)).GetComponent<Text>();
+        s.VoiceOverCount = UIObject("VoiceOverCount", go.transform, typeof(Text)).GetComponent<Text>();
+        s.MusicPath = UIObject("MusicPath", go.transform, typeof(Text)).GetComponent<Text>();
+        s.MusicCount = UIObject("MusicCount", go.transform, typeof(Text)).GetComponent<Text>();
+        s.TransparentBackground = UIObject("TransparentBackground", parent, typeof(Image));
+        s.TransparentBackground.SetActive(false);
+        MakeButton("PreviousVoiceOver", go.transform, s, nameof(SoundTestManager.ChangeVoiceOver), -1);
+        MakeButton("NextVoiceOver", go.transform, s, nameof(SoundTestManager.ChangeVoiceOver), 1);
+        MakeButton("PlayVoiceOver", go.transform, s, nameof(SoundTestManager.PlayVoiceOver));
+        MakeButton("StopVoiceOver", go.transform, s, nameof(SoundTestManager.StopVoiceOver));
+        MakeButton("PreviousMusic", go.transform, s, nameof(SoundTestManager.ChangeMusic), -1);
+        MakeButton("NextMusic", go.transform, s, nameof(SoundTestManager.ChangeMusic), 1);
+        MakeButton("PlayMusic", go.transform, s, nameof(SoundTestManager.PlayMusic));
+        MakeButton("StopMusic", go.transform, s, nameof(SoundTestManager.StopMusic));
         return go;
     }
 
