@@ -47,7 +47,7 @@ namespace UnityEngine
             try { build(); }
             finally { suspend--; }
             foreach (var g in gameObjects.ToArray()) if (!existing.Contains(g)) Refresh(g);
-            foreach (var c in components.ToArray()) if (!had.Contains(c)) Refresh(c.go, c); // also those added to older objects
+            foreach (var c in components.ToArray()) if (!had.Contains(c) && existing.Contains(c.go)) Refresh(c.go, c); // also those added to older objects
         }
 
         static EngineHost() { Reset(); }

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         // A critically damped spring pulling current to target, settling in about smoothTime:
         // x(t) = target + (a + b t) e^(-k t), with k = 2 / smoothTime, a the offset now and b = velocity + k a.
-        // The one caller sets no speed limit, so maxSpeed caps nothing.
+        // Its callers set no speed limit, so maxSpeed caps nothing.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             float k = 2f / Max(0.0001f, smoothTime);

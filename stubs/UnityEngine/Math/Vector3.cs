@@ -79,10 +79,12 @@ namespace UnityEngine
         // Mathf.SmoothDamp's spring on each axis, over this frame's Time.deltaTime.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            float k = 2f / Math.Max(0.0001f, smoothTime), t = Time.deltaTime, e = (float)Math.Exp(-k * t);
-            Vector3 a = current - target, b = currentVelocity + k * a;
-            currentVelocity = (b - k * (a + b * t)) * e;
-            return target + (a + b * t) * e;
+            float t = Time.deltaTime, vx = currentVelocity.x, vy = currentVelocity.y, vz = currentVelocity.z;
+            var result = new Vector3(Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, float.PositiveInfinity, t),
+                                     Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, float.PositiveInfinity, t),
+                                     Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, float.PositiveInfinity, t));
+            currentVelocity = new Vector3(vx, vy, vz);
+            return result;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
