@@ -118,6 +118,8 @@ public static class GameScenes
     public static void BuildTitleScene(Scene scene)
     {
         Floor("Floor", Vector3.zero, 20f);
+        // the title screen shows the player standing at its spot, not where he left a level (a level's hall measures his distance on its first frame)
+        if (Player_Manager.Instance != null) Player_Manager.Instance.transform.position = new Vector3(0f, 0.9f, 0f);
         new GameObject("TitleScreenManager").AddComponent<TitleScreenManager>();
     }
 

@@ -336,8 +336,6 @@ public class Loading_RootManager : BaseBehavior
         {
             yield return new WaitForSeconds(waitDelay);
         }
-        // A preload held back from activation blocks every later load and unload: let it through, it is unloaded below
-        if (SceneLoader.AsyncLoadOperation != null) SceneLoader.AsyncLoadOperation.allowSceneActivation = true;
 
         while (CurrentlyFading())
         {

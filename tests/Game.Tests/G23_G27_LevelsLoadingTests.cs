@@ -155,10 +155,7 @@ public class G23_G27_LevelsLoadingTests : GameTest
         MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
         var player = Player_Manager.Instance;
         var hall = Object.FindObjectOfType<Loading_ConnectionHallManager>();
-        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
-        for (int i = 0; i < 400 && !Root.SceneLoader.SceneLoaded90Percent; i++) EngineHost.RunFrame();
-        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
-        Assert.True(Root.SceneLoader.SceneLoaded90Percent);
+        WalkUntilPreloaded();
         int level = SceneManager.GetActiveScene().handle;
         player.transform.position = new Vector3(5f, 0.9f, 5f);
 
@@ -172,6 +169,47 @@ public class G23_G27_LevelsLoadingTests : GameTest
         Assert.True(hall == null);
         Assert.True(Vector3.Distance(new Vector3(0f, 1f, -5f), player.transform.position) < 0.5f);
         Assert.IsType<Player_State_Standard>(player.CurrentState);
+
+        // walking on, the reloaded level's own hall carries the player into level 2 once, onto its floor
+        WalkUntil(GameScenes.Levels[1]);
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        EngineHost.RunFrames(30);
+        Assert.Equal(GameScenes.Levels[1], ActiveScene);
+        Assert.Equal(new[] { GameScenes.Levels[0], GameScenes.Levels[1] }, Root._scenesActivated);
+        Assert.InRange(player.transform.position.y, 0.5f, 1.5f);
+        Assert.IsType<Player_State_Standard>(player.CurrentState);
+    }
+
+    static void WalkUntilPreloaded()
+    {
+        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
+        for (int i = 0; i < 400 && !Root.SceneLoader.SceneLoaded90Percent; i++) EngineHost.RunFrame();
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        Assert.True(Root.SceneLoader.SceneLoaded90Percent);
+    }
+
+    // G10 with G24: Quit to title while the hall holds the next level preloaded; Play again, and the walk goes on into level 2.
+    [Fact]
+    public void G10_G24_QuitToTitleWhileTheHallPreloadsThenPlayWalksIntoTheNextLevel()
+    {
+        var menu = MenuRun.StartToMainMenu();
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+        WalkUntilPreloaded();
+
+        MenuRun.PressMenuButton();
+        MenuRun.Click("QuitToTitleScreen");
+        MenuRun.RunUntilLoaded(GameScenes.TitleScene);
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+        WalkUntil(GameScenes.Levels[1]);
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        EngineHost.RunFrames(30);
+
+        Assert.Equal(GameScenes.Levels[1], ActiveScene);
+        Assert.IsType<Player_State_Standard>(Player_Manager.Instance.CurrentState);
+        MenuRun.PressMenuButton();
+        Assert.Equal(MenuManager.MenuType.MainMenu, menu.CurrentMenu);
     }
 
     // ---- G27: F2T level lock ----

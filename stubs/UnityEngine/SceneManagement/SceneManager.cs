@@ -100,6 +100,8 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var p = new Pending { name = name, index = index, mode = mode, op = async ? new AsyncOperation() : null };
+            // A Single load replaces every scene: a load held before it is dropped without building its scene
+            if (!async && mode == LoadSceneMode.Single) pending.RemoveAll(q => q.unload == null && q.op != null);
             pending.Add(p);
             return p;
         }
@@ -124,21 +126,23 @@ namespace UnityEngine.SceneManagement
                 if (p.op != null && p.unload == null) p.op.prog = Math.Min(0.9f, p.op.prog + 0.3f);
         }
 
-        // Called at the start of each frame: carries out queued loads and unloads in order.
+        // Called at the start of each frame: carries out queued loads and unloads in order; a load not yet
+        // ready (or held at 0.9) holds back the loads behind it, the unloads behind it go through.
         internal static void ProcessPending()
         {
-            while (pending.Count > 0)
+            bool held = false;
+            for (int i = 0; i < pending.Count;)
             {
-                var p = pending[0];
+                var p = pending[i];
                 if (p.unload != null)
                 {
-                    pending.RemoveAt(0);
+                    pending.RemoveAt(i);
                     DoUnload(p.unload);
                     p.op.Complete();
                     continue;
                 }
-                if (p.op != null && (p.op.prog < 0.9f || !p.op.allowSceneActivation)) break;
-                pending.RemoveAt(0);
+                if (held || (p.op != null && (p.op.prog < 0.9f || !p.op.allowSceneActivation))) { held = true; i++; continue; }
+                pending.RemoveAt(i);
                 DoLoad(p.name, p.index, p.mode);
                 p.op?.Complete();
             }
