@@ -340,9 +340,14 @@ public static class GameScenes
         Child(player, "SteamManager").AddComponent<SteamManager>();
         Child(player, "SteamAchievementManager").AddComponent<SteamAchievementManager>();
         Child(player, "InputAccessor").AddComponent<InputAccessor>();
-        // player 0's keyboard maps, one per layout the controls menu offers (QWERTY, AZERTY, DVORAK)
+        // player 0's keyboard maps, one per layout the controls menu offers (QWERTY, AZERTY, DVORAK): the walking keys
+        // (forward, back, left, right) by layout, the other keys the same in each
+        var walkKeys = new[] { new[] { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D }, new[] { KeyCode.Z, KeyCode.S, KeyCode.Q, KeyCode.D }, new[] { KeyCode.Comma, KeyCode.O, KeyCode.A, KeyCode.E } };
         for (int layout = 0; layout < 3; layout++)
-            Rewired.ReInput.players.GetPlayer(0).controllers.maps.AddMap(new Rewired.ControllerMap(Rewired.ControllerType.Keyboard, 0, 0, layout));
+            Rewired.ReInput.players.GetPlayer(0).controllers.maps.AddMap(new Rewired.ControllerMap(Rewired.ControllerType.Keyboard, 0, 0, layout)
+                .Bind(walkKeys[layout][0], "MoveVertical").Bind(walkKeys[layout][1], "MoveVertical", -1f)
+                .Bind(walkKeys[layout][2], "MoveHorizontal", -1f).Bind(walkKeys[layout][3], "MoveHorizontal")
+                .Bind(KeyCode.Space, "Jump").Bind(KeyCode.E, "Interact").Bind(KeyCode.Escape, "MenuButton").Bind(KeyCode.Backspace, "MenuBackButton"));
         Child(player, "PlayerFadeInManager").AddComponent<PlayerFadeInManager>();
         Child(player, "CameraVolumeManager").AddComponent<CameraVolumeManager>();
         Child(player, "EventLogManager").AddComponent<EventLogManager>();
@@ -414,7 +419,7 @@ public static class GameScenes
         menu.MainScrollView = (RectTransform)UIObject("MainScrollView", root.transform, typeof(Image)).transform;
 
         // Main menu: the buttons call MenuManager's handlers, as set in the inspector.
-        var main = UIObject("MainMenu", root.transform);
+        var main = UIObject("MainMenu", root.transform, typeof(UISetFocusOnEnable));
         menu.MainMenu = main;
         menu.ResumeButton = MakeButton("Resume", main.transform, menu, nameof(MenuManager.ToggleMainMenu), false);
         menu.PlayGameButton = MakeButton("PlayGame", main.transform, menu, nameof(MenuManager.PlayGame));
@@ -429,7 +434,7 @@ public static class GameScenes
         menu.QuitToTitleScreenButton = MakeButton("QuitToTitleScreen", main.transform, menu, nameof(MenuManager.QuitToTitleScreen));
         menu.ExitGameButton = MakeButton("ExitGame", main.transform, menu, nameof(MenuManager.ExitGame));
 
-        var settings = UIObject("SettingsMenu", root.transform);
+        var settings = UIObject("SettingsMenu", root.transform, typeof(UISetFocusOnEnable));
         menu.SettingsMenu = settings;
         MakeButton("Graphics", settings.transform, menu, nameof(MenuManager.OpenGraphicsMenu));
         MakeButton("Audio", settings.transform, menu, nameof(MenuManager.OpenAudioManager));
@@ -441,7 +446,7 @@ public static class GameScenes
         menu.ControlsMenu = BuildControlsMenu(root.transform, menu);
         menu.LangueMenu = BuildLanguageMenu(root.transform, menu);
 
-        var extras = UIObject("ExtrasMenu", root.transform);
+        var extras = UIObject("ExtrasMenu", root.transform, typeof(UISetFocusOnEnable));
         menu.ExtrasMenu = extras;
         menu.CreditsButton = MakeButton("Credits", extras.transform, menu, nameof(MenuManager.OpenEndCredits));
         menu.SoundTest = BuildSoundTest(root.transform);
@@ -453,7 +458,7 @@ public static class GameScenes
         // Level selection: opened (and first woken) from the main menu.
         menu.PuzzleChooserPreview = UIObject("PuzzleChooserPreview", root.transform);
         menu.PuzzlePreviewScreenshot = UIObject("PuzzlePreviewScreenshot", menu.PuzzleChooserPreview.transform, typeof(Image)).GetComponent<Image>();
-        var puzzles = UIObject("PuzzleSelectionMenu", root.transform, typeof(Image));
+        var puzzles = UIObject("PuzzleSelectionMenu", root.transform, typeof(Image), typeof(UISetFocusOnEnable));
         puzzles.SetActive(false);
         menu.PuzzleSelectionMenu = puzzles;
         var chooser = puzzles.AddComponent<PuzzleChooserManager>();
@@ -527,7 +532,7 @@ public static class GameScenes
 
     static GameObject BuildGraphicsMenu(Transform parent, MenuManager menu)
     {
-        var go = UIObject("GraphicsMenu", parent);
+        var go = UIObject("GraphicsMenu", parent, typeof(UISetFocusOnEnable));
         var g = go.AddComponent<GraphicsChanger>();
         g.OverallQualityDropdown = MakeDropdown("OverallQuality", go.transform);
         g.ShadowQualityDropdown = MakeDropdown("ShadowQuality", go.transform);
@@ -548,7 +553,7 @@ public static class GameScenes
 
     static GameObject BuildAudioMenu(Transform parent, MenuManager menu)
     {
-        var go = UIObject("AudioMenu", parent);
+        var go = UIObject("AudioMenu", parent, typeof(UISetFocusOnEnable));
         var a = go.AddComponent<AudioChanger>();
         a.MasterVolumeSlider = MakeSlider("MasterVolume", go.transform);
         a.MusicVolumeSlider = MakeSlider("MusicVolume", go.transform);
@@ -561,7 +566,7 @@ public static class GameScenes
 
     static GameObject BuildControlsMenu(Transform parent, MenuManager menu)
     {
-        var go = UIObject("ControlsMenu", parent);
+        var go = UIObject("ControlsMenu", parent, typeof(UISetFocusOnEnable));
         var c = go.AddComponent<ControlsChanger>();
         c.LookSensitivity_Mouse_XSlider = MakeSlider("MouseSensitivityX", go.transform);
         c.LookSensitivity_Mouse_YSlider = MakeSlider("MouseSensitivityY", go.transform);
@@ -579,7 +584,7 @@ public static class GameScenes
 
     static GameObject BuildLanguageMenu(Transform parent, MenuManager menu)
     {
-        var go = UIObject("LangueMenu", parent);
+        var go = UIObject("LangueMenu", parent, typeof(UISetFocusOnEnable));
         var l = go.AddComponent<LanguageChanger>();
         l.InterfaceLanguageDropdown = MakeDropdown("InterfaceLanguage", go.transform);
         l.VoieOverLanguageDropdown = MakeDropdown("VoiceOverLanguage", go.transform);
@@ -594,7 +599,7 @@ public static class GameScenes
     // Extras -> Audio player: the unlocked voice-overs and music, its buttons calling SoundTestManager's handlers.
     static GameObject BuildSoundTest(Transform parent)
     {
-        var go = UIObject("SoundTest", parent);
+        var go = UIObject("SoundTest", parent, typeof(UISetFocusOnEnable));
         go.SetActive(false);
         var s = go.AddComponent<SoundTestManager>();
         s.VoiceOverPath = UIObject("VoiceOverPath", go.transform, typeof(Text)).GetComponent<Text>();
@@ -648,7 +653,10 @@ public static class GameScenes
     // A button with its label; the click calls target.method(args), a listener set in the inspector.
     public static GameObject MakeButton(string name, Transform parent, UnityEngine.Object target = null, string method = null, params object[] args)
     {
+        // under the button before it in its panel, as the menu's layout stacks them
+        var above = parent.Cast<Transform>().LastOrDefault(t => t.GetComponent<Button>() != null);
         var go = UIObject(name, parent, typeof(Image));
+        if (above != null) go.transform.localPosition = above.localPosition + Vector3.down * 40f;
         var button = go.AddComponent<Button>();
         button.targetGraphic = go.GetComponent<Image>();
         UIObject("Text", go.transform, typeof(Text)).GetComponent<Text>().text = name;

@@ -1,5 +1,7 @@
-// Stand-in for Rewired.Player (Rewired input library): actions by name answered from what the host or a test feeds; vibration calls recorded.
+// Stand-in for Rewired.Player (Rewired input library): actions by name answered from what the host or a test feeds and from the keys of its enabled keyboard maps; vibration calls recorded.
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -15,10 +17,21 @@ namespace Rewired
         public void SetButton(string actionName, bool pressed) => Button(actionName).Feed(pressed);
         public void SetAxis(string actionName, float value) => Axis(actionName).Feed(value);
 
-        public bool GetButton(string actionName) => Button(actionName).Current;
-        public bool GetButtonDown(string actionName) => Button(actionName).Current && !Button(actionName).Previous;
-        public bool GetButtonUp(string actionName) => !Button(actionName).Current && Button(actionName).Previous;
-        public float GetAxisRaw(string actionName) => Axis(actionName).Current;
+        public bool GetButton(string actionName) => Button(actionName).Current || Keys(actionName, Input.GetKey) != 0f;
+        public bool GetButtonDown(string actionName) => Button(actionName).Current && !Button(actionName).Previous || Keys(actionName, Input.GetKeyDown) != 0f;
+        public bool GetButtonUp(string actionName) => !Button(actionName).Current && Button(actionName).Previous || Keys(actionName, Input.GetKeyUp) != 0f;
+        public float GetAxisRaw(string actionName) => Axis(actionName).Current + Keys(actionName, Input.GetKey);
+
+        // The summed values of the action's keys in the enabled keyboard maps that pass the test (held, down, up).
+        private float Keys(string actionName, Func<KeyCode, bool> test)
+        {
+            float sum = 0f;
+            foreach (ControllerMap map in controllers.maps.GetMaps(ControllerType.Keyboard, 0))
+                if (map.enabled)
+                    foreach (ControllerMap.KeyBinding binding in map.Bindings)
+                        if (binding.Action == actionName && test(binding.Key)) sum += binding.Value;
+            return sum;
+        }
 
         public bool GetAnyButton()
         {

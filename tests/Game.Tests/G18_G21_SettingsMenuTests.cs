@@ -207,6 +207,30 @@ public class G18_G21_SettingsMenuTests : GameTest
         Assert.Equal("AZERTY", MenuRun.Control<Dropdown>("KeyboardLayout").captionText.text);
     }
 
+    [Fact]
+    public void G20_TheKeyboardLayoutPicksTheKeysThatWalk()
+    {
+        MenuRun.StartToMainMenu();
+        OpenSettings("Controls");
+        MenuRun.Control<Dropdown>("KeyboardLayout").value = 1; // AZERTY
+        MenuRun.PressMenuButton();
+        MenuRun.PressMenuButton();
+        MenuRun.Click("PlayGame");
+        MenuRun.RunUntilLoaded(GameScenes.Levels[0]);
+        var player = Player_Manager.Instance.transform;
+        float z = player.position.z;
+
+        Input.SetKey(KeyCode.W, true);
+        EngineHost.RunFrames(30);
+        Input.SetKey(KeyCode.W, false);
+        EngineHost.RunFrames(10);
+        Assert.Equal(z, player.position.z, 2);
+
+        Input.SetKey(KeyCode.Z, true);
+        EngineHost.RunFrames(30);
+        Assert.True(player.position.z > z + 1f, "at " + player.position);
+    }
+
     // ---- G21: language, subtitles, fonts ----
 
     [Fact]

@@ -285,16 +285,16 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         Vector3 ahead = canvas.transform.position - Camera(player).position;
         Assert.Equal(1.8f, Vector3.Dot(ahead, Camera(player).forward), 2);
 
-        menu.ResumeButton.transform.localPosition = new Vector3(0f, 100f, 0f);
-        menu.RetryPuzzleButton.transform.localPosition = new Vector3(0f, 50f, 0f);
-        EventSystem.current.SetSelectedGameObject(menu.ResumeButton);
+        Assert.Same(menu.ResumeButton, EventSystem.current.currentSelectedGameObject); // the opened menu took the focus
         XRStandIn.SetFeature(XRNode.RightHand, CommonUsages.primary2DAxisClick, true);
         XRStandIn.SetFeature(XRNode.RightHand, CommonUsages.primary2DAxis, new Vector2(0f, -0.9f));
         EngineHost.RunFrame();
         Assert.Same(menu.RetryPuzzleButton, EventSystem.current.currentSelectedGameObject);
+        XRStandIn.SetFeature(XRNode.RightHand, CommonUsages.primary2DAxis, new Vector2(0f, 0.9f));
+        EngineHost.RunFrame();
+        Assert.Same(menu.ResumeButton, EventSystem.current.currentSelectedGameObject);
 
         XRStandIn.SetFeature(XRNode.RightHand, CommonUsages.primary2DAxisClick, false);
-        EventSystem.current.SetSelectedGameObject(menu.ResumeButton);
         Trigger(XRNode.RightHand, 1f);
         EngineHost.RunFrames(2);
         Assert.Equal(MenuManager.MenuType.None, menu.CurrentMenu);

@@ -8,14 +8,18 @@ namespace UnityEngine
     {
         // Fed state (what is held now) and the state seen at the previous frame start.
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-        static readonly HashSet<string> s_Buttons = new HashSet<string>();
-        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+        // The keys of the input manager's default buttons and axes (an axis: negative key, its alternative, positive key, its alternative).
+        static readonly Dictionary<string, KeyCode> s_ButtonKeys = new Dictionary<string, KeyCode> { { "Submit", KeyCode.Return }, { "Cancel", KeyCode.Escape } };
+        static readonly Dictionary<string, KeyCode[]> s_AxisKeys = new Dictionary<string, KeyCode[]>
+        {
+            { "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D } },
+            { "Vertical", new[] { KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W } },
+        };
         static readonly HashSet<string> s_DefinedAxes = new HashSet<string>();
         static readonly HashSet<string> s_DefinedButtons = new HashSet<string>();
         // Snapshots: what was fed at the start of this frame (s_Snap) and of the previous one (s_Before).
         // Down/Up compare the live feed with s_Before, so a press fed between frames is "down" in the next frame.
         static readonly HashSet<KeyCode> s_Snap = new HashSet<KeyCode>(), s_Before = new HashSet<KeyCode>();
-        static readonly HashSet<string> s_ButtonsSnap = new HashSet<string>(), s_ButtonsBefore = new HashSet<string>();
         static string[] s_Joysticks = new string[0];
 
         static readonly string[] s_DefaultAxes = { "Horizontal", "Vertical", "Fire1", "Fire2", "Fire3", "Jump", "Mouse X", "Mouse Y", "Mouse ScrollWheel", "Submit", "Cancel" };
@@ -30,14 +34,11 @@ namespace UnityEngine
         {
             s_Before.Clear(); s_Before.UnionWith(s_Snap);
             s_Snap.Clear(); s_Snap.UnionWith(s_Keys);
-            s_ButtonsBefore.Clear(); s_ButtonsBefore.UnionWith(s_ButtonsSnap);
-            s_ButtonsSnap.Clear(); s_ButtonsSnap.UnionWith(s_Buttons);
         }
 
         public static void Reset()
         {
-            s_Keys.Clear(); s_Buttons.Clear(); s_Axes.Clear(); s_Snap.Clear(); s_Before.Clear();
-            s_ButtonsSnap.Clear(); s_ButtonsBefore.Clear();
+            s_Keys.Clear(); s_Snap.Clear(); s_Before.Clear();
             s_DefinedAxes.Clear(); s_DefinedAxes.UnionWith(s_DefaultAxes);
             s_DefinedButtons.Clear(); s_DefinedButtons.UnionWith(s_DefaultAxes);
             s_Joysticks = new string[0];
@@ -63,13 +64,14 @@ namespace UnityEngine
         {
             if (name == null || !s_DefinedButtons.Contains(name)) throw new ArgumentException("Input Button " + name + " is not setup.");
         }
-        public static bool GetButtonDown(string name) { CheckButton(name); return s_Buttons.Contains(name) && !s_ButtonsBefore.Contains(name); }
+        public static bool GetButtonDown(string name) { CheckButton(name); return s_ButtonKeys.TryGetValue(name, out KeyCode key) && GetKeyDown(key); }
 
         // Only axes that are set up can be read; others throw as the input manager does.
         public static float GetAxisRaw(string name)
         {
             if (name == null || !s_DefinedAxes.Contains(name)) throw new ArgumentException("Input Axis " + name + " is not setup.");
-            return s_Axes.TryGetValue(name, out float v) ? v : 0f;
+            if (!s_AxisKeys.TryGetValue(name, out KeyCode[] k)) return 0f;
+            return (GetKey(k[2]) || GetKey(k[3]) ? 1f : 0f) - (GetKey(k[0]) || GetKey(k[1]) ? 1f : 0f);
         }
         public static float GetAxis(string name) => GetAxisRaw(name);
 
