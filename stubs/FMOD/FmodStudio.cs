@@ -40,6 +40,7 @@ namespace FMOD.Studio
         public bool Destroyed;
         public float PositionMs;
         public float LastSample;
+        public float EndedAt = -1f;
         public int StartCount;
         public int StopCount;
         public STOP_MODE LastStopMode;
@@ -48,21 +49,22 @@ namespace FMOD.Studio
 
         public static float Now() => UnityEngine.Time.unscaledTime;
 
-        // Advances the timeline to now; an event with a length stops at its end.
+        // Advances the timeline to now; an event with a length stops once its position (in whole ms, as read) has passed
+        // its end, the position left where the time took it. A released instance goes once stopped, but the frame its end came in still reads it.
         public void Sample()
         {
             float now = Now();
             if (!Destroyed && State == PLAYBACK_STATE.PLAYING && !Paused && !Registry.BusPaused(Info.Bus))
             {
                 PositionMs += (now - LastSample) * 1000f;
-                if (Info.LengthMs > 0 && PositionMs >= Info.LengthMs)
+                if (Info.LengthMs > 0 && (int)PositionMs > Info.LengthMs)
                 {
-                    PositionMs = Info.LengthMs;
                     State = PLAYBACK_STATE.STOPPED;
+                    EndedAt = now;
                 }
             }
             LastSample = now;
-            if (Released && State == PLAYBACK_STATE.STOPPED)
+            if (Released && State == PLAYBACK_STATE.STOPPED && now > EndedAt)
                 Destroyed = true;
         }
 

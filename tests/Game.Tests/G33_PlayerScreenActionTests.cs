@@ -23,6 +23,9 @@ public class G33_PlayerScreenActionTests : GameTest
 
     static float CameraYaw => Common.PlayerCameraTransform.localEulerAngles.y;
 
+    // Equal but for float rounding.
+    static bool Near(float a, float b) => Math.Abs(a - b) < 1e-4f;
+
     [Fact]
     public void G33_PlayerScreenHudAndRumbleActionsChangeTheirState()
     {
@@ -65,8 +68,8 @@ public class G33_PlayerScreenActionTests : GameTest
         // The game's camera-effects action is not written yet: it only says so.
         Assert.Contains(EngineHost.Log, l => l.Contains("Camera effects haven't been implemented yet!"));
         float strength = Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 0 && Mathf.Approximately(c.Level, 0.8f * strength) && c.Duration == 0.4f);
-        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 1 && Mathf.Approximately(c.Level, 0.8f * strength));
+        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 0 && Near(c.Level, 0.8f * strength) && c.Duration == 0.4f);
+        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 1 && Near(c.Level, 0.8f * strength));
     }
 
     // A trigger with an action that counts its calls in the returned Index.
@@ -165,7 +168,7 @@ public class G33_PlayerScreenActionTests : GameTest
         EngineHost.RunFrames(3);
 
         Assert.NotEqual(0f, CameraYaw);
-        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 0 && Mathf.Approximately(c.Level, 3f * 0.5f * strength) && Mathf.Approximately(c.Duration, 5f * 1.3f));
+        Assert.Contains(PlayerWorld.Pad.VibrationCalls, c => c.Motor == 0 && Near(c.Level, 3f * 0.5f * strength) && Near(c.Duration, 5f * 1.3f));
         Assert.Contains(FMODUnity.RuntimeManager.Instances, i => i.Path == "event:/Character/CameraShake_1" && i.StartCount == 1);
 
         stop.Trigger();

@@ -163,7 +163,7 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
     public void G36_VoiceOversQueueShowTimedSubtitlesFireTimelineTriggersAndUnlock()
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
-        int atOneSecond = 0;
+        int atOneSecond = 0, atTheEnd = 0;
         EngineHost.Build(() =>
         {
             var onTimeline = new GameObject("OnTimeline").AddComponent<AudioLogTriggerSpecificEventOnTimeLine>();
@@ -172,6 +172,11 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
             onTimeline.SpecificTriggerTimeStamp = 1f;
             onTimeline.UsableWithoutTriggerActions = true;
             onTimeline.OnTriggerActivated += () => atOneSecond++;
+            var onEnd = new GameObject("OnEnd").AddComponent<AudioLogTriggerSpecificEventOnTimeLine>();
+            onEnd.EventStringToLookFor = CatLadder;
+            onEnd.AudioLogTriggerType = AudioLogTriggerType.WhenAudioLogEnds;
+            onEnd.UsableWithoutTriggerActions = true;
+            onEnd.OnTriggerActivated += () => atTheEnd++;
         });
         var logs = player.Common.AudioLogManager;
         var subtitle = player.Common.MenuManager.SubtitleText;
@@ -194,13 +199,16 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
 
         EngineHost.RunFrames(85); // 4.3 s into the 4.5 s voice-over: its last line still shows
         Assert.True(subtitle.gameObject.activeSelf);
+        Assert.Equal(0, atTheEnd);
         EngineHost.RunFrames(25);
         Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
+        Assert.Equal(1, atTheEnd);
         Assert.Single(logs.VoiceOverQueue);
         EngineHost.RunFrames(220);
         Assert.Equal(AudioLogManager.PlayingStatus.Stopped, logs.CurrentPlayStatus);
         Assert.False(subtitle.gameObject.activeSelf);
         Assert.Equal(1, atOneSecond);
+        Assert.Equal(1, atTheEnd);
     }
 
     [Fact]

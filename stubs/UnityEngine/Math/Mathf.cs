@@ -54,8 +54,6 @@ namespace UnityEngine
             if (d > 180f) d -= 360f;
             return d;
         }
-        // Equal but for float rounding: within 1e-5, or 1e-5 of the larger size above 1.
-        public static bool Approximately(float a, float b) => Abs(a - b) <= 1e-5f * Max(1f, Max(Abs(a), Abs(b)));
 
         // A critically damped spring pulling current to target, settling in about smoothTime:
         // x(t) = target + (a + b t) e^(-k t), with k = 2 / smoothTime, a the offset now and b = velocity + k a.

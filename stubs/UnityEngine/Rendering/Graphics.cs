@@ -42,7 +42,7 @@ namespace UnityEngine
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) => DrawMeshCount++;
     }
 
-    // Immediate-mode drawing: the matrix stack and the vertices with their texture coordinates are kept, nothing is drawn.
+    // Immediate-mode drawing: the matrix stack and each vertex's texture coordinates are kept (not its position), nothing is drawn.
     public static class GL
     {
         public const int QUADS = 7;
@@ -50,7 +50,7 @@ namespace UnityEngine
         static readonly Stack<Matrix4x4> s_projectionStack = new Stack<Matrix4x4>();
         public static Matrix4x4 modelview = Matrix4x4.identity;
         static Matrix4x4 s_projection = Matrix4x4.identity;
-        // Each vertex since Begin, with the texture coordinates (units 0 and 1) it was given.
+        // For each vertex since Begin, the texture coordinates (units 0 and 1) it was given; its position is not kept.
         public static readonly List<Vector3[]> Vertices = new List<Vector3[]>();
         static readonly Vector3[] s_texCoords = new Vector3[2];
 
