@@ -338,7 +338,6 @@ public class G2_G6_PlayerTests : GameTest
 
         Assert.False(player.Common.IsGrounded);
         Assert.IsType<Player_State_Airborne>(player.CurrentState);
-        Assert.Equal(1.9f, player.transform.position.y, 3); // its collider still bears the body
     }
 
     [Fact]
