@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Canvas, CanvasGroup, CanvasRenderer (Unity UI core): keep the state the code sets and reads back; nothing is drawn.
+// Stand-in for UnityEngine.Canvas, CanvasGroup (Unity UI core): keep the state the code sets and reads back; nothing is drawn.
 using System;
 
 namespace UnityEngine
@@ -74,12 +74,5 @@ namespace UnityEngine
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        private Color m_Color = Color.white;
-        public void SetColor(Color color) { m_Color = color; }
-        public Color GetColor() { return m_Color; }
     }
 }
