@@ -544,7 +544,7 @@ namespace StereoFix
             }
             s_converted.Clear();
 
-            if (s_fadeImage != null && MenuConfig.Fade == 1)
+            if (s_fadeImage != null && s_fadeMirror != null)
             {
                 s_fadeImage.enabled = true;
             }

@@ -313,6 +313,18 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         Assert.Equal(RenderMode.ScreenSpaceOverlay, player.Common.MenuManager.MainCanvas.renderMode);
     }
 
+    // Issue 23 item 21: a fade change away from mirror left the game's fade image disabled after the re-conversion.
+    [Fact]
+    public void V6_LeavingTheMirroredFadeGivesTheGameItsFadeImageBack()
+    {
+        Config("menu", "fade=mirror");
+        var fade = StartPlayer().Common.MenuManager.FadeImage;
+        Assert.False(fade.enabled);
+        Config("menu", "fade=off");
+        EngineHost.RunFrames(30);
+        Assert.True(fade.enabled);
+    }
+
     [Fact]
     public void V7_ACaptureWritesEachEyeToPng()
     {
