@@ -105,7 +105,6 @@ namespace StereoFix
                 {
                     return;
                 }
-                s_stamp = stamp;
 
                 string mode = "off";
                 UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality quality = UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.High;
@@ -140,6 +139,7 @@ namespace StereoFix
                         }
                     }
                 }
+                s_stamp = stamp;
                 s_mode = mode;
                 s_quality = quality;
                 ++s_version;

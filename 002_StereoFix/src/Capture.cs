@@ -121,7 +121,8 @@ namespace StereoFix
                 // rendering mode, how many frames to take, and the seconds between them.
                 string[] lines = System.IO.File.ReadAllLines(flag);
                 float warmup;
-                if (lines.Length > 0 && float.TryParse(lines[0].Trim(), out warmup) && warmup >= 0)
+                if (lines.Length > 0 && float.TryParse(lines[0].Trim(), System.Globalization.NumberStyles.Float,
+                    System.Globalization.CultureInfo.InvariantCulture, out warmup) && warmup >= 0)
                 {
                     s_warmup = warmup;
                 }
@@ -136,7 +137,8 @@ namespace StereoFix
                     s_shots = shots;
                 }
                 float interval;
-                if (lines.Length > 3 && float.TryParse(lines[3].Trim(), out interval) && interval >= 0)
+                if (lines.Length > 3 && float.TryParse(lines[3].Trim(), System.Globalization.NumberStyles.Float,
+                    System.Globalization.CultureInfo.InvariantCulture, out interval) && interval >= 0)
                 {
                     s_interval = interval;
                 }

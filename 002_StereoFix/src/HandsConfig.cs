@@ -109,6 +109,7 @@ namespace StereoFix {
                 if (stamp == s_stamp) {
                     return;
                 }
+                string[] lines = stamp == DateTime.MinValue ? null : File.ReadAllLines(s_path);
                 s_stamp = stamp;
                 Version++;
 
@@ -119,7 +120,7 @@ namespace StereoFix {
                     return;
                 }
 
-                Parse(File.ReadAllLines(s_path));
+                Parse(lines);
                 Debug.Log("[StereoFix] hands config: hands=" + (Enabled ? 1 : 0) +
                     " diag=" + (Diag ? 1 : 0) +
                     " pointer=" + (PointerRight ? "right" : "left") +

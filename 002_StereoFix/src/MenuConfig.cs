@@ -66,10 +66,11 @@ namespace StereoFix {
                 if (stamp == s_stamp) {
                     return;
                 }
+                string[] lines = stamp == DateTime.MinValue ? null : File.ReadAllLines(s_path);
                 s_stamp = stamp;
                 Reset();
                 if (stamp != DateTime.MinValue) {
-                    Parse(File.ReadAllLines(s_path));
+                    Parse(lines);
                 }
                 Version++;
                 Debug.Log("[StereoFix] menu config: mode=" + Mode + " distance=" + Distance
