@@ -52,11 +52,12 @@ public class Loading_AsyncSceneLoader : MonoBehaviour
 		SceneToLoad = scene;
 		float waitDelay = 2f;
 		AsyncLoadOperation = SceneManager.LoadSceneAsync(scene);
-		AsyncLoadOperation.allowSceneActivation = false;
 		if (AsyncLoadOperation == null)
 		{
 			Debug.LogError("ERROR. _asyncLoadOperation is null", this);
+			yield break;
 		}
+		AsyncLoadOperation.allowSceneActivation = false;
 		while (!SceneLoaded90Percent)
 		{
 			yield return new WaitForSeconds(waitDelay);

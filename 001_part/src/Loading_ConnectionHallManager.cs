@@ -130,7 +130,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 		{
 			CustomDebug.LogError("Error! Need to assign a checkpoint!", DebugType.GameSaving, this);
 		}
-		if (!Checkpoint.UseFixedSavePosition)
+		else if (!Checkpoint.UseFixedSavePosition)
 		{
 			Checkpoint.UseFixedSavePosition = true;
 		}

@@ -484,6 +484,7 @@ public class Loading_RootManager : BaseBehavior
 
     private void FirstSceneHasBeenLoadedFromTitleScreen(string scene)
     {
+        Loading_AsyncSceneLoader.OnSceneHasBeenActivated -= FirstSceneHasBeenLoadedFromTitleScreen;
         Player_Manager.Instance.Common.MenuManager.ToggleMainMenu(false);
         Player_Manager.Instance.Common.ResetAllPlayerSettings(true, true);
         TeleportAndSnapPlayerToNewScene(scene);

@@ -88,7 +88,10 @@ public class ScreenSpaceObjectManager : BaseBehavior
 	private void CreateAudioLogLogo()
 	{
 		if (_screenSpaceCamera == null)
+		{
 			Debug.LogError("ERROR. Needs a camera parent!");
+			return;
+		}
 
 		GameObject AudioLogLogoObj = Instantiate<GameObject>(AudioLogLogoPrefab, _screenSpaceCamera.transform, false);
 	}

@@ -129,7 +129,7 @@ public static class StaticHelperClass
     public static string TrimAfterSpecificCharacter(string input, string stopCharacter)
     {
         var index = input.IndexOf(stopCharacter, System.StringComparison.Ordinal);
-        if (index > 0) input = input.Substring(0, index);
+        if (index >= 0) input = input.Substring(0, index);
         return input;
     }
 

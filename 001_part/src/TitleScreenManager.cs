@@ -9,9 +9,9 @@ public class TitleScreenManager : MonoBehaviour {
             Player_Manager.Instance.Common.CameraRootAnimator.SetBool(AnimationStateNames.TITLE_SCREEN_ANIMATION, true);
         }
 
-        Player_Manager.Instance.Common.MenuManager.ActivateTitleScreen();
+        if (Player_Manager.Instance != null) Player_Manager.Instance.Common.MenuManager.ActivateTitleScreen();
 
-        Player_Manager.Instance.ToggleLoadingManager(true); // This will only turn the loading manager on/off AFTER things have been initialized properly
+        if (Player_Manager.Instance != null) Player_Manager.Instance.ToggleLoadingManager(true); // This will only turn the loading manager on/off AFTER things have been initialized properly
 
         TA_PlayDeveloperCommentary.CURRENTLY_PLAYING_DEVELOPER_COMMENTARY = false;
         StaticHelperClass.InvokeGarbageCollector();
@@ -21,6 +21,6 @@ public class TitleScreenManager : MonoBehaviour {
         if (Player_Manager.Instance != null && Player_Manager.Instance.Common.CameraRootAnimator != null) {
             Player_Manager.Instance.Common.CameraRootAnimator.SetBool(AnimationStateNames.TITLE_SCREEN_ANIMATION, false);
         }
-        Player_Manager.Instance.Common.ResetAllPlayerSettings(true, true);
+        if (Player_Manager.Instance != null) Player_Manager.Instance.Common.ResetAllPlayerSettings(true, true);
     }
 }
