@@ -56,6 +56,11 @@ public class BinaryNoirEdgeDetection : MonoBehaviour {
         _edgeDetectionMat = new Material(Shader.Find("Hidden/BinaryNoirEdgeDetection"));
     }
 
+    private void OnDisable()
+    {
+        DestroyImmediate(_edgeDetectionMat);
+    }
+
     [ImageEffectOpaque]
     void OnRenderImage(RenderTexture src, RenderTexture dst)
     {

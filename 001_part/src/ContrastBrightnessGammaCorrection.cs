@@ -14,6 +14,11 @@ public class ContrastBrightnessGammaCorrection : MonoBehaviour
         _gammaMat = new Material(Shader.Find("Hidden/ContrastBrightnessGammaCorrection"));
     }
 
+    private void OnDestroy()
+    {
+        Destroy(_gammaMat);
+    }
+
     private void OnRenderImage(RenderTexture src, RenderTexture dst)
     {
         _gammaMat.SetFloat("_Gamma", GammaAdjustment);

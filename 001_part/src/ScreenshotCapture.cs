@@ -151,10 +151,12 @@ public class ScreenshotCapture : MonoBehaviour
 		_finalTexture = _gameViewTexture; // for variations, blend other textures here
 
 		Encode(_finalTexture);
+		Destroy(_renderTexture);
+		Destroy(_finalTexture);
 	}
 
 	private void GenerateGameViewTexture() {
-		_gameViewTexture = null;
+		Destroy(_gameViewTexture);
 		_gameViewTexture = CaptureRenderTexture(Player_Manager.Instance.Common.PlayerCamera);
 	}
 

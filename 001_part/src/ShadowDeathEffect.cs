@@ -9,13 +9,19 @@ public class ShadowDeathEffect : MonoBehaviour
 
     private float _level = 0f;
     private bool _effectIsRunning;
+    private Material _createdMat;
 
     private void Awake()
     {
         if (ShadowDeathMat == null)
         {
-            ShadowDeathMat = new Material(Shader.Find("Hidden/ShadowDeathEffect"));
+            ShadowDeathMat = _createdMat = new Material(Shader.Find("Hidden/ShadowDeathEffect"));
         }
+    }
+
+    private void OnDestroy()
+    {
+        Destroy(_createdMat);
     }
 
     public void StartEffect()
