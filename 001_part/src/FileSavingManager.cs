@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -28,13 +30,27 @@ public static class FileSavingManager
         {
             using (FileStream stream = new FileStream(path, FileMode.Open))
             {
-                return new BinaryFormatter().Deserialize(stream) as T;
+                return new BinaryFormatter { Binder = new DataFileBinder() }.Deserialize(stream) as T;
             }
         }
         catch (Exception e)
         {
             CustomDebug.LogError("Could not read " + path + ": " + e.Message, DebugType.GameSaving, null);
             return null;
+        }
+    }
+
+    //Lets the formatter make only the types that the game's data files hold
+    private sealed class DataFileBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == typeof(GameProgressData) || type == typeof(GameSettingsData) || type == typeof(List<string>))
+            {
+                return type;
+            }
+            throw new SerializationException("Unexpected type " + typeName);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using FMODUnity;
 using Rewired;
 using Steamworks;
@@ -96,11 +98,23 @@ public class G1_G17_G22_StartTests : GameTest
     {
         Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
         File.WriteAllText(SettingsFile, "not a settings file");
+        using (var progress = File.Create(Path.Combine(_data, "Lightmatter_Data", "Lightmatter_Progress.dat")))
+            new BinaryFormatter().Serialize(progress, new NotGameData());
 
         StartToTitle();
 
         Assert.Equal(1f, Menu.GameSaveManager.SettingsData.MasterVolume);
         Assert.NotEqual("not a settings file", File.ReadAllText(SettingsFile));
+        // Issue 24 item 34: the formatter made whatever type a data file named, here a progress file holding another one.
+        Assert.Equal(0, NotGameData.Made);
+        Assert.Equal(0, Menu.GameSaveManager.ProgressData.HighestUnlockedLevel);
+    }
+
+    [Serializable]
+    class NotGameData
+    {
+        public static int Made;
+        [OnDeserialized] void Count(StreamingContext context) => Made++;
     }
 
     [Fact]
