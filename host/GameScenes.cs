@@ -343,13 +343,14 @@ public static class GameScenes
         Child(player, "SteamAchievementManager").AddComponent<SteamAchievementManager>();
         Child(player, "InputAccessor").AddComponent<InputAccessor>();
         // player 0's keyboard maps, one per layout the controls menu offers (QWERTY, AZERTY, DVORAK): the walking keys
-        // (forward, back, left, right) by layout, the other keys the same in each
+        // (forward, back, left, right) and interact by layout (on the key QWERTY's E sits on), the other keys the same in each
         var walkKeys = new[] { new[] { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D }, new[] { KeyCode.Z, KeyCode.S, KeyCode.Q, KeyCode.D }, new[] { KeyCode.Comma, KeyCode.O, KeyCode.A, KeyCode.E } };
+        var interactKeys = new[] { KeyCode.E, KeyCode.E, KeyCode.Period };
         for (int layout = 0; layout < 3; layout++)
             Rewired.ReInput.players.GetPlayer(0).controllers.maps.AddMap(new Rewired.ControllerMap(Rewired.ControllerType.Keyboard, 0, 0, layout)
                 .Bind(walkKeys[layout][0], "MoveVertical").Bind(walkKeys[layout][1], "MoveVertical", -1f)
                 .Bind(walkKeys[layout][2], "MoveHorizontal", -1f).Bind(walkKeys[layout][3], "MoveHorizontal")
-                .Bind(KeyCode.Space, "Jump").Bind(KeyCode.E, "Interact").Bind(KeyCode.Escape, "MenuButton").Bind(KeyCode.Backspace, "MenuBackButton"));
+                .Bind(KeyCode.Space, "Jump").Bind(interactKeys[layout], "Interact").Bind(KeyCode.Escape, "MenuButton").Bind(KeyCode.Backspace, "MenuBackButton"));
         Child(player, "PlayerFadeInManager").AddComponent<PlayerFadeInManager>();
         Child(player, "CameraVolumeManager").AddComponent<CameraVolumeManager>();
         Child(player, "EventLogManager").AddComponent<EventLogManager>();

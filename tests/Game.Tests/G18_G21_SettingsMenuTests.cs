@@ -212,6 +212,18 @@ public class G18_G21_SettingsMenuTests : GameTest
     {
         MenuRun.StartToMainMenu();
         OpenSettings("Controls");
+        // Issue 24 item 35: in DVORAK the key that walks right (E) was bound to Interact as well.
+        MenuRun.Control<Dropdown>("KeyboardLayout").value = 2; // DVORAK
+        var input = Player_Manager.Instance.Common.PlayerInput;
+        Input.SetKey(KeyCode.E, true);
+        EngineHost.RunFrame();
+        Assert.Equal(new Vector2(1f, 0f), input.GetMovementVector());
+        Assert.False(input.GetInteract());
+        Input.SetKey(KeyCode.E, false);
+        Input.SetKey(KeyCode.Period, true);
+        EngineHost.RunFrame();
+        Assert.True(input.GetInteract());
+        Input.SetKey(KeyCode.Period, false);
         MenuRun.Control<Dropdown>("KeyboardLayout").value = 1; // AZERTY
         MenuRun.PressMenuButton();
         MenuRun.PressMenuButton();
