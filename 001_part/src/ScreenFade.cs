@@ -86,15 +86,16 @@ public class ScreenFade : BaseBehavior
         CurrentlyFading = false;
         _timePassedSinceTrigger = 0f;
         _currentWeight = 0f;
+        Settings endedSettings = _currentSettings;
 
 		if(_currentSettings.StandardFadeInOnCompletion)
 		{
 			ResetFade();
 		}
 
-		if (_currentSettings.CallTriggerOnCompletion && _currentSettings.TriggerToCallOnCompletion != null)
+		if (endedSettings.CallTriggerOnCompletion && endedSettings.TriggerToCallOnCompletion != null)
         {
-            _currentSettings.TriggerToCallOnCompletion.Trigger(false);
+            endedSettings.TriggerToCallOnCompletion.Trigger(false);
         }
 
         if (DoneFading != null)

@@ -86,8 +86,10 @@ public class G25_G26_G28_G29_Tests : GameTest
     {
         ScreenFade fade = null;
         GameplayGUIManager gui = null;
+        TriggerCall trigger = null;
         EngineHost.Build(() =>
         {
+            trigger = new GameObject("Trigger").AddComponent<TriggerCall>();
             var hud = new GameObject("HUD");
             gui = hud.AddComponent<GameplayGUIManager>();
             gui.CrosshairImage = hud.AddComponent<Image>();
@@ -102,8 +104,10 @@ public class G25_G26_G28_G29_Tests : GameTest
         gui.HideGameGUI(true);
         int done = 0;
         fade.DoneFading += () => done++;
+        int triggered = 0;
+        trigger.OnTriggerActivated += () => triggered++;
 
-        fade.StandardFade(true);
+        fade.StandardFade(true, trigger);
         EngineHost.RunFrames(25);
         Assert.True(fade.CurrentlyFading);
         Assert.InRange(fade.Image.color.a, 0.4f, 0.6f);
@@ -111,12 +115,14 @@ public class G25_G26_G28_G29_Tests : GameTest
 
         EngineHost.RunFrames(26);
         Assert.Equal(1, done);
+        Assert.Equal(1, triggered); // Issue 24 item 29: the fade-out's trigger was lost to the fade-in's settings
         Assert.True(fade.CurrentlyFading); // the fade-in follows
         Assert.True(gui.CrosshairImage.enabled);
 
         EngineHost.RunFrames(51);
         Assert.False(fade.CurrentlyFading);
         Assert.Equal(2, done);
+        Assert.Equal(1, triggered);
         Assert.Equal(0f, fade.Image.color.a, 3);
     }
 
