@@ -9,10 +9,10 @@ public class SettingsFloatSlider : SettingsBase<float>
     protected override void FirstTimeSetup(float minValue, float maxValue)
     {
         _slider = GetComponent<Slider>();
-        _slider.onValueChanged.AddListener(OnValueChanged);
         _slider.minValue = minValue;
         _slider.maxValue = maxValue;
 
         _slider.value = GetCurrentValue();
+        _slider.onValueChanged.AddListener(OnValueChanged);
     }
 }

@@ -365,7 +365,15 @@ public class G25_G26_G28_G29_Tests : GameTest
         Assert.Equal("UnlockAllLevels 9001", creator.SettingsPanel.Find("UnlockAllLevels").GetComponentInChildren<Text>().text);
         MenuRun.Click("GetCurrentPlayerState");
         Assert.Equal("GetCurrentPlayerState Player_State_Useless", creator.SettingsPanel.Find("GetCurrentPlayerState").GetComponentInChildren<Text>().text);
+
+        // Issue 22 item 15: a slider whose range leaves out 0 wrote its minimum over the setting it was made for.
+        var exposed = new ExposedSetting();
+        ReflectionFieldRetriever.CreateSettingsForAllFields(exposed, creator);
+        Assert.Equal(7f, exposed.Diffusion);
+        Assert.Equal(7f, creator.SettingsPanel.Find("ExposedSetting_Diffusion").GetComponent<Slider>().value);
     }
+
+    class ExposedSetting { [Range(1f, 10f)] public float Diffusion = 7f; }
 
     [Fact]
     public void G29_DebugCommandsReportTheirResults()
