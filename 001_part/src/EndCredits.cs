@@ -68,7 +68,7 @@ public class EndCredits : MonoBehaviour
         QuitBar.fillAmount = _quitTimer;
         QuitPrompt.gameObject.SetActive(true);
 
-        if (_quitTimer >= _holdDownQuitTime * 0.9f)
+        if (_quitTimer >= 0.9f)
         {
             _isGoingToTitleScreen = true;
             ScrollingCredits.speed = 0;
