@@ -359,7 +359,7 @@ public class MenuManager : MonoBehaviour {
             DebugChanger.DEBUG_MODE = true;
             OpenDebugMenu();
 
-            OnDebugModeEnabled();
+            OnDebugModeEnabled?.Invoke();
             return;
         }
 
