@@ -66,7 +66,7 @@ public class LocalizedMenuText : MonoBehaviour
     {
         if (Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.UseDyslexicFont)
         {
-            _text.font = LanguageChanger.LightFontDyslexic;
+            _text.font = DefaultFontType == ChangeUIFontOnButtonFocus.MyFontStyle.Bold ? LanguageChanger.BoldFontDyslexic : LanguageChanger.LightFontDyslexic;
             return;
         }
 
