@@ -42,7 +42,8 @@ public class PuzzleChooserManager : MonoBehaviour {
                 firstItem = puzzleChooserItem;
             } else if (i == 1) {
                 secondItem = puzzleChooserItem;
-            } else if (i <= numberOfPuzzlesTat - 1) {
+            }
+            if (i == numberOfPuzzlesTat - 1) {
                 lastItem = puzzleChooserItem;
             }
         }
