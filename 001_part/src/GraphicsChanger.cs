@@ -131,7 +131,7 @@ public class GraphicsChanger : BaseSettingsChanger
             _isCurrentlySettingQualityPreset = true;
             SetShadowQuality(2);
             SetSSRQuality(2);
-            SetVolumetricLightingResolution(2);
+            SetVolumetricLightingResolution(3);
             SetBloomQuality(1);
             SetAntiAliasingQuality(1);
             SetEdgeDetectionQuality(2);
@@ -583,7 +583,7 @@ public class GraphicsChanger : BaseSettingsChanger
 
     public static string ToggleScreenResolution()
     {
-        bool fullScreen = Screen.currentResolution.width < Display.main.systemWidth;
+        bool fullScreen = Screen.width < Display.main.systemWidth;
         if (fullScreen)
         {
             Screen.SetResolution(Display.main.systemWidth, Display.main.systemHeight, Screen.fullScreen);
