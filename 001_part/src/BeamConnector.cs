@@ -326,6 +326,7 @@ public class BeamConnector : MonoBehaviour
 			if (shrink != null)
 			{
 				shrink.HitByBeam = false;
+				shrink.IgnoreRaycasts = false;
 			}
 		}
 		_hitShrinkables.Clear();

@@ -183,8 +183,10 @@ public class CrystalBall : MonoBehaviour {
 
     private void ClearShrinkables() {
         foreach (var hitShrinkables in _hitShrinkables) {
-            if (hitShrinkables != null)
+            if (hitShrinkables != null) {
                 hitShrinkables.HitByBeam = false;
+                hitShrinkables.IgnoreRaycasts = false;
+            }
         }
         _hitShrinkables.Clear();
     }

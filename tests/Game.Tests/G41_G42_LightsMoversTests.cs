@@ -393,6 +393,7 @@ public class G41_G42_LightsMoversTests : GameTest
         connector.EdgeHitParticlesPrefab.AddComponent<ParticleSystem>();
         connector.LightParticlePrefab = EngineHost.CreatePrefab("BeamLight");
         connector.LightParticlePrefab.AddComponent<Light>();
+        connector.LayersBeamCanHit = Physics.DefaultRaycastLayers;
         return beam;
     }
 
@@ -436,6 +437,15 @@ public class G41_G42_LightsMoversTests : GameTest
         Assert.True(door.Bool);
         Assert.True(Vector3.Distance(new Vector3(0, 1, 3), beam.SoundEmitter.transform.position) < 0.01f);
         Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+
+        // Issue 22 item 3: a shrinkable that a beam's casts passed over kept ignoring raycasts, so one in the beam
+        // grew back in the light.
+        var beside = Shrinkable(new Vector3(0.5f, 0.25f, 3));
+        var inBeam = Shrinkable(new Vector3(0, 1, 2));
+        Object.DestroyImmediate(inBeam.GetComponent<Rigidbody>());
+        EngineHost.RunFrames(30);
+        Assert.Equal(0, beside.ShrinkCollider.gameObject.layer);
+        Assert.True(inBeam.transform.localScale.x < 0.2f, "in beam " + inBeam.transform.localScale.x);
 
         Box("Wall", new Vector3(0, 1, 4.5f), new Vector3(2, 2, 0.2f));
         EngineHost.RunFrames(3);
