@@ -50,7 +50,7 @@ public class CrystalBall : MonoBehaviour {
     private static List<CrystalBall> AllCrystalBalls = new List<CrystalBall>();
     private static int numberOfCrystalBalls = 0;
     public static Dictionary<BeamConnector, List<Light>> ConnectedBeamsAndLights = new Dictionary<BeamConnector, List<Light>>();
-    private Vector3 DISABLED_SCALE = Vector3.zero * 0.1f;
+    private Vector3 DISABLED_SCALE = Vector3.one * 0.1f;
     public delegate void LightBeamCreatedDelegate();
     public static event LightBeamCreatedDelegate OnLightBeamCreated;
 
@@ -486,6 +486,9 @@ public class CrystalBall : MonoBehaviour {
 
         if (AllCrystalBalls.Remove(this))
             numberOfCrystalBalls--;
+        foreach (var crystal in AllCrystalBalls)
+            crystal.PossibleConnections.Remove(this);
+        PossibleConnections.Clear();
         if (StaticMotherLight != null)
             StaticMotherLight.enabled = false;
 

@@ -209,7 +209,7 @@ public static class LightChecker
 
         Transform lightTransform = light.transform;
 
-        Vector3 position = lightTransform.position;
+        Vector3 position = light.type == LightType.Directional ? targetPosition - (lightTransform.forward * 1000) : lightTransform.position;
         float distance = StaticHelperClass.CalculateDistance(position, targetPosition);
         if (Physics.Raycast(position, targetPosition - position, out hit, distance, objectsToHitLayerMask, QueryTriggerInteraction.Ignore))
         {

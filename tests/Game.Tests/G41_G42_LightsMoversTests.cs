@@ -453,4 +453,50 @@ public class G41_G42_LightsMoversTests : GameTest
         Assert.False(crystal.Active);
         Assert.False(door.Bool);
     }
+
+    // Issue 22 item 4: a disabled crystal stayed a possible connection of the others, so power went on through it.
+    [Fact]
+    public void G41_PowerStopsAtADisabledCrystal()
+    {
+        CrystalBall relay = null, last = null;
+        PlayerWorld.Build(new Vector3(-3f, 1f, -3f), extra: _ =>
+        {
+            EngineHost.SetLayerName(31, "PlatformRespawner");
+            var beamPrefab = BeamPrefab();
+            Crystal("Mother", new Vector3(0, 1, 0), true, beamPrefab);
+            relay = Crystal("Relay", new Vector3(0, 1, 6), false, beamPrefab);
+            Crystal("Crystal", new Vector3(6, 1, 6), false, beamPrefab);
+            last = Crystal("Last", new Vector3(12, 1, 6), false, beamPrefab);
+            Box("Wall", new Vector3(5, 1, 3), new Vector3(6, 2, 0.2f));
+        });
+        Assert.Equal(3, BeamConnector.AllBeams.Count);
+        Assert.True(last.Active);
+
+        relay.gameObject.SetActive(false);
+        EngineHost.RunFrames(3);
+        Assert.Empty(BeamConnector.AllBeams);
+        Assert.False(last.Active);
+    }
+
+    // Issue 22 item 8: the sun was cast from where its object stands, not along its direction, so a roof gave no shade.
+    [Fact]
+    public void G41_ShrinkableUnderARoofShrinksInTheSun()
+    {
+        AddShadowFinder();
+        EngineHost.Build(() =>
+        {
+            var sun = new GameObject("Sun");
+            sun.transform.rotation = Quaternion.LookRotation(Vector3.down);
+            sun.AddComponent<Light>().type = LightType.Directional;
+            sun.AddComponent<LightCollider>();
+        });
+        var lit = Shrinkable(new Vector3(-6, 0, 0));
+        var shaded = Shrinkable(new Vector3(6, 0, 0));
+        Box("Roof", new Vector3(6, 2, 0), new Vector3(2, 0.2f, 2));
+
+        EngineHost.RunFrames(30);
+
+        Assert.Equal(1f, lit.transform.localScale.x, 3);
+        Assert.True(shaded.transform.localScale.x < 0.2f, "shaded scale " + shaded.transform.localScale.x);
+    }
 }
