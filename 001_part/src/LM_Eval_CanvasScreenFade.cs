@@ -30,7 +30,12 @@ public class LM_Eval_CanvasScreenFade : BaseBehavior
 
     void Update()
     {
-        FadeWithWeight(Normalize(Variables.Float, MapMinimumFloat, MapMaximumFloat));
+        if (_usingBool)
+            FadeWithWeight(Variables.Bool ? 1f : 0f);
+        else if (_usingInt)
+            FadeWithWeight(Normalize(Variables.Int, MapMinimumInt, MapMaximumInt));
+        else
+            FadeWithWeight(Normalize(Variables.Float, MapMinimumFloat, MapMaximumFloat));
     }
 
     private void FadeWithWeight(float weight)

@@ -97,6 +97,9 @@ public class LM_Eval_Scale : BaseBehavior
 
     void Scale()
     {
+        if (Variables == null)
+            return;
+
         if (ChooseVariable == Variables.VariableType.Bool)
             ScaleWithBool();
         else if (ChooseVariable == Variables.VariableType.Float)
@@ -145,7 +148,7 @@ public class LM_Eval_Scale : BaseBehavior
         else
             target = _currentSpeed > 0f ? MaximumScaleTransform.localScale : MinimumScaleTransform.localScale;
 
-        TransformToScale.localScale = Vector3.MoveTowards(TransformToScale.localScale, target, Mathf.Abs(_currentSpeed)); 
+        TransformToScale.localScale = Vector3.MoveTowards(TransformToScale.localScale, target, Mathf.Abs(_currentSpeed) * Time.deltaTime); 
     }
 
     Vector3 VectorTimesVector(Vector3 A, Vector3 B)

@@ -68,6 +68,11 @@ public class LM_Pass_OnOff : Togglable
         {
             SetFloat(_latestActivationState);
         }
+
+        if (_usingInt)
+        {
+            Variables.SetInt((InverseFromAndToInt != _latestActivationState) ? ToInt : FromInt);
+        }
     }
 
     private bool CheckVariables()

@@ -113,17 +113,35 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         var variables = new GameObject("Switch").AddComponent<Variables>();
         var pass = variables.gameObject.AddComponent<LM_Pass_OnOff>();
         pass.OnActivateSetBoolTo = false;
+        // Issue 24 item 33: an Int pass never set the Int.
+        var intPass = variables.gameObject.AddComponent<LM_Pass_OnOff>();
+        intPass.ChooseVariable = LM_Pass_OnOff.VariableType.Int;
+        intPass.ToInt = 3;
+        // Issue 22 items 6 and 7: the screen fade followed the Float whatever it was set to read, and a scale in speed
+        // mode stepped its whole speed each frame.
+        var fade = variables.gameObject.AddComponent<LM_Eval_CanvasScreenFade>();
+        fade.Variables = variables;
+        fade.Image = new GameObject("Fade").AddComponent<UnityEngine.UI.RawImage>();
+        var scale = variables.gameObject.AddComponent<LM_Eval_Scale>();
+        scale.Variables = variables;
+        scale.ChooseUseOfVariable = LM_Eval_Scale.VariableUsage.Speed;
+        scale.MaxSpeed = 1f;
+        scale.MaximumScaleVector = new Vector3(2, 2, 2);
         var toggle = variables.gameObject.AddComponent<LM_Toggle_InteractKey>();
-        toggle.MechanicsToToggle = new HashSet<Togglable> { pass };
+        toggle.MechanicsToToggle = new HashSet<Togglable> { pass, intPass };
         EngineHost.RunFrame();
         Assert.True(variables.Bool);
+        Assert.Equal(Color.white, fade.Image.color);
+        Assert.Equal(0.02f, Vector3.Distance(Vector3.one, scale.transform.localScale), 3);
 
         toggle.Toggle();
         EngineHost.RunFrame();
         Assert.False(variables.Bool);
+        Assert.Equal(3, variables.Int);
         toggle.Toggle();
         EngineHost.RunFrame();
         Assert.True(variables.Bool);
+        Assert.Equal(0, variables.Int);
     }
 
     static string StreamingAssets([System.Runtime.CompilerServices.CallerFilePath] string here = "")
