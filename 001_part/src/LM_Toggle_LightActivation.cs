@@ -22,13 +22,14 @@ public class LM_Toggle_LightActivation : LM_Toggle_Abstract
 	private void Update()
 	{
 		DisableIfSomethingIsMissing();
+		if (!enabled) return;
 		if(CheckIfInLight())
 		{
 			Activate();
             if (OnLightSensorActivated != null && _activated == false)
             {
                 OnLightSensorActivated.Invoke();
-				OnLightSensorToggled.Invoke();
+				OnLightSensorToggled?.Invoke();
             }
 			_activated = true;
 		}
@@ -38,7 +39,7 @@ public class LM_Toggle_LightActivation : LM_Toggle_Abstract
             if (OnLightSensorDeactivated != null && _activated == true)
             {
                 OnLightSensorDeactivated.Invoke();
-				OnLightSensorToggled.Invoke();
+				OnLightSensorToggled?.Invoke();
             }
 			_activated = false;
 		}

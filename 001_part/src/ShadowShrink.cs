@@ -133,6 +133,7 @@ public class ShadowShrink : MonoBehaviour
     {
         BeginStopWatch();
         DisableIfSomethingIsMissing();
+        if (!enabled) return;
 
         bool inLight = CheckIfInLight() && !_hitByBeam;
 

@@ -44,6 +44,7 @@ public class TriggerLightActivation : TriggerAbstract
     protected override void SecondUpdate()
     {
         DisableIfSomethingIsMissing();
+        if (!enabled) return;
         TriggerBasedOnActivationType();
     }
 

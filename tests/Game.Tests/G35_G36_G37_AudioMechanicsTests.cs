@@ -426,6 +426,15 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.False(door.Bool);
         Assert.Equal(activated + 1, EventLogManager.TotalLightSensorsActivatedCount);
 
+        // Issue 24 item 25: with no listener on the toggled event a sensor that became lit threw, again each frame.
+        player.GetComponentInChildren<EventLogManager>().gameObject.SetActive(false);
+        int calls = 0;
+        LM_Toggle_LightActivation.OnLightSensorActivated += () => calls++;
+        Object.Destroy(roof);
+        EngineHost.RunFrames(3);
+        Assert.True(door.Bool);
+        Assert.Equal(1, calls);
+
         sensor.LightCheckCollider = null;
         EngineHost.RunFrame();
         Assert.False(sensor.enabled);
