@@ -66,7 +66,7 @@ public class Cord : BaseBehavior, ISavable
 
         if (UseMaterialIndex)
         {
-            tempMaterials = CordPartThatChangesMaterial.materials;
+            tempMaterials = CordPartThatChangesMaterial.sharedMaterials;
 
             if (tempMaterials[MaterialIndex] != null)
             {
@@ -74,7 +74,7 @@ public class Cord : BaseBehavior, ISavable
                 else { tempMaterials[MaterialIndex] = OffMaterial; }
             }
 
-            if (CordPartThatChangesMaterial.materials.Length == tempMaterials.Length) { CordPartThatChangesMaterial.materials = tempMaterials; }
+            if (CordPartThatChangesMaterial.sharedMaterials.Length == tempMaterials.Length) { CordPartThatChangesMaterial.sharedMaterials = tempMaterials; }
         }
         else
         {
