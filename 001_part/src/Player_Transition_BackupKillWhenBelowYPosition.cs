@@ -40,10 +40,13 @@ public class Player_Transition_BackupKillWhenBelowYPosition : Player_Transition_
             _screenFade.Fade(_screenFadeSettings);
             _screenFade.DoneFading += SetToRespawnState;
         }
+        else {
+            SetToRespawnState();
+        }
     }
 
     private void SetToRespawnState() {
-        _screenFade.DoneFading -= SetToRespawnState;
+        if (_screenFade != null) _screenFade.DoneFading -= SetToRespawnState;
         isUnderYPos = false;
         _playerManager.SetState(typeof(Player_State_Respawn), null);
     }

@@ -53,13 +53,11 @@ public abstract class SaveCondition_Base : MonoBehaviour
     // to see the debug logs esp. if something goes wrong.
     public static void ErrorLogWhenConditionsAreNotMet(string objectName, SaveCondition_Base saveCondition)
     {
-        if (!LogCheckpointing)
-            return;
-
         if (_errorLogDelay >= ERROR_LOG_INTERVAL)
         {
             _errorLogDelay = 0;
-            CustomDebug.Log(string.Format("Checkpoint could not be created because condition {0} was not met: {1}", objectName, saveCondition.ErrorMessageWhenConditionIsNotMet()), DebugType.Checkpoint, saveCondition);
+            if (LogCheckpointing)
+                CustomDebug.Log(string.Format("Checkpoint could not be created because condition {0} was not met: {1}", objectName, saveCondition.ErrorMessageWhenConditionIsNotMet()), DebugType.Checkpoint, saveCondition);
 
             if (OnSavingCheckpointFailure != null)
             {

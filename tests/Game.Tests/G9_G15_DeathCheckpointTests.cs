@@ -81,7 +81,7 @@ public class G9_G15_DeathCheckpointTests : GameTest
         int saves = 0, failures = 0;
         SaveManager.OnSavingCheckpointSuccess += () => saves++;
         SaveCondition_Base.OnSavingCheckpointFailure += () => failures++;
-        SaveCondition_Base.LogCheckpointing = true; // the failure is only reported when checkpoints are logged
+        // Issue 22 item 14: the failure was only reported while checkpoints were logged (not by default).
         Index index = null;
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ => Hall(out index));
         saves = 0;
@@ -167,5 +167,12 @@ public class G9_G15_DeathCheckpointTests : GameTest
         Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
         Assert.Equal(0f, player.transform.position.x, 2);
         Assert.Equal(0.9f, player.transform.position.y, 2);
+
+        // Issue 24 item 27: with no screen fade to wait for, the kill floor left the player falling for ever.
+        UnityEngine.Object.Destroy(player.Common.MenuManager.ScreenFade);
+        player.transform.position = new Vector3(150f, 0.9f, 0f);
+        states = RunUntilRespawned(player, 150);
+        Assert.Equal(typeof(Player_State_Standard), states[states.Count - 1]);
+        Assert.Equal(0f, player.transform.position.x, 2);
     }
 }
