@@ -22,6 +22,9 @@ public class Player_Behavior_TriggerInteract : Player_Behavior_Base {
 
 	protected override void OnUpdate () {
 		if (_playerCommon.TryGetComponentInForwardView (typeof (TriggerInteract), ref _currentTriggerInteractComp, ref _currentHitTransform)) {
+			if (_currentTriggerInteract != null && _currentTriggerInteract != _currentTriggerInteractComp) {
+				_currentTriggerInteract.HoverExitTrigger ();
+			}
 			_currentTriggerInteract = _currentTriggerInteractComp as TriggerInteract;
 			_currentTriggerInteract.HoverEnterTrigger ();
 			if (_currentTriggerInteract.CanTrigger == false) {

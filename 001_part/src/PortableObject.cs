@@ -140,7 +140,7 @@ public class PortableObject : BaseBehavior, IDebugObservable
         } else if (colliderType.Equals(typeof(SphereCollider)))
         {
             _overlapType = OverlapType.Sphere;
-            _overlapMeasurements = ((SphereCollider) OverlapCollider).radius * Vector3.one * 0.5f;
+            _overlapMeasurements = ((SphereCollider) OverlapCollider).radius * Vector3.one;
         }
         else
         {
@@ -331,6 +331,7 @@ public class PortableObject : BaseBehavior, IDebugObservable
         Carried = false;
 
         SetRigidbody(true);
+        Rigidbody.velocity = velocity;
         ToggleCollisionWithPlayer(Carried);
         wasLetGo = true;
         SetCorrectParent();
@@ -373,6 +374,7 @@ public class PortableObject : BaseBehavior, IDebugObservable
 
     protected bool IsObjectOverlapping(int layerMask, Collider[] buffer, QueryTriggerInteraction triggerInteraction)
     {
+        if (_overlapColliderTransform == null) return false;
         return Physics.OverlapBoxNonAlloc(_overlapColliderTransform.position, _overlapMeasurements, buffer, 
             _overlapColliderTransform.rotation, layerMask, triggerInteraction)
             > 0;

@@ -18,7 +18,7 @@ public class G7_G13_PlayerActionTests : GameTest
     {
         int interacts = 0;
         Player_Behavior_TriggerInteract.OnTriggerInteract += () => interacts++;
-        Index count = null, hovers = null;
+        Index count = null, hovers = null, leaves = null;
         TriggerInteract button = null;
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
         {
@@ -28,6 +28,10 @@ public class G7_G13_PlayerActionTests : GameTest
             var hover = new GameObject("Hover");
             button.TriggerToCallOnHoverEnter = hover.AddComponent<TriggerCall>();
             hovers = TriggerScene.Counting(hover);
+            var leave = new GameObject("Leave");
+            button.TriggerToCallOnHoverExit = leave.AddComponent<TriggerCall>();
+            leaves = TriggerScene.Counting(leave);
+            BoxInView("ButtonBehind", -1f).AddComponent<TriggerInteract>();
         });
         Assert.Equal(1, hovers.Value);
 
@@ -42,12 +46,13 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.Equal(1, count.Value);
         Assert.Equal(1, interacts);
 
-        // turned away, the button is out of view
+        // turned straight to another button, the first is out of view
         button.CanTrigger = true;
         player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         EngineHost.RunFrame();
         PlayerWorld.Press("Interact");
         Assert.Equal(1, count.Value);
+        Assert.Equal(1, leaves.Value); // Issue 22 item 11: it stayed hovered
     }
 
     [Fact]
@@ -121,6 +126,43 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.True(body.useGravity);
         EngineHost.RunFrames(40);
         Assert.Equal(0.25f, portable.transform.position.y, 3); // fallen onto the floor
+    }
+
+    [Fact]
+    public void G8_TheOverlapSphereKeepsItsRadiusAndNoOverlapColliderIsNeeded()
+    {
+        PortableObject ball = null, crate = null;
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
+        {
+            ball = Portable<PortableObject>("Ball", new Vector3(0f, 1.6f, 1f));
+            var overlap = ball.OverlapCollider.gameObject;
+            Object.DestroyImmediate(ball.OverlapCollider);
+            ball.OverlapCollider = overlap.AddComponent<SphereCollider>();
+            ((SphereCollider)ball.OverlapCollider).radius = 0.3f;
+            PlayerWorld.Floor(new Vector3(0f, 3f, 1.4f), 1f, "Wall").transform.localScale = new Vector3(2f, 4f, 0.3f);
+            crate = Portable<PortableObject>("Crate", new Vector3(0f, 1.6f, -1f));
+            PlayerWorld.Floor(new Vector3(0f, 1.35f, -1f), 0.5f, "Stand");
+            Object.DestroyImmediate(crate.OverlapCollider.gameObject);
+            crate.OverlapCollider = null;
+        });
+
+        // Issue 24 item 28: the ball's 0.3 m overlap sphere, 0.25 m from the wall, was taken at half its radius: let go into the wall.
+        PlayerWorld.Press("Interact");
+        Assert.True(ball.Carried);
+        EngineHost.RunFrames(2);
+        PlayerWorld.Press("Interact");
+        Assert.True(ball.Carried);
+        Assert.IsType<Player_State_CarryingObject>(player.CurrentState);
+
+        // Issue 24 item 32: carrying an object without an overlap collider threw each frame.
+        ball.Detach();
+        player.SetState(typeof(Player_State_Standard));
+        player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        EngineHost.RunFrames(10);
+        PlayerWorld.Press("Interact");
+        Assert.True(crate.Carried);
+        EngineHost.RunFrames(3);
+        Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
