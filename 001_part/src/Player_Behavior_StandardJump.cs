@@ -63,7 +63,7 @@ public class Player_Behavior_StandardJump : Player_Behavior_Base {
         }
     }
 
-    private bool CanJump => CanAirborneJump() && !IsInShadow();
+    private bool CanJump => !HasJumped && CanAirborneJump() && !IsInShadow();
     #endregion
 
     #region PROTECTED METHODS

@@ -7,6 +7,7 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
     protected bool _anyMovementInput;
     protected Vector2 _movementInput;
     protected float _currentTargetSpeed = 8f;
+    protected float _previousAngle;
     #endregion
 
     #region OVERRIDE METHODS
@@ -31,6 +32,7 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
 
         // It needs to be one step behind the platform
         CheckIfShouldRotateVelocityWithPlayer();
+        _previousAngle = _playerBodyTransform.eulerAngles.y;
     }
     #endregion
 
@@ -221,9 +223,12 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
     }
 
     protected virtual void RotateVelocityWithPlayer() {
-        float prevAngle = _playerBodyTransform.eulerAngles.y;
-        var q = Quaternion.AngleAxis(_playerBodyTransform.eulerAngles.y - prevAngle, -_playerCommon.GravityDirection);
+        var q = Quaternion.AngleAxis(_playerBodyTransform.eulerAngles.y - _previousAngle, -_playerCommon.GravityDirection);
         _playerRigidbody.velocity = (q * _playerRigidbody.velocity);
+    }
+
+    protected override void OnEnter() {
+        _previousAngle = _playerBodyTransform.eulerAngles.y;
     }
 
     protected override void OnExit() {

@@ -378,14 +378,13 @@ public class Player_Common
         if (Physics.SphereCast(spherePosition, radius, gravityDirection, out hitInfo, distance, GetCollisionLayerMask(PlayerGameObject.layer), QueryTriggerInteraction.Ignore))
         {
             int hitLayer = hitInfo.collider.transform.gameObject.layer;
-            if (!StaticHelperClass.IsInsideLayerMask(Player_Manager.Instance.Common.PlayerShadowFinder.WalkableLayers, hitLayer))
+            if (StaticHelperClass.IsInsideLayerMask(Player_Manager.Instance.Common.PlayerShadowFinder.WalkableLayers, hitLayer))
             {
-                return;
+                GroundContactNormal = hitInfo.normal;
+                GroundHitPoint = hitInfo.point;
+                Vector3 pointOfNormalHit = PlayerBodyTransform.position + GravityDirection * hitInfo.distance;
+                IsGrounded = true;
             }
-            GroundContactNormal = hitInfo.normal;
-            GroundHitPoint = hitInfo.point;
-            Vector3 pointOfNormalHit = PlayerBodyTransform.position + GravityDirection * hitInfo.distance;
-            IsGrounded = true;
         }
 
         if (IsGrounded)
@@ -405,7 +404,7 @@ public class Player_Common
         }
         else
         {
-            TimeSinceLastGrounded += FixedDeltaTime;
+            TimeSinceLastGrounded += DeltaTime;
             GroundContactNormal = -GravityDirection;
             SetGroundedToMovingObject(null);
         }

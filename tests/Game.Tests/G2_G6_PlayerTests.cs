@@ -190,6 +190,14 @@ public class G2_G6_PlayerTests : GameTest
         Assert.Equal(1, jumps);
         EngineHost.RunFrames(30);
         Assert.Equal(0.9f, player.transform.position.y, 3); // stays on the floor
+
+        // Issue 24 item 31: just off the ground, a second quick press jumped again in mid-air.
+        player.transform.position = new Vector3(0f, 50f, 0f);
+        EngineHost.RunFrames(2);
+        PlayerWorld.Press("Jump");
+        EngineHost.RunFrame();
+        PlayerWorld.Press("Jump");
+        Assert.Equal(2, jumps);
     }
 
     [Fact]
@@ -227,10 +235,14 @@ public class G2_G6_PlayerTests : GameTest
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         float sensitivity = player.Common.PlayerLookSettings.MouseXSensitivity * player.Common.PlayerLookSettings.LookSensitivity;
         var camera = player.Common.PlayerCameraTransform;
+        var body = player.Common.PlayerRigidbody;
 
+        // Issue 22 item 10: the velocity did not turn with the body.
+        body.velocity = new Vector3(0f, 0f, 4f);
         PlayerWorld.Pad.SetAxis("LookHorizontal", 10f);
         EngineHost.RunFrames(5);
         Assert.Equal(50f * sensitivity, player.transform.eulerAngles.y, 2);
+        Assert.Equal(50f * sensitivity, Mathf.Atan2(body.velocity.x, body.velocity.z) * Mathf.Rad2Deg, 1);
         Assert.Equal(0f, camera.localEulerAngles.y, 2);
 
         PlayerWorld.Pad.SetAxis("LookHorizontal", 0f);
@@ -333,11 +345,25 @@ public class G2_G6_PlayerTests : GameTest
     [Fact]
     public void G6_AFloorOnALayerThatIsNotWalkableDoesNotHoldThePlayer()
     {
+        GameObject platform = null;
         var player = PlayerWorld.Build(new Vector3(0f, 3f, 0f), extra: _ =>
-            PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Ledge").layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER));
+        {
+            PlayerWorld.Floor(new Vector3(0f, 1f, 0f), 4f, "Ledge").layer = LayerMask.NameToLayer(LayerManager.TRIGGER_LAYER);
+            platform = PlayerWorld.Floor(new Vector3(10f, 1f, 0f), 4f, "Platform");
+            platform.AddComponent<MovingObject>();
+        });
 
         Assert.False(player.Common.IsGrounded);
         Assert.IsType<Player_State_Airborne>(player.CurrentState);
+
+        // Issue 22 item 12: from a moving platform onto such a floor, the player stayed on the platform.
+        player.transform.position = new Vector3(10f, 1.9f, 0f);
+        EngineHost.RunFrames(2);
+        Assert.Same(platform.transform, player.transform.parent);
+        player.transform.position = new Vector3(0f, 1.9f, 0f);
+        EngineHost.RunFrame();
+        Assert.Null(player.transform.parent);
+        Assert.False(player.Common.IsGroundedOnMovingPlatform);
     }
 
     [Fact]
