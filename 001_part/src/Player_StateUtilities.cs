@@ -166,13 +166,16 @@ public class Player_StateUtilities
                 stateElement.ExitStateElement();
             }
 
+            bool skipExit = false;
             for (int j = 0; j < _skipOnExitStateElements.Count; j++) {
                 // Skip the ExitStateElementSkippable() function when switching to the flagged target state
                 if (stateElement == _skipOnExitStateElements[j]
                     && nextState.GetType() == _targetStatesForSkipOnExitStateElements[j]) {
-                    continue;
+                    skipExit = true;
                 }
-                // Trigger the normal ExitStateElementSkippable() function
+            }
+            // Trigger the normal ExitStateElementSkippable() function
+            if (!skipExit) {
                 _currentStateElements[i].ExitStateElementSkippable();
             }
         }
