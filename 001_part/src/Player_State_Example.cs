@@ -43,6 +43,10 @@ public class Player_State_Example : Player_State_Standard
     {
         //for example with an object, it will enable the object if true. If you don't want to enable, make it false
         ExampleObject temp_object = passedObject as ExampleObject;
+        if (temp_object == null)
+        {
+            return;
+        }
         if ((passedObject as ExampleObject).EnabledWhenCarryingObject)
         {
             _stateUtilities.EnableStateElementOfTypeTemporarily(typeof(Player_Transition_PickUpObject));

@@ -13,6 +13,7 @@ public class SaveCondition_IsGrounded : SaveCondition_Base
         if(_portableObject == null)
         {
             Debug.Log("ERROR. Needs portable object!", this);
+            enabled = false;
         }
     }
 

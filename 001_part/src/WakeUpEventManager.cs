@@ -21,11 +21,12 @@ public class WakeUpEventManager : MonoBehaviour
 
     void SetPlayerToUseless()
     {
-        if ((Player_Manager.Instance.CurrentState is Player_State_Useless))
+        if (Player_Manager.Instance == null || (Player_Manager.Instance.CurrentState is Player_State_Useless))
             return;
 
         Player_Manager.Instance.SetState(typeof(Player_State_Useless));
-        GameplayGUIManager.Instance.HideGameGUI(true);
+        if (GameplayGUIManager.Instance != null)
+            GameplayGUIManager.Instance.HideGameGUI(true);
         CustomDebug.Log("SetPlayerToUseless", DebugType.State, this);
     }
 
