@@ -351,6 +351,8 @@ public class AudioLogManager : MonoBehaviour
 
     public void PauseMenuEvent(bool menuOpen)
     {
+        if (CurrentPlayStatus == PlayingStatus.Stopped)
+            return;
         if (menuOpen)
             CurrentPlayStatus = PlayingStatus.Paused;
         else

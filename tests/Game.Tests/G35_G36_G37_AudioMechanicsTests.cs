@@ -241,6 +241,33 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         Assert.Contains(CatLadder, logs.SubtitleContainer.AllSubtitleNames);
     }
 
+    [Fact]
+    public void G36_PauseMenuLeavesAVoiceOverThatWaitsOutItsDelayInTheQueue()
+    {
+        // Issue 22 item 1: opening and closing the pause menu while nothing played set the log playing, so the
+        // next frame stopped it again and dropped the voice-over that waited in the queue.
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var logs = player.Common.AudioLogManager;
+        int stops = 0;
+        AudioLogManager.OnAudioLogStop += (time, log, length) => stops++;
+        var later = Vo(FluffBall);
+        later.WaitDelay = 1f;
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(CatLadder));
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(later);
+        EngineHost.RunFrames(235); // the 4.5 s voice-over has ended; the next one waits
+        Assert.Equal(1, stops);
+        Assert.Equal(AudioLogManager.PlayingStatus.Stopped, logs.CurrentPlayStatus);
+
+        player.Common.MenuManager.ToggleMainMenu(true);
+        EngineHost.RunFrame();
+        player.Common.MenuManager.ToggleMainMenu(false);
+        EngineHost.RunFrame();
+        Assert.Equal(1, stops);
+        EngineHost.RunFrames(60);
+        Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
+        Assert.Equal(AudioLogManager.PlayingStatus.Playing, logs.CurrentPlayStatus);
+    }
+
     static FMOD.Studio.PLAYBACK_STATE State(FMOD.Studio.EventInstance i) { i.getPlaybackState(out var st); return st; }
 
     [Fact]
