@@ -299,7 +299,7 @@ public class AudioLogManager : MonoBehaviour
 		            StopLog();
 		            ClearQueue();
 	            }
-	            if (vo.ShouldQueueIfOtherVoAlreadyPlaying)
+	            if (vo.ShouldQueueIfOtherVoAlreadyPlaying || CurrentPlayStatus == PlayingStatus.Stopped)
 		            AddToQueue(vo);
 	            break;
             case PlayingStatus.Stopped:

@@ -234,6 +234,16 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         player.Common.MusicManager.AudioLogPlayer.StopAllAudioLogs();
         Assert.Empty(logs.VoiceOverQueue);
 
+        // Issue 24 item 23: a subtitled voice-over that does not queue stopped one without subtitles and then played nothing.
+        var quiet = Vo(CatLadder);
+        quiet.DontShowSubtitlesWhilePlaying = true;
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(quiet);
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(other);
+        EngineHost.RunFrames(5);
+        Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
+        Assert.Equal(AudioLogManager.PlayingStatus.Playing, logs.CurrentPlayStatus);
+        player.Common.MusicManager.AudioLogPlayer.StopAllAudioLogs();
+
         var settings = player.Common.MenuManager.GameSaveManager.SettingsData;
         settings.SubtitleLanguage = 1; // no French subtitle file: back to English
         logs.ReloadSubtitlesFromXmlFile();
