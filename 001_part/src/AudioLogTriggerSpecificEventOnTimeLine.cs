@@ -14,7 +14,7 @@ public class AudioLogTriggerSpecificEventOnTimeLine : TriggerAbstract
     bool _canTrigger = false;
   
 
-    protected override void SecondAwake()
+    void OnEnable()
     {
         AudioLogManager.OnAudioLogBegin += StartListening;
     }
@@ -96,6 +96,7 @@ public class AudioLogTriggerSpecificEventOnTimeLine : TriggerAbstract
 
     protected override void SecondOnDisable()
     {
+        _canTrigger = false;
         AudioLogManager.OnAudioLogBegin -= StartListening;
         AudioLogManager.OnAudioLogPlaying -= SubtitleManagerOnOnAudioLogPlaying;
         

@@ -182,6 +182,10 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         var subtitle = player.Common.MenuManager.SubtitleText;
         var progress = player.Common.MenuManager.GameSaveManager.ProgressData;
         progress.VoiceOversUnlocked.Remove(CatLadder);
+        // Issue 22 item 2: a timeline trigger disabled and enabled again before its voice-over no longer fired.
+        var onTimeline = GameObject.Find("OnTimeline");
+        onTimeline.SetActive(false);
+        onTimeline.SetActive(true);
 
         player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(CatLadder));
         player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(FluffBall));
