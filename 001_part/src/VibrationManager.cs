@@ -29,6 +29,7 @@ public class VibrationManager : BaseBehavior
     {
         Player_Transition_AirToGround.OnPlayerLand             -= LandingVibration;
         Player_Behavior_CameraSink.OnSinking                   -= SinkingVibration;
+        Player_Transition_PickUpObject.OnPortablePickup        -= PickupVibration;
         Player_Transition_DropObject.OnPortablePutDown         -= PlaceDownVibration;
         Player_Behavior_Vaulting.OnVaultingUpdate              -= VaultingVibration;
         MenuManager.OnPauseMenu                                -= StopAllVibrations;
