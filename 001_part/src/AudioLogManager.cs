@@ -395,7 +395,6 @@ public class AudioLogManager : MonoBehaviour
 		    {
 			    CustomDebug.Log("Died - resetting audio log " + CurrentAudioLog.Name, DebugType.Temp);
 			    ClearQueue();
-			    StopLog();
 		    }
 	    }
     }
