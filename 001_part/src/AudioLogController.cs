@@ -52,10 +52,10 @@ public class AudioLogController : MonoBehaviour
 
     public void PlayAudio(VoiceOverContainer vo)
     {
-        _currentVO = vo;
         _hasReceivedVO = true;
         //play and update the position in case 3d position has been changing since last play!
         StopAudio();
+        _currentVO = vo;
         _eventInstance = RuntimeManager.CreateInstance(_currentVO.VoicePath);
 
         //if emitter has been set!
