@@ -47,7 +47,8 @@ public class AudioLogPlayer
 		AudioLogManager.InterruptCurrentLogAndPlayNew(VOs);
 	    for (int i = 0; i < VOs.Count; i++)
 	    {
-		    Player_Manager.Instance.Common.MenuManager.GameSaveManager.ProgressData.UnlockVoiceOver(VOs[i].VoicePath, true);
+		    if (!VOs[i].ShouldNotUnlockForJukebox)
+			    Player_Manager.Instance.Common.MenuManager.GameSaveManager.ProgressData.UnlockVoiceOver(VOs[i].VoicePath, true);
 	    }
     }
     #endregion
