@@ -351,13 +351,12 @@ public class AudioLogPlaybackJukeBoxTester : SoundTestManager
 		float roundTime = Player_Manager.Instance.Common.AudioLogManager.CurrentTimeSeconds - _previousRoundTime;
 		string roundInfo = string.Format("{0} - {1} {2}\n", _currentRound, roundTime.ToString("N1"),
 			GetCurrentLineName);
-		_currentRound += 1;
 		_previousRoundTime = Player_Manager.Instance.Common.AudioLogManager.CurrentTimeSeconds;
-		if (_currentRound < NUMBER_OF_STOPWATCH_LINES_PER_TEXT)
+		if (_currentRound <= NUMBER_OF_STOPWATCH_LINES_PER_TEXT)
 		{
 			StopWatchRounds1.text += roundInfo;
 		}
-		else if (_currentRound < NUMBER_OF_STOPWATCH_LINES_PER_TEXT * 2)
+		else if (_currentRound <= NUMBER_OF_STOPWATCH_LINES_PER_TEXT * 2)
 		{
 			StopWatchRounds2.text += roundInfo;
 		}
@@ -365,6 +364,7 @@ public class AudioLogPlaybackJukeBoxTester : SoundTestManager
 		{
 			StopWatchRounds3.text += roundInfo;
 		}
+		_currentRound += 1;
 	}
 
 	private void ResetStopWatchRounds()
