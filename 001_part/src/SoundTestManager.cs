@@ -61,7 +61,8 @@ public class SoundTestManager : MonoBehaviour
     #region Saving
     private void SavePrevious()
     {
-        if(Player_Manager.Instance.Common.MusicManager.AudioLogPlayer.AudioLogManager.CurrentAudioLog.CurrentVoiceOverPath != null)
+        _previousVoiceOver = "";
+        if(Player_Manager.Instance.Common.MusicManager.AudioLogPlayer.AudioLogManager.CurrentPlayStatus != AudioLogManager.PlayingStatus.Stopped && Player_Manager.Instance.Common.MusicManager.AudioLogPlayer.AudioLogManager.CurrentAudioLog.CurrentVoiceOverPath != null)
         {
             _previousVoiceOver = Player_Manager.Instance.Common.MusicManager.AudioLogPlayer.AudioLogManager.CurrentAudioLog.CurrentVoiceOverPath;
         }
