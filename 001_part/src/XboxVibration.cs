@@ -99,7 +99,7 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float vibration = PhotonConnetorVibrationCurve.Evaluate(leftStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
         StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibration);
-        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibration);
+        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, PhotonConnetorVibrationCurve.Evaluate(rightStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength);
     }
 
     public void ShadowSinking(float sinkingTimer)
