@@ -299,7 +299,7 @@ public class AudioLogManager : MonoBehaviour
 		            StopLog();
 		            ClearQueue();
 	            }
-	            if (vo.ShouldQueueIfOtherVoAlreadyPlaying)
+	            if (vo.ShouldQueueIfOtherVoAlreadyPlaying || CurrentPlayStatus == PlayingStatus.Stopped)
 		            AddToQueue(vo);
 	            break;
             case PlayingStatus.Stopped:
@@ -351,6 +351,8 @@ public class AudioLogManager : MonoBehaviour
 
     public void PauseMenuEvent(bool menuOpen)
     {
+        if (CurrentPlayStatus == PlayingStatus.Stopped)
+            return;
         if (menuOpen)
             CurrentPlayStatus = PlayingStatus.Paused;
         else
@@ -393,7 +395,6 @@ public class AudioLogManager : MonoBehaviour
 		    {
 			    CustomDebug.Log("Died - resetting audio log " + CurrentAudioLog.Name, DebugType.Temp);
 			    ClearQueue();
-			    StopLog();
 		    }
 	    }
     }

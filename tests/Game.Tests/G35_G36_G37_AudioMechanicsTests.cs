@@ -200,6 +200,10 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         var subtitle = player.Common.MenuManager.SubtitleText;
         var progress = player.Common.MenuManager.GameSaveManager.ProgressData;
         progress.VoiceOversUnlocked.Remove(CatLadder);
+        // Issue 22 item 2: a timeline trigger disabled and enabled again before its voice-over no longer fired.
+        var onTimeline = GameObject.Find("OnTimeline");
+        onTimeline.SetActive(false);
+        onTimeline.SetActive(true);
 
         player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(CatLadder));
         player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(FluffBall));
@@ -252,11 +256,48 @@ public class G35_G36_G37_AudioMechanicsTests : GameTest
         player.Common.MusicManager.AudioLogPlayer.StopAllAudioLogs();
         Assert.Empty(logs.VoiceOverQueue);
 
+        // Issue 24 item 23: a subtitled voice-over that does not queue stopped one without subtitles and then played nothing.
+        var quiet = Vo(CatLadder);
+        quiet.DontShowSubtitlesWhilePlaying = true;
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(quiet);
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(other);
+        EngineHost.RunFrames(5);
+        Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
+        Assert.Equal(AudioLogManager.PlayingStatus.Playing, logs.CurrentPlayStatus);
+        player.Common.MusicManager.AudioLogPlayer.StopAllAudioLogs();
+
         var settings = player.Common.MenuManager.GameSaveManager.SettingsData;
         settings.SubtitleLanguage = 1; // no French subtitle file: back to English
         logs.ReloadSubtitlesFromXmlFile();
         Assert.Equal(0, settings.SubtitleLanguage);
         Assert.Contains(CatLadder, logs.SubtitleContainer.AllSubtitleNames);
+    }
+
+    [Fact]
+    public void G36_PauseMenuLeavesAVoiceOverThatWaitsOutItsDelayInTheQueue()
+    {
+        // Issue 22 item 1: opening and closing the pause menu while nothing played set the log playing, so the
+        // next frame stopped it again and dropped the voice-over that waited in the queue.
+        var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
+        var logs = player.Common.AudioLogManager;
+        int stops = 0;
+        AudioLogManager.OnAudioLogStop += (time, log, length) => stops++;
+        var later = Vo(FluffBall);
+        later.WaitDelay = 1f;
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(Vo(CatLadder));
+        player.Common.MusicManager.AudioLogPlayer.PlaySpecificAudioLog(later);
+        EngineHost.RunFrames(235); // the 4.5 s voice-over has ended; the next one waits
+        Assert.Equal(1, stops);
+        Assert.Equal(AudioLogManager.PlayingStatus.Stopped, logs.CurrentPlayStatus);
+
+        player.Common.MenuManager.ToggleMainMenu(true);
+        EngineHost.RunFrame();
+        player.Common.MenuManager.ToggleMainMenu(false);
+        EngineHost.RunFrame();
+        Assert.Equal(1, stops);
+        EngineHost.RunFrames(60);
+        Assert.Equal(FluffBall, logs.CurrentAudioLog.Name);
+        Assert.Equal(AudioLogManager.PlayingStatus.Playing, logs.CurrentPlayStatus);
     }
 
     static FMOD.Studio.PLAYBACK_STATE State(FMOD.Studio.EventInstance i) { i.getPlaybackState(out var st); return st; }
