@@ -229,7 +229,7 @@ public class G38_G39_G40_Tests : GameTest
 
         PlayerWorld.Press("Interact");
         Assert.True(crate.Carried);
-        Assert.DoesNotContain(PlayerWorld.Pad.VibrationCalls, c => !c.IsStop);
+        Assert.DoesNotContain(PlayerWorld.Pad.VibrationCalls, c => c.Level > 0f); // the carried crate's photon rumble is 0 without a beam
     }
 
     [Fact]
