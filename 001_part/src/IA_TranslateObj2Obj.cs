@@ -30,7 +30,7 @@ public class IA_TranslateObj2Obj : InstantiatedActionInterface
         if(fixedSpeed)
         {
             _lastUsedSpeed = Vector3.Distance ( _transform.position, _destination.position );
-            _lastUsedSpeed = _lastUsedSpeed / (_duration - _timeAlive) * Time.deltaTime;
+            _lastUsedSpeed = _lastUsedSpeed / (_duration - _timeAlive);
         }
     }
 
@@ -85,7 +85,7 @@ public class IA_TranslateObj2Obj : InstantiatedActionInterface
             return;
         }
 
-        if (_timeAlive <= _duration)
+        if (_timeAlive < _duration)
         {
             //Set the distance we need to travel 
             if (!_fixedSpeed)
@@ -97,11 +97,11 @@ public class IA_TranslateObj2Obj : InstantiatedActionInterface
                     print("_destination is null");
 
                 _lastUsedSpeed = Vector3.Distance(_transform.position, _destination.position);
-                _lastUsedSpeed = _lastUsedSpeed / (_duration - _timeAlive) * Time.deltaTime;
+                _lastUsedSpeed = _lastUsedSpeed / (_duration - _timeAlive);
             }
 
             _lastUsedDir = (_destination.position - _transform.position).normalized;
-            _transform.position += _lastUsedSpeed * _lastUsedDir;
+            _transform.position = Vector3.MoveTowards(_transform.position, _destination.position, _lastUsedSpeed * Time.deltaTime);
 
             _timeAlive += Time.deltaTime;
         }
@@ -109,7 +109,7 @@ public class IA_TranslateObj2Obj : InstantiatedActionInterface
         {
             if (_continuePastDuration)
             {
-                _transform.position += _lastUsedDir * _lastUsedSpeed;
+                _transform.position += _lastUsedDir * _lastUsedSpeed * Time.deltaTime;
                 _timeAlive += Time.deltaTime;
             }
             else

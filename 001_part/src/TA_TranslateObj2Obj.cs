@@ -143,9 +143,9 @@ public class TA_TranslateObj2Obj : TriggerAction
         {
             RemovePreviousTranslater(trans);
         }
-        if (TransformToTranslateTo == null)
+        if (TransformToTranslateTo == null || trans == null)
         {
-            // Simply stopping the translation if there is no destination.
+            // Simply stopping the translation if there is no destination (or nothing to translate).
             return;
         }
 

@@ -55,6 +55,39 @@ public class G32_MovementActionTests : GameTest
         Assert.Null(crate.GetComponent<IA_TranslateObj2Obj>());
     }
 
+    // Issues 22, 24, 25 items 5, 24 and 64: the last step went past the target (to no number at all when no time was left),
+    // a fixed speed kept the step of the frame it started in, and a destroyed entry stopped the rest of the list.
+    [Fact]
+    public void G32_TranslationsEndOnTheTargetWhateverTheFrameTime()
+    {
+        var crate = At("Crate", Vector3.zero);
+        var barrel = At("Barrel", Vector3.zero);
+        var ball = At("Ball", Vector3.zero);
+        var gone = At("Gone", Vector3.zero);
+        var goal = At("Goal", new Vector3(4, 0, 0));
+        var trigger = Trigger("Move", go =>
+        {
+            foreach (var (box, duration) in new[] { (crate, 0.45f), (barrel, 0.5f) })
+            {
+                var move = go.AddComponent<TA_TranslateObj2Obj>();
+                move.TransformsToTranslate.AddRange(new[] { gone, box });
+                move.TransformToTranslateTo = goal;
+                move.Duration = duration;
+            }
+        });
+        Object.Destroy(gone.gameObject);
+        EngineHost.RunFrame();
+        ball.gameObject.AddComponent<IA_TranslateObj2Obj>().SetDestinationAndDuration(goal, 0.5f, true);
+
+        trigger.Trigger();
+        EngineHost.FrameDelta = 0.125f;
+        EngineHost.RunFrames(6);
+
+        Near(goal.position, crate.position);
+        Near(goal.position, barrel.position);
+        Near(goal.position, ball.position);
+    }
+
     [Fact]
     public void G32_TranslateBySpeedIsStoppedByATranslationWithoutDestination()
     {
