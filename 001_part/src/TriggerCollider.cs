@@ -127,7 +127,7 @@ public class TriggerCollider : TriggerAbstract
             return;
         }
 
-        if (UseRigidbody && !col.attachedRigidbody.Equals(RigidbodyToFind))
+        if (UseRigidbody && col.attachedRigidbody != RigidbodyToFind)
         {
             return;
         }

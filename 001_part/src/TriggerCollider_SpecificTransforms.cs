@@ -100,13 +100,14 @@ public class TriggerCollider_SpecificTransforms : TriggerAbstract
                 break;
             case SpecificTransformsGateEnum.AND:
                 int slot1 = 0;
-                foreach (BoxCollider col in BoxColliders)
+                foreach (Transform trans in SpecificTransforms)
                 {
-                    foreach (Transform trans in SpecificTransforms)
+                    foreach (BoxCollider col in BoxColliders)
                     {
                         if (StaticHelperClass.IsInsideBoundaryBox(col, trans) == TriggerWhenInsideCollider)
                         {
                             slot1++;
+                            break;
                         }
                     }
                 }

@@ -127,6 +127,37 @@ public class G30_TriggerEngineTests : GameTest
         Assert.Equal(0, count.Value);
     }
 
+    // Issue 22 item 19: a collider without a rigidbody, in a zone that looks for one rigidbody, threw.
+    [Fact]
+    public void G30_TriggerColliderLooksForItsRigidbodyOnly()
+    {
+        var body = new GameObject("Body");
+        body.transform.position = new Vector3(10, 0, 0);
+        body.AddComponent<BoxCollider>();
+        var rigidbody = body.AddComponent<Rigidbody>();
+        rigidbody.isKinematic = true;
+        var wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(-10, 0, 0);
+        wall.AddComponent<BoxCollider>();
+        Counting<TriggerCollider>("Zone", out Index count, t =>
+        {
+            t.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            t.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            t.UseRigidbody = true;
+            t.RigidbodyToFind = rigidbody;
+        });
+        EngineHost.RunFrames(6);
+
+        wall.transform.position = Vector3.zero;
+        EngineHost.RunFrames(2);
+        Assert.Equal(0, count.Value);
+        body.transform.position = Vector3.zero;
+        EngineHost.RunFrames(2);
+
+        Assert.Equal(1, count.Value);
+        Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+    }
+
     [Fact]
     public void G30_SpecificTransformsAreCheckedOnTheirUpdateInterval()
     {
@@ -142,6 +173,8 @@ public class G30_TriggerEngineTests : GameTest
         Counting<TriggerCollider_SpecificTransforms>("And", out Index andCount, t =>
         {
             t.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 4;
+            // Issue 22 item 20: the marker inside both boxes counted twice, as if the far one were in too.
+            t.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 2;
             t.BoxColliders = new BoxCollider[0];
             t.SpecificTransforms = new List<Transform> { far, marker };
             t.SpecificTransformsGate = TriggerCollider_SpecificTransforms.SpecificTransformsGateEnum.AND;
