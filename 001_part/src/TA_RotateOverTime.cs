@@ -114,7 +114,13 @@ public class TA_RotateOverTime : TriggerAction
 
     public void ToggleRotation(bool active)
     {
-        _ia.enabled = active;
+        foreach (Transform trans in TransformsToRotate)
+        {
+            if (TryGetIA(trans, out IA_RotateOverTime ia))
+            {
+                ia.enabled = active;
+            }
+        }
     }
 
     private void RotateTransforms()

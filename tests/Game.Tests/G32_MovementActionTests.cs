@@ -167,6 +167,29 @@ public class G32_MovementActionTests : GameTest
         Assert.Equal(90, door.eulerAngles.y, 1);
     }
 
+    // Issue 22 item 18: ToggleRotation threw before the first trigger, and after it held only the last transform.
+    [Fact]
+    public void G32_ToggleRotationHoldsEveryTransformItRotates()
+    {
+        var fan = At("Fan", Vector3.zero);
+        var wheel = At("Wheel", Vector3.zero);
+        var spin = Action<TA_RotateOverTime>(a =>
+        {
+            a.TransformsToRotate.AddRange(new[] { fan, wheel });
+            a.State = TA_RotateOverTime.RotationType.SpinForever;
+            a.DegreesSpeed = 90;
+        });
+        spin.ToggleRotation(false);
+
+        spin.Trigger();
+        EngineHost.RunFrames(5);
+        spin.ToggleRotation(false);
+        EngineHost.RunFrames(5);
+
+        Assert.Equal(9, fan.eulerAngles.y, 1);
+        Assert.Equal(9, wheel.eulerAngles.y, 1);
+    }
+
     [Fact]
     public void G32_RotateToTransformReachesTheTargetAndFiresCompletion()
     {
