@@ -76,6 +76,7 @@ public class PathObject : BaseBehavior
 
     void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.J))
         {
             StopInterpolation();
@@ -85,6 +86,7 @@ public class PathObject : BaseBehavior
             ResumeInterpolation();
             Speed = 10;
         }
+#endif
         if (PathSystem == null || _interpolating == false)
             return;
 

@@ -91,6 +91,10 @@ public class PathSystem : BaseBehavior
                 _gizmoPoints.Add(point);
             }
         }
+        if (PathPoints.Count > 1)
+        {
+            DistancePoints.Add(PathPoints[PathPoints.Count - 1].position);
+        }
     }
 
     [InspectorButton]

@@ -276,11 +276,16 @@ public class G41_G42_LightsMoversTests : GameTest
         traveller.InitializeInterpolation();
         EngineHost.RunFrames(10);
         float x = traveller.transform.position.x;
+        // Issue 22 item 9: J stopped every path object in the player's game (and K sent them on at speed 10).
+        Input.SetKey(KeyCode.J, true);
+        EngineHost.RunFrame();
+        Input.SetKey(KeyCode.J, false);
         EngineHost.RunFrames(100);
 
-        Assert.Equal(10, path.DistancePoints.Count);
+        // Issue 26 item 76: the path's last point was never sampled, so the traveller stopped short of it.
+        Assert.Equal(11, path.DistancePoints.Count);
         Assert.InRange(x, 0.1f, 3.5f);
-        Assert.Equal(path.DistancePoints[9].x, traveller.transform.position.x, 3);
+        Assert.Equal(4f, traveller.transform.position.x, 3);
         Assert.True(traveller.transform.forward.x > 0.9f);
     }
 
