@@ -123,6 +123,7 @@ public class SmoothObjectRotator : BaseBehavior, ISavable
             if (!CalculateDeceleration())
             {
                 _speedRot *= Quaternion.Euler(_currentRotAxis * (Acceleration * Time.deltaTime));
+                _speedRot = Quaternion.RotateTowards(Quaternion.identity, _speedRot, MaxSpeed);
             }
 
             _newRot = TransformToRotate.rotation * Quaternion.Lerp(Quaternion.identity, _speedRot, Time.deltaTime);

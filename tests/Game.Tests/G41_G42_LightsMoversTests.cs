@@ -245,6 +245,30 @@ public class G41_G42_LightsMoversTests : GameTest
             "angle left " + Quaternion.Angle(rotator.transform.rotation, Quaternion.Euler(0, 90, 0)));
     }
 
+    // Issue 22 item 16: the rotator kept speeding up past its MaxSpeed until it decelerated.
+    [Fact]
+    public void G42_SmoothRotatorTurnsNoFasterThanItsMaxSpeed()
+    {
+        SmoothObjectRotator rotator = null;
+        EngineHost.Build(() =>
+        {
+            var b = new GameObject("B").transform;
+            b.rotation = Quaternion.Euler(0, 90, 0);
+            rotator = new GameObject("Rotator").AddComponent<SmoothObjectRotator>();
+            rotator.Rotations = new List<Transform> { new GameObject("A").transform, b };
+            rotator.MaxSpeed = 20f;
+            rotator.Acceleration = 200f;
+            rotator.Decelerate = false;
+        });
+        EngineHost.RunFrame();
+
+        rotator.SetNewIndex(1);
+        rotator.StartRotating();
+        EngineHost.RunFrames(50);
+
+        Assert.InRange(rotator.transform.eulerAngles.y, 15f, 20f);
+    }
+
     [Fact]
     public void G42_PathObjectTravelsThePathAndStopsAtItsEnd()
     {
