@@ -53,10 +53,9 @@ public class TA_CameraShake : TriggerAction {
                 }
             }
             else {
-                ShakeAmount += Random.Range(-RandomAmountOffset, RandomAmountOffset);
-                newCameraShake.ShakeAmount = ShakeAmount;
+                newCameraShake.ShakeAmount = ShakeAmount + Random.Range(-RandomAmountOffset, RandomAmountOffset);
                 if (ShouldVibrateController) {
-                    _controllerVibrationStrength = ShakeAmount;
+                    _controllerVibrationStrength = newCameraShake.ShakeAmount;
                 }
             }
 
@@ -68,10 +67,9 @@ public class TA_CameraShake : TriggerAction {
                 }
             }
             else {
-                Duration += Random.Range(-RandomDurationOffset, RandomDurationOffset);
-                newCameraShake.Duration = Duration;
+                newCameraShake.Duration = Duration + Random.Range(-RandomDurationOffset, RandomDurationOffset);
                 if (ShouldVibrateController) {
-                    _controllerVibrationDuration = Duration;
+                    _controllerVibrationDuration = newCameraShake.Duration;
                 }
             }
 

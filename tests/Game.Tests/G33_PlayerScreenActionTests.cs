@@ -178,6 +178,29 @@ public class G33_PlayerScreenActionTests : GameTest
         Assert.Equal(-1, PlayerWorld.Pad.VibrationCalls.Last().Motor);
     }
 
+    // Issues 22 and 24 items 17 and 30: each shake added its random offsets to the set amount and duration, so both drifted.
+    [Fact]
+    public void G33_CameraShakeOffsetsStayAroundTheSetAmountAndDuration()
+    {
+        Rig(new Vector3(0f, 1f, 0f));
+        var shake = Action<TA_CameraShake>(a =>
+        {
+            a.ShakeAmount = 1f;
+            a.RandomAmountOffset = 0.5f;
+            a.Duration = 3f;
+            a.RandomDurationOffset = 1f;
+        });
+        float strength = Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
+        UnityEngine.Random.InitState(7);
+
+        for (int i = 0; i < 40; i++) shake.Trigger();
+
+        var rumbles = PlayerWorld.Pad.VibrationCalls.Where(c => c.Motor == 0).ToList();
+        Assert.Equal(40, rumbles.Count);
+        Assert.All(rumbles, c => Assert.InRange(c.Level, 0.25f * strength - 1e-4f, 0.75f * strength + 1e-4f));
+        Assert.All(rumbles, c => Assert.InRange(c.Duration, 2f * 1.3f - 1e-4f, 4f * 1.3f + 1e-4f));
+    }
+
     [Fact]
     public void G33_TogglesFlipAndAreUndoneWhenTheActionGoesOrTheSceneReloads()
     {
