@@ -36,7 +36,7 @@ public class TA_SetGameObjects : TriggerAction
             foreach (GameObject toggleObject in ObjectsToToggle)
             {
                 if(toggleObject != null)
-                    toggleObject.SetActive(!toggleObject.activeInHierarchy);
+                    toggleObject.SetActive(!toggleObject.activeSelf);
             }
         }
         return 0;

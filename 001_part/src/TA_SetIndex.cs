@@ -16,7 +16,7 @@ public class TA_SetIndex : TriggerAction {
     public int Value;
     public override float Trigger() {
         if(FindIndexOfName) {
-            Index = GameObject.Find(IndexName).GetComponent<Index>();
+            Index = GameObject.Find(IndexName)?.GetComponent<Index>();
         }
         if(Index == null) {
             Debug.LogError("Forgot TA_Index! " + name, this);

@@ -8,7 +8,7 @@ public class TA_TeleportPlayer : TriggerAction {
         if(Player_Manager.Instance.Common != null && PositionToTeleportTo != null) {
             Player_Manager.Instance.Common.PlayerBodyTransform.position = PositionToTeleportTo.position;
         }
-        if(SetRotation) {
+        if(SetRotation && PositionToTeleportTo != null) {
             Player_Manager.Instance.Common.PlayerBodyTransform.parent = null;
             Player_Manager.Instance.Common.SetCharacterLocalRotation(PositionToTeleportTo.rotation);
             Player_Manager.Instance.Common.SetCameraLocalRotation(Quaternion.Euler(Vector3.zero));

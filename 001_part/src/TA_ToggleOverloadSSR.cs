@@ -11,6 +11,12 @@ public class TA_ToggleOverloadSSR : TriggerAction {
         Player_Common.OnResettingPlayerSettingsByReloadingScene += _ssr.DisableOverloadSSR;
     }
 
+    private void OnEnable() {
+        if(_ssr != null) {
+            Player_Common.OnResettingPlayerSettingsByReloadingScene += _ssr.DisableOverloadSSR;
+        }
+    }
+
     public override float Trigger() {
 
         switch(OverloadSSRState) {
@@ -34,6 +40,9 @@ public class TA_ToggleOverloadSSR : TriggerAction {
     }
 
     private void OnDisable() {
+        if(_ssr == null) {
+            return;
+        }
         _ssr.DisableOverloadSSR();
         Player_Common.OnResettingPlayerSettingsByReloadingScene -= _ssr.DisableOverloadSSR;
     }
