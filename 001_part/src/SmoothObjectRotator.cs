@@ -159,7 +159,7 @@ public class SmoothObjectRotator : BaseBehavior, ISavable
 
             _deceleration = _currentRotSpeed * _currentRotSpeed / (2 * _remainingAngle);
 
-            if (_deceleration != Mathf.Infinity && _deceleration != 0)
+            if (_deceleration != Mathf.Infinity && _deceleration != 0 && !float.IsNaN(_deceleration))
             {
                 _speedRot *= Quaternion.Euler(-_currentRotAxis * (_deceleration * Time.deltaTime));
             }

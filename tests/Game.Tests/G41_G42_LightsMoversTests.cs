@@ -236,6 +236,9 @@ public class G41_G42_LightsMoversTests : GameTest
             rotator.AngleToTargetIsBelow = 30f;
         });
         EngineHost.RunFrame();
+        // Issue 22, beside item 16: started towards the rotation it already had, the rotator's rotation became NaN for good.
+        rotator.StartRotating();
+        EngineHost.RunFrames(5);
 
         rotator.SetNewIndex(1);
         rotator.StartRotating();
