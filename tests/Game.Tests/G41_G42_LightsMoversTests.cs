@@ -236,6 +236,9 @@ public class G41_G42_LightsMoversTests : GameTest
             rotator.AngleToTargetIsBelow = 30f;
         });
         EngineHost.RunFrame();
+        // Issue 22, beside item 16: started towards the rotation it already had, the rotator's rotation became NaN for good.
+        rotator.StartRotating();
+        EngineHost.RunFrames(5);
 
         rotator.SetNewIndex(1);
         rotator.StartRotating();
@@ -243,6 +246,30 @@ public class G41_G42_LightsMoversTests : GameTest
 
         Assert.True(Quaternion.Angle(rotator.transform.rotation, Quaternion.Euler(0, 90, 0)) < 1f,
             "angle left " + Quaternion.Angle(rotator.transform.rotation, Quaternion.Euler(0, 90, 0)));
+    }
+
+    // Issue 22 item 16: the rotator kept speeding up past its MaxSpeed until it decelerated.
+    [Fact]
+    public void G42_SmoothRotatorTurnsNoFasterThanItsMaxSpeed()
+    {
+        SmoothObjectRotator rotator = null;
+        EngineHost.Build(() =>
+        {
+            var b = new GameObject("B").transform;
+            b.rotation = Quaternion.Euler(0, 90, 0);
+            rotator = new GameObject("Rotator").AddComponent<SmoothObjectRotator>();
+            rotator.Rotations = new List<Transform> { new GameObject("A").transform, b };
+            rotator.MaxSpeed = 20f;
+            rotator.Acceleration = 200f;
+            rotator.Decelerate = false;
+        });
+        EngineHost.RunFrame();
+
+        rotator.SetNewIndex(1);
+        rotator.StartRotating();
+        EngineHost.RunFrames(50);
+
+        Assert.InRange(rotator.transform.eulerAngles.y, 15f, 20f);
     }
 
     [Fact]
@@ -276,11 +303,16 @@ public class G41_G42_LightsMoversTests : GameTest
         traveller.InitializeInterpolation();
         EngineHost.RunFrames(10);
         float x = traveller.transform.position.x;
+        // Issue 22 item 9: J stopped every path object in the player's game (and K sent them on at speed 10).
+        Input.SetKey(KeyCode.J, true);
+        EngineHost.RunFrame();
+        Input.SetKey(KeyCode.J, false);
         EngineHost.RunFrames(100);
 
-        Assert.Equal(10, path.DistancePoints.Count);
+        // Issue 26 item 76: the path's last point was never sampled, so the traveller stopped short of it.
+        Assert.Equal(11, path.DistancePoints.Count);
         Assert.InRange(x, 0.1f, 3.5f);
-        Assert.Equal(path.DistancePoints[9].x, traveller.transform.position.x, 3);
+        Assert.Equal(4f, traveller.transform.position.x, 3);
         Assert.True(traveller.transform.forward.x > 0.9f);
     }
 
