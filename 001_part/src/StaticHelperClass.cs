@@ -157,7 +157,7 @@ public static class StaticHelperClass
 
         if (setObjectTo == TA_ToggleGameObject.ActiveState.Toggle)
         {
-            obj.SetActive(!obj.activeInHierarchy);
+            obj.SetActive(!obj.activeSelf);
         }
         else if (setObjectTo == TA_ToggleGameObject.ActiveState.Activate)
         {
