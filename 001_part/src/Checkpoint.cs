@@ -23,10 +23,10 @@ public class Checkpoint : PositionRotationTriggerBox
 
 	private void DisableMeshRenderer()
 	{
-		MeshRenderer component = GetComponent<MeshRenderer>();
-		if (component != null)
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			component.enabled = false;
+			meshRenderer.enabled = false;
 		}
 	}
 
@@ -42,19 +42,19 @@ public class Checkpoint : PositionRotationTriggerBox
 	{
 		get
 		{
-			bool flag = true;
+			bool specificConditionsMet = true;
 			if (SpecificConditions != null && SpecificConditions.Count > 0)
 			{
 				for (int i = 0; i < SpecificConditions.Count; i++)
 				{
 					if (SpecificConditions[i] != null && !SpecificConditions[i].ConditionIsMet())
 					{
-						flag = false;
+						specificConditionsMet = false;
 						SaveCondition_Base.ErrorLogWhenConditionsAreNotMet(base.gameObject.name, SpecificConditions[i]);
 					}
 				}
 			}
-			if (!flag)
+			if (!specificConditionsMet)
 			{
 				return false;
 			}
@@ -117,8 +117,8 @@ public class Checkpoint : PositionRotationTriggerBox
 
 	private void AddPortableObjectCondition()
 	{
-		SaveCondition_PortableShouldBeInsideCheckpoint item = base.gameObject.AddComponent<SaveCondition_PortableShouldBeInsideCheckpoint>();
-		SpecificConditions.Add(item);
+		SaveCondition_PortableShouldBeInsideCheckpoint condition = base.gameObject.AddComponent<SaveCondition_PortableShouldBeInsideCheckpoint>();
+		SpecificConditions.Add(condition);
 	}
 
 	protected override void OnDrawGizmos()

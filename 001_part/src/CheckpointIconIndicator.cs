@@ -34,7 +34,7 @@ public class CheckpointIconIndicator : MonoBehaviour
 
 	private void ToggleCheckpoint(bool active)
 	{
-		if (!(MyImage == null))
+		if (MyImage != null)
 		{
 			_fill = 0f;
 			if (BuildManager.TrailerMode)
@@ -57,7 +57,7 @@ public class CheckpointIconIndicator : MonoBehaviour
 
 	private void EnableCheckpointSuccessIndicator()
 	{
-		if (!(MyImage == null))
+		if (MyImage != null)
 		{
 			MyImage.color = _successOngoingSaveColor;
 			ToggleCheckpoint(active: true);
@@ -66,7 +66,7 @@ public class CheckpointIconIndicator : MonoBehaviour
 
 	private void EnableCheckpointFailureIndicator()
 	{
-		if (!(MyImage == null))
+		if (MyImage != null)
 		{
 			MyImage.color = _failureColor;
 			ToggleCheckpoint(active: true);
