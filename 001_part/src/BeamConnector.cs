@@ -48,7 +48,7 @@ public class BeamConnector : MonoBehaviour
 	public Color LightColor = Color.white;
 	public Color LightDangerColor = Color.red;
 
-	private float LIGHT_BEAM_RADIUS = 0.15f;
+	private float _baseLightBeamRadius = 0.15f;
 
 	public LayerMask LayersBeamCanHit;
 	private Renderer[] _renderers = new Renderer[3];
@@ -70,8 +70,8 @@ public class BeamConnector : MonoBehaviour
 	}
 	public float LightBeamRadius
 	{
-		get { return LIGHT_BEAM_RADIUS * AnchorCrystal.PoweredBy.Count; }
-		set { LIGHT_BEAM_RADIUS = value; }
+		get { return _baseLightBeamRadius * AnchorCrystal.PoweredBy.Count; }
+		set { _baseLightBeamRadius = value; }
 	}
 	public float MaximumThickness
 	{
@@ -108,9 +108,7 @@ public class BeamConnector : MonoBehaviour
 
 	public Color GetColor()
 	{
-		Color outValue = new Color();
-		outValue = Scaler.GetComponentInChildren<MeshRenderer>().material.GetVector("_Color");
-		return outValue;
+		return Scaler.GetComponentInChildren<MeshRenderer>().material.GetVector("_Color");
 	}
 
 	void OnEnable()
@@ -210,7 +208,7 @@ public class BeamConnector : MonoBehaviour
 		var warningDist = WarningDistance;
 		var multMin = 1f;
 		var mult = 1f;
-		var hit_on_obstacle = false;
+		var hitOnObstacle = false;
 
 		float rangeCheck = Length - 1f;
 		RaycastHit[] hits = Physics.SphereCastAll(AnchorPosition, castDist, Forward, rangeCheck, LayersBeamCanHit, QueryTriggerInteraction.Ignore);
@@ -244,14 +242,14 @@ public class BeamConnector : MonoBehaviour
 
 			var currCastDist = castDist*mult;
 			var reSphereCast = false;
-			var returnValue = 0;
+			var sphereCastAttempts = 0;
 
 			ClearShrinkables();
 
 			do
 			{
 				reSphereCast = false;
-				returnValue++;
+				sphereCastAttempts++;
 				if (Physics.SphereCast(AnchorPosition, currCastDist, Forward, out hit, rangeCheck, LayersBeamCanHit, QueryTriggerInteraction.Ignore))
 				{
 					GameObject hitObj = hit.transform.gameObject;
@@ -283,7 +281,7 @@ public class BeamConnector : MonoBehaviour
 							HitPoint = hit.point;
 							warningDist = Vector3.Cross(Forward, hit.point - AnchorPosition).magnitude;
 							mult -= multMin;
-							hit_on_obstacle = true;
+							hitOnObstacle = true;
 						}
 					}
 				}
@@ -292,7 +290,7 @@ public class BeamConnector : MonoBehaviour
 					mult += multMin;
 				}
 			}
-			while (reSphereCast && returnValue < 20);
+			while (reSphereCast && sphereCastAttempts < 20);
 		}
 
 		var interpolation = 1f - warningDist / WarningDistance;
@@ -311,7 +309,7 @@ public class BeamConnector : MonoBehaviour
 
 		if (warningDist < LightBeamRadius)
 		{
-			SetEdgeHitParticles(hit_on_obstacle, HitPoint);
+			SetEdgeHitParticles(hitOnObstacle, HitPoint);
 		}
 		else
 		{
