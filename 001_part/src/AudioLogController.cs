@@ -101,16 +101,16 @@ public class AudioLogController : MonoBehaviour
         if (!_eventInstance.isValid())
             return;
 
-        const int mull = 1000;
-        int currenTimeLine = GetCurrentTimeLinePositionInMilliseconds + newPositionInSeconds * mull;
-        if (currenTimeLine <= 0)
-            currenTimeLine = 0;
+        const int millisecondsPerSecond = 1000;
+        int newTimeLinePosition = GetCurrentTimeLinePositionInMilliseconds + newPositionInSeconds * millisecondsPerSecond;
+        if (newTimeLinePosition <= 0)
+            newTimeLinePosition = 0;
 
         int lengthOfCurrentClip = GetLengthOfCurrentClipInMilliseconds;
-        if (currenTimeLine >= lengthOfCurrentClip)
-            currenTimeLine = lengthOfCurrentClip;
+        if (newTimeLinePosition >= lengthOfCurrentClip)
+            newTimeLinePosition = lengthOfCurrentClip;
 
-        _eventInstance.setTimelinePosition(currenTimeLine);
+        _eventInstance.setTimelinePosition(newTimeLinePosition);
     }
 
     public int GetLengthOfCurrentClipInMilliseconds
