@@ -19,7 +19,7 @@ public class AudioLogTriggerSpecificEventOnTimeLine : TriggerAbstract
         AudioLogManager.OnAudioLogBegin += StartListening;
     }
 
-    void SubtitleManagerOnOnAudioLogPlaying(float currentTime, AudioLog audioLog, float audioLogLength)
+    void CheckIfTriggerTimeIsReached(float currentTime, AudioLog audioLog, float audioLogLength)
     {
         if(!_canTrigger)
         {
@@ -65,7 +65,7 @@ public class AudioLogTriggerSpecificEventOnTimeLine : TriggerAbstract
         CancelInvoke();
         _canTrigger = true;
         AudioLogManager.OnAudioLogBegin -= StartListening;
-        AudioLogManager.OnAudioLogPlaying += SubtitleManagerOnOnAudioLogPlaying;  
+        AudioLogManager.OnAudioLogPlaying += CheckIfTriggerTimeIsReached;  
         UpdateTriggerTime(audioLogLength);
     }
 
@@ -91,14 +91,14 @@ public class AudioLogTriggerSpecificEventOnTimeLine : TriggerAbstract
     {
         _canTrigger = false;
         AudioLogManager.OnAudioLogBegin += StartListening;
-        AudioLogManager.OnAudioLogPlaying -= SubtitleManagerOnOnAudioLogPlaying;
+        AudioLogManager.OnAudioLogPlaying -= CheckIfTriggerTimeIsReached;
     }
 
     protected override void SecondOnDisable()
     {
         _canTrigger = false;
         AudioLogManager.OnAudioLogBegin -= StartListening;
-        AudioLogManager.OnAudioLogPlaying -= SubtitleManagerOnOnAudioLogPlaying;
+        AudioLogManager.OnAudioLogPlaying -= CheckIfTriggerTimeIsReached;
         
     }
 }
