@@ -120,7 +120,7 @@ public class CharacterAudio : MonoBehaviour
 		/// </summary>
 		private void PlaySurfaceDependentSound(EventInstance eventInstance)
 		{
-			eventInstance.setParameterValue("Surface", (float)(SurfaceChecker.SURFACE_INDEX));
+			eventInstance.setParameterValue("Surface", SurfaceChecker.SURFACE_INDEX);
 			eventInstance.start();
 			eventInstance.release();
 		}
