@@ -70,7 +70,7 @@ public class AudioLogManager : MonoBehaviour
 	{
 		get
 		{
-			return Path.Combine(global::BuildManager.STREAMING_ASSET_DATA_FOLDER, global::BuildManager.SUBTITLE_SUB_FOLDER, GameSettingsData.SUBTITLE_LANGUAGE_VALUES[Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.SubtitleLanguage]);
+			return Path.Combine(BuildManager.STREAMING_ASSET_DATA_FOLDER, BuildManager.SUBTITLE_SUB_FOLDER, GameSettingsData.SUBTITLE_LANGUAGE_VALUES[Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.SubtitleLanguage]);
 		}
 	}
 
