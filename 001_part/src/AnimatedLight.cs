@@ -34,7 +34,7 @@ public class AnimatedLight : BaseBehavior
     [InspectorTooltip("Use curve as a multiplier (using the component's orignal value).")]
     public bool RangeRelative = true;
 
-    float _timeElapse_Range;
+    float _timeElapsed_Range;
 
     bool _animate;
     bool _intensityDone;
@@ -120,9 +120,9 @@ public class AnimatedLight : BaseBehavior
     {
         if (_rangeDone) { return; }
 
-        EvaluateLightProperty(ref LightRange, ref _timeElapse_Range, ref _rangeDone);
+        EvaluateLightProperty(ref LightRange, ref _timeElapsed_Range, ref _rangeDone);
 
-        Light.range = LightRange.Evaluate(_timeElapse_Range) * (RangeRelative ? _origRange : 1);
+        Light.range = LightRange.Evaluate(_timeElapsed_Range) * (RangeRelative ? _origRange : 1);
     }
 
     void EvaluateLightProperty(ref AnimationCurve lightProperty, ref float timeElapsed, ref bool done)
@@ -151,7 +151,7 @@ public class AnimatedLight : BaseBehavior
         if (restartAnimation)
         {
             _timeElapsed_Intensity = 0;
-            _timeElapse_Range = 0;
+            _timeElapsed_Range = 0;
             _timeElapsed_Angle = 0;
         }
 
