@@ -94,8 +94,7 @@ public class CrystalBall : MonoBehaviour {
 
     private void AssignLayers() {
         gameObject.layer = LayerMask.NameToLayer(LayerManager.PHOTON_CONNECTOR_CRYSTAL_BALL_LAYER);
-        int mask = (1 << LayerMask.NameToLayer(LayerManager.DEFAULT_LAYER) | 1 << LayerMask.NameToLayer(LayerManager.PHOTON_CONNECTOR_CRYSTAL_BALL_LAYER));
-        _beamRaycastLayerMask = mask;
+        _beamRaycastLayerMask = 1 << LayerMask.NameToLayer(LayerManager.DEFAULT_LAYER) | 1 << LayerMask.NameToLayer(LayerManager.PHOTON_CONNECTOR_CRYSTAL_BALL_LAYER);
     }
 
     public void Setup() {
@@ -195,7 +194,7 @@ public class CrystalBall : MonoBehaviour {
         Ray ray = new Ray(anchor.Position, target.Position - anchor.Position);
         RaycastHit hit;
         bool success = false;
-        CrystalBall hitGameObject;
+        CrystalBall hitCrystalBall;
 
         //keep raycasting until we hit a non-shrando, or expend it's number
         bool hitShrinkable = false;
@@ -214,8 +213,8 @@ public class CrystalBall : MonoBehaviour {
                     shrinkable.IgnoreRaycasts = true;
                     shrinkable.HitByBeam = true;
                 } else {
-                    hitGameObject = GetCrystalBallHit(hit, UseGustavsColliderFix);
-                    if (hitGameObject != null && hitGameObject == target) {
+                    hitCrystalBall = GetCrystalBallHit(hit, UseGustavsColliderFix);
+                    if (hitCrystalBall != null && hitCrystalBall == target) {
                         success = true;
                     }
                 }
