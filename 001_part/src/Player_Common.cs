@@ -161,10 +161,10 @@ public class Player_Common
     public readonly float MAX_FLOOR_CHECK_DISTANCE = 0.5f;
     RaycastHit GetForwardFloorHit()
     {
-        Vector3 screenCenterPoint = PlayerBodyTransform.position + DesiredMove.normalized * MAX_FLOOR_CHECK_DISTANCE;
+        Vector3 castOrigin = PlayerBodyTransform.position + DesiredMove.normalized * MAX_FLOOR_CHECK_DISTANCE;
 
         RaycastHit hit;
-        if (Physics.SphereCast(screenCenterPoint, .25f, Vector3.down, out hit, 2f, PlayerShadowFinder.ObjectsToHitLayerMask))
+        if (Physics.SphereCast(castOrigin, .25f, Vector3.down, out hit, 2f, PlayerShadowFinder.ObjectsToHitLayerMask))
         {
             Vector3 pointOnFloor = hit.point + hit.normal * 0.01f;
         }
@@ -243,14 +243,14 @@ public class Player_Common
             return null;
         }
 
-        Component teleporterComponent = tran.GetComponentInChildren(type);
+        Component foundComponent = tran.GetComponentInChildren(type);
         tran = tran.parent;
-        while (teleporterComponent == null && tran != null)
+        while (foundComponent == null && tran != null)
         {
-            teleporterComponent = tran.GetComponent(type);
+            foundComponent = tran.GetComponent(type);
             tran = tran.parent;
         }
-        return teleporterComponent;
+        return foundComponent;
     }
 
     public bool IsObjectOfType(System.Object component, Type type)
