@@ -453,7 +453,7 @@ public class Player_Common
             if (!Physics.GetIgnoreLayerCollision(layerID, i))
             {
                 //If so, set the LayerMask to collide
-                collisionMask = (int)collisionMask | ((int)1 << (int)i);
+                collisionMask = (int)collisionMask | (1 << i);
             }
         }
         return collisionMask;

@@ -145,7 +145,7 @@ public class Player_Manager : BaseBehavior
     {
         if (_menuManager == null)
         {
-            _menuManager = Instantiate(MenuManagerToSpawn) as GameObject;
+            _menuManager = Instantiate(MenuManagerToSpawn);
         }
     }
 

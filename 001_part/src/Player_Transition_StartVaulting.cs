@@ -150,7 +150,7 @@ public class Player_Transition_StartVaulting : Player_Transition_Base
         ShadowPoint point = new ShadowPoint();
 
         if (Physics.SphereCast(origin, radius, direction, out hit,
-        maxDistance - radius, ((int)layerMask), QueryTriggerInteraction.Ignore)) {
+        maxDistance - radius, layerMask, QueryTriggerInteraction.Ignore)) {
             bool isInLight = !ShadowFinder.CheckIfGroundPointIsInShadow(hit, ref point);
 
             Color color = point.Status == ShadowPointStatus.HitNothing ? Color.red : Color.green;
