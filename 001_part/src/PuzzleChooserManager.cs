@@ -24,14 +24,14 @@ public class PuzzleChooserManager : MonoBehaviour {
 
     #region Puzzle Initialization
     private void CreatePuzzleButtons() {
-        int numberOfPuzzlesTat = 0;
+        int numberOfPuzzles = 0;
         PuzzleChooserItem firstItem = null, secondItem = null, lastItem = null;
 
         if (Player_Manager.Instance != null && Player_Manager.Instance.Common != null && Player_Manager.Instance.Common.LoadingRootManager != null) {
-            numberOfPuzzlesTat = Player_Manager.Instance.Common.LoadingRootManager.CurrentReadOnlyScenes.Count;
+            numberOfPuzzles = Player_Manager.Instance.Common.LoadingRootManager.CurrentReadOnlyScenes.Count;
         }
 
-        for (int i = 0; i < numberOfPuzzlesTat; i++) {
+        for (int i = 0; i < numberOfPuzzles; i++) {
             GameObject newPuzzleButton = Instantiate(PuzzleButtonPrefab, PuzzleListParent);
             newPuzzleButton.name = "PuzzleChooserItem_" + i;
             PuzzleChooserItem puzzleChooserItem = newPuzzleButton.GetComponent<PuzzleChooserItem>();
@@ -43,7 +43,7 @@ public class PuzzleChooserManager : MonoBehaviour {
             } else if (i == 1) {
                 secondItem = puzzleChooserItem;
             }
-            if (i == numberOfPuzzlesTat - 1) {
+            if (i == numberOfPuzzles - 1) {
                 lastItem = puzzleChooserItem;
             }
         }

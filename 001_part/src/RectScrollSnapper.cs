@@ -36,11 +36,11 @@ public class RectScrollSnapper : MonoBehaviour {
         Selectable[] selectables = ScrollParentToAddUISelectorsTo.GetComponentsInChildren<Selectable>();
 
         for (int i = 0; i < selectables.Length; i++) {
-            UISelectorElement coroutineStarter = selectables[i].gameObject.AddComponent<UISelectorElement>();
-            coroutineStarter.RectScrollSnapper = this;
+            UISelectorElement selectorElement = selectables[i].gameObject.AddComponent<UISelectorElement>();
+            selectorElement.RectScrollSnapper = this;
 
             if (i == 0) {
-                FirstRectTransform = coroutineStarter.GetComponent<RectTransform>();
+                FirstRectTransform = selectorElement.GetComponent<RectTransform>();
                 SetScrollRect(FirstRectTransform);
             }
         }
