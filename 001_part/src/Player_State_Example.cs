@@ -42,18 +42,18 @@ public class Player_State_Example : Player_State_Standard
     protected override void OnEnter(object passedObject)
     {
         //for example with an object, it will enable the object if true. If you don't want to enable, make it false
-        ExampleObject temp_object = passedObject as ExampleObject;
-        if (temp_object == null)
+        ExampleObject exampleObject = passedObject as ExampleObject;
+        if (exampleObject == null)
         {
             return;
         }
-        if ((passedObject as ExampleObject).EnabledWhenCarryingObject)
+        if (exampleObject.EnabledWhenCarryingObject)
         {
             _stateUtilities.EnableStateElementOfTypeTemporarily(typeof(Player_Transition_PickUpObject));
         }
 
         //example if we want to be able to not be able to jump while carrying the object in this state
-        if (temp_object.PreventJumping)
+        if (exampleObject.PreventJumping)
         {
             _stateUtilities.DisableStateElementOfTypeTemporarily(typeof(Player_Behavior_StandardJump));
         }

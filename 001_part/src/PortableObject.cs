@@ -440,9 +440,7 @@ public class PortableObject : BaseBehavior, IDebugObservable
         float sphereCastRadius;
         float sphereMaxDistance;
 
-        Collider collider = Collider;
-
-        switch (collider)
+        switch (Collider)
         {
             case BoxCollider boxCollider:
                 Vector3 size = boxCollider.size;
