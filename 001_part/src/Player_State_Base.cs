@@ -52,7 +52,7 @@ public abstract class Player_State_Base : BaseBehavior
 
 	private bool _stateActive;
 
-	public void SetupState(Player_Common common, Player_Settings_Movement defaultMove, Player_Settings_Jump defaultJump, Player_Settings_Advanced defaultAdvanced, Player_Settings_Look defaultLook, Player_Settings_StandardFunctionality defaulStandFunc)
+	public void SetupState(Player_Common common, Player_Settings_Movement defaultMove, Player_Settings_Jump defaultJump, Player_Settings_Advanced defaultAdvanced, Player_Settings_Look defaultLook, Player_Settings_StandardFunctionality defaultStandFunc)
 	{
 		_playerCommon = common;
 		_stateUtilities = new Player_StateUtilities(GetType(), _playerCommon, CurrentStateElements);
@@ -66,7 +66,7 @@ public abstract class Player_State_Base : BaseBehavior
 		_defaultJumpSettings = defaultJump;
 		_defaultAdvancedSettings = defaultAdvanced;
 		_defaultLookSettings = defaultLook;
-		_defaultStandFuncSettings = defaulStandFunc;
+		_defaultStandFuncSettings = defaultStandFunc;
 
 		ChooseSettings();
 		SetCommonSettings();
