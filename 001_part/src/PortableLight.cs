@@ -9,7 +9,7 @@ public class PortableLight : PortableObject
     [InspectorDivider]
     [InspectorHeader("Portable Light stuff:")]
     /// <summary>
-    ///  If enabled, when the object is being carried it's light turns off job
+    ///  If enabled, when the object is being carried it's light turns off
     /// </summary>
     public bool TurnsOffWhenCarried;
 
