@@ -20,20 +20,20 @@ public class Killzone : TriggerZone_Base
 	public static void FindLowestKillzoneYPosition()
 	{
 		ResetSceneKillYPosition();
-		Killzone[] array = Object.FindObjectsOfType<Killzone>();
-		for (int i = 0; i < array.Length; i++)
+		Killzone[] killzones = Object.FindObjectsOfType<Killzone>();
+		for (int i = 0; i < killzones.Length; i++)
 		{
-			float num = array[i].transform.position.y - array[i].transform.localScale.y / 2f - array[i].BoxCollider.size.y / 2f;
-			if (num < SCENE_KILL_Y_POSITION)
+			float bottomY = killzones[i].transform.position.y - killzones[i].transform.localScale.y / 2f - killzones[i].BoxCollider.size.y / 2f;
+			if (bottomY < SCENE_KILL_Y_POSITION)
 			{
-				SCENE_KILL_Y_POSITION = num - 10f;
+				SCENE_KILL_Y_POSITION = bottomY - _playerYOffset;
 			}
 		}
 	}
 
 	public static void ResetSceneKillYPosition()
 	{
-		SCENE_KILL_Y_POSITION = Player_Manager.Instance.Common.PlayerBodyTransform.position.y - 10f;
+		SCENE_KILL_Y_POSITION = Player_Manager.Instance.Common.PlayerBodyTransform.position.y - _playerYOffset;
 	}
 
 	protected override void SetLayerAndTag()
@@ -57,10 +57,10 @@ public class Killzone : TriggerZone_Base
 
 	private void EnableFog()
 	{
-		MeshRenderer component = GetComponent<MeshRenderer>();
-		if (component != null)
+		MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			component.enabled = true;
+			meshRenderer.enabled = true;
 		}
 	}
 
