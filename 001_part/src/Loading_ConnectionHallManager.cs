@@ -158,12 +158,12 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	private void OpenTheExitDoor()
 	{
-		if (!(ExitDoorAnimator == null) && !(OpenExitDoorTriggerCall == null) && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, ExitDoorAnimator.transform.position) <= 7f && !_exitDoorHasBeenOpened)
+		if (!(ExitDoorAnimator == null) && !(OpenExitDoorTriggerCall == null) && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, ExitDoorAnimator.transform.position) <= OPEN_EXIT_DOOR_DISTANCE && !_exitDoorHasBeenOpened)
 		{
 			OpenExitDoorTriggerCall.Trigger(false);
-			if (!ExitDoorAnimator.GetBool("OpenDoor"))
+			if (!ExitDoorAnimator.GetBool(OPEN_EXIT_DOOR_TRIGGER_NAME))
 			{
-				ExitDoorAnimator.SetBool("OpenDoor", value: true);
+				ExitDoorAnimator.SetBool(OPEN_EXIT_DOOR_TRIGGER_NAME, value: true);
 			}
 			_exitDoorHasBeenOpened = true;
 		}
