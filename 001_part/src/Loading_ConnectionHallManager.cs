@@ -55,7 +55,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	private void OnEnable()
 	{
-		Loading_AsyncSceneLoader.OnSceneHasBeenActivated += PuzzleSequenceAsyncSceneLoaderOnOnSceneHasBeenActivated;
+		Loading_AsyncSceneLoader.OnSceneHasBeenActivated += NextSceneHasBeenActivated;
 		GameplayChanger.OnLoadingSceneManuallyFromList += DestroyMe;
 
 		OnBeforeTeleport += CachedShadowMap.Runtime.ShadowMapCacheSystem.Instance.DoNotCacheLights;
@@ -64,7 +64,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	private void OnDisable()
 	{
-		Loading_AsyncSceneLoader.OnSceneHasBeenActivated -= PuzzleSequenceAsyncSceneLoaderOnOnSceneHasBeenActivated;
+		Loading_AsyncSceneLoader.OnSceneHasBeenActivated -= NextSceneHasBeenActivated;
 		GameplayChanger.OnLoadingSceneManuallyFromList -= DestroyMe;
 
 		OnBeforeTeleport -= CachedShadowMap.Runtime.ShadowMapCacheSystem.Instance.DoNotCacheLights;
@@ -112,9 +112,9 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 			Object.DestroyImmediate(saveManager.gameObject);
 			Debug.Log("Destroying existing save manager in " + SceneManager.GetActiveScene().name);
 		}
-		GameObject gameObject = new GameObject("_SaveManager_" + SceneManager.GetActiveScene().name);
-		saveManager = gameObject.AddComponent<SaveManager>();
-		CustomDebug.Log(gameObject.name + " created", DebugType.SceneLoading, gameObject);
+		GameObject saveManagerObject = new GameObject("_SaveManager_" + SceneManager.GetActiveScene().name);
+		saveManager = saveManagerObject.AddComponent<SaveManager>();
+		CustomDebug.Log(saveManagerObject.name + " created", DebugType.SceneLoading, saveManagerObject);
 		saveManager.CreateDataContainersForAllSavables();
 		SaveManager.SaveAll();
 	}
@@ -241,7 +241,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 		OnAfterTeleport?.Invoke("");
 	}
 
-	private void PuzzleSequenceAsyncSceneLoaderOnOnSceneHasBeenActivated(string scene)
+	private void NextSceneHasBeenActivated(string scene)
 	{
 		if (_loadingState == ConnectionHallLoadingState.HasStartedLoadingNextScene)
 		{
@@ -252,14 +252,14 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	public void SnapToAnchorInNewScene()
 	{
-		Loading_ConnectionHallAnchor loading_ConnectionHallAnchor = Object.FindObjectOfType<Loading_ConnectionHallAnchor>();
-		if (loading_ConnectionHallAnchor == null)
+		Loading_ConnectionHallAnchor anchor = Object.FindObjectOfType<Loading_ConnectionHallAnchor>();
+		if (anchor == null)
 		{
 			Debug.LogError("ERROR. Needs to have Loading_ConnectionHallAnchor in next scene to snap ConnectionHall properly", this);
 		}
 		else
 		{
-			loading_ConnectionHallAnchor.SnapToAnchor(base.transform);
+			anchor.SnapToAnchor(base.transform);
 		}
 
 		Player_Manager.Instance.SetPlayerToDontDestroyOnLoad();
