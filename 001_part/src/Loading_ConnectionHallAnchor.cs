@@ -26,9 +26,9 @@ public class Loading_ConnectionHallAnchor : MonoBehaviour
 
 	private void DisableAllChildren()
 	{
-		foreach (Transform item in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			item.gameObject.SetActive(value: false);
+			child.gameObject.SetActive(value: false);
 		}
 	}
 
@@ -50,8 +50,8 @@ public class Loading_ConnectionHallAnchor : MonoBehaviour
 
 	private void MaintainPlayerMomentumInNewScene(Transform before, Transform after)
 	{
-		Quaternion quaternion = Quaternion.Inverse(before.rotation) * after.rotation;
-		Player_Manager.Instance.Common.PlayerRigidbody.velocity = quaternion * Player_Manager.Instance.Common.PlayerRigidbody.velocity;
+		Quaternion rotationChange = Quaternion.Inverse(before.rotation) * after.rotation;
+		Player_Manager.Instance.Common.PlayerRigidbody.velocity = rotationChange * Player_Manager.Instance.Common.PlayerRigidbody.velocity;
 	}
 
 	private void DestroyMe()
