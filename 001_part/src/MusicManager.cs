@@ -70,10 +70,10 @@ public class MusicManager : MonoBehaviour
         EventDescription eventDescription;
         music.getDescription(out eventDescription);
 
-        string voiceOverUnlockPath = GetMusicUnlockPathForJukebox(eventDescription);
-        if (voiceOverUnlockPath != "")
+        string musicUnlockPath = GetMusicUnlockPathForJukebox(eventDescription);
+        if (musicUnlockPath != "")
         {
-            Player_Manager.Instance.Common.MenuManager.GameSaveManager.ProgressData.UnlockMusic(voiceOverUnlockPath, true);
+            Player_Manager.Instance.Common.MenuManager.GameSaveManager.ProgressData.UnlockMusic(musicUnlockPath, true);
         }
     }
 
@@ -100,7 +100,7 @@ public class MusicManager : MonoBehaviour
 
     public static string GetJukeboxDisplayName(EventDescription eventDescription)
     {
-        string keyForJukeboxMusicPath = "Name";
+        string keyForJukeboxDisplayName = "Name";
         int numberOfUserProperties;
         eventDescription.getUserPropertyCount(out numberOfUserProperties);
         if (numberOfUserProperties > 0)
@@ -109,7 +109,7 @@ public class MusicManager : MonoBehaviour
             {
                 USER_PROPERTY UPROPERTY = new USER_PROPERTY();
                 eventDescription.getUserPropertyByIndex(userPropertyCounter, out UPROPERTY);
-                if ((string)UPROPERTY.name == keyForJukeboxMusicPath && UPROPERTY.type == USER_PROPERTY_TYPE.STRING)
+                if ((string)UPROPERTY.name == keyForJukeboxDisplayName && UPROPERTY.type == USER_PROPERTY_TYPE.STRING)
                 {
                     return UPROPERTY.stringValue();
                 }
@@ -199,17 +199,17 @@ public class MusicManager : MonoBehaviour
                 instanceDescriptions[k].getPath(out path);
                 if (path.Contains("Music"))
                 {
-                    EventInstance music1 = RuntimeManager.CreateInstance(path);
-                    EventDescription eventDescriptio;
-                    music1.getDescription(out eventDescriptio);
+                    EventInstance musicInstance = RuntimeManager.CreateInstance(path);
+                    EventDescription musicDescription;
+                    musicInstance.getDescription(out musicDescription);
 
-                    string voiceOverUnlockPath = GetMusicUnlockPathForJukebox(eventDescriptio);
-                    if (voiceOverUnlockPath != "")
+                    string musicUnlockPath = GetMusicUnlockPathForJukebox(musicDescription);
+                    if (musicUnlockPath != "")
                     {
-                        music.Add(voiceOverUnlockPath);
+                        music.Add(musicUnlockPath);
                     }
 
-                    music1.release();
+                    musicInstance.release();
                 }
                 else if (path.Contains("SamNarrator"))
                 {
