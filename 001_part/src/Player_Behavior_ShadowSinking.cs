@@ -48,14 +48,14 @@ public class Player_Behavior_ShadowSinking : Player_Behavior_Base {
 		// Quadratic function for power fall-off starting at 0 and forever going up
 		Vector3 horizontalVelocity = Vector3.ProjectOnPlane (velocity, _playerCommon.PlayerBodyTransform.up);
 		float horizontalDragMod = horizontalDragMultiplier * (horizontalTimer ? DragCounter : 1);
-		float horizontalDrag = horizontalVelocity.sqrMagnitude * horizontalDragMod + horizontalDragConstant;
-		Vector3 horizontalDrgaVector = -horizontalVelocity.normalized * horizontalDrag;
+		float drag = horizontalVelocity.sqrMagnitude * horizontalDragMod + horizontalDragConstant;
+		Vector3 dragVector = -horizontalVelocity.normalized * drag;
 		// Vertical
 		Vector3 verticalVelocity = velocity - horizontalVelocity;
 		float verticalDragMod = verticalDragMultiplier * (verticalTimer ? DragCounter : 1);
-		horizontalDrag = verticalVelocity.sqrMagnitude * verticalDragMod + verticalDragConstant;
-		horizontalDrgaVector += -verticalVelocity.normalized * horizontalDrag;
-		_playerRigidbody.AddForce (horizontalDrgaVector, ForceMode.Acceleration);
+		drag = verticalVelocity.sqrMagnitude * verticalDragMod + verticalDragConstant;
+		dragVector += -verticalVelocity.normalized * drag;
+		_playerRigidbody.AddForce (dragVector, ForceMode.Acceleration);
 	}
 	#endregion
 }
