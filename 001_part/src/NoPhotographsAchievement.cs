@@ -30,10 +30,10 @@ public class NoPhotographsAchievement : MonoBehaviour
     private void SteamScreenshots_OnScreenshotReady(Steamworks.Data.Screenshot obj)
     {
         CustomDebug.Log("Steam screenshot has been taken", DebugType.PlatformAPIs);
-        TakePhotgraph();
+        TakePhotograph();
     }
 
-    private void TakePhotgraph()
+    private void TakePhotograph()
     {
         if (Player_Manager.Instance.Common.AudioLogManager.CurrentPlayStatus != AudioLogManager.PlayingStatus.Playing && VoiceToPlayWhenInMidwayHub != null)
         {
@@ -48,7 +48,7 @@ public class NoPhotographsAchievement : MonoBehaviour
     {
         if (PrintKeyDown())
         {
-            TakePhotgraph();
+            TakePhotograph();
         }
     }
 
