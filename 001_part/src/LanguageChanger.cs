@@ -62,7 +62,7 @@ public class LanguageChanger : BaseSettingsChanger
     protected override void CreateSettingsUI()
     {
         var languageKeyRetriever = InterfaceLanguageDropdown.GetComponent<LocalizedDropdownTexts>();
-        List<string> lanugageReferenceKeys = new List<string>()
+        List<string> languageReferenceKeys = new List<string>()
         {
             GameSettingsData.LANGUAGE_NAME_ENGLISH,
             GameSettingsData.LANGUAGE_NAME_FRENCH,
@@ -77,20 +77,20 @@ public class LanguageChanger : BaseSettingsChanger
             GameSettingsData.LANGUAGE_NAME_JAPANESE,
             GameSettingsData.LANGUAGE_NAME_DANISH,
         };
-        languageKeyRetriever.SetOptionKeys(lanugageReferenceKeys);
+        languageKeyRetriever.SetOptionKeys(languageReferenceKeys);
         InterfaceLanguageDropdown.onValueChanged.AddListener(SetInterfaceLanguage);
 
         var voiceOverLanguageRetriever = VoieOverLanguageDropdown.GetComponent<LocalizedDropdownTexts>();
-        List<string> voiceOverLanugageReferenceKeys = new List<string>()
+        List<string> voiceOverLanguageReferenceKeys = new List<string>()
         {
             GameSettingsData.LANGUAGE_NAME_ENGLISH,
             GameSettingsData.LANGUAGE_NAME_DANISH,
         };
-        voiceOverLanguageRetriever.SetOptionKeys(voiceOverLanugageReferenceKeys);
+        voiceOverLanguageRetriever.SetOptionKeys(voiceOverLanguageReferenceKeys);
         VoieOverLanguageDropdown.onValueChanged.AddListener(SetVoiceOverLanguage);
 
         var subTitleLanguageRetriever = SubtitleLanguageDropdown.GetComponent<LocalizedDropdownTexts>();
-        List<string> subTitleLanugageReferenceKeys = new List<string>()
+        List<string> subTitleLanguageReferenceKeys = new List<string>()
         {
             GameSettingsData.LANGUAGE_NAME_ENGLISH,
             GameSettingsData.LANGUAGE_NAME_FRENCH,
@@ -105,7 +105,7 @@ public class LanguageChanger : BaseSettingsChanger
             GameSettingsData.LANGUAGE_NAME_JAPANESE,
             GameSettingsData.LANGUAGE_NAME_DANISH,
         };
-        subTitleLanguageRetriever.SetOptionKeys(subTitleLanugageReferenceKeys);
+        subTitleLanguageRetriever.SetOptionKeys(subTitleLanguageReferenceKeys);
         SubtitleLanguageDropdown.onValueChanged.AddListener(SetSubtitleLanguage);
 
         SubtitleToggler.onValueChanged.AddListener(SetSubtitles);
