@@ -33,10 +33,10 @@ public class Index : BaseBehavior, ISavable
         Value = newValue;
     }
 
-    public void AddIndex(int newValue)
+    public void AddIndex(int amount)
     {
         PreviousValue = Value;
-        Value += newValue;
+        Value += amount;
         if(ClampIndex)
         {
             if(Wrap)
