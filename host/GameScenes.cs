@@ -429,7 +429,7 @@ public static class GameScenes
         menu.RetryPuzzleButton = MakeButton("RetryPuzzle", main.transform, menu, nameof(MenuManager.ResetCurrentPuzzle));
         menu.LevelSelectionButton = MakeButton("LevelSelection", main.transform, menu, nameof(MenuManager.OpenPuzzleSelectionMenu));
         var settingsLabel = MakeButton("Settings", main.transform, menu, nameof(MenuManager.OpenSettingsMenu)).GetComponentInChildren<Text>();
-        // labels in the interface language (G21); the main menu stays closed until the menu opens it, after the language is loaded
+        // labels in the interface language; the main menu stays closed until the menu opens it, after the language is loaded
         settingsLabel.gameObject.AddComponent<LocalizedMenuText>().Key = "menu_settings";
         menu.PlayGameButton.GetComponentInChildren<Text>().gameObject.AddComponent<LocalizedPlayContinueButtonText>();
         main.SetActive(false);
