@@ -51,7 +51,7 @@ public static class Program
         return 0;
     }
 
-    static Player Rewired => ReInput.players.GetPlayer(0);
+    static Player RewiredPlayer => ReInput.players.GetPlayer(0);
 
     static void Run(string[] a)
     {
@@ -60,12 +60,12 @@ public static class Program
         switch (cmd)
         {
             case "press" when arg != null:
-                Rewired.SetButton(arg, true); EngineHost.RunFrame(); Rewired.SetButton(arg, false); EngineHost.RunFrame();
+                RewiredPlayer.SetButton(arg, true); EngineHost.RunFrame(); RewiredPlayer.SetButton(arg, false); EngineHost.RunFrame();
                 break;
-            case "hold" when arg != null: Rewired.SetButton(arg, true); EngineHost.RunFrame(); break;
-            case "release" when arg != null: Rewired.SetButton(arg, false); EngineHost.RunFrame(); break;
+            case "hold" when arg != null: RewiredPlayer.SetButton(arg, true); EngineHost.RunFrame(); break;
+            case "release" when arg != null: RewiredPlayer.SetButton(arg, false); EngineHost.RunFrame(); break;
             case "axis" when a.Length > 2:
-                Rewired.SetAxis(arg, float.Parse(a[2], CultureInfo.InvariantCulture)); EngineHost.RunFrame();
+                RewiredPlayer.SetAxis(arg, float.Parse(a[2], CultureInfo.InvariantCulture)); EngineHost.RunFrame();
                 break;
             case "key" when arg != null:
                 var key = ParseKey(arg);
