@@ -75,7 +75,7 @@ namespace UnityEngine
                 map[original] = copy;
                 Cloner.CopyFields(original, copy, map, typeof(Object));
                 copy.name = original.name + "(Clone)";
-                if (copy is ScriptableObject) EngineHost.scriptables.Add((ScriptableObject)copy);
+                if (copy is ScriptableObject so) EngineHost.scriptables.Add(so);
                 return copy;
             }
             var pairs = new List<(Component, Component)>();
@@ -144,12 +144,12 @@ namespace UnityEngine
             for (Type t = src.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType)
             {
                 if (EngineTypes.Contains(t)) continue;
-                bool stand = t.Assembly == Stubs;
+                bool standIn = t.Assembly == Stubs;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                    if (!stand && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true)))) continue;
-                    if (!stand && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (!standIn && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true)))) continue;
+                    if (!standIn && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, depth));
                 }
             }
