@@ -126,7 +126,7 @@ namespace UnityEngine
                     continue;
                 }
                 var cur = top.Current;
-                if (cur is IEnumerator e2 && !(cur is CustomYieldInstruction)) { stack.Push(e2); continue; }
+                if (cur is IEnumerator nested && !(cur is CustomYieldInstruction)) { stack.Push(nested); continue; }
                 wait = cur;
                 yieldFrame = Time.frameCount;
                 if (cur is WaitForSeconds w) waitUntil = Time.time + w.seconds;
