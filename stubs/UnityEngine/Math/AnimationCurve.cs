@@ -45,7 +45,7 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
-        // Adds a key with a smooth tangent through its neighbours; returns its index, or -1 if a key is already at that time.
+        // Brings a time outside the keys back into their range, as the wrap mode says.
         static float WrapTime(float t, float start, float end, WrapMode mode)
         {
             float len = end - start;
