@@ -119,8 +119,6 @@ namespace UnityEngine
             }
         }
 
-        // OpenGL-style clip space: camera looks down -Z, depth maps to [-1, 1].
-
         public bool Equals(Matrix4x4 o) => this == o;
         public override bool Equals(object o) => o is Matrix4x4 m && this == m;
         public override int GetHashCode() => HashCode.Combine(GetColumn(0), GetColumn(1), GetColumn(2), GetColumn(3));
