@@ -82,7 +82,7 @@ namespace UnityEngine
         public Vector4 GetVector(string name) => PropertyValues.ToVector(Get(Shader.PropertyToID(name)));
         public Texture GetTexture(string name) => Get(Shader.PropertyToID(name)) as Texture;
 
-        // Nothing is drawn; the pass last selected is remembered.
+        // Nothing is drawn.
         public bool SetPass(int pass) => true;
     }
 
