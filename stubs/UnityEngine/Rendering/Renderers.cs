@@ -121,9 +121,9 @@ namespace UnityEngine
             get
             {
                 if (_positions.Length == 0) return new Bounds(transform.position, Vector3.zero);
-                Vector3 First(int i) => useWorldSpace ? _positions[i] : transform.TransformPoint(_positions[i]);
-                Bounds b = new Bounds(First(0), Vector3.zero);
-                for (int i = 1; i < _positions.Length; i++) b.Encapsulate(First(i));
+                Vector3 WorldPoint(int i) => useWorldSpace ? _positions[i] : transform.TransformPoint(_positions[i]);
+                Bounds b = new Bounds(WorldPoint(0), Vector3.zero);
+                for (int i = 1; i < _positions.Length; i++) b.Encapsulate(WorldPoint(i));
                 return b;
             }
         }
