@@ -260,8 +260,8 @@ namespace UnityEngine
                 if (rb == null || rb.isKinematic || !rb.detectCollisions) continue;
                 foreach (Collider other in solid)
                 {
-                    Rigidbody orb = other.attachedRigidbody;
-                    if (ReferenceEquals(orb, rb) || (orb != null && !orb.detectCollisions) || IsIgnored(own, other)) continue;
+                    Rigidbody otherBody = other.attachedRigidbody;
+                    if (ReferenceEquals(otherBody, rb) || (otherBody != null && !otherBody.detectCollisions) || IsIgnored(own, other)) continue;
                     Bounds a = own.bounds, b = other.bounds;
                     if (!BoxesTouch(a.min, a.max, b.min, b.max)) continue;
                     ContactPoint contact = MakeCollision(own, other, true)._contacts[0];
@@ -297,14 +297,14 @@ namespace UnityEngine
                     // Each pair once: a body-body pair from its lower index, a body-static pair from the body.
                     if (o == d || (bodies[o] != null && o < d)) continue;
                     int i = System.Math.Min(d, o), j = System.Math.Max(d, o);
-                    Rigidbody ra = bodies[i], rbb = bodies[j];
-                    if (ReferenceEquals(ra, rbb)) continue;
-                    if ((ra != null && !ra.detectCollisions) || (rbb != null && !rbb.detectCollisions)) continue;
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
+                    if (ReferenceEquals(bodyA, bodyB)) continue;
+                    if ((bodyA != null && !bodyA.detectCollisions) || (bodyB != null && !bodyB.detectCollisions)) continue;
                     Collider a = live[i], b = live[j];
                     if (IsIgnored(a, b)) continue;
                     if (!BoxesTouch(bounds[i].min, bounds[i].max, bounds[j].min, bounds[j].max)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (!trigger && !((ra != null && !ra.isKinematic) || (rbb != null && !rbb.isKinematic))) continue;
+                    if (!trigger && !((bodyA != null && !bodyA.isKinematic) || (bodyB != null && !bodyB.isKinematic))) continue;
                     current.Add(new Pair { A = a, B = b, Trigger = trigger });
                 }
             }
