@@ -50,13 +50,13 @@ namespace UnityEngine
         {
             if (Is8Bit)
             {
-                c = new Color(Q(c.r), Q(c.g), Q(c.b), Q(c.a));
+                c = new Color(To8Bit(c.r), To8Bit(c.g), To8Bit(c.b), To8Bit(c.a));
             }
             if (format == TextureFormat.Alpha8) c = new Color(1f, 1f, 1f, c.a);
             else if (!HasAlpha) c = new Color(c.r, c.g, c.b, 1f);
             return c;
         }
-        static float Q(float v) => (float)Math.Round(Math.Clamp(v, 0f, 1f) * 255f) / 255f;
+        static float To8Bit(float v) => (float)Math.Round(Math.Clamp(v, 0f, 1f) * 255f) / 255f;
 
         int Index(int x, int y)
         {
@@ -122,8 +122,8 @@ namespace UnityEngine
                 for (int x = 0; x < w; x++)
                 {
                     Color c = p[y * w + x];
-                    raw[k++] = B(c.r); raw[k++] = B(c.g); raw[k++] = B(c.b);
-                    if (alpha) raw[k++] = B(c.a);
+                    raw[k++] = ToByte(c.r); raw[k++] = ToByte(c.g); raw[k++] = ToByte(c.b);
+                    if (alpha) raw[k++] = ToByte(c.a);
                 }
             }
             byte[] compressed;
@@ -136,7 +136,7 @@ namespace UnityEngine
             {
                 o.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
                 byte[] ihdr = new byte[13];
-                BE(ihdr, 0, (uint)w); BE(ihdr, 4, (uint)h);
+                PutBigEndian(ihdr, 0, (uint)w); PutBigEndian(ihdr, 4, (uint)h);
                 ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2); ihdr[10] = 0; ihdr[11] = 0; ihdr[12] = 0;
                 Chunk(o, "IHDR", ihdr);
                 Chunk(o, "IDAT", compressed);
@@ -144,19 +144,19 @@ namespace UnityEngine
                 return o.ToArray();
             }
         }
-        static byte B(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
-        static void BE(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static byte ToByte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
+        static void PutBigEndian(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
 
         static void Chunk(Stream o, string type, byte[] data)
         {
             byte[] head = new byte[8];
-            BE(head, 0, (uint)data.Length);
+            PutBigEndian(head, 0, (uint)data.Length);
             for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
             o.Write(head, 0, 8);
             o.Write(data, 0, data.Length);
             uint crc = Crc(Crc(0xFFFFFFFFu, head, 4, 4), data, 0, data.Length) ^ 0xFFFFFFFFu;
             byte[] c = new byte[4];
-            BE(c, 0, crc);
+            PutBigEndian(c, 0, crc);
             o.Write(c, 0, 4);
         }
 
