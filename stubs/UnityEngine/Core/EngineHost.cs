@@ -58,7 +58,7 @@ namespace UnityEngine
             foreach (var s in scriptables) s.destroyed = true;
             gameObjects.Clear(); components.Clear(); scriptables.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); Log.Clear();
             suspend = 0; QuitRequested = false; FrameDelta = 0.02f;
-            for (int i = 0; i < 32; i++) layerNames[i] = "";
+            for (int i = 0; i < layerNames.Length; i++) layerNames[i] = "";
             layerNames[0] = "Default"; layerNames[1] = "TransparentFX"; layerNames[2] = "Ignore Raycast"; layerNames[4] = "Water"; layerNames[5] = "UI";
             Time.Reset(); PlayerPrefs.DeleteAll(); Application.Reset(); Camera.ResetStatics();
             SceneManager.Reset();

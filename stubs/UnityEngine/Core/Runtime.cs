@@ -95,7 +95,7 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static int NameToLayer(string layerName) => Array.IndexOf(EngineHost.layerNames, layerName ?? "\0") is int i && layerName != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? EngineHost.layerNames[layer] : "";
+        public static string LayerToName(int layer) => layer >= 0 && layer < EngineHost.layerNames.Length ? EngineHost.layerNames[layer] : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
