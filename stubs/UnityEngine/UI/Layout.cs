@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI ScrollRect, CanvasScaler, GraphicRaycaster (Unity UI): scroll position from the content and viewport rects, canvas scale from the screen size.
+// Stand-in for UnityEngine.UI ScrollRect, CanvasScaler, GraphicRaycaster (Unity UI): the scroll rect's content, canvas scale from the screen size.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
