@@ -100,8 +100,8 @@ namespace Rewired
         }
     }
 
-    // A value fed between frames: readers see it from the next frame (Time.frameCount or
-    // ReInput.NextFrame), with the previous frame's value kept for Down/Up.
+    // A value fed between frames: readers see it from the next frame (Time.frameCount, read through
+    // ReInput.CurrentFrame), with the previous frame's value kept for Down/Up.
     internal class FedValue<T>
     {
         private T _pending;
