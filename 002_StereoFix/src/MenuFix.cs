@@ -77,7 +77,7 @@ namespace StereoFix
             }
 
             bool active = XRSettings.enabled && XRSettings.isDeviceActive &&
-                          MenuConfig.Mode != -1;
+                          MenuConfig.Mode != MenuConfig.ModeOff;
             if (!active)
             {
                 if (s_converted.Count > 0)
@@ -119,7 +119,7 @@ namespace StereoFix
             }
 
             // The fade mirror tracks whatever tint game code currently sets.
-            if (MenuConfig.Fade == 1 && s_fadeMirror != null && s_fadeImage != null)
+            if (MenuConfig.Fade == MenuConfig.FadeMirror && s_fadeMirror != null && s_fadeImage != null)
             {
                 s_fadeMirror.color = s_fadeImage.color;
             }
@@ -133,7 +133,7 @@ namespace StereoFix
         // otherwise any canvas in the scene.
         public static Canvas FadeHost()
         {
-            if (s_fadeCanvas != null && s_converted.Count > 0 && MenuConfig.Fade != 2)
+            if (s_fadeCanvas != null && s_converted.Count > 0 && MenuConfig.Fade != MenuConfig.FadeOff)
             {
                 return s_fadeCanvas;
             }
@@ -187,7 +187,7 @@ namespace StereoFix
                 Camera.onPostRender += OnPostRender;
             }
             Debug.Log("[StereoFix] MenuFix: " + overlays.Count + " canvas(es) -> " +
-                      (MenuConfig.Mode == 1 ? "ScreenSpaceCamera" : "WorldSpace") +
+                      (MenuConfig.Mode == MenuConfig.ModeScreenSpaceCamera ? "ScreenSpaceCamera" : "WorldSpace") +
                       ", layer " + s_layer + ", uiCamera depth " + s_uiCamera.depth +
                       ", distance " + MenuConfig.Distance + ", scale " + MenuConfig.Scale);
             LogCameras();
@@ -227,7 +227,7 @@ namespace StereoFix
                                                AdditionalCanvasShaderChannels.Tangent |
                                                AdditionalCanvasShaderChannels.TexCoord1 |
                                                AdditionalCanvasShaderChannels.TexCoord2;
-            if (MenuConfig.Mode == 1)
+            if (MenuConfig.Mode == MenuConfig.ModeScreenSpaceCamera)
             {
                 canvas.renderMode = RenderMode.ScreenSpaceCamera;
                 canvas.planeDistance = MenuConfig.Distance;
@@ -294,7 +294,7 @@ namespace StereoFix
                 s_uiCamera.allowMSAA = s_mainCamera.allowMSAA;
             }
 
-            Transform parent = MenuConfig.Mode == 2 && s_mainCamera != null
+            Transform parent = MenuConfig.Mode == MenuConfig.ModeChildOfCamera && s_mainCamera != null
                 ? s_mainCamera.transform
                 : null;
             if (s_uiCamera.transform.parent != parent)
@@ -309,7 +309,7 @@ namespace StereoFix
         // The fade canvas in front of the face.
         static void EnsureFadeCanvas()
         {
-            if (s_fadeCanvas != null || MenuConfig.Fade == 2)
+            if (s_fadeCanvas != null || MenuConfig.Fade == MenuConfig.FadeOff)
             {
                 return;
             }
@@ -330,11 +330,11 @@ namespace StereoFix
         // records where to put it back on restore.
         static void ApplyFade()
         {
-            if (s_fadeImage == null || s_fadeCanvas == null || MenuConfig.Fade == 2)
+            if (s_fadeImage == null || s_fadeCanvas == null || MenuConfig.Fade == MenuConfig.FadeOff)
             {
                 return;
             }
-            if (MenuConfig.Fade == 1)
+            if (MenuConfig.Fade == MenuConfig.FadeMirror)
             {
                 if (s_fadeMirror == null)
                 {
@@ -379,7 +379,7 @@ namespace StereoFix
             }
             Vector3 headPos = s_mainCamera.transform.position;
             Quaternion headRot = s_mainCamera.transform.rotation;
-            if (MenuConfig.Mode != 2)
+            if (MenuConfig.Mode != MenuConfig.ModeChildOfCamera)
             {
                 s_uiCamera.transform.SetPositionAndRotation(headPos, headRot);
             }
@@ -388,7 +388,7 @@ namespace StereoFix
                 s_fadeCanvas.transform.SetPositionAndRotation(
                     headPos + headRot * (Vector3.forward * MenuConfig.FadeDistance), headRot);
             }
-            if (MenuConfig.Mode == 1)
+            if (MenuConfig.Mode == MenuConfig.ModeScreenSpaceCamera)
             {
                 return;
             }
