@@ -86,11 +86,11 @@ namespace StereoFix {
         // Bumped on every reload.
         public static int Version;
 
-        public static int BindInteract = 1;
-        public static int BindJump = 2;
-        public static int BindMenu = 3;
-        public static int BindBack = 2;
-        // Ends: 0 none, 1 trigger, 2 grip, 3 primary, 4 secondary, 5 pad click.
+        public static int BindInteract = HandsInput.BindTrigger;
+        public static int BindJump = HandsInput.BindGrip;
+        public static int BindMenu = HandsInput.BindPrimary;
+        public static int BindBack = HandsInput.BindGrip;
+        // Binds: 0 none, 1 trigger, 2 grip, 3 primary, 4 secondary, 5 pad click.
 
         static string s_path;
         static float s_nextPoll = float.NegativeInfinity;
@@ -171,10 +171,10 @@ namespace StereoFix {
             HapticHold = 0.25f;
             HapticRate = 2;
             HapticTest = 0;
-            BindInteract = 1;
-            BindJump = 2;
-            BindMenu = 3;
-            BindBack = 2;
+            BindInteract = HandsInput.BindTrigger;
+            BindJump = HandsInput.BindGrip;
+            BindMenu = HandsInput.BindPrimary;
+            BindBack = HandsInput.BindGrip;
         }
 
         static void Parse(string[] lines) {
@@ -297,16 +297,16 @@ namespace StereoFix {
                         HapticTest = Int(value, 0);
                         break;
                     case "bind.menu":
-                        BindMenu = Bind(value, 3);
+                        BindMenu = Bind(value, HandsInput.BindPrimary);
                         break;
                     case "bind.interact":
-                        BindInteract = Bind(value, 1);
+                        BindInteract = Bind(value, HandsInput.BindTrigger);
                         break;
                     case "bind.jump":
-                        BindJump = Bind(value, 2);
+                        BindJump = Bind(value, HandsInput.BindGrip);
                         break;
                     case "bind.back":
-                        BindBack = Bind(value, 2);
+                        BindBack = Bind(value, HandsInput.BindGrip);
                         break;
                 }
             }
@@ -338,20 +338,20 @@ namespace StereoFix {
         static int Bind(string value, int fallback) {
             switch (value.ToLowerInvariant()) {
                 case "trigger":
-                    return 1;
+                    return HandsInput.BindTrigger;
                 case "grip":
-                    return 2;
+                    return HandsInput.BindGrip;
                 case "primary":
                 case "menu":
-                    return 3;
+                    return HandsInput.BindPrimary;
                 case "secondary":
-                    return 4;
+                    return HandsInput.BindSecondary;
                 case "padclick":
                 case "click":
-                    return 5;
+                    return HandsInput.BindPadClick;
                 case "none":
                 case "off":
-                    return 0;
+                    return HandsInput.BindNone;
                 default:
                     return fallback;
             }
