@@ -144,8 +144,8 @@ namespace StereoFix
             s_dot.enabled = HandsConfig.Dot;
             if (s_dot.enabled)
             {
-                float d = Mathf.Max(0.3f, Vector3.Distance(s_camera.position, end));
-                float scale = DotAngularSize * d * (!hit ? DotAirScale : highlighted ? HandsConfig.DotHighlight : 1f);
+                float distance = Mathf.Max(0.3f, Vector3.Distance(s_camera.position, end));
+                float scale = DotAngularSize * distance * (!hit ? DotAirScale : highlighted ? HandsConfig.DotHighlight : 1f);
                 s_dotTransform.position = hit ? end + hitNormal * DotLift : end;
                 // Quad billboarded square on at the camera.
                 s_dotTransform.rotation = Quaternion.LookRotation(
@@ -195,9 +195,8 @@ namespace StereoFix
             s_dot = dotGameObject.AddComponent<MeshRenderer>();
             if (s_dotMaterial == null)
             {
-                Material dot = new Material(s_material);
-                dot.hideFlags = HideFlags.HideAndDontSave;
-                s_dotMaterial = dot;
+                s_dotMaterial = new Material(s_material);
+                s_dotMaterial.hideFlags = HideFlags.HideAndDontSave;
                 s_dotMaterial.mainTexture = CircleTexture();
             }
 
@@ -243,11 +242,10 @@ namespace StereoFix
 
             StereoCamera.LogOnce(ref s_loggedShader, "[StereoFix] hands: laser shaders " + found);
 
-            Material material = new Material(shader)
+            s_material = new Material(shader)
             {
                 hideFlags = HideFlags.HideAndDontSave,
             };
-            s_material = material;
             s_material.renderQueue = 3000;
             s_material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
             s_material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
@@ -264,14 +262,13 @@ namespace StereoFix
             }
 
             const int size = 64;
-            Texture2D texture = new Texture2D(size, size, TextureFormat.ARGB32, false)
+            s_circle = new Texture2D(size, size, TextureFormat.ARGB32, false)
             {
                 name = "StereoFixDotMask",
                 hideFlags = HideFlags.HideAndDontSave,
                 wrapMode = TextureWrapMode.Clamp,
                 filterMode = FilterMode.Bilinear,
             };
-            s_circle = texture;
 
             Color32[] pixels = new Color32[size * size];
             float half = size / 2f;
@@ -301,12 +298,11 @@ namespace StereoFix
                 return s_quad;
             }
 
-            Mesh mesh = new Mesh
+            s_quad = new Mesh
             {
                 name = "StereoFixDot",
                 hideFlags = HideFlags.HideAndDontSave,
             };
-            s_quad = mesh;
             s_quad.vertices = new[]
             {
                 new Vector3(-0.5f, -0.5f, 0f),
