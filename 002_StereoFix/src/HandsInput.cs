@@ -145,12 +145,11 @@ namespace StereoFix
                 result.Trigger = previous.Trigger ? trigger > HandsConfig.TriggerOff : trigger >= HandsConfig.TriggerOn;
             }
 
-            bool flag;
-            result.Grip = device.TryGetFeatureValue(CommonUsages.gripButton, out flag) && flag;
-            result.Primary = device.TryGetFeatureValue(CommonUsages.primaryButton, out flag) && flag;
-            result.Secondary = device.TryGetFeatureValue(CommonUsages.secondaryButton, out flag) && flag;
-            result.PadClick = device.TryGetFeatureValue(CommonUsages.primary2DAxisClick, out flag) && flag;
-            result.PadTouch = device.TryGetFeatureValue(CommonUsages.primary2DAxisTouch, out flag) && flag;
+            result.Grip = device.TryGetFeatureValue(CommonUsages.gripButton, out bool grip) && grip;
+            result.Primary = device.TryGetFeatureValue(CommonUsages.primaryButton, out bool primary) && primary;
+            result.Secondary = device.TryGetFeatureValue(CommonUsages.secondaryButton, out bool secondary) && secondary;
+            result.PadClick = device.TryGetFeatureValue(CommonUsages.primary2DAxisClick, out bool padClick) && padClick;
+            result.PadTouch = device.TryGetFeatureValue(CommonUsages.primary2DAxisTouch, out bool padTouch) && padTouch;
 
             Vector2 axis;
             if (device.TryGetFeatureValue(CommonUsages.primary2DAxis, out axis))
