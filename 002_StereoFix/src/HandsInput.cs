@@ -118,8 +118,8 @@ namespace StereoFix
                 s_jumpHoldUntil = Time.unscaledTime + HandsConfig.MoveHold;
                 if (HandsConfig.Diag)
                 {
-                    State w = Other().Active ? Other() : Pointer();
-                    Debug.Log("[StereoFix] hands jump: pad touch=" + w.PadTouch + " axis " + w.Pad.ToString("F2")
+                    State walker = Other().Active ? Other() : Pointer();
+                    Debug.Log("[StereoFix] hands jump: pad touch=" + walker.PadTouch + " axis " + walker.Pad.ToString("F2")
                         + " last walk " + s_lastMove.ToString("F2") + " " + (Time.unscaledTime - s_lastMoveAt).ToString("F2") + " s ago");
                 }
             }
@@ -498,13 +498,13 @@ namespace StereoFix
         // Looked up once per device.
         private static bool IsViveWand(InputDevice device)
         {
-            bool known;
-            if (!s_trackpad.TryGetValue(device, out known))
+            bool viveWand;
+            if (!s_trackpad.TryGetValue(device, out viveWand))
             {
-                known = (device.name ?? string.Empty).IndexOf("Vive Controller", System.StringComparison.OrdinalIgnoreCase) >= 0;
-                s_trackpad[device] = known;
+                viveWand = (device.name ?? string.Empty).IndexOf("Vive Controller", System.StringComparison.OrdinalIgnoreCase) >= 0;
+                s_trackpad[device] = viveWand;
             }
-            return known;
+            return viveWand;
         }
 
         // A touch on a Vive trackpad counts as a thumb only while its reading keeps
