@@ -19,7 +19,7 @@ namespace StereoFix
         private static int s_version;
         private static System.DateTime s_stamp = System.DateTime.MinValue;
         private static float s_nextPoll = float.NegativeInfinity;
-        private static bool s_warnedFork;
+        private static bool s_warnedReprojection;
         private static string s_path;
 
         public static void Tick(Transform camera)
@@ -79,9 +79,9 @@ namespace StereoFix
                 + ", layer enabled=" + s_layer.enabled);
             // The camera may also carry the game's own TemporalReprojection AA; say so once when it is on too.
             Behaviour reprojection = camera.GetComponent("TemporalReprojection") as Behaviour;
-            if (reprojection != null && reprojection.enabled && !s_warnedFork)
+            if (reprojection != null && reprojection.enabled && !s_warnedReprojection)
             {
-                s_warnedFork = true;
+                s_warnedReprojection = true;
                 Debug.Log("[StereoFix] aa: the game's own AA (TemporalReprojection) is also on; turn it off in the menu");
             }
         }
