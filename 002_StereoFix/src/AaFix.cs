@@ -11,10 +11,10 @@ namespace StereoFix
         private const string FileName = "StereoFix.aa.txt";
 
         private static string s_mode = "off";
-        private static UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality s_quality = UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.High;
+        private static SubpixelMorphologicalAntialiasing.Quality s_quality = SubpixelMorphologicalAntialiasing.Quality.High;
         private static PostProcessLayer s_layer;
         private static PostProcessLayer.Antialiasing s_authoredMode;
-        private static UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality s_authoredQuality;
+        private static SubpixelMorphologicalAntialiasing.Quality s_authoredQuality;
         private static int s_applied = -1;
         private static int s_version;
         private static System.DateTime s_stamp = System.DateTime.MinValue;
@@ -107,7 +107,7 @@ namespace StereoFix
                 }
 
                 string mode = "off";
-                UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality quality = UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.High;
+                SubpixelMorphologicalAntialiasing.Quality quality = SubpixelMorphologicalAntialiasing.Quality.High;
                 if (stamp != System.DateTime.MinValue)
                 {
                     foreach (string raw in System.IO.File.ReadAllLines(s_path))
@@ -132,10 +132,10 @@ namespace StereoFix
                         else if (key == "smaa")
                         {
                             quality = value == "low"
-                                ? UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.Low
+                                ? SubpixelMorphologicalAntialiasing.Quality.Low
                                 : value == "medium"
-                                    ? UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.Medium
-                                    : UnityEngine.Rendering.PostProcessing.SubpixelMorphologicalAntialiasing.Quality.High;
+                                    ? SubpixelMorphologicalAntialiasing.Quality.Medium
+                                    : SubpixelMorphologicalAntialiasing.Quality.High;
                         }
                     }
                 }
