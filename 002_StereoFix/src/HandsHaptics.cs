@@ -127,19 +127,19 @@ namespace StereoFix
             s_sendLevel = 0;
             s_sendRate = HandsConfig.HapticRate;
 
-            float test = TestLevel(leftActive || rightActive);
-            if (test <= 0f)
+            float level = TestLevel(leftActive || rightActive);
+            if (level <= 0f)
             {
                 if (!HandsConfig.Haptics || s_level <= 0f || Time.unscaledTime >= s_until)
                 {
                     s_level = 0f;
                     return;
                 }
-                test = s_level;
+                level = s_level;
             }
 
-            s_sendLevel = test;
-            Send(test);
+            s_sendLevel = level;
+            Send(level);
 
             if (s_sendRate >= 2 && !s_registered)
             {
