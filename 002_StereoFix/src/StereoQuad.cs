@@ -5,17 +5,17 @@ namespace StereoFix
     // A unit quad mesh, built once and drawn over the viewport in ortho.
     public static class StereoQuad
     {
-        static Mesh s_plain;
+        static Mesh s_quad;
 
         public static void Draw()
         {
-            if (s_plain == null)
+            if (s_quad == null)
             {
-                s_plain = Create();
+                s_quad = Create();
             }
             GL.PushMatrix();
             GL.LoadOrtho();
-            Graphics.DrawMeshNow(s_plain, Matrix4x4.identity);
+            Graphics.DrawMeshNow(s_quad, Matrix4x4.identity);
             GL.PopMatrix();
         }
 
