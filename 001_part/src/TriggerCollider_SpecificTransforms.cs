@@ -99,19 +99,19 @@ public class TriggerCollider_SpecificTransforms : TriggerAbstract
                 }
                 break;
             case SpecificTransformsGateEnum.AND:
-                int slot1 = 0;
+                int transformsInside = 0;
                 foreach (Transform trans in SpecificTransforms)
                 {
                     foreach (BoxCollider col in BoxColliders)
                     {
                         if (StaticHelperClass.IsInsideBoundaryBox(col, trans) == TriggerWhenInsideCollider)
                         {
-                            slot1++;
+                            transformsInside++;
                             break;
                         }
                     }
                 }
-                if (slot1 == SpecificTransforms.Count)
+                if (transformsInside == SpecificTransforms.Count)
                 {
                     trigger = true;
                 }

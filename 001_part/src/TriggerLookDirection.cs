@@ -92,17 +92,17 @@ public class TriggerLookDirection : TriggerAbstract
 
         if (_horizontalMaxAngle == 0)
         {
-            Vector3 eogVector = _playerCamera.ViewportToWorldPoint(new Vector3(1, 0.5f, _playerCamera.nearClipPlane));
-            _horizontalMaxAngle = Vector3.Angle(_playerCamera.transform.forward, eogVector - _playerCamera.transform.position);
+            Vector3 viewportEdgePoint = _playerCamera.ViewportToWorldPoint(new Vector3(1, 0.5f, _playerCamera.nearClipPlane));
+            _horizontalMaxAngle = Vector3.Angle(_playerCamera.transform.forward, viewportEdgePoint - _playerCamera.transform.position);
             Vector3 directionToCompareTo = _playerCamera.transform.forward;
             directionToCompareTo = Quaternion.AngleAxis(_horizontalMaxAngle * AngleOffsetPercentage, _playerCamera.transform.up) * directionToCompareTo;
             _horizontalMaxAngle = _playerCamera.WorldToViewportPoint(_playerCamera.transform.position + directionToCompareTo).x;
         }
         if (_verticalMaxAngle == 0)
         {
-            Vector3 eogVector = _playerCamera.ViewportToWorldPoint(new Vector3(0.5f, 1, _playerCamera.nearClipPlane));
-            _verticalMaxAngle = Vector3.Angle(_playerCamera.transform.forward, eogVector - _playerCamera.transform.position);
-            Vector3 directionToCompareTo = eogVector - _playerCamera.transform.position;
+            Vector3 viewportEdgePoint = _playerCamera.ViewportToWorldPoint(new Vector3(0.5f, 1, _playerCamera.nearClipPlane));
+            _verticalMaxAngle = Vector3.Angle(_playerCamera.transform.forward, viewportEdgePoint - _playerCamera.transform.position);
+            Vector3 directionToCompareTo = viewportEdgePoint - _playerCamera.transform.position;
             directionToCompareTo = Quaternion.AngleAxis(AngleOffsetPercentage, _playerCamera.transform.up) * directionToCompareTo;
             _verticalMaxAngle = _playerCamera.WorldToViewportPoint(_playerCamera.transform.position + directionToCompareTo).y;
         }
