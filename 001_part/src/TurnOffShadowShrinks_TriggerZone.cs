@@ -33,14 +33,14 @@ public class TurnOffShadowShrinks_TriggerZone : TriggerZone_Base
     {
         //We use the existing Box collider size to actually get all colliders
         var collidersFound = Physics.OverlapBox(transform.position, BoxCollider.size * 0.5f, transform.rotation);
-        List<T> test = new List<T>(collidersFound.Length);
+        List<T> components = new List<T>(collidersFound.Length);
         for (int i = 0; i < collidersFound.Length; i++)
         {
             T found = collidersFound[i].GetComponentInParent<T>();
-            if (found != null) { test.Add(found); }
-            test.TrimExcess();
+            if (found != null) { components.Add(found); }
+            components.TrimExcess();
         }
-        return test;
+        return components;
     }
 
     #region Trigger Events
