@@ -95,8 +95,8 @@ public class SoundEventController : MonoBehaviour
 
 	public void StopAllEvents (string mixerBusName)
 	{
-		Bus TestBus = RuntimeManager.GetBus (mixerBusName);
-		TestBus.stopAllEvents (STOP_MODE.IMMEDIATE);
+		Bus bus = RuntimeManager.GetBus (mixerBusName);
+		bus.stopAllEvents (STOP_MODE.IMMEDIATE);
 	}
 
 	public void LoadBank (string bankName)
