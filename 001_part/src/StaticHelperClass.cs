@@ -63,10 +63,10 @@ public static class StaticHelperClass
 
         if (dot > 0)
         {
-            float lenSq1 = lineFromAToPoint.magnitude;
-            float lenSq2 = lineFromAToTarget.magnitude;
+            float lengthToPoint = lineFromAToPoint.magnitude;
+            float lengthToTarget = lineFromAToTarget.magnitude;
 
-            if (lenSq1 <= lenSq2)
+            if (lengthToPoint <= lengthToTarget)
             {
                 return 0;
             }
