@@ -37,8 +37,8 @@ public class SteamAchievementManager : MonoBehaviour
 
         CustomDebug.Log("Triggered achievement: " + achievementName, DebugType.PlatformAPIs);
 
-        Achievement tempStat = new Achievement(achievementName);
-        tempStat.Trigger();
+        Achievement steamAchievement = new Achievement(achievementName);
+        steamAchievement.Trigger();
 
         SteamUserStats.StoreStats();
     }
@@ -63,8 +63,8 @@ public class SteamAchievementManager : MonoBehaviour
     {
         if ( !SteamManager.SteamHasBeenInitialized) {return;}
 
-        int min = GetStatInt( statName );
-        SteamUserStats.IndicateAchievementProgress( achievementName, min, max );
+        int currentProgress = GetStatInt( statName );
+        SteamUserStats.IndicateAchievementProgress( achievementName, currentProgress, max );
     }
 
     /// <summary>
