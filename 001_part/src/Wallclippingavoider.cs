@@ -57,7 +57,7 @@ public class WallClippingAvoider : MonoBehaviour {
         else if (Physics.SphereCast(Player_Manager.Instance.Common.PlayerBodyTransform.position + _sphereCastYOffset +
             (Player_Manager.Instance.Common.PlayerBodyTransform.right*_originalCarryOffset.x), 
             SPHERE_RADIUS,
-            Player_Manager.Instance.Common.PlayerBodyTransform.forward, out _raycastHit, MAX_DISTANCE, -1, QueryTriggerInteraction.Ignore))
+            Player_Manager.Instance.Common.PlayerBodyTransform.forward, out _raycastHit, MAX_DISTANCE, Physics.AllLayers, QueryTriggerInteraction.Ignore))
         {
             _currentDistance = _raycastHit.distance - _boxCollider.size.z;
         }
