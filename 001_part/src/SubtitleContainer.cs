@@ -21,9 +21,9 @@ public class SubtitleContainer
 		}
 	}
 
-	// Ищет аудиоканал по имени
-	// Если не получается получить лог, создаётся
-	// то есть при возникновении ошибок программа не сломается
+	// Looks up an audio log by name
+	// If there is no log by that name, a stand-in one is made
+	// so a missing log does not break the program
 	public AudioLog GetAudioLog(string audioLogName)
 	{
 		for (int i = 0; i < AudioLogs.Count; i++)
@@ -65,7 +65,7 @@ public class SubtitleContainer
 		return settings;
 	}
 
-	// Создание списков имён аудиоканалов
+	// Builds the list of audio log names
 	public void CreateListOfSubtitleNames()
 	{
 		AllSubtitleNames = new List<string>(AudioLogs.Count);
