@@ -19,16 +19,16 @@ public class TA_ExplodeGameObject : TriggerAction {
                 _canChangeLayer = true;
             }
         }
-        foreach (GameObject ObjectToExplode in ObjectsToExplode) {
+        foreach (GameObject objectToExplode in ObjectsToExplode) {
             // Set parent to null
             if (SetParentToNull) {
-                ObjectToExplode.transform.parent = null;
+                objectToExplode.transform.parent = null;
             }
             
             // Add rigidbody - if not already there
-            Rigidbody rigidbody = ObjectToExplode.GetComponent<Rigidbody>();
+            Rigidbody rigidbody = objectToExplode.GetComponent<Rigidbody>();
             if (rigidbody == null) {
-                rigidbody = ObjectToExplode.AddComponent<Rigidbody>();
+                rigidbody = objectToExplode.AddComponent<Rigidbody>();
             }
             rigidbody.useGravity = true;
             rigidbody.isKinematic = false;
@@ -36,7 +36,7 @@ public class TA_ExplodeGameObject : TriggerAction {
 
             // Unparent nested rigidbodies
             if (UnchildNestedRigidbodies) {
-                HashSet<Rigidbody> nestedRigidbodies = new HashSet<Rigidbody>(ObjectToExplode.GetComponentsInChildren<Rigidbody>());
+                HashSet<Rigidbody> nestedRigidbodies = new HashSet<Rigidbody>(objectToExplode.GetComponentsInChildren<Rigidbody>());
                 nestedRigidbodies.Remove(rigidbody);
                 foreach (Rigidbody nestedRigidbody in nestedRigidbodies) {
                     nestedRigidbody.transform.parent = null;
@@ -45,7 +45,7 @@ public class TA_ExplodeGameObject : TriggerAction {
 
             // Change layer
             if (_canChangeLayer) {
-                ObjectToExplode.layer = _layer;
+                objectToExplode.layer = _layer;
             }
 
         }
