@@ -13,14 +13,14 @@ public abstract class TriggerAction : BaseBehavior
     public abstract float Trigger();
 
     // use this to get an item in any list you have using an Index reference
-    protected T UseListItemUsingIndex<T>(List<T> TheList, Index index)
+    protected T UseListItemUsingIndex<T>(List<T> list, Index index)
     {
         if (index == null)
         {
             Debug.LogError("No index reference on "+gameObject+"!");
             return default(T);
         }
-        int listIndex = Mathf.Clamp(index.Value, 0, TheList.Count - 1);
-        return TheList[listIndex];
+        int listIndex = Mathf.Clamp(index.Value, 0, list.Count - 1);
+        return list[listIndex];
     }
 }
