@@ -22,7 +22,7 @@ public class SubtitleContainer
 	}
 
 	// Looks up an audio log by name
-	// If there is no log by that name, a stand-in one is made
+	// If there is no log by that name, one is made
 	// so a missing log does not break the program
 	public AudioLog GetAudioLog(string audioLogName)
 	{
