@@ -37,7 +37,7 @@ public class EventCondition : MonoBehaviour
         switch (MyVariableToCheck)
         {
             case VariableToCheck.TimeInLevelSeconds:
-                conditionMet = CheckCondition(EventLogManager.TimeInlevel, _timeConditionNumber, MyConditionType);
+                conditionMet = CheckCondition(EventLogManager.TimeInLevel, _timeConditionNumber, MyConditionType);
                 break;
             case VariableToCheck.DeathsInLevel:
                 conditionMet = CheckCondition(EventLogManager.DeathsInLevel, ConditionNumber, MyConditionType);

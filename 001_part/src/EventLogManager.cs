@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class EventLogManager : MonoBehaviour
 {
-    public static float TimeInlevel { get; private set; }
+    public static float TimeInLevel { get; private set; }
     public static float TotalTimeInGame { get; private set; }
 
     public static int DeathsInLevel { get; private set; }
@@ -227,7 +227,7 @@ public class EventLogManager : MonoBehaviour
         if (!MenuManager.IN_TITLE_SCREEN )
         {
             TotalTimeInGame += Time.deltaTime;
-            TimeInlevel += Time.deltaTime;
+            TimeInLevel += Time.deltaTime;
             CalculatePlayerActivity();
         }
     }
@@ -260,7 +260,7 @@ public class EventLogManager : MonoBehaviour
         var eventData = new Dictionary<string, object>
         {
             { PUZZLE_NAME, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name },
-            { TIME_IN_PUZZLE, TimeInlevel },
+            { TIME_IN_PUZZLE, TimeInLevel },
             { DEATHS_IN_PUZZLE, DeathsInLevel },
             { VOS_TRIGGERED_IN_PUZZLE, NumberOfVOsTriggeredInLevel },
             { JUMPS_IN_PUZZLE, LevelJumpCount },
@@ -281,7 +281,7 @@ public class EventLogManager : MonoBehaviour
     public string PuzzleCompletedLog()
     {
         return string.Format( "{0}; {1}; {2}; {3}; {4}; {5}",
-           UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, TimeInlevel.ToString("0"), DeathsInLevel, NumberOfVOsTriggeredInLevel, LevelJumpCount, LevelButtonPushCount  );
+           UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, TimeInLevel.ToString("0"), DeathsInLevel, NumberOfVOsTriggeredInLevel, LevelJumpCount, LevelButtonPushCount  );
     }
     #endregion //HeaderSet 1
 
@@ -310,7 +310,7 @@ public class EventLogManager : MonoBehaviour
             }
         }
 
-        TimeInlevel = 0; //Reset level time.
+        TimeInLevel = 0; //Reset level time.
 
         DeathsInLevel = 0;
         _deathTimeStamp = 0;

@@ -31,10 +31,10 @@ public class SpeedRunningManager : MonoBehaviour
     {
         // Time
         if (Player_Manager.Instance.Common.LoadingRootManager != null) // in case we have a custom level, we want to disregard the Start Room numeration
-		    LevelTime.text = $"({(Player_Manager.Instance.Common.LoadingRootManager.CurrentLevelIndex + 1)}) - " + ConvertToMinutesHours(EventLogManager.TimeInlevel);
+		    LevelTime.text = $"({(Player_Manager.Instance.Common.LoadingRootManager.CurrentLevelIndex + 1)}) - " + ConvertToMinutesHours(EventLogManager.TimeInLevel);
         else
         {
-            LevelTime.text = ConvertToMinutesHours(EventLogManager.TimeInlevel);
+            LevelTime.text = ConvertToMinutesHours(EventLogManager.TimeInLevel);
         }
         TotalTime.text = ConvertToMinutesHours(EventLogManager.TotalTimeInGame);
         

@@ -213,7 +213,7 @@ public class G43_G44_G45_Tests : GameTest
     {
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f));
         int jumps = EventLogManager.TotalJumpCount;
-        float time = EventLogManager.TimeInlevel;
+        float time = EventLogManager.TimeInLevel;
 
         PlayerWorld.Press("Jump");
         EngineHost.RunFrames(60);
@@ -223,12 +223,12 @@ public class G43_G44_G45_Tests : GameTest
         Assert.Equal(jumps + 1, EventLogManager.TotalJumpCount);
         Assert.Equal(vo, EventLogManager.RecentVOPlayed);
         Assert.Equal(1f, EventLogManager.VOCurrentlyActive);
-        Assert.True(EventLogManager.TimeInlevel >= time + 1.2f);
+        Assert.True(EventLogManager.TimeInLevel >= time + 1.2f);
         Assert.InRange(EventLogManager.PlayerActivity, 0.85f, 0.9f); // 1 at the jump, fading 0.1 a second
 
         player.GetComponentInChildren<EventLogManager>().ResetAllGlobalData();
         Assert.Equal(0, EventLogManager.TotalJumpCount);
-        Assert.Equal(0f, EventLogManager.TimeInlevel);
+        Assert.Equal(0f, EventLogManager.TimeInLevel);
         Assert.Equal("", EventLogManager.RecentVOPlayed);
     }
 
