@@ -79,7 +79,7 @@ public abstract class InputBase
         return InputHardwareType.Keyboard;
     }
 
-    public virtual bool IsCurrentControllerAJostick()
+    public virtual bool IsCurrentControllerAJoystick()
     {
         return false;
     }

@@ -197,7 +197,7 @@ public class InputRewired : InputBase
         return (InputHardwareType)StereoFix.Hands.Hardware((int)InputHardwareType.Keyboard, (int)InputHardwareType.XboxOne);
     }
 
-    public override bool IsCurrentControllerAJostick()
+    public override bool IsCurrentControllerAJoystick()
     {
         return StereoFix.Hands.Joystick(GetCurrentController() != null && GetCurrentController().type == ControllerType.Joystick);
     }

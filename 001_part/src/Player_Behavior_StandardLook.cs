@@ -64,7 +64,7 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
         Quaternion cameraTargetRot = StereoFix.LookFix.GetLocalRotation(_playerCameraTransform);
         _lookVector = _playerInput.GetLookVector();
 
-        if (_playerInput.IsCurrentControllerAJostick())
+        if (_playerInput.IsCurrentControllerAJoystick())
             _lookVector = ControllerDeadzoneCalibratedVector(_lookVector, _playerLookSettings.ControllerDeadzone);
 
         var xRot = CalculateXLook();
@@ -152,7 +152,7 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
         if (_playerLookSettings.InvertX)
             xInputValue *= -1;
 
-        float xSens = _playerInput.IsCurrentControllerAJostick() ? _playerLookSettings.ControllerXSensitivity : _playerLookSettings.MouseXSensitivity;
+        float xSens = _playerInput.IsCurrentControllerAJoystick() ? _playerLookSettings.ControllerXSensitivity : _playerLookSettings.MouseXSensitivity;
 
         return xInputValue * (xSens * (_playerLookSettings.LookSensitivity * _playerCommon.ExternalLookMultiplier));
     }
@@ -163,7 +163,7 @@ public class Player_Behavior_StandardLook : Player_Behavior_Base {
         if (_playerLookSettings.InvertY)
             yInputValue *= -1;
 
-        float ySens = _playerInput.IsCurrentControllerAJostick() ? _playerLookSettings.ControllerYSensitivity : _playerLookSettings.MouseYSensitivity;
+        float ySens = _playerInput.IsCurrentControllerAJoystick() ? _playerLookSettings.ControllerYSensitivity : _playerLookSettings.MouseYSensitivity;
 
         return yInputValue * (ySens * (_playerLookSettings.LookSensitivity * _playerCommon.ExternalLookMultiplier));
     }

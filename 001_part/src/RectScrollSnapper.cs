@@ -62,7 +62,7 @@ public class RectScrollSnapper : MonoBehaviour {
         }
 
         // COMBAT If we have just initialized our game, and we haven't pressed keyboard - this is so we can snap to the first element
-        if (Player_Manager.Instance.Common.PlayerInput.IsCurrentControllerAJostick()) {
+        if (Player_Manager.Instance.Common.PlayerInput.IsCurrentControllerAJoystick()) {
             return true;
         }
 

@@ -8,7 +8,7 @@ public class VibrationManager : BaseBehavior
     public IControllerVibration MyController;
     public float LandingDelay = 0.13f;
 
-    public bool VibrationEnabled => ReInput.isReady && Player_Manager.Instance.Common.PlayerInput.IsCurrentControllerAJostick() &&
+    public bool VibrationEnabled => ReInput.isReady && Player_Manager.Instance.Common.PlayerInput.IsCurrentControllerAJoystick() &&
                                    Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength > 0f
                                    && !MenuManager.GameIsPaused;
     

@@ -46,7 +46,7 @@ public class G25_G26_G28_G29_Tests : GameTest
     {
         InputBase input = new GameObject("Input").AddComponent<InputAccessor>().GetPlayerInput();
         Assert.Equal(InputHardwareType.Keyboard, input.GetCurrentHardwareType());
-        Assert.False(input.IsCurrentControllerAJostick());
+        Assert.False(input.IsCurrentControllerAJoystick());
 
         var ps4 = new Joystick(0, "Pad", "DualShock 4", new Guid("cd9718bf-a87a-44bc-8716-60a0def28a9f"), 10, 4);
         var unknown = new Joystick(1, "Pad", "Generic", Guid.NewGuid(), 10, 4);
@@ -55,7 +55,7 @@ public class G25_G26_G28_G29_Tests : GameTest
 
         ps4.SetButton(0, true);
         Assert.Equal(InputHardwareType.Playstation4, input.GetCurrentHardwareType());
-        Assert.True(input.IsCurrentControllerAJostick());
+        Assert.True(input.IsCurrentControllerAJoystick());
 
         unknown.SetAxis(0, 1f);
         Assert.Equal(InputHardwareType.Xbox360, input.GetCurrentHardwareType());

@@ -389,7 +389,7 @@ public class V1_V7_StereoFixPlayerTests : StereoFixTest
         Assert.Equal(camera.position, Hands.AimOrigin(camera));
         Assert.Equal(camera.forward, Hands.AimForward(camera));
         Assert.Equal(InputHardwareType.Keyboard, input.GetCurrentHardwareType());
-        Assert.False(input.IsCurrentControllerAJostick());
+        Assert.False(input.IsCurrentControllerAJoystick());
 
         pad.VibrationCalls.Clear();
         player.GetComponentInChildren<XboxVibration>().ImpulseVibration(0.5f, 0.2f);

@@ -86,7 +86,7 @@ public class V1_V8_StereoFixTests : StereoFixTest
         Assert.True(_input.GetJumpDown());
         Assert.True(_input.GetMenuBackButton());
         Assert.True(_input.GetMenuButtonDown());
-        Assert.True(_input.IsCurrentControllerAJostick());
+        Assert.True(_input.IsCurrentControllerAJoystick());
         Assert.Equal(InputHardwareType.XboxOne, _input.GetCurrentHardwareType());
     }
 
@@ -103,7 +103,7 @@ public class V1_V8_StereoFixTests : StereoFixTest
         ReInput.players.GetPlayer(0).SetAxis("MoveVertical", 0.8f);
         EngineHost.RunFrame();
         Assert.Equal(InputHardwareType.Keyboard, _input.GetCurrentHardwareType());
-        Assert.False(_input.IsCurrentControllerAJostick());
+        Assert.False(_input.IsCurrentControllerAJoystick());
         Assert.Equal(new Vector2(0f, 0.8f), _input.GetMovementVector());
     }
 
@@ -116,7 +116,7 @@ public class V1_V8_StereoFixTests : StereoFixTest
         Thumb(XRNode.LeftHand, new Vector2(0f, 0.9f), 3);
 
         Assert.Equal(Vector2.zero, _input.GetMovementVector());
-        Assert.False(_input.IsCurrentControllerAJostick());
+        Assert.False(_input.IsCurrentControllerAJoystick());
     }
 
     [Fact]
