@@ -64,8 +64,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float userStrength = strength * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
 
-        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, userStrength);
-        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, userStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, LEFT_MOTOR_ID, userStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, RIGHT_MOTOR_ID, userStrength);
     }
 
     // landing vibration
@@ -98,8 +98,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
         if (_player == null) return;
 
         float vibration = PhotonConnetorVibrationCurve.Evaluate(leftStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibration);
-        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, PhotonConnetorVibrationCurve.Evaluate(rightStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, LEFT_MOTOR_ID, vibration);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, RIGHT_MOTOR_ID, PhotonConnetorVibrationCurve.Evaluate(rightStrength) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength);
     }
 
     public void ShadowSinking(float sinkingTimer)
@@ -107,8 +107,8 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
         if (_player == null) return;
 
         float vibrationStrength = SinkingVibrationCurve.Evaluate(sinkingTimer) * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength;
-        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibrationStrength);
-        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, LEFT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, RIGHT_MOTOR_ID, vibrationStrength);
     }
 
     public void PickupPortableObject()
@@ -137,7 +137,7 @@ public class XboxVibration : MonoBehaviour, IControllerVibration
 
         float powerMultiplier = UnityEngine.Random.Range(VaultingPowerMultiplier.x, VaultingPowerMultiplier.y);
         float vibrationStrength = VaultingVibrationPower * Player_Manager.Instance.Common.MenuManager.GameSaveManager.SettingsData.VibrationStrength * powerMultiplier;
-        StereoFix.HandsHaptics.Vibrate2(_player, LEFT_MOTOR_ID, vibrationStrength);
-        StereoFix.HandsHaptics.Vibrate2(_player, RIGHT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, LEFT_MOTOR_ID, vibrationStrength);
+        StereoFix.HandsHaptics.VibrateContinuous(_player, RIGHT_MOTOR_ID, vibrationStrength);
     }
 }

@@ -60,7 +60,7 @@ namespace StereoFix
             }
         }
 
-        public static void Vibrate2(Player player, int motor, float level)
+        public static void VibrateContinuous(Player player, int motor, float level)
         {
             player.SetVibration(motor, level);
             if (motor == 0)
