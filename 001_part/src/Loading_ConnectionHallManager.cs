@@ -158,7 +158,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	private void OpenTheExitDoor()
 	{
-		if (!(ExitDoorAnimator == null) && !(OpenExitDoorTriggerCall == null) && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, ExitDoorAnimator.transform.position) <= OPEN_EXIT_DOOR_DISTANCE && !_exitDoorHasBeenOpened)
+		if (ExitDoorAnimator != null && OpenExitDoorTriggerCall != null && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, ExitDoorAnimator.transform.position) <= OPEN_EXIT_DOOR_DISTANCE && !_exitDoorHasBeenOpened)
 		{
 			OpenExitDoorTriggerCall.Trigger(false);
 			if (!ExitDoorAnimator.GetBool(OPEN_EXIT_DOOR_TRIGGER_NAME))
@@ -195,7 +195,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 	private void InitiateLoadingOfNextScene()
 	{
 		OpenTheEntryDoor();
-		if (!(_loadingRootManager == null) && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, Checkpoint.transform.position) <= BeginLoadingNextSceneDistance)
+		if (_loadingRootManager != null && StaticHelperClass.CalculateDistance(Player_Manager.Instance.Common.PlayerBodyTransform.position, Checkpoint.transform.position) <= BeginLoadingNextSceneDistance)
 		{
 			_loadingState = ConnectionHallLoadingState.HasStartedLoadingNextScene;
 			CustomDebug.ReportEvent(PerformanceEventType.SceneLoadingBegin);
@@ -276,7 +276,7 @@ public class Loading_ConnectionHallManager : MonoBehaviour, ISavable
 
 	public void ActivateNextScene()
 	{
-		if (!(_loadingRootManager == null))
+		if (_loadingRootManager != null)
 		{
 			if (Loading_ConnectionHallManager.OnBeforeActivatingNextScene != null)
 			{
