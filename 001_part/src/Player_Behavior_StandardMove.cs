@@ -7,7 +7,6 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
     protected bool _anyMovementInput;
     protected Vector2 _movementInput;
     protected float _currentTargetSpeed = 8f;
-    protected float _previousAngle;
     #endregion
 
     #region OVERRIDE METHODS
@@ -32,7 +31,7 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
 
         // It needs to be one step behind the platform
         CheckIfShouldRotateVelocityWithPlayer();
-        _previousAngle = _playerBodyTransform.eulerAngles.y;
+        _playerCommon.PreviousBodyAngle = _playerBodyTransform.eulerAngles.y;
     }
     #endregion
 
@@ -223,12 +222,12 @@ public class Player_Behavior_StandardMove : Player_Behavior_Base {
     }
 
     protected virtual void RotateVelocityWithPlayer() {
-        var q = Quaternion.AngleAxis(_playerBodyTransform.eulerAngles.y - _previousAngle, -_playerCommon.GravityDirection);
+        var q = Quaternion.AngleAxis(_playerBodyTransform.eulerAngles.y - _playerCommon.PreviousBodyAngle, -_playerCommon.GravityDirection);
         _playerRigidbody.velocity = (q * _playerRigidbody.velocity);
     }
 
     protected override void OnEnter() {
-        _previousAngle = _playerBodyTransform.eulerAngles.y;
+        _playerCommon.PreviousBodyAngle = _playerBodyTransform.eulerAngles.y;
     }
 
     protected override void OnExit() {

@@ -121,6 +121,7 @@ public class Player_Common
     public bool IsGrounded = true;
 
     public Vector3 LateUpdateVelocity = Vector3.zero;
+    public float PreviousBodyAngle; // the body's yaw the velocity was last turned to
 
     public Vector3 GravityDirection = Vector3.down;
     public float TimeSinceLastGrounded { get; private set; }

@@ -54,6 +54,7 @@ public class Teleporter : BaseBehavior
             player.PlayerRigidbody.velocity = _oneEightyDegrees*oldVelocity;
             player.AddCharacterLocalRotation(_oneEightyDegrees);
             player.SetCameraLocalRotation(Quaternion.Euler(Vector3.forward));
+            player.PreviousBodyAngle = player.PlayerBodyTransform.eulerAngles.y; // the velocity is turned here, not again by the move behaviour
             return;
         }
 
@@ -85,6 +86,8 @@ public class Teleporter : BaseBehavior
             player.PlayerRigidbody.velocity = difference*oldVelocity;
             player.SetCameraLocalRotation(Quaternion.Euler(Vector3.forward));
         }
+
+        player.PreviousBodyAngle = player.PlayerBodyTransform.eulerAngles.y;
     }
 
     void Teleport(Transform playerTransform)

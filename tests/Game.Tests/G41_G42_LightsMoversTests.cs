@@ -359,6 +359,23 @@ public class G41_G42_LightsMoversTests : GameTest
 
         Assert.Equal(new Vector3(20, 0, 0), body.transform.position);
         Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith("Particle")));
+
+        // Issue 33: a Flip180 exit turned the velocity, and the move behaviour turned it back on its next update.
+        var player = PlayerWorld.Build(new Vector3(0, 1, 2), extra: _ =>
+        {
+            exit = Box("Flip exit", new Vector3(20, 1, 6), Vector3.one, true).AddComponent<Teleporter>();
+            exit.ExitParticle = particle;
+            exit.ExitSettings = Teleporter.TeleporterSettings.Flip180;
+            entry = Box("Flip entry", new Vector3(0, 1, 6), Vector3.one * 2, true).AddComponent<Teleporter>();
+            entry.ExitTeleporter = exit;
+            entry.ExitParticle = particle;
+        });
+        PlayerWorld.Pad.SetAxis("MoveVertical", 1f);
+        for (int i = 0; i < 200 && player.transform.position.x < 10; i++) EngineHost.RunFrame();
+        PlayerWorld.Pad.SetAxis("MoveVertical", 0f);
+        Assert.Equal(180f, player.transform.eulerAngles.y, 1);
+        EngineHost.RunFrames(20);
+        Assert.True(player.transform.position.z < 6, "z " + player.transform.position.z);
     }
 
     [Fact]
