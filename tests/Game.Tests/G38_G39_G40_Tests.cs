@@ -211,18 +211,7 @@ public class G38_G39_G40_Tests : GameTest
         // Issue 24 item 22: the pickup handler stayed on its static event when the manager was disabled, so a pickup still rumbled.
         PortableObject crate = null;
         var player = PlayerWorld.Build(new Vector3(0f, 1f, 0f), extra: _ =>
-        {
-            var go = new GameObject("Crate");
-            go.transform.position = new Vector3(0f, 1.6f, 1f);
-            var box = go.AddComponent<BoxCollider>();
-            box.size = Vector3.one * 0.5f;
-            go.AddComponent<Rigidbody>();
-            crate = go.AddComponent<PortableObject>();
-            crate.Collider = box;
-            crate.CarryAnchor = new GameObject("CarryAnchor").transform;
-            crate.CarryAnchor.SetParent(go.transform, false);
-            crate.CollidersToIgnore = new HashSet<Collider>();
-        });
+            crate = G7_G13_PlayerActionTests.Portable<PortableObject>("Crate", new Vector3(0f, 1.6f, 1f)));
         PlayerWorld.Pad.controllers.lastActiveController = Gamepad();
         player.GetComponentInChildren<VibrationManager>().enabled = false;
         PlayerWorld.Pad.VibrationCalls.Clear();

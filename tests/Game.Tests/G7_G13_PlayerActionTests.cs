@@ -76,7 +76,7 @@ public class G7_G13_PlayerActionTests : GameTest
         Assert.Equal(0, ignored.Value);
     }
 
-    static PortableObject Portable<T>(string name, Vector3 position) where T : PortableObject
+    internal static PortableObject Portable<T>(string name, Vector3 position) where T : PortableObject
     {
         var shelf = new GameObject("Interactables");
         var go = new GameObject(name);
