@@ -56,7 +56,7 @@ namespace UnityEngine
             else if (!HasAlpha) c = new Color(c.r, c.g, c.b, 1f);
             return c;
         }
-        static float To8Bit(float v) => (float)Math.Round(Math.Clamp(v, 0f, 1f) * 255f) / 255f;
+        static float To8Bit(float v) => Png.ToByte(v) / 255f;
 
         int Index(int x, int y)
         {
@@ -144,7 +144,7 @@ namespace UnityEngine
                 return o.ToArray();
             }
         }
-        static byte ToByte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
+        internal static byte ToByte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
         static void PutBigEndian(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
 
         static void Chunk(Stream o, string type, byte[] data)
